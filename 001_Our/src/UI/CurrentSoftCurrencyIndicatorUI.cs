@@ -1,0 +1,12 @@
+using UnityEngine;
+
+namespace Our.UI
+{
+    /// <summary>
+    /// Soft-currency indicator; the currency type is chosen in the inspector.
+    /// </summary>
+    public class CurrentSoftCurrencyIndicatorUI : PlayerStatusBarSoftCurrencyIndicatorBase
+    {
+        private const string TAG = "CurrentSoftCurrencyIndicatorUI: ";
+    }
+}
