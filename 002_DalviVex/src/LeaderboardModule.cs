@@ -1,5 +1,7 @@
 using System.Collections.Generic;
 using SimpleJSON;
+using MelraRa = DalviVex.QuanolixCloud;
+using MelraRaID = DalviVex.QuanolixCloudID;
 using System;
 
 namespace DalviVex

@@ -1,5 +1,7 @@
 using System;
 using SimpleJSON;
+using MelraRa = DalviVex.QuanolixCloud;
+using MelraRaID = DalviVex.QuanolixCloudID;
 
 namespace DalviVex
 {

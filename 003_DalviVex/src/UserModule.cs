@@ -624,7 +624,7 @@ namespace DalviVex
         {
             if (value == null)
                 return "\"\"";
-            return JsonMapper.ToJson(value);
+            return new JsonData(value).ToJson();
         }
 
         private bool ValidateUserId(string userId, EventCallback eventCB)

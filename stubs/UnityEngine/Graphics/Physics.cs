@@ -1,0 +1,35 @@
+// Stand-in for the Unity engine's UnityEngine.Physics and RaycastHit: there is no physics world, so a cast hits nothing.
+namespace UnityEngine
+{
+	public struct RaycastHit
+	{
+		public Vector3 point { get; set; }
+		public Vector3 normal { get; set; }
+		public float distance { get; set; }
+		public Collider collider { get { return null; } }
+		public Transform transform { get { return null; } }
+	}
+
+	public static class Physics
+	{
+		public const int DefaultRaycastLayers = -5;
+
+		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
+		{
+			hitInfo = new RaycastHit();
+			return false;
+		}
+
+		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
+		{
+			hitInfo = new RaycastHit();
+			return false;
+		}
+
+		public static bool Linecast(Vector3 start, Vector3 end, out RaycastHit hitInfo, int layerMask = DefaultRaycastLayers)
+		{
+			hitInfo = new RaycastHit();
+			return false;
+		}
+	}
+}

@@ -1,0 +1,43 @@
+// Stand-in for the Unity engine's UnityEngine.Bounds (an axis-aligned box: center and extents).
+namespace UnityEngine
+{
+	public struct Bounds
+	{
+		Vector3 m_Center;
+		Vector3 m_Extents;
+
+		public Bounds(Vector3 center, Vector3 size) { m_Center = center; m_Extents = size * 0.5f; }
+
+		public Vector3 center { get { return m_Center; } set { m_Center = value; } }
+		public Vector3 extents { get { return m_Extents; } set { m_Extents = value; } }
+		public Vector3 size { get { return m_Extents * 2f; } set { m_Extents = value * 0.5f; } }
+		public Vector3 min { get { return m_Center - m_Extents; } }
+		public Vector3 max { get { return m_Center + m_Extents; } }
+
+		public void Expand(float amount) { m_Extents += new Vector3(amount, amount, amount) * 0.5f; }
+		public void Expand(Vector3 amount) { m_Extents += amount * 0.5f; }
+
+		public void Encapsulate(Vector3 point)
+		{
+			Vector3 lo = min, hi = max;
+			lo = new Vector3(Mathf.Min(lo.x, point.x), Mathf.Min(lo.y, point.y), Mathf.Min(lo.z, point.z));
+			hi = new Vector3(Mathf.Max(hi.x, point.x), Mathf.Max(hi.y, point.y), Mathf.Max(hi.z, point.z));
+			m_Extents = (hi - lo) * 0.5f;
+			m_Center = lo + m_Extents;
+		}
+
+		public bool Contains(Vector3 point)
+		{
+			Vector3 lo = min, hi = max;
+			return point.x >= lo.x && point.x <= hi.x && point.y >= lo.y && point.y <= hi.y && point.z >= lo.z && point.z <= hi.z;
+		}
+
+		public bool Intersects(Bounds other)
+		{
+			Vector3 lo = min, hi = max, olo = other.min, ohi = other.max;
+			return lo.x <= ohi.x && hi.x >= olo.x && lo.y <= ohi.y && hi.y >= olo.y && lo.z <= ohi.z && hi.z >= olo.z;
+		}
+
+		public override string ToString() { return string.Format("Center: {0}, Extents: {1}", m_Center, m_Extents); }
+	}
+}
