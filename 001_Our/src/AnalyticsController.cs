@@ -7,7 +7,7 @@ namespace Our
 	/// Central Analytics Controller that acts as the interface to the backend analytics SDK.
 	/// The backend SDK is named "DeltaDNA".
 	/// </summary>
-	public class AnalyticsController : MonoBehaviour
+	public partial class AnalyticsController : MonoBehaviour
 	{
 		private const string TAG = "AnalyticsController: ";
 		

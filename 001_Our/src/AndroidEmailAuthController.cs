@@ -133,7 +133,7 @@ namespace Our
 		{
 			// The profile is replaced with a null e-mail rather than cleared, so PlayerInfo stays
 			// non-null after logout.
-			_PlayerInfo.UserProfile = new SocialProfile(null, SocialServiceType.AndroidEmailAuth);
+			_PlayerInfo.UserProfile = new SocialProfile((string)null, SocialServiceType.AndroidEmailAuth);
 			_LoggedIn = false;
 			
 			SocialController.Get().RaiseOnLoggedOutEvent(this);

@@ -5,7 +5,6 @@ using System.Text;
 using Newtonsoft.Json;
 using UnityEngine;
 using Our.TableEditor;
-using AssemblyCSharp;
 
 namespace Our
 {

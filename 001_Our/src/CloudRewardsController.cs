@@ -164,7 +164,7 @@ namespace Our
 				_InProgress = false;
 				// Client code cannot be trustworthy. Instead of only claiming the reward when we receive a success from the server
 				// we must claim it when we send off the request, as if the user is offline we wouldn't receive the response.
-				if (code == DalviVex.GCRetCode.Success)
+				if (code == DalviVex.GCRetCode.OK)
 				{
 					ClaimRewardResponse result = JsonConvert.DeserializeObject<ClaimRewardResponse>((string)data);
 

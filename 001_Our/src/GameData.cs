@@ -54,12 +54,15 @@ namespace Our
         public Cover1x2DataHandler                    Cover1x2DataHandler                     { get { return this._Cover1x2DataHandler; } }
         public Cover1x3DataHandler                    Cover1x3DataHandler                     { get { return this._Cover1x3DataHandler; } }
         public VaultBuildingDataHandler               VaultBuildingDataHandler                { get { return this._VaultBuildingDataHandler; } }
+        public GateBuildingDataHandler                GateBuildingDataHandler                 { get { return this._GateBuildingDataHandler; } }
 
         
         // Other data handlers
         public PlayerDataHandler                      PlayerDataHandler                       { get { return this._PlayerDataHandler; } }
         public PurchaseDataHandler                    PurchaseDataHandler                     { get { return this._PurchaseDataHandler; } }
         public GateDataHandler                        GateDataHandler                         { get { return this._GateDataHandler; } }
+        public DynamicServerDataHandler               DynamicServerDataHandler                { get { return this._DynamicServerDataHandler; } }
+        public CloudDailyQuestsData                   CloudDailyQuestsData                    { get { return this._CloudDailyQuestsData; } }
 
         // Accessors to data handler dictionary
         public Dictionary<string, GameDataHandlerBase> AllDataHandlers { get { return this._AllDataHandlers; } }
@@ -155,12 +158,15 @@ namespace Our
         [SerializeField] protected       Cover1x2DataHandler                       _Cover1x2DataHandler;
         [SerializeField] protected       Cover1x3DataHandler                       _Cover1x3DataHandler;
         [SerializeField] protected       VaultBuildingDataHandler                  _VaultBuildingDataHandler;
+        [SerializeField] protected       GateBuildingDataHandler                   _GateBuildingDataHandler;
 
 
         // Other data handlers
         [SerializeField] protected       PlayerDataHandler                       _PlayerDataHandler;
         [SerializeField] protected       PurchaseDataHandler                     _PurchaseDataHandler;
         [SerializeField] protected       GateDataHandler                         _GateDataHandler;
+        [SerializeField] protected       DynamicServerDataHandler                _DynamicServerDataHandler;
+        [SerializeField] protected       CloudDailyQuestsData                    _CloudDailyQuestsData;
 
         private bool _DataInitialized = false;
 

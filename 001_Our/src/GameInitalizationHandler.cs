@@ -981,7 +981,7 @@ namespace Our
 			private bool _HasFinished = false;
 			private bool _ShouldRetry = false;
 			private bool _ShowErrorDialog = false;
-			private GCRetCode _Result = GCRetCode.UnknownInternalError;
+			private GCRetCode _Result = GCRetCode.ERROR;
 
 
 			public override void Start()
@@ -1029,13 +1029,13 @@ namespace Our
 					bool dialogShown = false;
 					switch(_Result)
 					{
-					// The two lowest internal error codes stand for invalid and expired sessions,
+					// The token codes stand for invalid and expired sessions,
 					// which reload the whole sequence rather than retry this stage.
-					case DalviVex.GCRetCode.LowestInternalErrorCode: // InvalidSession
+					case DalviVex.GCRetCode.TOKEN_INVALID: // InvalidSession
 						dialogShown = Dialog.ShowCloudSessionInvalid();
 						break;
 						
-					case DalviVex.GCRetCode.LowestInternalErrorCode + 1: // ExpiredSession
+					case DalviVex.GCRetCode.TOKEN_EXPIRED: // ExpiredSession
 						dialogShown = Dialog.ShowCloudSessionExpired();
 						break;
 						
@@ -1098,7 +1098,7 @@ namespace Our
 				if (socialStage.AuthenticationSkipped)
 				{
 					_HasFinished = true;
-					_Result = GCRetCode.Success;
+					_Result = GCRetCode.OK;
 					return;
 				}
 
@@ -1106,19 +1106,19 @@ namespace Our
 				_ShouldRetry = false;
 				_ShowErrorDialog = false;
 				
-				GCLogInType logInPlatform = GCLogInType.Debug;
+				GCLogInType logInPlatform = GCLogInType.OTHER_ACCOUNT_USER;
 				string authToken = string.Empty;
 	            switch(socialStage.Player.UserProfile.Service)
 				{
-				case SocialServiceType.GPGS: logInPlatform = GCLogInType.Google; break;
+				case SocialServiceType.GPGS: logInPlatform = GCLogInType.GOOGLE_PLUS_USER; break;
 				case SocialServiceType.Facebook:
 					{
-						logInPlatform = GCLogInType.Facebook;
+						logInPlatform = GCLogInType.FACEBOOK_USER;
 						authToken = SocialController.Get().GetFacebook().AccessToken;
 					}
 					break;
-				case SocialServiceType.GameCenter: logInPlatform = GCLogInType.GamerCenter; break;
-				case SocialServiceType.Debug: logInPlatform = GCLogInType.Debug; break;
+				case SocialServiceType.GameCenter: logInPlatform = GCLogInType.GAME_CENTER_USER; break;
+				case SocialServiceType.Debug: logInPlatform = GCLogInType.OTHER_ACCOUNT_USER; break;
 				default: throw new NotImplementedException();
 				}
 
@@ -1141,7 +1141,7 @@ namespace Our
 
 			void OnCloudLogout(DalviVex.GCRetCode result)
 			{
-				if(result == GCRetCode.Success)
+				if(result == GCRetCode.OK)
 				{
 					Retry();
 				}
@@ -1180,11 +1180,11 @@ namespace Our
 
 					switch(_Result)
 					{
-					case DalviVex.GCRetCode.LowestInternalErrorCode: // InvalidSession
+					case DalviVex.GCRetCode.TOKEN_INVALID: // InvalidSession
 						dialogShown = Dialog.ShowCloudSessionInvalid();
 						break;
 						
-					case DalviVex.GCRetCode.LowestInternalErrorCode + 1: // ExpiredSession
+					case DalviVex.GCRetCode.TOKEN_EXPIRED: // ExpiredSession
 						dialogShown = Dialog.ShowCloudSessionExpired();
 						break;
 						
@@ -1212,12 +1212,12 @@ namespace Our
 			
 			public override bool HasSucceeded()
 			{
-				return _HasFinished && (_Result == GCRetCode.Success);
+				return _HasFinished && (_Result == GCRetCode.OK);
 			}
 			
 			public override bool HasFailed()
 			{
-				return _HasFinished && !(_Result == GCRetCode.Success);
+				return _HasFinished && !(_Result == GCRetCode.OK);
 			}
 			
 			public override bool ShouldRetry()
@@ -1229,7 +1229,7 @@ namespace Our
 		private class CloudSyncGameDataStage : Stage
 		{
 			List<string> _FailedRequests = new List<string>();
-			private GCRetCode _Result = GCRetCode.Success;
+			private GCRetCode _Result = GCRetCode.OK;
 
 			private bool _HasFinished = false;
 			private bool _ShouldRetry = false;
@@ -1249,7 +1249,7 @@ namespace Our
 				if(GameData.Get().DataInitialized)
 				{
 					_HasFinished = true;
-					_Result = GCRetCode.Success;
+					_Result = GCRetCode.OK;
 					return;
 				}
 
@@ -1279,7 +1279,7 @@ namespace Our
 			{
 				_Result = result;
 				
-				if(_Result == GCRetCode.Success)
+				if(_Result == GCRetCode.OK)
 				{
 					_HasHashTable = true;
 
@@ -1293,7 +1293,7 @@ namespace Our
 					}
 					catch(Exception e)
 					{
-						_Result = GCRetCode.UnknownInternalError;
+						_Result = GCRetCode.ERROR;
 						_HasFinished = true;
 
 						Cloud.Get().LogError("Failed to deserialize: GameDataHashTable");
@@ -1319,10 +1319,10 @@ namespace Our
 						_HasFinished = true;
 					}
 				}
-				else if(_Result == GCRetCode.Failure404)
+				else if(_Result == GCRetCode.NO_DATA)
 				{
 					// no hashtable found - first time player (suppress error popup)
-					_Result = GCRetCode.Success;
+					_Result = GCRetCode.OK;
 					_HasFinished = true;
 				}
 				else
@@ -1373,7 +1373,7 @@ namespace Our
 						Dialog.ShowCloudDataError(errorCode);
 					}
 
-					_Result = failed ? GCRetCode.UnknownInternalError : GCRetCode.Success;
+					_Result = failed ? GCRetCode.ERROR : GCRetCode.OK;
 
 				}
 				else
@@ -1387,7 +1387,7 @@ namespace Our
 					// Only this code triggers partial population; the successful keys are
 					// populated and the failed keys remain for the next batch request, but no
 					// retry dialog is set here.
-					if(_Result == GCRetCode.UnknownInternalError)
+					if(_Result == GCRetCode.ERROR)
 					{
 						_FailedRequests.Clear();
 
@@ -1397,7 +1397,7 @@ namespace Our
 						foreach(KeyValuePair<string, GCRetCode> kvp in results)
 						{
 							
-							if(kvp.Value != GCRetCode.Success)
+							if(kvp.Value != GCRetCode.OK)
 							{
 								Cloud.Get().LogError("GameInitalizationHandler: Failed to get [" + kvp.Key + "]");
 								_FailedRequests.Add(kvp.Key);
@@ -1432,7 +1432,7 @@ namespace Our
 
 			/// <summary>
 			/// Session errors win over other failures so that the reload dialog is chosen; returns
-			/// Success only when every entry succeeded, and also for an empty result set.
+			/// OK only when every entry succeeded, and also for an empty result set.
 			/// </summary>
 			GCRetCode ScanResultCodes(Dictionary<string, GCRetCode> results)
 			{
@@ -1441,8 +1441,8 @@ namespace Our
 				{
 					switch(kvp.Value)
 					{
-					case DalviVex.GCRetCode.LowestInternalErrorCode: // InvalidSession
-					case DalviVex.GCRetCode.LowestInternalErrorCode + 1: // ExpiredSession
+					case DalviVex.GCRetCode.TOKEN_INVALID: // InvalidSession
+					case DalviVex.GCRetCode.TOKEN_EXPIRED: // ExpiredSession
 						return kvp.Value;
 					}
 				}
@@ -1450,13 +1450,13 @@ namespace Our
 				//scan if any failed
 				foreach(KeyValuePair<string, GCRetCode> kvp in results)
 				{
-					if(kvp.Value != GCRetCode.Success)
+					if(kvp.Value != GCRetCode.OK)
 					{
 						return kvp.Value;
 					}
 				}
 
-				return GCRetCode.Success;
+				return GCRetCode.OK;
 			}
 			
 			List<string> CompareHashTables(Dictionary<string, string> cloudHashes)
@@ -1486,11 +1486,11 @@ namespace Our
 					
 					switch(_Result)
 					{
-					case DalviVex.GCRetCode.LowestInternalErrorCode: // InvalidSession
+					case DalviVex.GCRetCode.TOKEN_INVALID: // InvalidSession
 						dialogShown = Dialog.ShowCloudSessionInvalid();
 						break;
 						
-					case DalviVex.GCRetCode.LowestInternalErrorCode + 1: // ExpiredSession
+					case DalviVex.GCRetCode.TOKEN_EXPIRED: // ExpiredSession
 						dialogShown = Dialog.ShowCloudSessionExpired();
 						break;
 						
@@ -1520,12 +1520,12 @@ namespace Our
 			
 			public override bool HasSucceeded()
 			{
-				return _HasFinished && _Result == GCRetCode.Success;
+				return _HasFinished && _Result == GCRetCode.OK;
 			}
 			
 			public override bool HasFailed()
 			{
-				return _HasFinished && !(_Result == GCRetCode.Success);
+				return _HasFinished && !(_Result == GCRetCode.OK);
 			}
 			
 			public override bool ShouldRetry()
@@ -1536,7 +1536,7 @@ namespace Our
 
 		private class LoadUserDataStage : Stage
 		{
-			private GCRetCode _Result = GCRetCode.UnknownInternalError;
+			private GCRetCode _Result = GCRetCode.ERROR;
 			private bool _HasFinished = false;
 			private bool _ShouldRetry = false;
 			private bool _ShowErrorDialog = false;
@@ -1557,7 +1557,7 @@ namespace Our
 			
 			void OnReadSaveData(GCRetCode result, JsonSaveData data)
 			{
-				if(result == GCRetCode.Success)
+				if(result == GCRetCode.OK)
 				{
 					// The stage finishes only when the deserialize callback runs, and takes its
 					// result from there.
@@ -1567,11 +1567,11 @@ namespace Our
 						_Result = deserializeResult;
 					});
 				}
-				else if(result == GCRetCode.Failure404)
+				else if(result == GCRetCode.NO_DATA)
 				{
 					// if no save game is found that's just ok
 					_HasFinished = true;
-					_Result = GCRetCode.Success;
+					_Result = GCRetCode.OK;
 				}
 				else
 				{
@@ -1589,11 +1589,11 @@ namespace Our
 					
 					switch(_Result)
 					{
-					case DalviVex.GCRetCode.LowestInternalErrorCode: // InvalidSession
+					case DalviVex.GCRetCode.TOKEN_INVALID: // InvalidSession
 						dialogShown = Dialog.ShowCloudSessionInvalid();
 						break;
 						
-					case DalviVex.GCRetCode.LowestInternalErrorCode + 1: // ExpiredSession
+					case DalviVex.GCRetCode.TOKEN_EXPIRED: // ExpiredSession
 						dialogShown = Dialog.ShowCloudSessionExpired();
 						break;
 						
@@ -1621,12 +1621,12 @@ namespace Our
 			
 			public override bool HasSucceeded()
 			{
-				return _HasFinished && _Result == GCRetCode.Success;
+				return _HasFinished && _Result == GCRetCode.OK;
 			}
 			
 			public override bool HasFailed()
 			{
-				return _HasFinished && !(_Result == GCRetCode.Success);
+				return _HasFinished && !(_Result == GCRetCode.OK);
 			}
 			
 			public override bool ShouldRetry()
@@ -1655,7 +1655,7 @@ namespace Our
 			private float _RetryTime = 0;
 			
 			private bool _ShowErrorDialog = false;
-			private GCRetCode _Result = GCRetCode.UnknownInternalError;
+			private GCRetCode _Result = GCRetCode.ERROR;
 
 			public override bool IsFinished()
 			{
@@ -1709,11 +1709,11 @@ namespace Our
 			private void GameMessageResponse(CloudGameMessage.Type type, GCRetCode code, object data)
 			{
 				_Result = code;
-				if(code == GCRetCode.Success)
+				if(code == GCRetCode.OK)
 				{
 					bool exceptionOccurred = false;
 					PostAuthResponse response = null;
-					if (code == GCRetCode.Success)
+					if (code == GCRetCode.OK)
 					{
 						try
 						{
@@ -1841,11 +1841,11 @@ namespace Our
 					
 					switch(_Result)
 					{
-					case DalviVex.GCRetCode.LowestInternalErrorCode: // InvalidSession
+					case DalviVex.GCRetCode.TOKEN_INVALID: // InvalidSession
 						dialogShown = Dialog.ShowCloudSessionInvalid();
 						break;
 						
-					case DalviVex.GCRetCode.LowestInternalErrorCode + 1: // ExpiredSession
+					case DalviVex.GCRetCode.TOKEN_EXPIRED: // ExpiredSession
 						dialogShown = Dialog.ShowCloudSessionExpired();
 						break;
 						

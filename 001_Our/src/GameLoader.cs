@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.SceneManagement;
 
-using Our.Game;
 using Our.UI;
 
 namespace Our

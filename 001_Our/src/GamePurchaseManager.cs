@@ -393,7 +393,7 @@ namespace Our {
             messageConfig._PurchaseButtonLabel = (StringExtensions.IsEmptyOrNull(_CurrentGeneralMessageConfig.ButtonLabelText) ? null : _CurrentGeneralMessageConfig.ButtonLabelText);
             // The flag only picks which currency the box shows. A general message never charges
             // anything.
-            messageConfig._Type = (displaySoftCurrency ? GamePurchaseMessageBoxScreen.MessageType.PurchaseForSoftCurrency : GamePurchaseMessageBoxScreen.MessageType.PurchaseForHardCurrency);
+            messageConfig._Type = (displaySoftCurrency ? GamePurchaseMessageBoxScreen.MessageType.GeneralMessageWithCurrency : GamePurchaseMessageBoxScreen.MessageType.PurchaseForHardCurrency);
             // Only the soft currency field is filled in, with the amount from the message
             // configuration.
             messageConfig._MissingCurrency = new CurrencyValues();

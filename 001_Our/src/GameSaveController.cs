@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using JsonFx;
 using RaldaroUtil;
 using Our.UI;
 
@@ -52,6 +51,14 @@ namespace Our
 		public string SaveEncodeKey {
 			get {
 				return  _SaveEncodeKey;
+			}
+		}
+
+		public bool IsGameSaveReady
+		{
+			get
+			{
+				return _CurrentGameSave != null;
 			}
 		}
 
@@ -168,7 +175,7 @@ namespace Our
 			}
 		}
 
-		public bool SerializeToLocalStorage(bool force)
+		public bool SerializeToLocalStorage(bool force = false)
 		{
 			ICloudGameSave cloudService = _CurrentGameSave as ICloudGameSave;
 			if (cloudService != null)
@@ -219,7 +226,7 @@ namespace Our
 			_CurrentGameSave.SetInt(key, val);
 		}
 
-		public string GetString(string key, string defaultVal)
+		public string GetString(string key, string defaultVal = "")
 		{
 			return _CurrentGameSave.GetString(key, defaultVal);
 		}
@@ -239,7 +246,7 @@ namespace Our
 			return _CurrentGameSave.GetInt64(key, defaultVal);
 		}
 
-		public int GetInt(string key, int defaultVal)
+		public int GetInt(string key, int defaultVal = 0)
 		{
 			return (int)_CurrentGameSave.GetInt64(key, defaultVal);
 		}

@@ -76,7 +76,7 @@ namespace Our
         /// </summary>
         void GameMessageResponseDelegate( CloudGameMessage.Type type , DalviVex.GCRetCode code , object data )
         {
-            if( code != DalviVex.GCRetCode.GC_RET_SUCCESS )
+            if( code != DalviVex.GCRetCode.OK )
             {
                 Utilities.Concurrency.ThreadingHelper.Get().QueueOnMainThread( () =>
                 {

@@ -182,7 +182,7 @@ namespace Our
         /// </summary>
         private void MatchmakingFindOpponentsResponse(DalviVex.GCRetCode code, List<CloudMatchmakingPlayer> players)
         {
-            if (code != DalviVex.GCRetCode.GCRetCode_Ok)
+            if (code != DalviVex.GCRetCode.OK)
             {
                 MessageBoxScreen.ShowMessage(Localisation.Get().GetString("MATCHMAKING_FAILED"), MessageBoxScreen.MessageIconType.Warning);
                 Debug.LogError(TAG + "Matchmaking failed!");

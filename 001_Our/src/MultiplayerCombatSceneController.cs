@@ -104,7 +104,7 @@ namespace Our
             CloudMultiplayer.Get().EndGame(success ? CloudMultiplayer.Result.WON : CloudMultiplayer.Result.LOST, gameResult,
                 (code, data) =>
                 {
-                    if(code == GCRetCode.GCRetCode_Ok)
+                    if(code == GCRetCode.OK)
                     {
                         _ServerResponse = CloudMultiplayer.BattleResult.CreateFromJSON(data as JObject);
                     }

@@ -126,7 +126,7 @@ public class OBBDownloadController : MonoBehaviour {
     /// <summary>
     /// Fetch the main or patch OBB file
     /// </summary>
-	private void FetchOBBs() {
+	public void FetchOBBs() {
 
 		// Unreachable from Awake, which only calls this after setting _Initialized, but it guards
 		// any other caller.

@@ -981,6 +981,40 @@ public class PlayerDataHandler : GameDataHandlerBase
 
     #endregion
 
+    #region User name & profile picture
+    private const string _UserNameSaveKey = "PlayerData/UserName";
+    private const string _PremiumProfilePictureUnlockedSaveKey = "PlayerData/PremiumProfilePictureUnlocked";
+
+    [SerializeField]
+    protected CommanderProfilePicture _CommanderProfilePictureHandler = new CommanderProfilePicture();
+
+    [SerializeField]
+    protected LocalisedString _DefaultUserName = new LocalisedString("DEFAULT_USER_NAME");
+
+    [SerializeField]
+    [JsonProperty]
+    protected int _UserNameChangeCostHC = 50;
+
+    public CommanderProfilePicture CommanderProfilePictureHandler { get { return _CommanderProfilePictureHandler; } }
+
+    public bool IsPremiumProfilePictureUnlocked { get { return SaveData.GetInt(_PremiumProfilePictureUnlockedSaveKey, 0) != 0; } }
+
+    public string GetUserName()
+    {
+        return SaveData.GetString(_UserNameSaveKey, _DefaultUserName);
+    }
+
+    public void SetUserName(string userName)
+    {
+        SaveData.SetString(_UserNameSaveKey, userName);
+    }
+
+    public int GetUserNameChangeCost()
+    {
+        return _UserNameChangeCostHC;
+    }
+    #endregion
+
     public int CalcSoftCurrencyToHardCurrency(SoftCurrency softCurrency)
     {
         float hardCurrency = 0;

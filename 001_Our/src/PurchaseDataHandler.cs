@@ -126,10 +126,9 @@ namespace Our
                 if ( shopItem.ItemCostType == ShopItemCostType.RealMoney && AnalyticsEventSender.Get() != null )
                 {
                     ShopItemImmediateResourceBase immediateShopItem = shopItem as ShopItemImmediateResourceBase;
-                    if ( immediateShopItem != null && immediateShopItem.RewardType == ShopItemImmediateResourceBase.RewardTypeEnum.HC )
+                    if ( immediateShopItem != null && immediateShopItem.RewardType == ShopItemImmediateResourceBase.ResourceRewardType.HardCurrency )
                     {
                         int reward = ( int ) immediateShopItem.Reward;
-                        GameData.Get().PlayerDataHandler.AddHardCurrency( reward );
                         GameSaveController.Get().SerializeToLocalStorage();
                         AnalyticsEventSender.Get().SendHardCurrencyAcquiredInorganically( reward );
                     }

@@ -184,7 +184,7 @@ namespace Our
 
 		/// <summary>
 		/// When signed out, this falls back to the encrypted local file. When signed in and a
-		/// request is already running, the callback gets STATUS_CHANNEL_USER_BUSY straight away and
+		/// request is already running, the callback gets DUPLICATE_REQUEST straight away and
 		/// no new request starts.
 		/// </summary>
 		public void ReadFromCloudStorage(OnReadSaveDataDelegate callback)
@@ -203,7 +203,7 @@ namespace Our
 			if (_ActiveRequest != null && _ActiveRequest.InProgress == true)
 			{
 				Debug.LogWarning(TAG + "ReadFromCloudStorage a cloud request is currently in progress.");
-				callback(DalviVex.GCRetCode.STATUS_CHANNEL_USER_BUSY, null);
+				callback(DalviVex.GCRetCode.DUPLICATE_REQUEST, null);
 				return;
 			}
 
@@ -211,7 +211,7 @@ namespace Our
 			// request is never dropped from this field.
 			_ActiveRequest = new QuanolixCloudSaveReadRequest(callback);
 			DalviVex.GCRetCode code = _ActiveRequest.Dispatch();
-			if (code != DalviVex.GCRetCode.STATUS_OK)
+			if (code != DalviVex.GCRetCode.OK)
 			{
 				Cloud.Get().GlobalEventHandler(code, false);
 			}
@@ -219,7 +219,7 @@ namespace Our
 
 		/// <summary>
 		/// When signed out, the local file is written and its success is reported as OK or
-		/// UNEXPECTED_RETURN_CODE. When signed in, only the keys changed since the last successful
+		/// ERROR. When signed in, only the keys changed since the last successful
 		/// write are sent.
 		/// </summary>
 		public void SerializeToCloudStorage(OnSerializeSaveDataDelegate callback)
@@ -233,14 +233,14 @@ namespace Our
 			if (!Cloud.Get().IsAuthenticated())
 			{
 				bool success = SerializeToLocalStorage(false);
-				callback(success ? DalviVex.GCRetCode.STATUS_OK : DalviVex.GCRetCode.UNEXPECTED_RETURN_CODE);
+				callback(success ? DalviVex.GCRetCode.OK : DalviVex.GCRetCode.ERROR);
 				return;
 			}
 
 			if (_ActiveRequest != null && _ActiveRequest.InProgress == true)
 			{
 				Debug.LogWarning(TAG + "SerializeToCloudStorage a cloud request is currently in progress.");
-				callback(DalviVex.GCRetCode.STATUS_CHANNEL_USER_BUSY);
+				callback(DalviVex.GCRetCode.DUPLICATE_REQUEST);
 				return;
 			}
 
@@ -251,21 +251,21 @@ namespace Our
 			_ActiveRequest = new QuanolixCloudSaveWriteRequest(GetDataToWrite, OnSerializeSaveDataInternal);
 			DalviVex.GCRetCode code = _ActiveRequest.Dispatch();
 
-			// STATUS_NOT_FOUND here means GetDataToWrite had nothing queued. It is reported as OK
+			// NO_DATA here means GetDataToWrite had nothing queued. It is reported as OK
 			// because nothing needed to be sent.
-			if (code == DalviVex.GCRetCode.STATUS_NOT_FOUND)
+			if (code == DalviVex.GCRetCode.NO_DATA)
 			{
 				Debug.LogWarning(TAG + "SerializeToCloudStorage: No changes since last send! Nothing was sent.");
-				callback(DalviVex.GCRetCode.STATUS_OK);
+				callback(DalviVex.GCRetCode.OK);
 			}
-			else if (code != DalviVex.GCRetCode.STATUS_OK)
+			else if (code != DalviVex.GCRetCode.OK)
 			{
 				Cloud.Get().GlobalEventHandler(code, false);
 			}
 		}
 
 		/// <summary>
-		/// This reports STATUS_NOT_FOUND when no local save exists and UNEXPECTED_RETURN_CODE when
+		/// This reports NO_DATA when no local save exists and ERROR when
 		/// the read fails. The file is decoded with the same key that SerializeToLocalStorage
 		/// encodes with.
 		/// </summary>
@@ -281,16 +281,16 @@ namespace Our
 					fileData = encoder.DecodeSaveData(fileData);
 
 					JsonSaveData save = new JsonSaveData(fileData, JsonSaveData.Location.Local);
-					callback(DalviVex.GCRetCode.STATUS_OK, save);
+					callback(DalviVex.GCRetCode.OK, save);
 				}
 				else
 				{
-					callback(DalviVex.GCRetCode.UNEXPECTED_RETURN_CODE, null);
+					callback(DalviVex.GCRetCode.ERROR, null);
 				}
 			}
 			else
 			{
-				callback(DalviVex.GCRetCode.STATUS_NOT_FOUND, null);
+				callback(DalviVex.GCRetCode.NO_DATA, null);
 			}
 		}
 
@@ -349,7 +349,7 @@ namespace Our
 		/// </summary>
 		private void OnSerializeSaveDataInternal(DalviVex.GCRetCode result)
 		{
-			if (result == DalviVex.GCRetCode.STATUS_OK)
+			if (result == DalviVex.GCRetCode.OK)
 			{
 				PrepareDataForNextSend();
 				_PlayerDataSent = null;
@@ -382,7 +382,7 @@ namespace Our
 			CloudSaveGameResolver resolver = new CloudSaveGameResolver(this);
 			resolver.Run(data, (result, validData) =>
 				{
-					if (result == DalviVex.GCRetCode.STATUS_OK)
+					if (result == DalviVex.GCRetCode.OK)
 					{
 						_PlayerData = validData;
 						_SaveCounter = _PlayerData.MetaData.GetInt(_MetaDataSaveCounterKey, 1);
@@ -395,12 +395,12 @@ namespace Our
 		DalviVex.GCRetCode VerifyCloudPrerequisites()
 		{
 			if (!Cloud.Get().IsInitalised())
-				return DalviVex.GCRetCode.QUANOLIX_NOT_INITIALIZED;
+				return DalviVex.GCRetCode.UNINITIALISED;
 
 			if (!Cloud.Get().IsAuthenticated())
-				return DalviVex.GCRetCode.STATUS_FORBIDDEN;
+				return DalviVex.GCRetCode.NOT_AUTHORISED;
 
-			return DalviVex.GCRetCode.STATUS_OK;
+			return DalviVex.GCRetCode.OK;
 		}
 
 		public string GetLocalSavePath(bool bsonFormat)

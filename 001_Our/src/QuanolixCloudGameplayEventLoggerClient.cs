@@ -567,9 +567,9 @@ namespace Our
 
         private void OnMessageSent(CloudGameMessage.Type type, DalviVex.GCRetCode code, object data)
         {
-            // Only a CC_OK reply is parsed. Any other code is logged together with the data
+            // Only an OK reply is parsed. Any other code is logged together with the data
             // returned.
-            if(code == DalviVex.GCRetCode.CC_OK)
+            if(code == DalviVex.GCRetCode.OK)
             {
                 string responseMessage = data as string;
                 // A reply that is not a string is ignored silently, even on success.

@@ -32,17 +32,17 @@ namespace Our
 		{
 			// we shouldnt be able to start a dispatch while already in progress
 			if (_InProgress == true)
-				return DalviVex.GCRetCode.STATUS_CHANNEL_USER_BUSY;
+				return DalviVex.GCRetCode.DUPLICATE_REQUEST;
 
 			DalviVex.GCRetCode code = VerifyCloudPrerequisites();
-			if (code != DalviVex.GCRetCode.STATUS_OK)
+			if (code != DalviVex.GCRetCode.OK)
 				return code;
 
 			// send to request to server
 			code = DispatchInternal();
 			
 			// Determine if we are in progress
-			SetInProgress(code == DalviVex.GCRetCode.STATUS_OK);
+			SetInProgress(code == DalviVex.GCRetCode.OK);
 
 			return code;
 		}
@@ -57,13 +57,13 @@ namespace Our
 		/// </summary>
 		protected void GameMessageResponseHandler(CloudGameMessage.Type type, DalviVex.GCRetCode code, object data)
 		{
-			if (code == DalviVex.GCRetCode.STATUS_OK)
+			if (code == DalviVex.GCRetCode.OK)
 			{
 				Debug.Log(TAG + "QuanolixCloudSaveRequest: Succeeded");
 
 				SetInProgress(false);
 
-				HandleResponse(DalviVex.GCRetCode.STATUS_OK, data);
+				HandleResponse(DalviVex.GCRetCode.OK, data);
 			}
 			else if (ShouldRetry(code))
 			{
@@ -82,29 +82,29 @@ namespace Our
 				Cloud.Get().GlobalEventHandler(code, false);
 
 				// Fail
-				HandleResponse(DalviVex.GCRetCode.UNEXPECTED_RETURN_CODE);
+				HandleResponse(DalviVex.GCRetCode.ERROR);
 			}
 		}
 
 		DalviVex.GCRetCode VerifyCloudPrerequisites()
 		{
 			if (!Cloud.Get().IsInitalised())
-				return DalviVex.GCRetCode.QUANOLIX_NOT_INITIALIZED;
+				return DalviVex.GCRetCode.UNINITIALISED;
 
 			if (!Cloud.Get().IsAuthenticated())
-				return DalviVex.GCRetCode.STATUS_FORBIDDEN;
+				return DalviVex.GCRetCode.NOT_AUTHORISED;
 
-			return DalviVex.GCRetCode.STATUS_OK;
+			return DalviVex.GCRetCode.OK;
 		}
 
 		/// <summary>
-		/// This retries only on QUANOLIX_NO_RESPONSE and STATUS_SERVICE_UNAVAILABLE. Because the
+		/// This retries only on NO_INTERNET and SERVER_UNAVAILABLE. Because the
 		/// count is compared with &lt;= 3, a run of these errors gets up to four retries, 5 seconds
 		/// apart.
 		/// </summary>
 		private bool ShouldRetry(DalviVex.GCRetCode code)
 		{
-			if (_NumRetries <= _MaxRetries && (code == DalviVex.GCRetCode.QUANOLIX_NO_RESPONSE || code == DalviVex.GCRetCode.STATUS_SERVICE_UNAVAILABLE))
+			if (_NumRetries <= _MaxRetries && (code == DalviVex.GCRetCode.NO_INTERNET || code == DalviVex.GCRetCode.SERVER_UNAVAILABLE))
 				return true;
 
 			return false;
@@ -151,17 +151,17 @@ namespace Our
 			msg.Enqueue();
 			CloudGameMessageQueue.Dispatch(null);
 
-			return DalviVex.GCRetCode.STATUS_OK;
+			return DalviVex.GCRetCode.OK;
 		}
 
 		protected override void HandleResponse(DalviVex.GCRetCode result, object data = null)
 		{
-			if (result == DalviVex.GCRetCode.STATUS_OK)
+			if (result == DalviVex.GCRetCode.OK)
 			{
 				// The cloud data is wrapped as unverified. It becomes the live data only after
 				// Deserialize resolves it.
 				JsonSaveData invalidData = new JsonSaveData(data.ToString(), JsonSaveData.Location.Cloud);
-				OnReadSaveData(DalviVex.GCRetCode.STATUS_OK, invalidData);
+				OnReadSaveData(DalviVex.GCRetCode.OK, invalidData);
 			}
 			else
 			{
@@ -195,7 +195,7 @@ namespace Our
 			GameSaveJSONSerializer dataToSerialize = GetDataToSerialize();
 			if (dataToSerialize == null || dataToSerialize.Count() <= 0)
 			{
-				return DalviVex.GCRetCode.STATUS_NOT_FOUND;
+				return DalviVex.GCRetCode.NO_DATA;
 			}
 
 			Newtonsoft.Json.Linq.JObject json = dataToSerialize.ToJObject();
@@ -203,7 +203,7 @@ namespace Our
 			msg.Enqueue();
 			CloudGameMessageQueue.Dispatch(null);
 
-			return DalviVex.GCRetCode.STATUS_OK;
+			return DalviVex.GCRetCode.OK;
 		}
 
 		protected override void HandleResponse(DalviVex.GCRetCode result, object data = null)
@@ -238,7 +238,7 @@ namespace Our
 			GameSaveJSONSerializer dataToSerialize = GetDataToSerialize();
 			if (dataToSerialize == null || dataToSerialize.Count() <= 0)
 			{
-				return DalviVex.GCRetCode.STATUS_NOT_FOUND;
+				return DalviVex.GCRetCode.NO_DATA;
 			}
 
 			Newtonsoft.Json.Linq.JObject json = dataToSerialize.ToJObject();
@@ -246,7 +246,7 @@ namespace Our
 			msg.Enqueue();
 			CloudGameMessageQueue.Dispatch(null);
 
-			return DalviVex.GCRetCode.STATUS_OK;
+			return DalviVex.GCRetCode.OK;
 		}
 
 		protected override void HandleResponse(DalviVex.GCRetCode result, object data = null)

@@ -47,6 +47,12 @@ namespace Our
             Service = serviceType;
         }
 
+        public SocialProfile(string id, SocialServiceType serviceType)
+        {
+            _ID = id;
+            Service = serviceType;
+        }
+
         #region Properties
 
         [JsonIgnore]

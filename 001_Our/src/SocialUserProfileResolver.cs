@@ -234,8 +234,7 @@ namespace Our
 			else
 			{
 				PlayerPrefs.SetInt( SocialPlatformResolver._LastLoginTypeSaveString, (int) SocialServiceType.None );
-				// This deletes the plain key name, while the value is written under its MD5 hash.
-				PlayerPrefs.DeleteKey( _LastLoginUserIdSaveString );
+				PlayerPrefs.DeleteKey( MD5Hash.Compute(_LastLoginUserIdSaveString) );
 			}
 		}
 		
@@ -243,7 +242,7 @@ namespace Our
 		{
 			//remove all
 			PlayerPrefs.DeleteKey( SocialPlatformResolver._LastLoginTypeSaveString );
-			PlayerPrefs.DeleteKey( _LastLoginUserIdSaveString );
+			PlayerPrefs.DeleteKey( MD5Hash.Compute(_LastLoginUserIdSaveString) );
 		}
 		
 		private string ReadLastUsedUserId()

@@ -71,6 +71,12 @@ namespace Our
         private Sprite _SoldierStandardSprite;
 
         [SerializeField]
+        private SpriteReference _StandardIcon = new SpriteReference();
+
+        [SerializeField]
+        private SpriteReference _FullBodyImage = new SpriteReference();
+
+        [SerializeField]
         private Sprite _InjuredSoldierSprite;
 
         /// <summary>
@@ -202,6 +208,10 @@ namespace Our
         /// Returns this soldier's standard sprite. Standard sprite is displayed in ingame elements, like the ingame preview panel.
         /// </summary>
         public Sprite SoldierStandardSprite { get { return _SoldierStandardSprite; } }
+
+        public SpriteReference StandardIcon { get { return _StandardIcon; } }
+
+        public SpriteReference FullBodyImage { get { return _FullBodyImage; } }
 
         public Sprite InjuredSoldierSprite { get { return _InjuredSoldierSprite; } }
 

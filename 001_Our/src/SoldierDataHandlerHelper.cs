@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using AssemblyCSharp;
 using Our.TableEditor;
 
 namespace Our

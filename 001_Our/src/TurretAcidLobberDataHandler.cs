@@ -2,7 +2,6 @@ using UnityEngine;
 using Our.TableEditor;
 using System;
 using System.Collections.Generic;
-using RTLTMPro;
 using UnityEngine.UI;
 
 namespace Our

@@ -3,7 +3,6 @@ using Our.TableEditor;
 using System;
 using System.Collections.Generic;
 using Newtonsoft.Json;
-using RTLTMPro;
 using UnityEngine.UI;
 
 

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
-using AssemblyCSharp;
 using Our.TableEditor;
 
 namespace Our

@@ -1,0 +1,7 @@
+namespace Gamajun.Web
+{
+	public enum WebMessageType
+	{
+		News,
+	}
+}

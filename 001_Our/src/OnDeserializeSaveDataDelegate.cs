@@ -1,0 +1,4 @@
+namespace Our
+{
+	public delegate void OnDeserializeSaveDataDelegate( DalviVex.GCRetCode result );
+}

@@ -1,0 +1,4 @@
+namespace Our
+{
+	public delegate void OnExperienceSourceChangedDelegate( IExperienceSource experienceSource );
+}

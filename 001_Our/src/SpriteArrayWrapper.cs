@@ -1,0 +1,10 @@
+using System;
+using UnityEngine;
+
+namespace Our
+{
+	[Serializable]
+	public class SpriteArrayWrapper : ArrayWrapperBase<Sprite>
+	{
+	}
+}

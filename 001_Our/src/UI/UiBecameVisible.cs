@@ -1,0 +1,7 @@
+namespace Our.UI
+{
+	/// <summary>
+	/// Raised when a screen or a popup has became visible (its object was shown).
+	/// </summary>
+	public delegate void UiBecameVisible();
+}

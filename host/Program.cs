@@ -1,0 +1,76 @@
+// The start: does Unity's part for the game. Sets the folders, registers the scene builders, loads scene 0 and runs
+// frames until the base scene is reached, then reads commands on standard input:
+//   click <path of a GameObject>   a pointer click (Button.onClick / IPointerClickHandler), then half a second of frames
+//   wait <seconds>                 runs frames
+//   show                           prints the active objects with their texts
+//   quit                           ends (PlayerPrefs are written, as Unity does on quit)
+using System;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+
+namespace Host
+{
+	public static class Program
+	{
+		const float _StartTimeLimit = 120f;
+
+		public static int Main(string[] args)
+		{
+			string data = Directory.Exists("host") ? Path.GetFullPath(Path.Combine("host", "data")) : Path.Combine(Path.GetTempPath(), "game-host-data");
+			Directory.CreateDirectory(data);
+			Engine.Reset(data, Path.Combine(AppContext.BaseDirectory, "Resources"));
+			Engine.RegisterScene(0, "game_loader", Scene0.Build);
+			Engine.RegisterScene(1, "app_root", Scene1.Build);
+			Engine.RegisterScene(2, BaseScene.Name, BaseScene.Build);
+			Engine.RegisterScene(3, MissionScene.Name, MissionScene.Build);
+
+			SceneManager.LoadScene(0);
+			bool reached = Engine.RunUntil(() => Application.loadedLevelName == BaseScene.Name || Application.IsQuitting, _StartTimeLimit);
+			Console.WriteLine(reached ? "== scene '" + Application.loadedLevelName + "' reached at " + Time.time.ToString("0.0", CultureInfo.InvariantCulture) + " s"
+				: "== base scene not reached within " + _StartTimeLimit + " s; active scene: '" + Application.loadedLevelName + "'");
+			Show();
+
+			string line;
+			while (!Application.IsQuitting && (line = Console.ReadLine()) != null)
+			{
+				string[] parts = line.Trim().Split(new[] { ' ' }, 2);
+				string arg = parts.Length > 1 ? parts[1].Trim() : "";
+				switch (parts[0])
+				{
+					case "click":
+						GameObject target = GameObject.Find(arg);
+						if (target == null) Console.WriteLine("no active object '" + arg + "'");
+						else { Engine.Click(target); Engine.Run(0.5f); }
+						break;
+					case "wait": Engine.Run(float.Parse(arg, CultureInfo.InvariantCulture)); break;
+					case "show": Show(); break;
+					case "quit": Application.Quit(); break;
+					case "": break;
+					default: Console.WriteLine("commands: click <path>, wait <seconds>, show, quit"); break;
+				}
+			}
+			PlayerPrefs.Save();
+			return 0;
+		}
+
+		//! The active objects as a tree, each with the text it shows.
+		static void Show()
+		{
+			Console.WriteLine("== screen (scene '" + Application.loadedLevelName + "', " + Time.time.ToString("0.0", CultureInfo.InvariantCulture) + " s)");
+			foreach (Transform root in Engine.Roots()) Show(root, 0);
+		}
+
+		static void Show(Transform t, int depth)
+		{
+			if (!t.gameObject.activeInHierarchy) return;
+			string text = string.Join(" | ", t.GetComponents<Text>().Where(x => x.enabled && !string.IsNullOrEmpty(x.text)).Select(x => "\"" + x.text.Replace("\n", "\\n") + "\""));
+			string button = t.GetComponent<Button>() != null ? " [button]" : "";
+			Console.WriteLine(new string(' ', depth * 2) + t.name + button + (text.Length > 0 ? ": " + text : ""));
+			foreach (Transform child in t) Show(child, depth + 1);
+		}
+	}
+}

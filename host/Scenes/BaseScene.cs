@@ -1,0 +1,20 @@
+// The base scene "military_base" (MissionController._BaseSceneName, SplashScreen._NextLevelName). Each part is added by
+// the part file of the helper that owns it (BaseScene.Controllers.cs, BaseScene.Screens.cs, BaseScene.Buildings.cs).
+namespace Host
+{
+	public static partial class BaseScene
+	{
+		public const string Name = "military_base";
+
+		public static void Build()
+		{
+			AddControllers();
+			AddScreens();
+			AddBuildings();
+		}
+
+		static partial void AddControllers();
+		static partial void AddScreens();
+		static partial void AddBuildings();
+	}
+}

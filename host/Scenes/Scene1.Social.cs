@@ -1,0 +1,33 @@
+// Scene 1, social part: the social platforms' controller, the Google Play Games and Android e-mail sign-ins, their two
+// selection screens (the e-mail toggles come from a placeholder prefab), and the native dialogs (the stand-in shows each
+// open dialog as an object whose buttons `click` picks, e.g. `click DialogManager/Dialog1/Decide`).
+using GooglePlayGames;
+using Our;
+using Our.UI;
+using UnityEngine;
+
+namespace Host
+{
+	public static partial class Scene1
+	{
+		//! The debug users that the debug platform and the sign-in stand-ins sign in (the Android e-mail plugin has none).
+		public const string DebugUserID = "debug-player";
+
+		static partial void AddSocial()
+		{
+			PlayGamesPlatform.SetDebugUser("debug-gpgs-player", "Debug Player");
+			FB.SetDebugUser("debug-fb-player", "debug-fb-token");
+			GameObject social = SceneUtil.Create("SocialController", null, typeof(SocialController));
+			SceneUtil.Set(social.GetComponent<SocialController>(), "_DebugUserID", DebugUserID);
+			SceneUtil.Create("GPGSController", null, typeof(GPGSController));
+			SceneUtil.Create("AndroidEmailAuthController", null, typeof(AndroidEmailAuthController));
+			SceneUtil.Create("DialogManager", null, typeof(DialogManager));
+
+			SceneUtil.Create("SocialSelectorScreen", null, typeof(RectTransform), typeof(SocialSelectorScreen));
+			GameObject emailScreen = SceneUtil.Create("AndroidEmailSelectionScreen", null, typeof(RectTransform));
+			emailScreen.SetActive(false);
+			SceneUtil.Set(emailScreen.AddComponent<AndroidEmailSelectionScreen>(), "_EmailTogglePrefab", Resources.Load<GameObject>("UI/EmailToggle"));
+			emailScreen.SetActive(true);
+		}
+	}
+}

@@ -1,0 +1,100 @@
+// Stand-in for Unity's engine (UnityEngine.Resources): <resourcesPath>/<path>.json fills a new object's serialized fields;
+// with no file a blank placeholder comes back. A prefab is an inactive asset GameObject holding the component asked for
+// (or the one the file's "m_Script" names; an abstract type asked for stands for its one concrete subclass).
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+
+namespace UnityEngine
+{
+	public static class Resources
+	{
+		static readonly Dictionary<string, Object> _Loaded = new Dictionary<string, Object>();
+
+		internal static void ClearCache() { _Loaded.Clear(); }
+
+		public static T Load<T>(string path) where T : Object { return Load(path, typeof(T)) as T; }
+		public static Object Load(string path) { return Load(path, typeof(Object)); }
+		public static Object Load(string path, Type systemTypeInstance)
+		{
+			Object asset;
+			if (!_Loaded.TryGetValue(path, out asset) || asset == null || !Fits(asset, systemTypeInstance))
+			{
+				asset = Create(path, systemTypeInstance);
+				if (asset == null) return null;
+				_Loaded[path] = asset;
+			}
+			return typeof(Component).IsAssignableFrom(systemTypeInstance) ? ((GameObject)asset).GetComponent(systemTypeInstance) : asset;
+		}
+
+		public static ResourceRequest LoadAsync<T>(string path) where T : Object { return LoadAsync(path, typeof(T)); }
+		public static ResourceRequest LoadAsync(string path) { return LoadAsync(path, typeof(Object)); }
+		public static ResourceRequest LoadAsync(string path, Type type) { return new ResourceRequest(() => Load(path, type)); }
+
+		public static AsyncOperation UnloadUnusedAssets() { return new AsyncOperation(null, 1); }
+
+		static bool Fits(Object asset, Type type)
+		{
+			if (typeof(Component).IsAssignableFrom(type)) return asset is GameObject go && go.GetComponent(type) != null;
+			return type.IsInstanceOfType(asset);
+		}
+
+		static Object Create(string path, Type type)
+		{
+			string file = Path.Combine(Engine._ResourcesPath ?? "", path + ".json");
+			JObject json = File.Exists(file) ? JObject.Parse(File.ReadAllText(file)) : null;
+			string script = (string)json?["m_Script"];
+			if (script != null && (type == typeof(Object) || type == typeof(GameObject) || type.IsAssignableFrom(Engine.FindType(script) ?? typeof(void))))
+				type = Engine.FindType(script) ?? type;
+			string name = Path.GetFileName(path);
+			if (type.IsAbstract) type = OnlySubclass(type);
+			if (type == null) return null;
+			if (typeof(ScriptableObject).IsAssignableFrom(type))
+			{
+				var so = (ScriptableObject)Activator.CreateInstance(type, true);
+				so.name = name;
+				Serialized.InitDefaults(so);
+				Fill(json, so);
+				Engine.InitScriptableObject(so);
+				return so;
+			}
+			if (typeof(Component).IsAssignableFrom(type) || type == typeof(GameObject))
+			{
+				Engine._CreatingAsset = true;
+				try
+				{
+					var go = new GameObject(name);
+					if (type != typeof(GameObject)) Fill(json, go.AddComponent(type));
+					return go;
+				}
+				finally { Engine._CreatingAsset = false; }
+			}
+			if (json == null && type == typeof(Object)) return null;
+			try
+			{
+				var blank = (Object)Activator.CreateInstance(type, true);
+				blank.name = name;
+				Fill(json, blank);
+				return blank;
+			}
+			catch (MissingMethodException) { return null; }
+		}
+
+		//! The file of an abstract type asked for holds its one concrete subclass (as Unity's asset knows its class).
+		static Type OnlySubclass(Type type)
+		{
+			Type[] found = Engine.AllTypes().Where(t => !t.IsAbstract && type.IsAssignableFrom(t)).ToArray();
+			return found.Length == 1 ? found[0] : null;
+		}
+
+		static void Fill(JObject json, object target)
+		{
+			if (json == null) return;
+			using (JsonReader reader = json.CreateReader())
+				JsonSerializer.Create(Serialized.Settings).Populate(reader, target);
+		}
+	}
+}
