@@ -5,6 +5,7 @@ using System.Text;
 using Newtonsoft.Json;
 using UnityEngine;
 using Our.TableEditor;
+using Our.UI;
 
 namespace Our
 {

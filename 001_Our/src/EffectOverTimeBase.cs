@@ -2,7 +2,7 @@ using UnityEngine;
 
 namespace Our
 {
-    public abstract class EffectOverTimeBase : Action
+    public abstract class EffectOverTimeBase : AnimBehaviourBase.Action
     {
         protected static float _RepeatInterval = 1.0f;
         public static float RepeatInterval { get { return _RepeatInterval; } }

@@ -696,6 +696,9 @@ namespace Our
             //This is exceptionally get from levels, because it must be decreased in-game is buff similarly to other stats.
             public int _CommandPointsCost;
 
+            // How many of the emplacement the defense may hold; 0 when only command points limit it.
+            public int _Count;
+
 
             public virtual void GetPropertyValues(System.Collections.Generic.List<float> values)
             {

@@ -1,4 +1,4 @@
-using Gamajun.Utility;
+using Quanolix.Utility;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;

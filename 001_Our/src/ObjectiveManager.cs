@@ -1,4 +1,4 @@
-using Gamajun.Utility;
+using Quanolix.Utility;
 using System.Collections.Generic;
 using UnityEngine;
 

@@ -20,6 +20,15 @@ namespace Our
 		[TableEditorRowLevelData]
 		public class ObstacleLevelData : EmplacementLevelDataBase
 		{
+			// Player level from which this obstacle level is given (obstacles are not upgraded in the workshop).
+			[JsonProperty]
+			[SerializeField]
+			public int _RequiredPlayerLevel;
+
+			// How many obstacles of this type the defense may hold at this level.
+			[JsonProperty]
+			[SerializeField]
+			public int _Count;
 		}
 
 		[Serializable]
@@ -62,6 +71,11 @@ namespace Our
 		public ObstacleType					_ObstacleType;
 
 		[SerializeField]
+		[JsonProperty]
+		[ResourceReference(typeof(GameObject))]
+		private ResourceReference			_SpawnPrefabRef;
+
+		[SerializeField]
 		private LocalisedString				_ObstacleName;
 
 		[SerializeField]
@@ -76,6 +90,11 @@ namespace Our
 
 			// Level data starts empty, so MaxEmplacementLevel is 0 until rows are loaded.
 			_ObstacleLevelData = new List< ObstacleLevelData >();
+		}
+
+		public ResourceReference SpawnPrefabRef
+		{
+			get { return _SpawnPrefabRef; }
 		}
 
 		public string ObstacleName
@@ -193,6 +212,7 @@ namespace Our
 															 EmplacementPropertiesBase propertiesBase )
 		{
 			base.UpdateEmplacementProperties( currentLevelDataBase, propertiesBase );
+			propertiesBase._Count = ( (ObstacleLevelData)currentLevelDataBase )._Count;
 		}
 	}
 }

@@ -918,7 +918,7 @@ public class PlayerDataHandler : GameDataHandlerBase
 
     public int HardCurrency { get; private set; }
 
-    public void AddHardCurrency(int hardCurrency)
+    public void AddHardCurrency(int hardCurrency, bool sendAnalyticsEvent = true)
     {
         if (hardCurrency != 0)
         {
@@ -927,7 +927,10 @@ public class PlayerDataHandler : GameDataHandlerBase
         // Negative input is treated as 0, though it is still reported to analytics as the raw
         // value. The sound plays for any nonzero amount.
         SetHardCurrency(HardCurrency + ValidateCurrencyValue(hardCurrency));
-        AnalyticsEventSender.Get().SendHardCurrencyAcquired(hardCurrency);
+        if (sendAnalyticsEvent)
+        {
+            AnalyticsEventSender.Get().SendHardCurrencyAcquired(hardCurrency);
+        }
     }
 
     public bool CanSpendHardCurrency(int hardCurrency)
@@ -940,13 +943,13 @@ public class PlayerDataHandler : GameDataHandlerBase
         return Mathf.Max(0, ValidateCurrencyValue(hardCurrencyCost) - HardCurrency);
     }
 
-    public bool SpendHardCurrency(int hardCurrencyCost)
+    public bool SpendHardCurrency(int hardCurrencyCost, bool sendAnalyticsEvent = true)
     {
         bool success = CanSpendHardCurrency(hardCurrencyCost);
         if(success)
         {
             SetHardCurrency(HardCurrency - ValidateCurrencyValue(hardCurrencyCost));
-            if (AnalyticsEventSender.Get() != null)
+            if (sendAnalyticsEvent && AnalyticsEventSender.Get() != null)
             {
                 AnalyticsEventSender.Get().SendHardCurrencySpent(hardCurrencyCost);
             }

@@ -60,14 +60,6 @@ namespace Our
 			_GameCenter = new GameCenterController();
 			_Debug = new DebugSocialController();
 		}
-
-		private void OnDestroy()
-		{
-			if (_Instance == this)
-			{
-				_Instance = null;
-			}
-		}
 		#endregion
 
 		#region Platforms

@@ -18,6 +18,12 @@ namespace Our
         public static readonly int Count = System.Enum.GetValues( typeof( SoftCurrencyType ) ).Length;
         public static readonly SoftCurrency _Zero = new SoftCurrency();
 
+        public SoftCurrency( int coins, int resources )
+        {
+            _Coins = coins;
+            _Resources = resources;
+        }
+
         public int this[SoftCurrencyType softCurrencyType]
         {
             get

@@ -1,6 +1,5 @@
 using UnityEngine;
 using Our.UI;
-using I2.Loc;
 
 namespace Our
 {

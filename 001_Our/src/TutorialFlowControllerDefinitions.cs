@@ -69,9 +69,9 @@ namespace Our
 					return false;
                 }
 
-				// Only starts in Setup mode; with no base controller present this check is
-				// skipped.
-				if((MilitaryBaseController.Get() != null) && (MilitaryBaseController.Get().BaseMode != MilitaryBaseMode.Setup))
+				// Only starts in the base (building) mode; with no base controller present this
+				// check is skipped.
+				if((MilitaryBaseController.Get() != null) && (MilitaryBaseController.Get().BaseMode != MilitaryBaseController.MilitaryBaseMode.MilitaryBase))
 				{
 					return false;
 				}

@@ -125,6 +125,8 @@ public partial class CloudServer
 
 		lock (_Lock)
 		{
+			if (dest == 4 && (msgID == 8 || msgID == 9))
+				return HandleMultiplayer(msgID, message);
 			switch (dest)
 			{
 				case USER_SERVICE: return HandleUser(msgID, userID, message);

@@ -1,4 +1,3 @@
-using SC.XML;
 using UnityEngine;
 
 namespace Our.UI

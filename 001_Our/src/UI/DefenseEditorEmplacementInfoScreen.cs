@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 using UnityEngine.UI;
-using UnityEngine.Assertions;
 using Object = UnityEngine.Object;
 using UnityEngine.EventSystems;
 

@@ -1,6 +1,5 @@
 using Gamajun;
 using UnityEngine;
-using UnityEngine.Assertions;
 
 namespace Our.UI
 {

@@ -80,6 +80,14 @@ namespace Our.UI
 			_UnlockedBuildingIndicator = NewComponentsWithID.GetRegisteredComponents<Transform>(_UnlockedBuildingIndicatorComponentID);
 		}
 
+		/// <summary>
+		/// The screen is loaded on demand (ScreenLoader) under its default ID.
+		/// </summary>
+		public static RuntimeScreenReference<LevelUpRewardScreen> Get()
+		{
+			return RuntimeScreenReference<LevelUpRewardScreen>.DefaultId();
+		}
+
 		#region Animator Script
 
 		/// <summary>

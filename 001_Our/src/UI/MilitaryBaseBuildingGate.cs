@@ -27,10 +27,7 @@ namespace Our.UI
 
         protected override void OnInfoButtonClicked()
         {
-            MilitaryBaseBuildingInfoScreen.Get().LoadAsync((screen) =>
-            {
-                screen.OpenScreen(this, BaseBuildingData);
-            });
+            MilitaryBaseBuildingInfoScreen.Get().OpenScreen(this, BaseBuildingData);
         }
 
         /// <summary>

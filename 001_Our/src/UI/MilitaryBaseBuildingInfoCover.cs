@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using Our.Utils;
-using RTLNamespace;
 
 namespace Our.UI
 {

@@ -2,8 +2,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.SceneManagement;
 
-using IF = IFacebook;
-using GJ = gamajunCloud;
 
 using Our.UI;
 

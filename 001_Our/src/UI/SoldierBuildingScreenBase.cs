@@ -98,9 +98,9 @@ namespace Our.UI
         /// <value>The building info elite status.</value>
         public override BuildingInfoDataEliteStatus BuildingInfoEliteStatus
         {
-            // A unit with elite still locked always reports EliteAvailable, even when
+            // A unit with elite still locked always reports Standard, even when
             // CanUnlockEliteStatus would return false.
-            get { return SoldierData.SkillTree.EliteStatusUnlocked ? BuildingInfoDataEliteStatus.ElitePurchased : BuildingInfoDataEliteStatus.EliteAvailable; }
+            get { return SoldierData.SkillTree.EliteStatusUnlocked ? BuildingInfoDataEliteStatus.Elite : BuildingInfoDataEliteStatus.Standard; }
         }
         #endregion
 

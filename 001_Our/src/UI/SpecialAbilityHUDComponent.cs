@@ -1,11 +1,8 @@
 using UnityEngine;
 using UnityEngine.UI;
 
-using IF = IFacebook;
-using GJ = gamajunCloud;
 
 using Our.UI;
-using Res = Our.ResourcesManager.Resources;
 
 namespace Our.UI
 {

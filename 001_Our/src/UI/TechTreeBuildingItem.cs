@@ -41,7 +41,7 @@ public class TechTreeBuildingItem : TechTreeItemBase {
                     // sees up-to-date layout values.
                     Canvas.ForceUpdateCanvases();
                     // Always shows the building at level 1.
-                    _BuildingImageGui.SetBuilding(BuildingDataHandlerBase, 1);
+                    _BuildingImageGui.SetBuilding(MilitaryBaseBuildingBase.Find(BuildingDataHandlerBase), 1);
                 }
                 else
                 {
