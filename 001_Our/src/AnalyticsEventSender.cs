@@ -166,7 +166,7 @@ namespace Our
 			foreach(GameplayScreen.SelectedUnit unit in GameplayScreen.Get().GetNamesOfUsedUnits())
 			{
 				// Unit types other than 0, 1 and 2 are ignored.
-				switch(unit._UnitType)
+				switch((int)unit._UnitType)
 				{
 					case 0:
 						SendSoldierSelectedForCombat(unit._UnitName);	

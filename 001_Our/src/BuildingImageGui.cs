@@ -103,7 +103,7 @@ namespace Our
 
 				// Scale factor from scene units to UI units, taken from the main sprite fitted to
 				// the owner rect with its aspect ratio kept.
-				Vector2 ratio = ownerRect.FixAspectRatio(mainSpriteLocalSceneRect).size.SimpleDivide(mainSpriteLocalSceneRect.size);
+				Vector2 ratio = ownerRect.FixAspectRatio(mainSpriteLocalSceneRect, false).size.SimpleDivide(mainSpriteLocalSceneRect.size);
 				
 				for(int i = 0; i < spriteInfos.Count; ++i)
 				{

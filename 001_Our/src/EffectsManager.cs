@@ -266,6 +266,14 @@ public class EffectsManager : MonoBehaviour
 		return null;
 	}
 
+	// Create a new particle effect instance in the world space, at the origin
+	public ParticleEffect SpawnParticleEffect<EffectHandler>(
+		GameObject effectPrefab )	// Effect prefab
+		where EffectHandler : ParticleEffect
+	{
+		return SpawnParticleEffect( effectPrefab, Vector3.zero, Quaternion.identity );
+	}
+
 	public ParticleEffect SpawnParticleEffect<EffectHandler>(
 		GameObject effectPrefab,	// Effect prefab
 		GameObject attachTo )		// Object to attach effect to

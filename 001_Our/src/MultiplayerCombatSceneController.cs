@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using DalviVex;
 using Newtonsoft.Json.Linq;
+using Our.UI;
 
 namespace Our
 {

@@ -12,6 +12,7 @@ namespace Our
 	public class SocialController : MonoBehaviour
 	{
 		private const string TAG = "SocialController: ";
+		private const string PlayerSaveKey = "SocialPlayer/";
 
 		private static SocialController _Instance;
 
@@ -120,6 +121,27 @@ namespace Our
 		public void SetPlayerInfo(SocialPlayer player, SocialServiceType type)
 		{
 			_PlayerInfos[type] = player;
+		}
+
+		/// <summary>
+		/// Stores each loaded profile (with its friends) under its user id.
+		/// </summary>
+		public void Save()
+		{
+			foreach (SocialPlayer player in _PlayerInfos.Values)
+			{
+				PlayerPrefs.SetString(PlayerSaveKey + player.UserProfile.ID, SocialPlayer.SerializeToJSON(player));
+			}
+			PlayerPrefs.Save();
+		}
+
+		/// <summary>
+		/// The profile stored for the user id, or null.
+		/// </summary>
+		public SocialPlayer Load(string userId)
+		{
+			string json = PlayerPrefs.GetString(PlayerSaveKey + userId, null);
+			return string.IsNullOrEmpty(json) ? null : SocialPlayer.DeserializeFromJSON(json);
 		}
 		#endregion
 

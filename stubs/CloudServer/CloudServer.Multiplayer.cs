@@ -41,11 +41,11 @@ public partial class CloudServer
 			_Opponents[user] = opponent = opponent != 0 ? opponent : defenders[0];
 
 			JObject levels = new JObject();
-			foreach (KeyValuePair<string, JToken> entry in Flatten(_Saves[opponent]))
+			foreach (JProperty value in SaveData(opponent).Properties())
 			{
-				Match level = EMPLACEMENT_LEVEL_SAVE_KEY.Match(entry.Key);
+				Match level = EMPLACEMENT_LEVEL_SAVE_KEY.Match(value.Name);
 				if (level.Success)
-					levels[level.Groups[1].Value] = (int)entry.Value;
+					levels[level.Groups[1].Value] = (int)value.Value;
 			}
 			return GameReply(OK, "Ok", new JArray(new JObject
 			{
@@ -75,20 +75,14 @@ public partial class CloudServer
 		});
 	}
 
-	//! A value of the user's save as text, found by its key whether the save holds it flat ("A/B") or nested.
-	private string SaveValue(uint user, string key)
+	//! The save's values by key (the save holds them under "Data"), none for a user without a save.
+	private JObject SaveData(uint user)
 	{
-		return _Saves.TryGetValue(user, out JObject save) && Flatten(save).TryGetValue(key, out JToken value) ? (string)value : null;
+		return _Saves.TryGetValue(user, out JObject save) && save["Data"] is JObject data ? data : new JObject();
 	}
 
-	private static Dictionary<string, JToken> Flatten(JObject save)
+	private string SaveValue(uint user, string key)
 	{
-		Dictionary<string, JToken> values = new Dictionary<string, JToken>();
-		foreach (JValue value in save.Descendants().OfType<JValue>())
-		{
-			List<string> names = value.AncestorsAndSelf().OfType<JProperty>().Select(p => p.Name).Reverse().ToList();
-			values[string.Join("/", names)] = value;
-		}
-		return values;
+		return (string)SaveData(user)[key];
 	}
 }

@@ -312,7 +312,7 @@ namespace Our.UI
         {
             SoftCurrency reward = DailyQuests.Get().ClaimQuestReward(_QuestData._ID);
 
-            GainedCurrencyAnimScreen.Get().AnimateSoftCurrency(reward, _RewardAnimationStartPos);
+            GainedCurrencyAnimScreen.Get().AnimateSoftCurrency(_QuestData._RewardType, reward[_QuestData._RewardType], _RewardAnimationStartPos);
         }
 
         [Serializable]

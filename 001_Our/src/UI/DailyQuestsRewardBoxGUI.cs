@@ -125,7 +125,7 @@ namespace Our.UI
                 rewardAvailable = false;
                 rewardOpened = false;
             }
-            else if (_FinalRewardIndex == UserDailyQuestsData.FinalRewardIndex.Common || dailyQuests.DoubleFinalRewardEnabled)
+            else if (_FinalRewardIndex == UserDailyQuestsData.FinalRewardIndex.First || dailyQuests.DoubleFinalRewardEnabled)
             {
                 rewardAvailable = true;
                 rewardOpened = dailyQuests.ClaimedFinalReward(_FinalRewardIndex);

@@ -94,11 +94,11 @@ namespace Our.UI
 			private set;
 		}
 
-		public override MilitaryBaseBuildingBase MilitaryBaseBuilding
+		public override MilitaryBaseBuilding MilitaryBaseBuilding
 		{
 			get
 			{
-				return MilitaryBaseBuildingBase.Find(this.BuildingDataBase);
+				return MilitaryBaseBuildingBase.Find(this.BuildingDataBase) as MilitaryBaseBuilding;
 			}
 		}
 

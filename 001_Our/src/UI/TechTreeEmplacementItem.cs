@@ -41,9 +41,8 @@ using UnityEngine.UI;
                     // In edit mode the type ID is shown in braces instead of the localised name.
                     SetDescription("{" + EmplacementDataHandlerBase.GameDataTypeID + "}");
                 }
-                // The level-1 icon loads in both play and edit mode; it arrives asynchronously, so
-                // the image updates later.
-                EmplacementDataHandlerBase.FindIconForLevel(1).LoadAsyncToImage(_EmplacementImage);
+                // The emplacement's icon is shown in both play and edit mode.
+                _EmplacementImage.sprite = EmplacementDataHandlerBase.Icon;
             }
         }
         protected void Awake()

@@ -113,8 +113,8 @@ namespace UnityEngine
 		{
 			if (_Destroyed) return;
 			Engine.Deactivate(this, true);
-			foreach (Transform child in transform._Children.ToArray()) child.gameObject.DestroyNow();
 			foreach (Component c in _Components.ToArray()) if (!(c is Transform)) c.DestroyNow();
+			foreach (Transform child in transform._Children.ToArray()) child.gameObject.DestroyNow();
 			transform.Detach();
 			_Transform._Destroyed = true;
 			_Destroyed = true;

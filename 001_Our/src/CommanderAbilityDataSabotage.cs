@@ -1,0 +1,52 @@
+using System;
+using System.Collections.Generic;
+using Newtonsoft.Json;
+using UnityEngine;
+using Our.UI;
+
+namespace Our
+{
+	/// <summary>
+	/// Table data of the sabotage that disables enemy emplacements.
+	/// </summary>
+	[Serializable]
+	[JsonObject(MemberSerialization.OptIn)]
+	public class CommanderAbilityDataSabotage : CommanderAbilityDataBase
+	{
+		private const string TAG = "CommanderAbilityDataSabotage: ";
+
+		[Serializable]
+		[JsonObject(MemberSerialization.OptIn)]
+		public class AbilityProperties : AbilityPropertiesBase
+		{
+			[JsonProperty, SerializeField] public float _DisableDuration;
+
+			public override void GetPropertyValues( List<PropertyIndicatorWithProgressAndValueChange.Value> values )
+			{
+				base.GetPropertyValues( values );
+
+				values[ (int)PropertyType.Duration ] = _DisableDuration;
+			}
+		}
+
+		[Serializable]
+		[JsonObject(MemberSerialization.OptIn)]
+		public class AbilityLevelData : AbilityLevelDataBase
+		{
+			[JsonProperty, SerializeField] public AbilityProperties _AbilityProperties = new AbilityProperties();
+
+			public override AbilityPropertiesBase AbilityProperties { get { return _AbilityProperties; } }
+		}
+
+		[JsonProperty, SerializeField] public List<AbilityLevelData> _AbilityLevelData = new List<AbilityLevelData>();
+
+		public override string GameDataID { get { return "Sabotage"; } }
+
+		public override int LevelCount { get { return _AbilityLevelData.Count; } }
+
+		public override AbilityLevelDataBase GetLevelData( int level )
+		{
+			return _AbilityLevelData[ level - 1 ];
+		}
+	}
+}

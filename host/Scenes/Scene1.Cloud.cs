@@ -1,0 +1,44 @@
+// Scene 1, cloud part: the cloud layer (Cloud, CloudGameController, WebMessages with the message list it feeds,
+// CloudRewardsController), the sign-in stages of the cloud start (GameInitalizationHandler, which switches itself off
+// while the save is offline) and the popups those stages open before the base scene is there. The save stays as the
+// game sets it (offline) unless the host is started with --cloud: then GameSaveController takes the cloud save, and the
+// server stand-in (stubs/CloudServer) is started on 127.0.0.1 for the whole run and the cloud pointed at it.
+using System;
+using System.Linq;
+using Gamajun.Web;
+using Our;
+using Our.UI;
+using UnityEngine;
+
+namespace Host
+{
+	public static partial class Scene1
+	{
+		static CloudServer _CloudServer;
+
+		static partial void AddCloud()
+		{
+			Cloud cloud = SceneUtil.Create("Cloud", null, typeof(Cloud)).GetComponent<Cloud>();
+			if (Environment.GetCommandLineArgs().Contains("--cloud"))
+			{
+				if (_CloudServer == null)
+				{
+					_CloudServer = new CloudServer();
+					_CloudServer.Start();
+					Console.WriteLine("== cloud server stand-in on 127.0.0.1:" + _CloudServer.Port);
+				}
+				cloud._Configuration._ServerURL = "127.0.0.1:" + _CloudServer.Port;
+				SceneUtil.Set(UnityEngine.Object.FindObjectOfType<GameSaveController>(), "_UseOfflineSave", false);
+			}
+
+			SceneUtil.Create("CloudGameController", null, typeof(CloudGameController));
+			// The message list keeps itself only through the object it shares with WebMessages.
+			SceneUtil.Create("WebMessages", null, typeof(WebMessages), typeof(StandardWebMessagesController));
+			SceneUtil.Create("CloudRewardsController", null, typeof(CloudRewardsController));
+			SceneUtil.Create("GameInitalizationHandler", null, typeof(GameInitalizationHandler));
+
+			SceneUtil.Create("WaitingPopupScreen", null, typeof(RectTransform), typeof(WaitingPopupScreen));
+			SceneUtil.Create("CloudBusyPopupScreen", null, typeof(RectTransform), typeof(CloudBusyPopupScreen));
+		}
+	}
+}
