@@ -561,6 +561,17 @@ namespace Our
         }
 
 
+        // Raises the level to the given one (never lowers it), for emplacements whose level follows
+        // the player level instead of workshop upgrades.
+        public void IncreaseEmplacementLevel( int level )
+        {
+            while( CurrentLevel < level && !IsAtMaxLevel )
+            {
+                IncreaseEmplacementLevel();
+            }
+        }
+
+
         private void IncreaseEmplacementLevel()
         {
             // This guard matters for the timer path, which does not check the max level itself.

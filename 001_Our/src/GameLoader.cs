@@ -1,6 +1,7 @@
 using UnityEngine;
 using UnityEngine.SceneManagement;
 
+using Our.Game;
 using Our.UI;
 
 namespace Our

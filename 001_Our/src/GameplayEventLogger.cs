@@ -1,6 +1,7 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using Our.UI;
 
 
@@ -174,7 +175,8 @@ namespace Our
 			GameData.Get().HospitalDataHandler.HealingBoost._OnBoostActivated += OnSoldierHealingBoostActivated;
 
 			// misc
-			GameData.Get().MissionDatabaseHandler._OnMissionStarsUpdated += OnSinglePlayerMissionStarsUpdated;
+			int lastStarsTotalCount = GameData.Get().MissionDatabaseHandler._MissionSets.Sum(set => set._MissionConfigurationList.Sum(mission => mission.GetPlayerStarResult()));
+			GameData.Get().MissionDatabaseHandler._OnMissionStarsUpdated += (starsTotalCount) => { OnSinglePlayerMissionStarsUpdated(lastStarsTotalCount, starsTotalCount, starsTotalCount); lastStarsTotalCount = starsTotalCount; };
 
 			// Ads
 			AdsManager.Get().OnViewingAdFinished += SendAdvertViewed;
@@ -210,8 +212,8 @@ namespace Our
 				// Only building handlers that also implement ICoverBuildingDataHandler have their
 				// cover skill tree subscribed.
 				BuildingDataHandlerBase dataHandler = GameData.Get().GetBuildingDataHandler(iter) as BuildingDataHandlerBase;
-				dataHandler._OnBuildingLevelChanged += OnBuildingLevelChanged;
-				dataHandler._OnBuildingStartUpgrading += OnBuildingStartUpgrading;
+				dataHandler._OnBuildingLevelChanged += (buildingName, newLevel, oldLevel) => OnBuildingLevelChanged(dataHandler, newLevel, oldLevel);
+				dataHandler._OnBuildingUpgrading += (remainingSeconds) => OnBuildingStartUpgrading(dataHandler, dataHandler.BuildingLevel + 1);
 
 				ICoverBuildingDataHandler iCoverBuilding = dataHandler as ICoverBuildingDataHandler;
 

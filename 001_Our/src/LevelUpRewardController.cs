@@ -88,7 +88,7 @@ namespace Our
 			//any reason to wait?
 			bool waitScreenAnim = GainedCurrencyAnimScreen.Get().IsOpenedOrOpening;
 			bool waitPop = RestrictiveScreensWatcher.Get().IsRestrictiveScreenOpened;
-			bool waitMilitaryBase = (MilitaryBaseController.Get().BaseMode != MilitaryBaseController.MilitaryBaseMode.Idle);
+			bool waitMilitaryBase = (MilitaryBaseController.Get().BaseMode != MilitaryBaseController.MilitaryBaseMode.MilitaryBase);
 			bool waitFade = FadeScreen.IsFading || App.IsShuttingDown || TutorialFlowController.TutorialRunning;
 
 			//check level up

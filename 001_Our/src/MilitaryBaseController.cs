@@ -49,6 +49,14 @@ namespace Our
             return _Instance;
         }
 
+        /// <summary>
+        /// True while the base scene shows the base itself, not the defense editor or an opponent.
+        /// </summary>
+        public static bool IsInMilitaryBase()
+        {
+            return _Instance != null && _Instance.BaseMode == MilitaryBaseMode.MilitaryBase;
+        }
+
         private void Awake()
         {
             if (_Instance == null)

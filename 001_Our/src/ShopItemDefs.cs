@@ -3,6 +3,7 @@ using UnityEngine.Serialization;
 using System.Linq;
 using System;
 using Our.TableEditor;
+using Our.UI;
 using Newtonsoft.Json;
 
 namespace Our

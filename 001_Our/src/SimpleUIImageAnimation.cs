@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
+using Our.Cameras;
 
 namespace Our {
 	[RequireComponent( typeof( Image ) )]

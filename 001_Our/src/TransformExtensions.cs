@@ -55,6 +55,26 @@ namespace Our
 			return scale;
 		}
 
+		/// <summary>
+		/// Takes the other transform's place, rotation and scale (and, both being RectTransforms, its
+		/// anchors, pivot, position and size).
+		/// </summary>
+		public static void CopyTransformFrom(this Transform transform, Transform other)
+		{
+			RectTransform rect = transform as RectTransform;
+			RectTransform otherRect = other as RectTransform;
+			if (rect != null && otherRect != null) {
+				rect.anchorMin = otherRect.anchorMin;
+				rect.anchorMax = otherRect.anchorMax;
+				rect.pivot = otherRect.pivot;
+				rect.sizeDelta = otherRect.sizeDelta;
+			}
+
+			transform.position = other.position;
+			transform.rotation = other.rotation;
+			transform.localScale = other.localScale;
+		}
+
 		public static void SetHideFlagsRecursively(this Transform transform, HideFlags hideFlags, bool includeComponents, Func<Transform, bool> filter)
 		{
 			ChangeHideFlagsRecursively(transform, flags => hideFlags, includeComponents, filter);

@@ -28,6 +28,11 @@ namespace Our
 		[System.Serializable]
 		public class TrapMudLevelData : TrapDataHandlerBase.TrapLevelDataBase
 		{
+			// Player level from which the mud trap has this level (it is not upgraded in the workshop).
+			[Newtonsoft.Json.JsonProperty]
+			[SerializeField]
+			public int _RequiredPlayerLevel;
+
 			[SerializeField]
 			[IncrementedNumberColumn]
 			[Newtonsoft.Json.JsonProperty]
@@ -139,6 +144,11 @@ namespace Our
 			// Levels are 1-based: level 1 reads index 0, and level 0 or above MaxEmplacementLevel
 			// throws.
 			return _TrapLevelData [level - 1];
+		}
+
+		public List<TrapMudLevelData> GetTrapLevelData()
+		{
+			return _TrapLevelData;
 		}
 
 		public TrapMudProperties PlayerMudProperties {
