@@ -88,7 +88,7 @@ namespace Our
         /// <summary>
         /// Leaving defense mode keeps whatever gate was already shown.
         /// </summary>
-        private void OnBaseModeChanged(global::MilitaryBaseController.MilitaryBaseMode newMode)
+        private void OnBaseModeChanged(MilitaryBaseController.MilitaryBaseMode newMode)
         {
             if (newMode == MilitaryBaseController.MilitaryBaseMode.BaseDefense) // Prepare for self evaluation (defense)
             {

@@ -1,5 +1,6 @@
 // The base scene "military_base" (MissionController._BaseSceneName, SplashScreen._NextLevelName). Each part is added by
-// the part file of the helper that owns it (BaseScene.Controllers.cs, BaseScene.Screens.cs, BaseScene.Buildings.cs).
+// the part file of the helper that owns it (BaseScene.Controllers.cs, BaseScene.Screens.cs, BaseScene.Buildings.cs,
+// BaseScene.Defense.cs).
 namespace Host
 {
 	public static partial class BaseScene
@@ -11,10 +12,12 @@ namespace Host
 			AddControllers();
 			AddScreens();
 			AddBuildings();
+			AddDefense();
 		}
 
 		static partial void AddControllers();
 		static partial void AddScreens();
 		static partial void AddBuildings();
+		static partial void AddDefense();
 	}
 }

@@ -1,0 +1,17 @@
+// Scene 1, data part: the save (GameSaveController; offline on PlayerPrefs by the game's default, in which case it also
+// initialises the game data) and PlayerDataController, whose Update runs the game data timers (upgrades, healing,
+// skills, scout missions). The game keeps no pump of its own across scenes, so the one made here is kept for the run.
+using Our;
+using UnityEngine;
+
+namespace Host
+{
+	public static partial class Scene1
+	{
+		static partial void AddData()
+		{
+			SceneUtil.Create("GameSaveController", null, typeof(GameSaveController));
+			Object.DontDestroyOnLoad(SceneUtil.Create("PlayerDataController", null, typeof(PlayerDataController)));
+		}
+	}
+}

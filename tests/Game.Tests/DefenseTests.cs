@@ -1,0 +1,268 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.Linq;
+using System.Threading;
+using DalviVex;
+using Gamajun.Web;
+using Newtonsoft.Json.Linq;
+using Our;
+using Our.UI;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+using Utilities.Concurrency;
+using Xunit;
+using Grid = Our.Grid;
+
+namespace Game.Tests
+{
+	/// <summary>
+	/// The defense editor of the base, matchmaking through the server stand-in and the attack on the opponent found, as
+	/// the base scene and the combat_multiplayer scene join them.
+	/// </summary>
+	public class DefenseTests : IDisposable
+	{
+		private const string MultiplayerScene = "combat_multiplayer";
+		private const string TurretID = "TurretMachinegun";
+
+		private readonly CloudServer _Server = new CloudServer();
+
+		public DefenseTests()
+		{
+			_Server.Start();
+			Engine.Reset();
+		}
+
+		public void Dispose()
+		{
+			Engine.Reset();
+			_Server.Stop();
+		}
+
+		[Fact]
+		public void Editor_PlacesOnFreeCellsWithinTheCommandPointsAndSavesTheLayout()
+		{
+			StartBase();
+			EnterDefenseEditor();
+			DefenseEditorSpawnButtonBase turretButton = SpawnButton(TurretID);
+
+			// The headquarters give 10 command points; a machine-gun turret costs 3.
+			Assert.Equal(10, (int)CombatSceneController.Get().CurrentCommandPoints);
+			Drag(turretButton, 3, 2);
+			Assert.Single(Turrets());
+			Assert.Equal(7, (int)CombatSceneController.Get().CurrentCommandPoints);
+
+			// A taken cell refuses the next one and costs nothing.
+			Drag(turretButton, 3, 2);
+			Assert.Single(Turrets());
+			Assert.Equal(7, (int)CombatSceneController.Get().CurrentCommandPoints);
+
+			Drag(turretButton, 6, 2);
+			Drag(turretButton, 9, 2);
+			Assert.Equal(1, (int)CombatSceneController.Get().CurrentCommandPoints);
+			// One point left is not enough for another turret.
+			Drag(turretButton, 12, 2);
+			Assert.Equal(3, Turrets().Length);
+
+			Engine.Click(DefenseEditorControls("SaveButton"));
+			List<DefenseGrid.DefenseGridEmplacement> saved = DefenseGrid.DeserializeGridEmplacementsFromString(GameSaveController.Get().GetString("DefenseGrid/PlayerDefenses"));
+			Assert.Equal(new[] { 3, 6, 9 }, saved.Select(e => e._CellIndexX).OrderBy(x => x));
+			Assert.All(saved, e => Assert.Equal(TurretID, e._PlacementDataHandlerID));
+		}
+
+		[Fact]
+		public void StartBattle_FindsTheOtherUserOfTheServerAndPreviewsItsDefense()
+		{
+			SaveDefenseOnServer("defender", "[{\"_PlacementDataHandlerID\":\"TurretMachinegun\",\"_CellIndexX\":5,\"_CellIndexY\":3}]");
+			StartBase();
+			SignIn("attacker");
+			EnterDefenseEditor();
+
+			Engine.Click(DefenseEditorControls("StartBattleButton"));
+			Assert.True(WaitUntil(() => DefenseEditorPreviewOpponentScreen.Get().IsOpenedOrOpening));
+			Engine.Run(1f);
+
+			Assert.Equal(MilitaryBaseController.MilitaryBaseMode.OpponentDefensePreview, MilitaryBaseController.Get().BaseMode);
+			TurretBase turret = Assert.Single(Turrets());
+			GridCell cell = Grid.GetActiveGrid().GetClosestCell(turret.transform.position);
+			Assert.Equal((5, 3), (cell.CellIndexX, cell.CellIndexY));
+			Assert.Equal(2, turret.CachedTurretProperties._Level);
+		}
+
+		[Fact]
+		public void Attack_TheResultReachesTheAttackerAndTheDefenderAsAWarReport()
+		{
+			SaveDefenseOnServer("defender", "[{\"_PlacementDataHandlerID\":\"TurretMachinegun\",\"_CellIndexX\":5,\"_CellIndexY\":3}]");
+			StartBase();
+			SignIn("attacker");
+			EnterDefenseEditor();
+			Engine.Click(DefenseEditorControls("StartBattleButton"));
+			Assert.True(WaitUntil(() => DefenseEditorPreviewOpponentScreen.Get().IsOpenedOrOpening));
+
+			Engine.Click(DefenseEditorPreviewOpponentScreen.Get().gameObject.FindGameObject("AttackButton"));
+			Assert.True(Engine.RunUntil(() => Application.loadedLevelName == MultiplayerScene, 5f));
+			Engine.Step();
+			MultiplayerCombatSceneController combat = MultiplayerCombatSceneController.Get();
+			Assert.False(combat.IsEvaluationOnly);
+			Assert.Single(Turrets());
+
+			// The attacker wins, having destroyed the one lootable emplacement of one.
+			combat.OnLootableEmplacementObjectAdded();
+			combat.OnLootableEmplacementObjectDestroyed();
+			combat.GetComponent<ActionCentral>().DoAction(MissionEndAction.Create(new EndGameResult { EndState = EndGameResult.EndGameState.PlayerWon }));
+			Assert.True(WaitUntil(() => combat.ServerBattleResult != null));
+			Assert.Equal(3, combat.ServerBattleResult.stars);
+			Assert.True(combat.ServerBattleResult.coins > 0);
+
+			// The defender reads the battle at its next sign-in.
+			JObject postAuth = SendGameMessage("defender", CloudGameMessage.Type.PostAuth, new JObject { ["ver"] = new JArray(9, 9, 9, 9) });
+			JObject report = (JObject)Assert.Single((JArray)postAuth["dhistory"]);
+			Assert.False((bool)report["victory"]);
+			Assert.Equal(combat.ServerBattleResult.coins, (int)report["lostCoins"]);
+		}
+
+		#region Helpers
+		//! The app's root objects the base rests on (scene 1), then the base scene with the defense editor, as the host builds them.
+		private static void StartBase()
+		{
+			new GameObject("App", typeof(App));
+			new GameObject("GameController", typeof(GameController));
+			new GameObject("ThreadingHelper", typeof(ThreadingHelper));
+			new GameObject("ActionScheduler", typeof(ActionScheduler));
+			new GameObject("ResourceLoader", typeof(ResourceLoader));
+			new GameObject("GameSaveController", typeof(GameSaveController));
+			new GameObject("AnalyticsController", typeof(AnalyticsController));
+			new GameObject("AnalyticsEventSender", typeof(AnalyticsEventSender));
+			// The player has built the workshop and, in it, the machine-gun turret (at level 2).
+			GameData.Get().TurretMachinegunDataHandler.IncreaseEmplacementLevel(2);
+			Engine.RegisterScene(4, MultiplayerScene, BuildMultiplayerScene);
+
+			GameObject camera = new GameObject("Main Camera", typeof(Camera), typeof(MilitaryBaseCameraController));
+			camera.transform.position = new Vector3(10f, 20f, 4f);
+			camera.transform.rotation = Quaternion.Euler(90f, 0f, 0f);
+
+			GameObject root = new GameObject("UIRoot", typeof(RectTransform), typeof(Canvas), typeof(UIRoot));
+			foreach (Type screen in new[] { typeof(FadeScreen), typeof(MessageBoxScreen), typeof(CloudBusyPopupScreen), typeof(PlayerStatusBarScreen),
+				typeof(MilitaryBaseActionButtonsScreen), typeof(SettingsScreen), typeof(MilitaryBaseControllScreen), typeof(DefenseEditorStatusBarScreen),
+				typeof(DefenseEditorEditScreen), typeof(DefenseEditorPreviewOpponentScreen), typeof(DefenseEditorEmplacementInfoScreen) })
+				new GameObject(screen.Name, typeof(RectTransform), screen).transform.SetParent(root.transform, false);
+			new GameObject("MilitaryBaseController", typeof(MilitaryBaseController));
+
+			new GameObject("DefenseGrid", typeof(Grid));
+			GameObject editor = new GameObject("DefenseEditorController", typeof(ActionCentral), typeof(DefenseEditorController));
+			SetField(editor.GetComponent<DefenseEditorController>(), "_CommandPointsPerSecond", 0f);
+			new GameObject("ObstacleManager", typeof(ObstacleManager));
+			GameObject button = new GameObject("EmplacementButton", typeof(RectTransform), typeof(Image));
+			button.SetActive(false);
+			SetField(DefenseEditorEditScreen.Get(), "_EmplacementButtonPrefab", button.AddComponent<DefenseEditorSpawnButtonBase>());
+			Engine.Step();
+			Engine.Step();
+		}
+
+		//! The attack's scene: the opponent's defense on the grid, the gate to destroy, the gameplay and result screens.
+		private static void BuildMultiplayerScene()
+		{
+			new GameObject("Grid", typeof(Grid));
+			new GameObject("MultiplayerCombatSceneController", typeof(ActionCentral), typeof(MultiplayerCombatSceneController), typeof(ObjectiveManager));
+			new GameObject("Gate", typeof(DestroyGateObjective)).tag = "Objective";
+			GameObject root = new GameObject("UIRoot", typeof(RectTransform), typeof(Canvas), typeof(UIRoot));
+			foreach (Type screen in new[] { typeof(FadeScreen), typeof(MessageBoxScreen), typeof(GameplayScreen), typeof(ResultScreen) })
+				new GameObject(screen.Name, typeof(RectTransform), screen).transform.SetParent(root.transform, false);
+		}
+
+		private static void EnterDefenseEditor()
+		{
+			MilitaryBaseController.Get().BaseMode = MilitaryBaseController.MilitaryBaseMode.BaseDefense;
+			Assert.True(Engine.RunUntil(() => DefenseEditorEditScreen.Get().IsOpenedOrOpening && !FadeScreen.IsFading, 5f));
+			Engine.Step();
+		}
+
+		private static DefenseEditorSpawnButtonBase SpawnButton(string emplacementID)
+		{
+			return DefenseEditorEditScreen.Get().GetComponentsInChildren<DefenseEditorSpawnButtonBase>().Single(b => b.name == emplacementID);
+		}
+
+		private static GameObject DefenseEditorControls(string buttonID)
+		{
+			return MilitaryBaseControllScreen.Get().gameObject.FindGameObject(buttonID);
+		}
+
+		private static TurretBase[] Turrets()
+		{
+			return UnityEngine.Object.FindObjectsOfType<TurretBase>();
+		}
+
+		//! Drags the emplacement from its button onto the cell, as the pointer would, and lets it start there.
+		private static void Drag(DefenseEditorSpawnButtonBase button, int cellX, int cellY)
+		{
+			Vector3 cell = Grid.GetActiveGrid().GetCellWorldPos(cellX, cellY);
+			PointerEventData data = new PointerEventData(EventSystem.current) { position = MilitaryBaseCameraController.Get().Camera.WorldToScreenPoint(cell) };
+			ExecuteEvents.Execute(button.gameObject, data, ExecuteEvents.pointerDownHandler);
+			ExecuteEvents.Execute(button.gameObject, data, ExecuteEvents.dragHandler);
+			ExecuteEvents.Execute(button.gameObject, data, ExecuteEvents.pointerUpHandler);
+			Engine.Step();
+		}
+
+		//! A user the server knows, with the workshop built and a defense in its save.
+		private void SaveDefenseOnServer(string account, string defenses)
+		{
+			JObject save = new JObject { ["Data"] = new JObject { ["Workshop/BuildingLevel"] = 1, ["Emplacement/TurretMachinegun/Level"] = 2, ["DefenseGrid/PlayerDefenses"] = defenses } };
+			SendGameMessage(account, CloudGameMessage.Type.SAVEGAME_WRITE, save);
+			Engine.Reset();
+		}
+
+		//! Signs the account in on the cloud the game starts (the server stand-in), then sends one game message as it.
+		private JObject SendGameMessage(string account, CloudGameMessage.Type type, JObject data)
+		{
+			if (Cloud.Get() == null)
+			{
+				new GameObject("ThreadingHelper", typeof(ThreadingHelper));
+				new GameObject("Cloud", typeof(Cloud));
+			}
+			SignIn(account);
+			object reply = null;
+			new CloudGameMessage(type, data, (t, code, answer) => reply = answer ?? "{}").Send();
+			Assert.True(WaitUntil(() => reply != null));
+			return JObject.Parse((string)reply);
+		}
+
+		private void SignIn(string account)
+		{
+			if (Cloud.Get() == null)
+				new GameObject("Cloud", typeof(Cloud));
+			Cloud.Get()._Configuration._ServerURL = "127.0.0.1:" + _Server.Port;
+			bool? initialised = null;
+			Cloud.Get().Initalise(result => initialised = true);
+			GCRetCode? signedIn = null;
+			CloudUserRequest.CreateOrAuthenticate(GCLogInType.OTHER_ACCOUNT_USER, account, "", result => signedIn = result);
+			Assert.True(WaitUntil(() => signedIn != null));
+			Assert.Equal(GCRetCode.OK, signedIn);
+		}
+
+		private static void SetField(object target, string field, object value)
+		{
+			for (Type t = target.GetType(); t != null; t = t.BaseType)
+			{
+				var f = t.GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly);
+				if (f != null) { f.SetValue(target, value); return; }
+			}
+			throw new MissingFieldException(target.GetType().Name, field);
+		}
+
+		//! Runs frames until the condition holds; the server answers in real time, so this waits real time too.
+		private static bool WaitUntil(Func<bool> condition, double seconds = 10)
+		{
+			Stopwatch watch = Stopwatch.StartNew();
+			while (!condition())
+			{
+				if (watch.Elapsed.TotalSeconds > seconds)
+					return false;
+				Engine.Step();
+				Thread.Sleep(1);
+			}
+			return true;
+		}
+		#endregion
+	}
+}
