@@ -15,6 +15,8 @@ public class GUIObjectData : ScriptableObject
 
     public Texture SelectionScreenIcon;
 
+    public Sprite _SpecialAbilityTargetIcon;
+
     public int CommandPointsCost;
 
 	// Sets the cooldown for delaying the next use of the spawnable egos/spies.

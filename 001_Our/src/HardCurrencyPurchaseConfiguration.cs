@@ -4,6 +4,8 @@ using UnityEngine.UI;
 using Our.TableEditor;
 using Our.UI;
 
+using ExecutePurchaseDelegate = Our.GamePurchaseManager.ExecutePurchaseDelegate;
+
 namespace Our
 {
 	[System.Serializable]

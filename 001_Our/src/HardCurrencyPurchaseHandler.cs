@@ -3,6 +3,8 @@ using UnityEngine;
 using Our.UI;
 using UnityEngine.UI;
 
+using ExecutePurchaseDelegate = Our.GamePurchaseManager.ExecutePurchaseDelegate;
+
 namespace Our
 {
 	public class HardCurrencyPurchaseHandler : GamePurchaseHandlerBase

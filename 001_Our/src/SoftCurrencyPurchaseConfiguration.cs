@@ -1,6 +1,8 @@
 using UnityEngine;
 using UnityEngine.UI;
 
+using ExecutePurchaseDelegate = Our.GamePurchaseManager.ExecutePurchaseDelegate;
+
 namespace Our
 {
 	[System.Serializable]

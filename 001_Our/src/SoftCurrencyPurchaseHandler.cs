@@ -1,6 +1,8 @@
 using UnityEngine;
 using Our.UI;
 
+using ExecutePurchaseDelegate = Our.GamePurchaseManager.ExecutePurchaseDelegate;
+
 namespace Our
 {
 	/// <summary>

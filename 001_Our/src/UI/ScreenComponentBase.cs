@@ -64,6 +64,10 @@ namespace Our.UI
 
 		protected virtual void OnScreenBecameInvisible() { }
 
+		protected virtual void OnScreenOpening() { }
+
+		protected virtual void OnScreenClosed() { }
+
 		#endregion // Methods -> Protected
 
 		#region Unity Methods

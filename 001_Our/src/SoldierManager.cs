@@ -1,0 +1,40 @@
+using System.Collections.Generic;
+using Quanolix.Utility;
+using UnityEngine;
+
+namespace Our
+{
+	/// <summary>
+	/// The soldiers in the combat scene. New soldiers enter at their team's spawn point (this
+	/// object's position when none is set).
+	/// </summary>
+	public class SoldierManager : GameObjectManager<Soldier, SoldierManager>
+	{
+		[SerializeField]
+		private Transform _FriendlySpawnPoint;
+
+		[SerializeField]
+		private Transform _EnemySpawnPoint;
+
+		public List<Soldier> AllSoldiers
+		{
+			get { return ObjectList; }
+		}
+
+		public Soldier SpawnSoldier(GameObject prefab, Team team)
+		{
+			Transform spawnPoint = team == Team.Enemy ? _EnemySpawnPoint : _FriendlySpawnPoint;
+			if (spawnPoint == null)
+			{
+				spawnPoint = transform;
+			}
+
+			GameObject spawned = Instantiate(prefab, spawnPoint.position, Quaternion.LookRotation(team == Team.Enemy ? Vector3.left : Vector3.right));
+			Soldier soldier = spawned.GetComponent<Soldier>();
+			soldier.Team = team;
+			Register(soldier);
+
+			return soldier;
+		}
+	}
+}

@@ -1,0 +1,120 @@
+using DalviVex;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace Our.UI
+{
+	/// <summary>
+	/// Settings page on the new device: takes the link code shown on the other device, signs in to
+	/// that account with it and loads the account's save.
+	/// </summary>
+	public class SettingsScreenPageEnterLinkCode : SettingsScreenPageBase
+	{
+		#region Constants -> Private
+
+		private const string TAG = "SettingsScreenPageEnterLinkCode: ";
+
+		#endregion // Constants -> Private
+
+		#region Fields -> Serialized
+
+		[SerializeField]
+		[RequiredComponentID(typeof(InputField), true)]
+		private string _LinkCodeInputComponentID = "link_code_input";
+
+		#endregion // Fields -> Serialized
+
+		#region Fields -> Private
+
+		private InputField _LinkCodeInput;
+
+		#endregion // Fields -> Private
+
+		#region Methods -> Public
+
+		public override void OnBackButtonClicked()
+		{
+			base.OnBackButtonClicked();
+
+			OpenPage<SettingsScreenPageLinkDeviceSelectDataSource>();
+		}
+
+		public override void OnOkayButtonClicked()
+		{
+			base.OnOkayButtonClicked();
+
+			SettingsScreen.SetInputEnabled(false);
+			CloudUserRequest.CreateOrAuthenticate(GCLogInType.OTHER_ACCOUNT_USER, _LinkCodeInput.text.Trim().ToUpperInvariant(), string.Empty, OnSignedIn);
+		}
+
+		#endregion // Methods -> Public
+
+		#region Methods -> Protected
+
+		protected override void OnPageOpened()
+		{
+			base.OnPageOpened();
+
+			_LinkCodeInput.text = string.Empty;
+			SetBackButtonVisible(true);
+			SetOkayButtonVisible(true);
+			SetOkayButtonEnabled(false);
+		}
+
+		#endregion // Methods -> Protected
+
+		#region Unity Methods
+
+		protected void Awake()
+		{
+			_LinkCodeInput = NewComponentsWithID.GetRegisteredComponent<InputField>(_LinkCodeInputComponentID);
+			base.Awake();
+
+			_LinkCodeInput.onValueChanged.AddListener(OnLinkCodeChanged);
+		}
+
+		#endregion // Unity Methods
+
+		#region Methods -> Private
+
+		private void OnLinkCodeChanged(string linkCode)
+		{
+			SetOkayButtonEnabled(!linkCode.Trim().IsEmptyOrNull());
+		}
+
+		private void OnSignedIn(GCRetCode code)
+		{
+			if (code != GCRetCode.OK) {
+				OnLinkFinished(false);
+				return;
+			}
+
+			GameSaveController.Get().ReadFromCloudStorage(delegate (GCRetCode readCode, JsonSaveData data)
+			{
+				if (readCode != GCRetCode.OK) {
+					OnLinkFinished(false);
+					return;
+				}
+
+				GameSaveController.Get().Deserialize(data, delegate (GCRetCode deserializeCode)
+				{
+					if (deserializeCode == GCRetCode.OK) {
+						GameData.Get().ReinitializeGameData();
+					}
+					OnLinkFinished(deserializeCode == GCRetCode.OK);
+				});
+			});
+		}
+
+		private void OnLinkFinished(bool success)
+		{
+			SettingsScreen.SetInputEnabled(true);
+
+			SettingsScreenPageMessage.ShowMessage<SettingsScreenPageAccount>(Title,
+				Localisation.Get().GetString(success ? "DEVICE_LINK_SUCCESS_TITLE" : "DEVICE_LINK_FAILED_TITLE"),
+				Localisation.Get().GetString(success ? "DEVICE_LINK_SUCCESS" : "DEVICE_LINK_WRONG_CODE"));
+		}
+
+		#endregion // Methods -> Private
+	}
+}
