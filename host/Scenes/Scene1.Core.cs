@@ -11,7 +11,7 @@ namespace Host
 	{
 		static partial void AddCore()
 		{
-			SceneUtil.Create("App", null, typeof(App));
+			SceneUtil.Create("App", null, typeof(App), typeof(MissionController), typeof(AnalyticsEventSender));
 			SceneUtil.Create("GameController", null, typeof(GameController));
 			SceneUtil.Create("ActionScheduler", null, typeof(ActionScheduler));
 			SceneUtil.Create("ThreadingHelper", null, typeof(ThreadingHelper));

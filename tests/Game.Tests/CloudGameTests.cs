@@ -1,16 +1,22 @@
 using System;
 using System.Diagnostics;
+using System.Linq;
+using System.Reflection;
 using System.Threading;
 using DalviVex;
+using Gamajun.Web;
 using Our;
+using Our.UI;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using Utilities.Concurrency;
 using Xunit;
 
 namespace Game.Tests
 {
 	/// <summary>
-	/// The game's cloud layer against the server stand-in on 127.0.0.1.
+	/// The game's cloud layer against the server stand-in on 127.0.0.1: the cloud start of scene 1 (the sign-in stages of
+	/// GameInitalizationHandler) and what goes over the cloud afterwards: the save, rewards, the leaderboard, war reports.
 	/// </summary>
 	public class CloudGameTests : IDisposable
 	{
@@ -19,11 +25,12 @@ namespace Game.Tests
 		private const uint ServerUser = 1;
 
 		private readonly CloudServer _Server = new CloudServer();
+		private bool _GameStarted;
 
 		public CloudGameTests()
 		{
 			_Server.Start();
-			Engine.Reset();
+			ResetEngine();
 		}
 
 		public void Dispose()
@@ -32,11 +39,77 @@ namespace Game.Tests
 			_Server.Stop();
 		}
 
+		#region Jobs
+		[Fact]
+		public void CloudStart_RunsTheStagesAndStartsTheGameSignedInWithoutASave()
+		{
+			StartApp();
+
+			Assert.True(WaitUntil(() => _GameStarted));
+			Assert.True(Cloud.Get().IsAuthenticated());
+			Assert.Equal(ServerUser.ToString(), Cloud.Get().AuthenticatedUser.UserID);
+			Assert.True(GameData.Get().DataInitialized);
+			Assert.False(GameSaveController.Get().HasKey("PlayerData/HardCurrency"));
+			Assert.True(WaitUntil(() => Application.loadedLevelName == "military_base"));
+		}
+
+		[Fact]
+		public void CloudStart_RefusedClientVersionEndsInTheVersionDialog()
+		{
+			_Server.SetMinimumClientVersion(new Version(1, 0, 0, 0));
+			StartApp();
+
+			Assert.True(WaitUntil(() => DialogManager.Instance.OpenDialogText != null));
+			Assert.StartsWith(Localisation.Get().GetString("CLIENT_VERSION_NOT_SUPPORTED_TITLE", "108"), DialogManager.Instance.OpenDialogText);
+			Assert.False(_GameStarted);
+
+			DialogManager.Instance.Answer(true);
+			Assert.True(Application.IsQuitting);
+		}
+
+		[Fact]
+		public void CloudSave_WrittenIsReadBackAtTheNextStart()
+		{
+			StartApp();
+			Assert.True(WaitUntil(() => _GameStarted));
+			GameSaveController.Get().SetWriteToCloudStorageEnabled(true);
+			GameSaveController.Get().SetInt("PlayerData/HardCurrency", 77);
+			GCRetCode? written = null;
+			GameSaveController.Get().SerializeToCloudStorage(result => written = result);
+			Assert.True(WaitUntil(() => written != null));
+			Assert.Equal(GCRetCode.OK, written);
+
+			ResetEngine();
+			StartApp();
+
+			Assert.True(WaitUntil(() => _GameStarted));
+			Assert.Equal(77, GameSaveController.Get().GetInt("PlayerData/HardCurrency", 0));
+		}
+
+		[Fact]
+		public void CloudReward_ClaimedIsKeptWhenTheServerAgrees()
+		{
+			_Server.AddReward(ServerUser, "SONY_FEATURE");
+			StartApp();
+			Assert.True(WaitUntil(() => _GameStarted));
+			PlayerDataHandler player = GameData.Get().PlayerDataHandler;
+			int hardCurrency = player.HardCurrency;
+			CloudRewardsController rewards = CloudRewardsController.Get();
+			rewards.RegisterReward(new CloudRewardsController.UnclaimedReward { _UniqueId = "SONY_FEATURE", _HardCurrency = 5 });
+
+			rewards.ClaimReward(rewards.FindUnclaimedReward(CloudRewardsController.RewardType.SonyFeature));
+			Assert.Equal(hardCurrency + 5, player.HardCurrency);
+
+			Assert.True(WaitUntil(() => rewards.FindUnclaimedReward(CloudRewardsController.RewardType.SonyFeature) == null));
+			Assert.Equal(hardCurrency + 5, player.HardCurrency);
+		}
+
 		[Fact]
 		public void Leaderboard_RefreshFillsTheEntriesFromTheServer()
 		{
 			_Server.AddBoard("GlobalVictoryPoints", "Victory points");
-			SignIn();
+			StartApp();
+			Assert.True(WaitUntil(() => _GameStarted));
 			LeaderboardModule.Result scored = null;
 			QuanolixCloud.GetLeaderboardModule().AddScore("GlobalVictoryPoints", 500, result => scored = result);
 			Assert.True(WaitUntil(() => scored != null));
@@ -53,17 +126,93 @@ namespace Game.Tests
 			Assert.True(entry.IsMe);
 		}
 
-		#region Helpers
-		//! The cloud's part of the start: the client initialised and the debug user signed in.
-		private void SignIn()
+		[Fact]
+		public void WarReportOfTheDefenseHistoryReachesTheMessageList()
 		{
+			_Server.AddDefenseReport(ServerUser, "42", true, 10, 5);
+			StartApp();
+
+			Assert.True(WaitUntil(() => _GameStarted));
+			WebMessageMPResult report = Assert.IsType<WebMessageMPResult>(Assert.Single(StandardWebMessagesController.Get().AllMessages));
+			Assert.Equal("ID:42", report._EnemyName);
+			Assert.True(report._SuccessfullDefense);
+			Assert.Equal(10, report._LostResources._Coins);
+			Assert.Equal(5, report._LostResources._Resources);
+		}
+		#endregion
+
+		#region Rules the jobs rest on
+		[Fact]
+		public void CloudReward_ClaimRefusedByTheServerIsRolledBack()
+		{
+			StartApp();
+			Assert.True(WaitUntil(() => _GameStarted));
+			PlayerDataHandler player = GameData.Get().PlayerDataHandler;
+			int hardCurrency = player.HardCurrency;
+			CloudRewardsController rewards = CloudRewardsController.Get();
+			rewards.RegisterReward(new CloudRewardsController.UnclaimedReward { _UniqueId = "SONY_FEATURE", _HardCurrency = 5 });
+
+			rewards.ClaimReward(rewards.FindUnclaimedReward(CloudRewardsController.RewardType.SonyFeature));
+			Assert.Equal(hardCurrency + 5, player.HardCurrency);
+
+			Assert.True(WaitUntil(() => player.HardCurrency == hardCurrency));
+			Assert.NotNull(rewards.FindUnclaimedReward(CloudRewardsController.RewardType.SonyFeature));
+		}
+
+		[Fact]
+		public void CloudStart_BusyBaseWaitsInThePopupAndAsksAgain()
+		{
+			_Server.SetBaseBusy(ServerUser, 2);
+			StartApp();
+
+			Assert.True(WaitUntil(() => WaitingPopupScreen.Get().IsOpenedOrOpening));
+			Assert.False(_GameStarted);
+
+			Assert.True(WaitUntil(() => _GameStarted));
+		}
+		#endregion
+
+		#region Helpers
+		private void ResetEngine()
+		{
+			Engine.Reset();
+			Engine.RegisterScene(1, "app_root", BuildAppRoot);
+			Engine.RegisterScene(2, "military_base", () => { });
+			_GameStarted = false;
+		}
+
+		//! Scene 1 as the game holds it, with the save on the cloud and the debug user signing in.
+		private void BuildAppRoot()
+		{
+			new GameObject("App", typeof(App));
+			new GameObject("GameController", typeof(GameController));
+			new GameObject("ActionScheduler", typeof(ActionScheduler));
 			new GameObject("ThreadingHelper", typeof(ThreadingHelper));
+			new GameObject("TCSoundManager", typeof(TCSoundManager));
+			new GameObject("SplashScreen", typeof(SplashScreen));
+			SetField(new GameObject("GameSaveController").AddComponent<GameSaveController>(), "_UseOfflineSave", false);
+			new GameObject("SocialController").AddComponent<SocialController>()._DebugUserID = DebugUser;
+			new GameObject("DialogManager", typeof(DialogManager));
 			new GameObject("Cloud").AddComponent<Cloud>()._Configuration._ServerURL = "127.0.0.1:" + _Server.Port;
-			Cloud.Get().Initalise(result => { });
-			GCRetCode? signedIn = null;
-			CloudUserRequest.CreateOrAuthenticate(GCLogInType.OTHER_ACCOUNT_USER, DebugUser, "", result => signedIn = result);
-			Assert.True(WaitUntil(() => signedIn != null));
-			Assert.Equal(GCRetCode.OK, signedIn);
+			new GameObject("CloudGameController", typeof(CloudGameController));
+			new GameObject("WebMessages", typeof(WebMessages), typeof(StandardWebMessagesController));
+			new GameObject("CloudRewardsController", typeof(CloudRewardsController));
+			new GameObject("GameInitalizationHandler").AddComponent<GameInitalizationHandler>()._UseDebugSocialController = true;
+			new GameObject("WaitingPopupScreen", typeof(RectTransform), typeof(WaitingPopupScreen));
+			new GameObject("CloudBusyPopupScreen", typeof(RectTransform), typeof(CloudBusyPopupScreen));
+		}
+
+		private void StartApp()
+		{
+			SceneManager.LoadScene(1);
+			// As in Unity, the scene is there from the next frame on.
+			Engine.Step();
+			GameController.Get()._OnUserInitializationFinished += () => _GameStarted = true;
+		}
+
+		private static void SetField(object target, string name, object value)
+		{
+			target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(target, value);
 		}
 
 		//! Runs frames until the condition holds; the server answers in real time, so this waits real time too.

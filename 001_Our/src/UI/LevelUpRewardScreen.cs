@@ -91,6 +91,14 @@ namespace Our.UI
 		#region Animator Script
 
 		/// <summary>
+		/// Called from an animation event: shows the tech tree with what the new level unlocked.
+		/// </summary>
+		public void Animator_OpenTechTree()
+		{
+			TechTreeScreen.Get().OpenScreenAsync();
+		}
+
+		/// <summary>
 		/// Called from an animation event. The reward amount is read before
 		/// GivePendingRewardForLevel, since giving it may clear the pending reward.
 		/// </summary>
