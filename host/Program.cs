@@ -27,9 +27,12 @@ namespace Host
 			Engine.RegisterScene(1, "app_root", Scene1.Build);
 			Engine.RegisterScene(2, BaseScene.Name, BaseScene.Build);
 			Engine.RegisterScene(3, MissionScene.Name, MissionScene.Build);
+			Engine.RegisterScene(4, MissionScene.MultiplayerName, MissionScene.BuildMultiplayer);
 
 			SceneManager.LoadScene(0);
-			bool reached = Engine.RunUntil(() => Application.loadedLevelName == BaseScene.Name || Application.IsQuitting, _StartTimeLimit);
+			// Frames paced to real time, so that the game's worker threads and the server's replies keep up.
+			while (Application.loadedLevelName != BaseScene.Name && !Application.IsQuitting && Time.time < _StartTimeLimit) { Engine.Step(); System.Threading.Thread.Sleep(33); }
+			bool reached = Application.loadedLevelName == BaseScene.Name || Application.IsQuitting;
 			Console.WriteLine(reached ? "== scene '" + Application.loadedLevelName + "' reached at " + Time.time.ToString("0.0", CultureInfo.InvariantCulture) + " s"
 				: "== base scene not reached within " + _StartTimeLimit + " s; active scene: '" + Application.loadedLevelName + "'");
 			Show();
@@ -54,6 +57,7 @@ namespace Host
 				}
 			}
 			PlayerPrefs.Save();
+			Engine.Reset(data);	// destroys the objects, so that the cloud library's worker thread ends
 			return 0;
 		}
 

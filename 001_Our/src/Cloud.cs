@@ -32,6 +32,10 @@ namespace Our
 		#region Properties
 		public static Cloud Get()
 		{
+			// What wakes before the cloud in scene 1 (the save controller, which initialises the game
+			// data's timers) finds it all the same.
+			if (_Instance == null)
+				_Instance = FindObjectOfType<Cloud>();
 			return _Instance;
 		}
 
@@ -60,7 +64,7 @@ namespace Our
 		#region MonoBehaviour
 		private void Awake()
 		{
-			if (_Instance == null)
+			if (_Instance == null || _Instance == this)
 			{
 				_Instance = this;
 				DontDestroyOnLoad(gameObject);

@@ -1,4 +1,5 @@
 using System.Linq;
+using Our.UI;
 using UnityEngine;
 
 namespace Our
@@ -78,6 +79,14 @@ namespace Our
 
 		#region Methods -> Private
 
+		/// <summary>
+		/// A tap on the ground deselects the emplacement whose info is shown.
+		/// </summary>
+		private void OnGroundClicked()
+		{
+			DefenseEditorEmplacementInfoScreen.Get().CloseScreen();
+		}
+
 		private void OnObstaclesChanged()
 		{
 			foreach (ObstacleDataHandler obstacle in GameData.Get().GetAllDataHandlersOfType<ObstacleDataHandler>().Values) {
@@ -100,12 +109,18 @@ namespace Our
 			if (ObstacleManager.Get() != null) {
 				ObstacleManager.Get().AddListener(this);
 			}
+			if (GroundUIColliderDefenseEditor.Get() != null) {
+				GroundUIColliderDefenseEditor.Get()._OnGroundColliderClicked += OnGroundClicked;
+			}
 		}
 
 		private void OnDestroy()
 		{
 			if (ObstacleManager.Get() != null) {
 				ObstacleManager.Get().RemoveListener(this);
+			}
+			if (GroundUIColliderDefenseEditor.Get() != null) {
+				GroundUIColliderDefenseEditor.Get()._OnGroundColliderClicked -= OnGroundClicked;
 			}
 		}
 

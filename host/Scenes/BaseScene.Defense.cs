@@ -1,8 +1,10 @@
 // Base scene, defense part: the defense editor the base holds. Its controller is a combat scene controller on the
 // defense grid whose command points do not come back by themselves (the layout spends them); beside it the obstacle
 // manager and the ground the editor deselects on. Its screens go under the GUI root (after the screens part), with the
-// spawn buttons the edit screen makes for each built emplacement (a plain one, and one for obstacles).
+// spawn buttons the edit screen makes for each built emplacement (a plain one, and one for obstacles). The emplacements'
+// prefabs are what the game data refers to; a data handler without one gets the prefab of its name, where there is one.
 using System;
+using System.IO;
 using Our;
 using Our.UI;
 using UnityEngine;
@@ -14,6 +16,7 @@ namespace Host
 	{
 		static partial void AddDefense()
 		{
+			UseEmplacementPrefabs();
 			SceneUtil.Create("DefenseGrid", null, typeof(Our.Grid));
 			GameObject editor = SceneUtil.Create("DefenseEditorController", null, typeof(ActionCentral), typeof(DefenseEditorController));
 			SceneUtil.Set(editor.GetComponent<DefenseEditorController>(), "_CommandPointsPerSecond", 0f);
@@ -25,9 +28,23 @@ namespace Host
 				typeof(DefenseEditorPreviewOpponentScreen), typeof(DefenseEditorEmplacementInfoScreen) })
 				SceneUtil.Create(screen.Name, root, typeof(RectTransform), screen);
 
+			// The base's control screen is part of the HUD the scene is saved with open.
+			SceneUtil.Create("OpenedDefenseScreens", null, typeof(OpenedOnStart)).GetComponent<OpenedOnStart>()._Screens =
+				new ScreenBase[] { root.GetComponentInChildren<MilitaryBaseControllScreen>(true) };
+
 			DefenseEditorEditScreen editScreen = root.GetComponentInChildren<DefenseEditorEditScreen>(true);
 			SceneUtil.Set(editScreen, "_EmplacementButtonPrefab", SpawnButtonPrefab(typeof(DefenseEditorSpawnButtonBase)));
 			SceneUtil.Set(editScreen, "_ObstacleButtonPrefab", SpawnButtonPrefab(typeof(DefenseEditorSpawnButtonObstacle)));
+		}
+
+		internal static void UseEmplacementPrefabs()
+		{
+			foreach (EmplacementDataHandlerBase emplacement in GameData.Get().GetAllDataHandlersOfType<EmplacementDataHandlerBase>().Values)
+			{
+				string prefab = "Prefabs/" + emplacement.GameDataTypeID;
+				if (emplacement.SpawnPrefab == null && File.Exists(Path.Combine(AppContext.BaseDirectory, "Resources", prefab + ".json")))
+					SceneUtil.Set(emplacement, "_SpawnPrefab", Resources.Load<GameObject>(prefab));
+			}
 		}
 
 		//! An inactive button object the edit screen copies (as a prefab would be).

@@ -5,7 +5,8 @@
 //   configuration._ServerURL = "127.0.0.1:" + server.Port;   // the library's configuration points at it
 //   server.AddBoard("pvp", "Weekly PvP");                     // boards are set up on the server, as on the real one
 //   server.Stop();
-// Routing: the header's destination field picks the service (1 storage, 2 leaderboards, 3 users), its message id
+// Routing: the header's destination field picks the service (1 storage, 2 leaderboards, 3 users, 4 the game's own
+// messages), its message id
 // the request. A reply is the message text followed by a NUL (the server's C strings), with status 200; a request
 // no service knows gets 404 and one it cannot read 400.
 using System;
@@ -22,6 +23,7 @@ public partial class CloudServer
 	private const ushort STORAGE_SERVICE = 1;
 	private const ushort LEADERBOARD_SERVICE = 2;
 	private const ushort USER_SERVICE = 3;
+	private const ushort GAME_SERVICE = 4;
 
 	private readonly object _Lock = new object();
 	private TcpListener _Listener;
@@ -125,13 +127,12 @@ public partial class CloudServer
 
 		lock (_Lock)
 		{
-			if (dest == 4 && (msgID == 8 || msgID == 9))
-				return HandleMultiplayer(msgID, message);
 			switch (dest)
 			{
 				case USER_SERVICE: return HandleUser(msgID, userID, message);
 				case STORAGE_SERVICE: return HandleStorage(msgID, app, message);
 				case LEADERBOARD_SERVICE: return HandleLeaderboard(msgID, message);
+				case GAME_SERVICE: return msgID == 8 || msgID == 9 ? HandleMultiplayer(msgID, message) : HandleGame(msgID, message);
 			}
 		}
 		return null;

@@ -43,7 +43,7 @@ namespace Game.Tests
 		[Fact]
 		public void Editor_PlacesOnFreeCellsWithinTheCommandPointsAndSavesTheLayout()
 		{
-			StartBase();
+			StartBase(false);
 			EnterDefenseEditor();
 			DefenseEditorSpawnButtonBase turretButton = SpawnButton(TurretID);
 
@@ -75,9 +75,10 @@ namespace Game.Tests
 		public void StartBattle_FindsTheOtherUserOfTheServerAndPreviewsItsDefense()
 		{
 			SaveDefenseOnServer("defender", "[{\"_PlacementDataHandlerID\":\"TurretMachinegun\",\"_CellIndexX\":5,\"_CellIndexY\":3}]");
-			StartBase();
+			StartBase(true);
 			SignIn("attacker");
 			EnterDefenseEditor();
+			Engine.Click(DefenseEditorControls("SaveButton"));
 
 			Engine.Click(DefenseEditorControls("StartBattleButton"));
 			Assert.True(WaitUntil(() => DefenseEditorPreviewOpponentScreen.Get().IsOpenedOrOpening));
@@ -94,9 +95,10 @@ namespace Game.Tests
 		public void Attack_TheResultReachesTheAttackerAndTheDefenderAsAWarReport()
 		{
 			SaveDefenseOnServer("defender", "[{\"_PlacementDataHandlerID\":\"TurretMachinegun\",\"_CellIndexX\":5,\"_CellIndexY\":3}]");
-			StartBase();
+			StartBase(true);
 			SignIn("attacker");
 			EnterDefenseEditor();
+			Engine.Click(DefenseEditorControls("SaveButton"));
 			Engine.Click(DefenseEditorControls("StartBattleButton"));
 			Assert.True(WaitUntil(() => DefenseEditorPreviewOpponentScreen.Get().IsOpenedOrOpening));
 
@@ -111,9 +113,11 @@ namespace Game.Tests
 			combat.OnLootableEmplacementObjectAdded();
 			combat.OnLootableEmplacementObjectDestroyed();
 			combat.GetComponent<ActionCentral>().DoAction(MissionEndAction.Create(new EndGameResult { EndState = EndGameResult.EndGameState.PlayerWon }));
-			Assert.True(WaitUntil(() => combat.ServerBattleResult != null));
+			int coins = GameData.Get().PlayerDataHandler.Coins;
+			Assert.True(WaitUntil(() => ResultScreen.Get().IsOpenedOrOpening));
 			Assert.Equal(3, combat.ServerBattleResult.stars);
 			Assert.True(combat.ServerBattleResult.coins > 0);
+			Assert.Equal(coins + combat.ServerBattleResult.coins, GameData.Get().PlayerDataHandler.Coins);
 
 			// The defender reads the battle at its next sign-in.
 			JObject postAuth = SendGameMessage("defender", CloudGameMessage.Type.PostAuth, new JObject { ["ver"] = new JArray(9, 9, 9, 9) });
@@ -122,20 +126,54 @@ namespace Game.Tests
 			Assert.Equal(combat.ServerBattleResult.coins, (int)report["lostCoins"]);
 		}
 
-		#region Helpers
-		//! The app's root objects the base rests on (scene 1), then the base scene with the defense editor, as the host builds them.
-		private static void StartBase()
+		[Fact]
+		public void Evaluate_SpendsOneHardCurrencyOnACombatAgainstTheOwnDefense()
 		{
-			new GameObject("App", typeof(App));
-			new GameObject("GameController", typeof(GameController));
-			new GameObject("ThreadingHelper", typeof(ThreadingHelper));
-			new GameObject("ActionScheduler", typeof(ActionScheduler));
-			new GameObject("ResourceLoader", typeof(ResourceLoader));
-			new GameObject("GameSaveController", typeof(GameSaveController));
-			new GameObject("AnalyticsController", typeof(AnalyticsController));
-			new GameObject("AnalyticsEventSender", typeof(AnalyticsEventSender));
-			// The player has built the workshop and, in it, the machine-gun turret (at level 2).
-			GameData.Get().TurretMachinegunDataHandler.IncreaseEmplacementLevel(2);
+			PlayerPrefs.SetString("PlayerData/HardCurrency", "5");
+			PlayerPrefs.SetString("DefenseGrid/PlayerDefenses", "[{\"_PlacementDataHandlerID\":\"TurretMachinegun\",\"_CellIndexX\":4,\"_CellIndexY\":5}]");
+			StartBase(false);
+			EnterDefenseEditor();
+
+			Assert.True(false, "HC " + GameData.Get().PlayerDataHandler.HardCurrency + " ask " + MessageBoxScreen.Get().IsOpenedOrOpening + " ser " + DefenseGrid.SerializeCurrentDefensesToString() + " turrets " + Turrets().Length);
+			Engine.Step();
+
+			Assert.Equal(4, GameData.Get().PlayerDataHandler.HardCurrency);
+			Assert.True(MultiplayerCombatSceneController.Get().IsEvaluationOnly);
+			GridCell cell = Grid.GetActiveGrid().GetClosestCell(Assert.Single(Turrets()).transform.position);
+			Assert.Equal((4, 5), (cell.CellIndexX, cell.CellIndexY));
+		}
+
+		[Fact]
+		public void StartBattle_WithNoOtherDefenseOnTheServer_SaysSoAndStaysInTheEditor()
+		{
+			StartBase(true);
+			SignIn("attacker");
+			EnterDefenseEditor();
+			Engine.Click(DefenseEditorControls("SaveButton"));
+
+			Engine.Click(DefenseEditorControls("StartBattleButton"));
+			Assert.True(WaitUntil(() => MessageBoxScreen.Get().IsOpenedOrOpening));
+			Engine.Run(1f);
+
+			Assert.Equal(MilitaryBaseController.MilitaryBaseMode.BaseDefense, MilitaryBaseController.Get().BaseMode);
+			Assert.True(DefenseEditorEditScreen.Get().IsOpenedOrOpening);
+			Assert.False(DefenseEditorPreviewOpponentScreen.Get().IsOpenedOrOpening);
+		}
+
+		#region Helpers
+		//! Scene 1's objects the base rests on, then the base scene with the defense editor, as the host builds them; the
+		//! player has built the workshop and, in it, the machine-gun turret up to level 2. Online, the game reports to the
+		//! cloud (the host's --cloud).
+		private void StartBase(bool online)
+		{
+			PlayerPrefs.SetString("Workshop/BuildingLevel", "1");
+			PlayerPrefs.SetString("Emplacement/" + TurretID + "/Level", "2");
+			new GameObject("App", typeof(App), typeof(MissionController), typeof(AnalyticsEventSender));
+			foreach (Type type in new[] { typeof(GameController), typeof(ThreadingHelper), typeof(ActionScheduler), typeof(ResourceLoader),
+				typeof(Cloud), typeof(GameSaveController), typeof(AnalyticsController) })
+				new GameObject(type.Name, type);
+			SetField(GameSaveController.Get(), "_UseOfflineSave", !online);
+			SetField(GameData.Get().TurretMachinegunDataHandler, "_SpawnPrefab", Resources.Load<GameObject>("Prefabs/" + TurretID));
 			Engine.RegisterScene(4, MultiplayerScene, BuildMultiplayerScene);
 
 			GameObject camera = new GameObject("Main Camera", typeof(Camera), typeof(MilitaryBaseCameraController));
@@ -156,24 +194,31 @@ namespace Game.Tests
 			GameObject button = new GameObject("EmplacementButton", typeof(RectTransform), typeof(Image));
 			button.SetActive(false);
 			SetField(DefenseEditorEditScreen.Get(), "_EmplacementButtonPrefab", button.AddComponent<DefenseEditorSpawnButtonBase>());
+			// The base's control screen is part of the HUD the scene holds open.
 			Engine.Step();
+			MilitaryBaseControllScreen.Get().OpenScreen();
 			Engine.Step();
 		}
 
-		//! The attack's scene: the opponent's defense on the grid, the gate to destroy, the gameplay and result screens.
+		//! The attack's scene (as the host's, less the units and the objective manager: the test ends the mission as the
+		//! objective manager would): the opponent's defense on the grid, the gate to destroy, the gameplay and result screens.
 		private static void BuildMultiplayerScene()
 		{
 			new GameObject("Grid", typeof(Grid));
-			new GameObject("MultiplayerCombatSceneController", typeof(ActionCentral), typeof(MultiplayerCombatSceneController), typeof(ObjectiveManager));
-			new GameObject("Gate", typeof(DestroyGateObjective)).tag = "Objective";
+			new GameObject("MultiplayerCombatSceneController", typeof(MultiplayerCombatSceneController));
+			new GameObject("Gate", typeof(DestroyGateObjective));
 			GameObject root = new GameObject("UIRoot", typeof(RectTransform), typeof(Canvas), typeof(UIRoot));
-			foreach (Type screen in new[] { typeof(FadeScreen), typeof(MessageBoxScreen), typeof(GameplayScreen), typeof(ResultScreen) })
+			foreach (Type screen in new[] { typeof(FadeScreen), typeof(MessageBoxScreen), typeof(GameplayScreen) })
 				new GameObject(screen.Name, typeof(RectTransform), screen).transform.SetParent(root.transform, false);
+			GameObject result = new GameObject("ResultScreen", typeof(RectTransform), typeof(Animator));
+			result.transform.SetParent(root.transform, false);
+			SetField(GetField(result.AddComponent<ResultScreen>(), "_AnimatorConfig"), "_Animator", result.GetComponent<Animator>());
 		}
 
+		//! The defense map button of the base's control screen.
 		private static void EnterDefenseEditor()
 		{
-			MilitaryBaseController.Get().BaseMode = MilitaryBaseController.MilitaryBaseMode.BaseDefense;
+			Engine.Click(DefenseEditorControls("DefenseMapButton"));
 			Assert.True(Engine.RunUntil(() => DefenseEditorEditScreen.Get().IsOpenedOrOpening && !FadeScreen.IsFading, 5f));
 			Engine.Step();
 		}
@@ -238,6 +283,11 @@ namespace Game.Tests
 			CloudUserRequest.CreateOrAuthenticate(GCLogInType.OTHER_ACCOUNT_USER, account, "", result => signedIn = result);
 			Assert.True(WaitUntil(() => signedIn != null));
 			Assert.Equal(GCRetCode.OK, signedIn);
+		}
+
+		private static object GetField(object target, string field)
+		{
+			return target.GetType().GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(target);
 		}
 
 		private static void SetField(object target, string field, object value)

@@ -82,12 +82,6 @@ namespace Gamajun.Web
 			}
 		}
 
-		private void OnDestroy()
-		{
-			if (_Instance == this)
-				_Instance = null;
-		}
-
 		private void Update()
 		{
 			if (!_Requested && Cloud.Get() != null && Cloud.Get().IsInitalised())
