@@ -128,7 +128,7 @@ namespace Our
 		#region Functions
 		public void IncreaseCommandPoints(int commandPoints)
 		{
-			_CurrentCommandPoints += commandPoints;
+			_CurrentCommandPoints = Mathf.Min(MaximumCommandPoints, _CurrentCommandPoints + commandPoints);
 			RaiseCommandPointsChanged();
 		}
 

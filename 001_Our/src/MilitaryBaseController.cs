@@ -38,6 +38,9 @@ namespace Our
         public delegate void OnBaseModeChangedDelegate(MilitaryBaseMode newMode);
         public OnBaseModeChangedDelegate OnBaseModeChanged = delegate {};
 
+        public delegate void OnMatchmakingOpponentFoundDelegate(CloudMatchmakingPlayer opponent);
+        public OnMatchmakingOpponentFoundDelegate OnMatchmakingOppfound = delegate {};
+
         private List<CloudMatchmakingPlayer> _MatchmakingOpponents = new List<CloudMatchmakingPlayer>();
         private CloudMatchmakingPlayer _CurrentMatchmakingOpponent;
 
@@ -228,6 +231,7 @@ namespace Our
         {
             _CurrentMatchmakingOpponent = _MatchmakingOpponents[0];
             _MatchmakingOpponents.RemoveAt(0);
+            OnMatchmakingOppfound(_CurrentMatchmakingOpponent);
 
             Debug.Log(TAG + "Matchmaking succeeded!");
         }

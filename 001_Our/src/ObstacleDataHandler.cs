@@ -71,7 +71,6 @@ namespace Our
 		public ObstacleType					_ObstacleType;
 
 		[SerializeField]
-		[JsonProperty]
 		[ResourceReference(typeof(GameObject))]
 		private ResourceReference			_SpawnPrefabRef;
 

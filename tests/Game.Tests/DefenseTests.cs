@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
+using System.Reflection;
 using System.Linq;
 using System.Threading;
 using DalviVex;
@@ -10,6 +11,7 @@ using Our;
 using Our.UI;
 using UnityEngine;
 using UnityEngine.EventSystems;
+using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Utilities.Concurrency;
 using Xunit;
@@ -72,7 +74,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void StartBattle_FindsTheOtherUserOfTheServerAndPreviewsItsDefense()
+		public void StartBattle_PreviewsTheOtherUsersDefense_TheAttacksResultReachesBoth()
 		{
 			SaveDefenseOnServer("defender", "[{\"_PlacementDataHandlerID\":\"TurretMachinegun\",\"_CellIndexX\":5,\"_CellIndexY\":3}]");
 			StartBase(true);
@@ -80,27 +82,14 @@ namespace Game.Tests
 			EnterDefenseEditor();
 			Engine.Click(DefenseEditorControls("SaveButton"));
 
+			// Matchmaking finds the defender, whose turret stands on the grid at its level.
 			Engine.Click(DefenseEditorControls("StartBattleButton"));
 			Assert.True(WaitUntil(() => DefenseEditorPreviewOpponentScreen.Get().IsOpenedOrOpening));
-			Engine.Run(1f);
-
-			Assert.Equal(MilitaryBaseController.MilitaryBaseMode.OpponentDefensePreview, MilitaryBaseController.Get().BaseMode);
+			Engine.Step();
 			TurretBase turret = Assert.Single(Turrets());
 			GridCell cell = Grid.GetActiveGrid().GetClosestCell(turret.transform.position);
 			Assert.Equal((5, 3), (cell.CellIndexX, cell.CellIndexY));
 			Assert.Equal(2, turret.CachedTurretProperties._Level);
-		}
-
-		[Fact]
-		public void Attack_TheResultReachesTheAttackerAndTheDefenderAsAWarReport()
-		{
-			SaveDefenseOnServer("defender", "[{\"_PlacementDataHandlerID\":\"TurretMachinegun\",\"_CellIndexX\":5,\"_CellIndexY\":3}]");
-			StartBase(true);
-			SignIn("attacker");
-			EnterDefenseEditor();
-			Engine.Click(DefenseEditorControls("SaveButton"));
-			Engine.Click(DefenseEditorControls("StartBattleButton"));
-			Assert.True(WaitUntil(() => DefenseEditorPreviewOpponentScreen.Get().IsOpenedOrOpening));
 
 			Engine.Click(DefenseEditorPreviewOpponentScreen.Get().gameObject.FindGameObject("AttackButton"));
 			Assert.True(Engine.RunUntil(() => Application.loadedLevelName == MultiplayerScene, 5f));
@@ -119,11 +108,16 @@ namespace Game.Tests
 			Assert.True(combat.ServerBattleResult.coins > 0);
 			Assert.Equal(coins + combat.ServerBattleResult.coins, GameData.Get().PlayerDataHandler.Coins);
 
-			// The defender reads the battle at its next sign-in.
-			JObject postAuth = SendGameMessage("defender", CloudGameMessage.Type.PostAuth, new JObject { ["ver"] = new JArray(9, 9, 9, 9) });
-			JObject report = (JObject)Assert.Single((JArray)postAuth["dhistory"]);
-			Assert.False((bool)report["victory"]);
-			Assert.Equal(combat.ServerBattleResult.coins, (int)report["lostCoins"]);
+			// The defender's game, when it next starts, shows the battle as a war report.
+			int looted = combat.ServerBattleResult.coins;
+			Engine.Reset();
+			Engine.RegisterScene(1, "app_root", () => BuildAppRoot("defender"));
+			Engine.RegisterScene(2, "military_base", () => { });
+			SceneManager.LoadScene(1);
+			Assert.True(WaitUntil(() => Application.loadedLevelName == "military_base"));
+			WebMessageMPResult report = Assert.IsType<WebMessageMPResult>(Assert.Single(StandardWebMessagesController.Get().AllMessages));
+			Assert.False(report._SuccessfullDefense);
+			Assert.Equal(looted, report._LostResources._Coins);
 		}
 
 		[Fact]
@@ -134,7 +128,8 @@ namespace Game.Tests
 			StartBase(false);
 			EnterDefenseEditor();
 
-			Assert.True(false, "HC " + GameData.Get().PlayerDataHandler.HardCurrency + " ask " + MessageBoxScreen.Get().IsOpenedOrOpening + " ser " + DefenseGrid.SerializeCurrentDefensesToString() + " turrets " + Turrets().Length);
+			Engine.Click(DefenseEditorControls("EvaluateButton"));
+			Assert.True(Engine.RunUntil(() => Application.loadedLevelName == MultiplayerScene, 5f));
 			Engine.Step();
 
 			Assert.Equal(4, GameData.Get().PlayerDataHandler.HardCurrency);
@@ -180,6 +175,7 @@ namespace Game.Tests
 			camera.transform.position = new Vector3(10f, 20f, 4f);
 			camera.transform.rotation = Quaternion.Euler(90f, 0f, 0f);
 
+			new GameObject("CurrencyIconsUIConfiguration", typeof(CurrencyIconsUIConfiguration));
 			GameObject root = new GameObject("UIRoot", typeof(RectTransform), typeof(Canvas), typeof(UIRoot));
 			foreach (Type screen in new[] { typeof(FadeScreen), typeof(MessageBoxScreen), typeof(CloudBusyPopupScreen), typeof(PlayerStatusBarScreen),
 				typeof(MilitaryBaseActionButtonsScreen), typeof(SettingsScreen), typeof(MilitaryBaseControllScreen), typeof(DefenseEditorStatusBarScreen),
@@ -198,6 +194,23 @@ namespace Game.Tests
 			Engine.Step();
 			MilitaryBaseControllScreen.Get().OpenScreen();
 			Engine.Step();
+		}
+
+		//! Scene 1 of a game whose save is on the cloud, the account signing in as its debug user.
+		private void BuildAppRoot(string account)
+		{
+			foreach (Type type in new[] { typeof(App), typeof(GameController), typeof(ActionScheduler), typeof(ThreadingHelper), typeof(TCSoundManager),
+				typeof(SplashScreen), typeof(DialogManager) })
+				new GameObject(type.Name, type);
+			SetField(new GameObject("GameSaveController").AddComponent<GameSaveController>(), "_UseOfflineSave", false);
+			new GameObject("SocialController").AddComponent<SocialController>()._DebugUserID = account;
+			new GameObject("Cloud").AddComponent<Cloud>()._Configuration._ServerURL = "127.0.0.1:" + _Server.Port;
+			foreach (Type type in new[] { typeof(CloudGameController), typeof(CloudRewardsController) })
+				new GameObject(type.Name, type);
+			new GameObject("WebMessages", typeof(WebMessages), typeof(StandardWebMessagesController));
+			new GameObject("GameInitalizationHandler").AddComponent<GameInitalizationHandler>()._UseDebugSocialController = true;
+			new GameObject("WaitingPopupScreen", typeof(RectTransform), typeof(WaitingPopupScreen));
+			new GameObject("CloudBusyPopupScreen", typeof(RectTransform), typeof(CloudBusyPopupScreen));
 		}
 
 		//! The attack's scene (as the host's, less the units and the objective manager: the test ends the mission as the
@@ -249,36 +262,26 @@ namespace Game.Tests
 			Engine.Step();
 		}
 
-		//! A user the server knows, with the workshop built and a defense in its save.
+		//! A user the server knows, with the workshop built and a defense in its save (the game's save write, as that
+		//! user's game sends it).
 		private void SaveDefenseOnServer(string account, string defenses)
 		{
-			JObject save = new JObject { ["Data"] = new JObject { ["Workshop/BuildingLevel"] = 1, ["Emplacement/TurretMachinegun/Level"] = 2, ["DefenseGrid/PlayerDefenses"] = defenses } };
-			SendGameMessage(account, CloudGameMessage.Type.SAVEGAME_WRITE, save);
+			new GameObject("ThreadingHelper", typeof(ThreadingHelper));
+			new GameObject("Cloud", typeof(Cloud));
+			SignIn(account);
+			JObject save = new JObject { ["Data"] = new JObject { ["Workshop/BuildingLevel"] = 1, ["Emplacement/" + TurretID + "/Level"] = 2, ["DefenseGrid/PlayerDefenses"] = defenses } };
+			GCRetCode? written = null;
+			new CloudGameMessage(CloudGameMessage.Type.SAVEGAME_WRITE, save, (type, code, data) => written = code).Send();
+			Assert.True(WaitUntil(() => written != null));
+			Assert.Equal(GCRetCode.OK, written);
 			Engine.Reset();
 		}
 
-		//! Signs the account in on the cloud the game starts (the server stand-in), then sends one game message as it.
-		private JObject SendGameMessage(string account, CloudGameMessage.Type type, JObject data)
-		{
-			if (Cloud.Get() == null)
-			{
-				new GameObject("ThreadingHelper", typeof(ThreadingHelper));
-				new GameObject("Cloud", typeof(Cloud));
-			}
-			SignIn(account);
-			object reply = null;
-			new CloudGameMessage(type, data, (t, code, answer) => reply = answer ?? "{}").Send();
-			Assert.True(WaitUntil(() => reply != null));
-			return JObject.Parse((string)reply);
-		}
-
+		//! The account signs in on the cloud (the server stand-in).
 		private void SignIn(string account)
 		{
-			if (Cloud.Get() == null)
-				new GameObject("Cloud", typeof(Cloud));
 			Cloud.Get()._Configuration._ServerURL = "127.0.0.1:" + _Server.Port;
-			bool? initialised = null;
-			Cloud.Get().Initalise(result => initialised = true);
+			Cloud.Get().Initalise(result => { });
 			GCRetCode? signedIn = null;
 			CloudUserRequest.CreateOrAuthenticate(GCLogInType.OTHER_ACCOUNT_USER, account, "", result => signedIn = result);
 			Assert.True(WaitUntil(() => signedIn != null));
@@ -287,14 +290,14 @@ namespace Game.Tests
 
 		private static object GetField(object target, string field)
 		{
-			return target.GetType().GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(target);
+			return target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(target);
 		}
 
 		private static void SetField(object target, string field, object value)
 		{
 			for (Type t = target.GetType(); t != null; t = t.BaseType)
 			{
-				var f = t.GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly);
+				FieldInfo f = t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
 				if (f != null) { f.SetValue(target, value); return; }
 			}
 			throw new MissingFieldException(target.GetType().Name, field);

@@ -9,6 +9,7 @@ using System.Reflection;
 using UnityEngine.EventSystems;
 
 [assembly: System.Runtime.CompilerServices.InternalsVisibleTo("Host")]
+[assembly: System.Runtime.CompilerServices.InternalsVisibleTo("Game.Tests")]
 
 namespace UnityEngine
 {
