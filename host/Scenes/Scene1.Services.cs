@@ -1,7 +1,12 @@
-// Scene 1, services part: the store's IAPManager (with the SKUs the shop sells), the ad provider (Unity Ads) and the
-// local notifications. Each keeps itself with DontDestroyOnLoad. Their SDK stand-ins answer as a machine without
-// store, ad network or notification service would: purchases are not paid, no ad is ever ready, and notifications
-// are only kept (and printed) by the UTNotifications stand-in.
+// Scene 1, services part: the store's IAPManager (with the SKUs the shop sells), the ad providers, the platform
+// configuration (Resources/Services/TCPlatformConfiguration, with the Adjust object it sets up), analytics
+// (AnalyticsController, fed by the AnalyticsEventSender of the core part; the gameplay event logger with its cloud and
+// Adjust clients), achievements (Resources/Services/AchievementMap) and the local notifications. Each keeps itself with
+// DontDestroyOnLoad, or shares an object that does. Their SDK stand-ins answer as a machine without store, ad network,
+// analytics or notification service would: purchases are not paid, no ad is ever ready, DeltaDNA stays unstarted while
+// the save is offline, and notifications are only kept (and printed) by the UTNotifications stand-in. The service
+// testers stand switched off.
+using com.adjust.sdk;
 using Our;
 using UnityEngine;
 
@@ -23,7 +28,33 @@ namespace Host
 			iapManager.SkuData.Items.Add(new IAPManager.SKUItemData { _SkuGameCode = "daily_rations_for_30_days", _DefaultRealMoneyCost = 4.99f });
 			iap.SetActive(true);
 
+			// The logger takes the clients on its object when it wakes; PlatformConfigurationController (Adjust) shares it.
+			GameObject logger = SceneUtil.Create("GameplayEventLogger", null);
+			logger.SetActive(false);
+			logger.AddComponent<GameplayEventLogger>();
+			logger.AddComponent<QuanolixCloudGameplayEventLoggerClient>();
+			AdjustGameplayEventLoggerClient adjustClient = logger.AddComponent<AdjustGameplayEventLoggerClient>();
+			PlatformConfigurationController platform = logger.AddComponent<PlatformConfigurationController>();
+			SceneUtil.Set(platform, "_PlatformConfiguration", Resources.Load<TCPlatformConfiguration>("Services/TCPlatformConfiguration"));
+			SceneUtil.Set(platform, "_Adjust", logger.AddComponent<Adjust>());
+			SceneUtil.Set(platform, "_AdjustEventLogger", adjustClient);
+			logger.SetActive(true);
+
+			SceneUtil.Create("SupersonicAdsServiceProvider", null, typeof(SupersonicAdsServiceProvider));
 			SceneUtil.Create("UnityAdsServiceProvider", null, typeof(UnityAdsServiceProvider));
+
+			SceneUtil.Create("AnalyticsController", null, typeof(AnalyticsController));
+
+			AchievementMap map = Resources.Load<AchievementMap>("Services/AchievementMap");
+			GameObject achievements = SceneUtil.Create("AchievementManager", null);
+			achievements.SetActive(false);
+			SceneUtil.Set(achievements.AddComponent<AchievementManager>(), "_Map", map);
+			achievements.SetActive(true);
+			GameObject applier = SceneUtil.Create("AchievementApplier", null);
+			applier.SetActive(false);
+			var achievementCollection = new UnlockAchievementCollection { Achievements = map };
+			SceneUtil.Set(applier.AddComponent<AchievementApplier>(), "AchievementMAP", achievementCollection);
+			applier.SetActive(true);
 
 			GameObject notifications = SceneUtil.Create("NotificationsManager", null);
 			notifications.SetActive(false);
@@ -31,6 +62,13 @@ namespace Host
 			SceneUtil.Set(notificationsManager, "_MinLocalNotificationID", _MinLocalNotificationID);
 			SceneUtil.Set(notificationsManager, "_MinPushNotificationID", _MinPushNotificationID);
 			notifications.SetActive(true);
+			SceneUtil.Create("ScheduledNotificationsSender", null, typeof(ScheduledNotificationsSender));
+
+			// The testers are debug objects: they stand switched off (the scene's developer turns one on to try a service).
+			GameObject testers = SceneUtil.Create("ServiceTesters", null);
+			testers.SetActive(false);
+			foreach (System.Type tester in new[] { typeof(AchievementTester), typeof(AdsTester), typeof(AnalyticsTester), typeof(OBBDownloaderControllerTester) })
+				SceneUtil.Create(tester.Name, testers.transform, tester);
 		}
 	}
 }
