@@ -1,8 +1,11 @@
 // The start: does Unity's part for the game. Sets the folders, registers the scene builders, loads scene 0 and runs
 // frames until the base scene is reached, then reads commands on standard input:
 //   click <path of a GameObject>   a pointer click (Button.onClick / IPointerClickHandler), then half a second of frames
+//   drag <path> <x> <y>            a drag from the object to the screen point (pixels of the 1024 x 768 screen from its
+//                                  bottom left), released there after a frame, then half a second of frames
 //   wait <seconds>                 runs frames
 //   show                           prints the active objects with their texts
+//   focus off | focus on           the app is left / comes back (OnApplicationFocus, OnApplicationPause), then half a second of frames
 //   quit                           ends (PlayerPrefs are written, as Unity does on quit)
 using System;
 using System.Globalization;
@@ -49,11 +52,26 @@ namespace Host
 						if (target == null) Console.WriteLine("no active object '" + arg + "'");
 						else { Engine.Click(target); Engine.Run(0.5f); }
 						break;
+					case "drag":
+						string[] dragArgs = arg.Split(' ');
+						GameObject dragged = dragArgs.Length >= 3 ? GameObject.Find(string.Join(" ", dragArgs.Take(dragArgs.Length - 2))) : null;
+						if (dragged == null) { Console.WriteLine("no active object '" + arg + "'"); break; }
+						var drag = new UnityEngine.EventSystems.PointerEventData(UnityEngine.EventSystems.EventSystem.current) { position = new Vector2(
+							float.Parse(dragArgs[dragArgs.Length - 2], CultureInfo.InvariantCulture), float.Parse(dragArgs[dragArgs.Length - 1], CultureInfo.InvariantCulture)) };
+						UnityEngine.EventSystems.ExecuteEvents.ExecuteHierarchy(dragged, drag, UnityEngine.EventSystems.ExecuteEvents.pointerDownHandler);
+						UnityEngine.EventSystems.ExecuteEvents.ExecuteHierarchy(dragged, drag, UnityEngine.EventSystems.ExecuteEvents.beginDragHandler);
+						UnityEngine.EventSystems.ExecuteEvents.ExecuteHierarchy(dragged, drag, UnityEngine.EventSystems.ExecuteEvents.dragHandler);
+						Engine.Step();
+						UnityEngine.EventSystems.ExecuteEvents.ExecuteHierarchy(dragged, drag, UnityEngine.EventSystems.ExecuteEvents.endDragHandler);
+						UnityEngine.EventSystems.ExecuteEvents.ExecuteHierarchy(dragged, drag, UnityEngine.EventSystems.ExecuteEvents.pointerUpHandler);
+						Engine.Run(0.5f);
+						break;
 					case "wait": Engine.Run(float.Parse(arg, CultureInfo.InvariantCulture)); break;
 					case "show": Show(); break;
+					case "focus": Engine.SetApplicationFocus(arg != "off"); Engine.Run(0.5f); break;
 					case "quit": Application.Quit(); break;
 					case "": break;
-					default: Console.WriteLine("commands: click <path>, wait <seconds>, show, quit"); break;
+					default: Console.WriteLine("commands: click <path>, drag <path> <x> <y>, wait <seconds>, show, focus off|on, quit"); break;
 				}
 			}
 			PlayerPrefs.Save();

@@ -90,13 +90,6 @@ namespace Our
 		}
 
 
-		protected void OnDestroy()
-		{
-			if (_Instance == this)
-				_Instance = null;
-		}
-
-
 		protected void OnApplicationPause(bool paused)
 		{
 			if (paused && OnAppEnterBackground != null)

@@ -26,5 +26,19 @@ namespace Our
 		public IEnumerable<UnitStats> UnitsStats { get { return _UnitsStats; } }
 
 		public IEnumerable<CommanderAbilityStats> CommanderAbilitiesStats { get { return _CommanderAbilitiesStats; } }
+
+		/// <summary>
+		/// One more unit of the handler's kind deployed.
+		/// </summary>
+		public void AddDeployedUnit(object dataHandler)
+		{
+			UnitStats unitStats = _UnitsStats.Find(stats => stats._DataHandler == dataHandler);
+			if (unitStats == null)
+			{
+				unitStats = new UnitStats() { _DataHandler = dataHandler };
+				_UnitsStats.Add(unitStats);
+			}
+			unitStats._DeployedCount++;
+		}
 	}
 }

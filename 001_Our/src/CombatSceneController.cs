@@ -57,6 +57,11 @@ namespace Our
 		public SoldierSpecialAbilityHandler ActiveSpecialAbility { get; set; }
 
 		/// <summary>
+		/// The units the player has deployed in this battle.
+		/// </summary>
+		public BattleStats BattleStats { get; private set; }
+
+		/// <summary>
 		/// Null until the mission ends.
 		/// </summary>
 		public EndGameResult CurrentEndGameResult { get; private set; }
@@ -95,6 +100,7 @@ namespace Our
 		{
 			_Instance = this;
 			GetComponent<ActionCentral>()._OnActionReceived += OnActionReceived;
+			BattleStats = new BattleStats();
 
 			MaximumCommandPoints = GameData.Get().HeadquartersBuildingDataHandler.CurrentPlayerCommandPoints;
 			_CurrentCommandPoints = MaximumCommandPoints;
@@ -192,13 +198,20 @@ namespace Our
 		}
 
 		/// <summary>
-		/// Stops the clock and the command points, and brings up the result.
+		/// Stops the clock and the command points, hands the battle's stats to the result screen and
+		/// brings it up.
 		/// </summary>
 		protected virtual void OnMissionEnd(MissionEndAction action)
 		{
 			CurrentEndGameResult = action.Result;
 			_MissionEndTime = Time.time;
 			SetGUIPlacing(false);
+
+			BattleStatsIndicator battleStatsIndicator = ResultScreen.Get() != null ? ResultScreen.Get().GetComponentInChildren<BattleStatsIndicator>(true) : null;
+			if (battleStatsIndicator != null)
+			{
+				battleStatsIndicator.SetBattleStats(BattleStats);
+			}
 
 			if (GetCurrentMissionMode() == MissionMode.SinglePlayer && AnalyticsEventSender.Get() != null)
 			{

@@ -42,6 +42,8 @@ namespace Our
 		[SerializeField]
 		private Sprite _CoverBigSprite;
 		[SerializeField]
+		private SpriteReference _CoverBigIcon = new SpriteReference();
+		[SerializeField]
 		private Sprite _CoverTypeSprite;
 		
 		[SerializeField]
@@ -323,6 +325,14 @@ namespace Our
 			get
 			{
 				return CoverSprite;
+			}
+		}
+		
+		public SpriteReference SpawnableUnitBigIcon
+		{
+			get
+			{
+				return _CoverBigIcon;
 			}
 		}
 		

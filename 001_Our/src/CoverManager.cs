@@ -14,6 +14,19 @@ namespace Our
 		}
 
 		/// <summary>
+		/// A cover the player has placed; it counts in the battle's stats.
+		/// </summary>
+		public override bool Register(Cover cover)
+		{
+			bool registered = base.Register(cover);
+			if (registered && CombatSceneController.Get() != null)
+			{
+				CombatSceneController.Get().BattleStats.AddDeployedUnit(cover.GetCoverGameData);
+			}
+			return registered;
+		}
+
+		/// <summary>
 		/// Takes a destroyed cover out of the scene; leaving the grid follows from its OnDestroy.
 		/// </summary>
 		public void DestroyCover(Cover cover)

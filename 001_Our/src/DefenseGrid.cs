@@ -76,11 +76,12 @@ namespace Our
 		}
 
 		/// <summary>
-		/// Puts the player's saved defense on the grid, at the player's emplacement levels.
+		/// Puts the player's saved defense on the grid, at the player's emplacement levels. With none
+		/// saved, the serialized form is that of an empty grid.
 		/// </summary>
 		public static void LoadPlayerDefenses(out string serializedDefenses)
 		{
-			serializedDefenses = GameSaveController.Get().GetString(_PlayerDefensesSaveKey, string.Empty);
+			serializedDefenses = GameSaveController.Get().GetString(_PlayerDefensesSaveKey, "[]");
 			LoadDefenses(serializedDefenses, dataHandler => dataHandler.CurrentLevel);
 		}
 

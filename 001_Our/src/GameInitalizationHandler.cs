@@ -1786,6 +1786,9 @@ namespace Our
 								}
 							}
 							
+							if(DailyQuestsServerDataHander.Get() != null)
+								DailyQuestsServerDataHander.Get().OnPostAuthenticate(response.dailyQuests);
+
 							if(WaitingPopupScreen.Get().IsOpenedOrOpening == true)
 								WaitingPopupScreen.Get().CloseScreen();
 							
@@ -1874,6 +1877,7 @@ namespace Our
 				
 				public CloudMultiplayer.BattleDefenseInfo[] dhistory;
 				public CloudMultiplayer.BattleResult uainfo;
+				public UserDailyQuestsData dailyQuests;
 			}
 		}
 	#endregion

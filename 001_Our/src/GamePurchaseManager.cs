@@ -120,6 +120,23 @@ namespace Our {
         }
 
         /// <summary>
+        /// Buy for hard currency with no confirmation box; the callback gets true once it is paid.
+        /// </summary>
+        public void PurchaseForHardCurrency(int hardCurrencyCost, Action<bool> onPurchaseFinished) {
+            new HardCurrencyPurchaseHandler(ScriptableObject.CreateInstance<HardCurrencyPurchaseConfiguration>(), new HardCurrencyPurchaseCost(hardCurrencyCost), null, new OnPurchaseFinishedDelegate(onPurchaseFinished)).StartPurchase();
+        }
+
+        /// <summary>
+        /// Message box of missing soft currency with its header and message; the caller fills in the rest.
+        /// </summary>
+        public GamePurchaseMessageBoxScreen.MessageConfig CreateMissingSoftCurrencyMessageConfig() {
+            GamePurchaseMessageBoxScreen.MessageConfig messageConfig = new GamePurchaseMessageBoxScreen.MessageConfig();
+            messageConfig._Header = (string)this._MissingSoftCurrencyHeader;
+            messageConfig._Message = (string)this._MissingSoftCurrencyMessage;
+            return messageConfig;
+        }
+
+        /// <summary>
         /// Start general message sequence, display info about the message and confirm calling
         /// a callback.
         /// </summary>
@@ -225,13 +242,11 @@ namespace Our {
         /// </summary>
         private void OfferHardCurrencyInsteadOfSoftCurrencyPurchase() {
             // Create message box
-            GamePurchaseMessageBoxScreen.MessageConfig messageConfig = new GamePurchaseMessageBoxScreen.MessageConfig();
+            GamePurchaseMessageBoxScreen.MessageConfig messageConfig = CreateMissingSoftCurrencyMessageConfig();
             // Missing amount and its hard currency price are computed once, when the offer is
             // shown. Confirming uses these stored values, not a fresh calculation.
             _CurrentSCPurchaseConfig._MissingSoftCurrency = PlayerDataHandler.CalcMissingSoftCurrency(_CurrentSCPurchaseConfig._CostConfig._SoftCurrencyCost);
             _CurrentSCPurchaseConfig._HardCurrencyForMissingSoftCurrency = GameData.Get().PlayerDataHandler.CalcSoftCurrencyToHardCurrency(_CurrentSCPurchaseConfig._MissingSoftCurrency);
-            messageConfig._Header = (string)this._MissingSoftCurrencyHeader;
-            messageConfig._Message = (string)this._MissingSoftCurrencyMessage;
             messageConfig._Icon = _CurrentSCPurchaseConfig._PurchaseConfig._BadIcon;
             // Button shows the hard currency price of the missing soft currency, not the full
             // cost.
@@ -256,7 +271,7 @@ namespace Our {
                 FinishPurchaseMissingSoftCurrencyForHardCurrency();
             } else {
                 // Not enough Hard Currency - purchase failed, offer a shop
-                OfferHardCurrencyShop(PlayerDataHandler.CalcMissingHardCurrency(_CurrentSCPurchaseConfig._HardCurrencyForMissingSoftCurrency), _CurrentSCPurchaseConfig._PurchaseConfig._BadIcon);
+                DisplayMissingHardCurrencyMessage(PlayerDataHandler.CalcMissingHardCurrency(_CurrentSCPurchaseConfig._HardCurrencyForMissingSoftCurrency), _CurrentSCPurchaseConfig._PurchaseConfig._BadIcon);
             }
         }
 
@@ -351,7 +366,7 @@ namespace Our {
                 this.FinishHardCurrencyPurchaseSuccess();
             } else {
                 // Not enough Hard Currency - purchase failed, offer a shop
-                OfferHardCurrencyShop(PlayerDataHandler.CalcMissingHardCurrency(_CurrentHCPurchaseConfig._CostConfig._HardCurrencyCost), _CurrentHCPurchaseConfig._PurchaseConfig._BadIcon);
+                DisplayMissingHardCurrencyMessage(PlayerDataHandler.CalcMissingHardCurrency(_CurrentHCPurchaseConfig._CostConfig._HardCurrencyCost), _CurrentHCPurchaseConfig._PurchaseConfig._BadIcon);
             }
         }
 
@@ -419,7 +434,7 @@ namespace Our {
         /// <summary>
         /// Offer user a hard currency shop.
         /// </summary>
-        private void OfferHardCurrencyShop(int missingHardCurrency, Sprite icon) {
+        public void DisplayMissingHardCurrencyMessage(int missingHardCurrency, Sprite icon) {
             // Create message box
             GamePurchaseMessageBoxScreen.MessageConfig messageConfig = new GamePurchaseMessageBoxScreen.MessageConfig();
             messageConfig._Header = (string)this._MissingHardCurrencyHeader;

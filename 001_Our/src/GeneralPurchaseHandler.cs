@@ -41,7 +41,7 @@ namespace Our
 			config._Icon = _OverrrideConfig._Icon ?? _MessageConfig._Icon;
 			config._PurchaseButtonLabel = GetButtonLabelString();
 			// Without soft currency display the box is a plain acknowledgement.
-			config._Type = displaySoftCurrency ? GamePurchaseMessageBoxScreen.MessageType.PurchaseForSoftCurrency : GamePurchaseMessageBoxScreen.MessageType.Acknowledge;
+			config._Type = displaySoftCurrency ? GamePurchaseMessageBoxScreen.MessageType.GeneralMessageWithCurrency : GamePurchaseMessageBoxScreen.MessageType.GeneralMessage;
 			config._MissingCurrency = new CurrencyValues();
 			config._MissingCurrency._SoftCurrency = _MessageConfig._SoftCurrency;
 			config._OnPurchaseButtonClicked = ConfirmGeneralMessage;

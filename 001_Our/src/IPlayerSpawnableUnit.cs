@@ -14,6 +14,11 @@ namespace Our
 
 		int RemainingUnits { get; }
 
+		/// <summary>
+		/// The unit's large icon, as the battle stats of the result screen show it.
+		/// </summary>
+		SpriteReference SpawnableUnitBigIcon { get; }
+
 		GameObject GetSpawnableUnitPrefab();
 	}
 }

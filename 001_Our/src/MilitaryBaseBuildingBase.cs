@@ -84,16 +84,11 @@ namespace Our
 		#region Static Methods -> Public
 
 		/// <summary>
-		/// The building on the base bound to the given data handler, or null.
+		/// The building on the base bound to the given data handler (from the base's registry), or null.
 		/// </summary>
 		public static MilitaryBaseBuildingBase Find(BuildingDataHandlerBase buildingData)
 		{
-			foreach (MilitaryBaseBuildingBase building in FindObjectsOfType<MilitaryBaseBuildingBase>()) {
-				if (building.BaseBuildingData == buildingData) {
-					return building;
-				}
-			}
-			return null;
+			return MilitaryBaseBuildings.Get().Find(buildingData);
 		}
 
 		/// <summary>
@@ -208,6 +203,7 @@ namespace Our
 
 		protected virtual void Awake()
 		{
+			MilitaryBaseBuildings.Get().Register(this);
 			BaseBuildingData._OnBuildingUpgrading += OnBuildingUpgrading;
 			BaseBuildingData._OnBuildingLevelChanged += OnBuildingLevelChanged;
 
@@ -223,6 +219,7 @@ namespace Our
 
 		protected virtual void OnDestroy()
 		{
+			MilitaryBaseBuildings.Get().Unregister(this);
 			BaseBuildingData._OnBuildingUpgrading -= OnBuildingUpgrading;
 			BaseBuildingData._OnBuildingLevelChanged -= OnBuildingLevelChanged;
 

@@ -46,6 +46,9 @@ namespace Our
 
         private static MilitaryBaseController _Instance;
 
+        // The registry of the base's buildings (set in the scene); each building registers there.
+        public MilitaryBaseBuildings Buildings;
+
 
         public static MilitaryBaseController Get()
         {

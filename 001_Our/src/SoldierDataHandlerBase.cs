@@ -304,6 +304,8 @@ namespace Our
         /// </summary>
         public Sprite SpawnableUnitIcon { get { return SoldierStandardSprite; } }
 
+        public SpriteReference SpawnableUnitBigIcon { get { return StandardIcon; } }
+
         /// <summary>
         /// Gets the value indicating whether the unit is available to the player for spawning.
         /// </summary>

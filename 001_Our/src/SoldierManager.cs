@@ -6,7 +6,7 @@ namespace Our
 {
 	/// <summary>
 	/// The soldiers in the combat scene. New soldiers enter at their team's spawn point (this
-	/// object's position when none is set).
+	/// object's position when none is set); the player's count in the battle's stats.
 	/// </summary>
 	public class SoldierManager : GameObjectManager<Soldier, SoldierManager>
 	{
@@ -33,6 +33,11 @@ namespace Our
 			Soldier soldier = spawned.GetComponent<Soldier>();
 			soldier.Team = team;
 			Register(soldier);
+
+			if (team == Team.Friendly && CombatSceneController.Get() != null)
+			{
+				CombatSceneController.Get().BattleStats.AddDeployedUnit(soldier.SoldierDataHandler);
+			}
 
 			return soldier;
 		}

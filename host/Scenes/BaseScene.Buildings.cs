@@ -20,8 +20,6 @@ namespace Host
 		static partial void AddBuildings()
 		{
 			_UIRoot = GameObject.Find("UIRoot").transform;
-			_Templates = SceneUtil.Create("Templates", null).transform;
-			_Templates.gameObject.SetActive(false);
 
 			SceneUtil.Create("MilitaryBaseController", null, typeof(MilitaryBaseController));
 			SceneUtil.Create("GroundUICollider", null, typeof(GroundUICollider));
@@ -70,6 +68,7 @@ namespace Host
 		static void AddHud()
 		{
 			GameObject statusBar = Screen("PlayerStatusBarScreen");
+			Parts(statusBar, ("add_hard_currency_button", typeof(Button)));
 			CurrencyIndicator("hard_currency_indicator", statusBar.transform, typeof(CurrentHardCurrencyIndicatorUI));
 			CurrencyIndicator("soft_currency_indicator", statusBar.transform, typeof(CurrentSoftCurrencyIndicatorUI));
 			SceneUtil.Set(CurrencyIndicator("soft_currency_indicator", statusBar.transform, typeof(CurrentResourcesIndicatorUI)), "_SoftCurrencyType", SoftCurrencyType.Resources);
@@ -80,6 +79,7 @@ namespace Host
 			Part("open_settings_screen_button", actionButtons.transform, typeof(Button));
 			Part("open_intelligence_screen_button", actionButtons.transform, typeof(Button));
 			Part("finished_mission_button", actionButtons.transform, typeof(Button));
+			Parts(actionButtons, ("finished_missions_text", typeof(Text)));
 			actionButtons.AddComponent<OpenTechTreeScreenButton>();
 			actionButtons.AddComponent<OpenSettingsScreenButton>();
 			actionButtons.AddComponent<OpenIntelligenceScreenButton>();
@@ -96,13 +96,16 @@ namespace Host
 			SceneUtil.Set(popup.AddComponent<SimpleMessagePopup>(), "_MessagePrefab", Template<SimpleMessagePopupMessage>("message"));
 			Wake(popup, null);
 			Wake(Screen("GamePurchaseMessageBoxScreen"), typeof(GamePurchaseMessageBoxScreen));
-			Wake(Screen("IntelligenceScreen"), typeof(IntelligenceScreen));
+			GameObject intelligence = Screen("IntelligenceScreen");
+			Parts(intelligence, ("close_button", typeof(Button)));
+			Wake(intelligence, typeof(IntelligenceScreen));
 		}
 
 		//! A currency of the status bar: its value label (no animator: the value shows at once).
 		static Component CurrencyIndicator(string id, Transform statusBar, Type indicator)
 		{
 			GameObject indicatorObject = Part(id, statusBar, typeof(RectTransform), indicator);
+			Part("currency_icon_parent", indicatorObject.transform);
 			GameObject valueObject = Part("currency_value_indicator", indicatorObject.transform);
 			valueObject.SetActive(false);
 			StatusBarIntegerValueIndicatorUI value = valueObject.AddComponent<StatusBarIntegerValueIndicatorUI>();
@@ -116,6 +119,11 @@ namespace Host
 		static void AddBuildingScreens()
 		{
 			GameObject upgrade = Screen("MilitaryBaseUpgradeBuildingScreen");
+			Parts(upgrade, ("upgrade_header_text", typeof(Text)), ("building_name", typeof(Text)), ("next_level_label", typeof(Text)),
+				("next_level_building_image_gui", typeof(BuildingImageGui)), ("unit_icon_parent", typeof(RectTransform)), ("unit_icon_image", typeof(Image)),
+				("cover_type_image", typeof(Image)), ("upgrade_properties_parent", typeof(RectTransform)), ("currency_indicators_parent", typeof(RectTransform)),
+				("standard_upgrade_time_label", typeof(Text)), ("upgrade_button", typeof(Button)), ("upgrade_button_label", typeof(Text)),
+				("instant_upgrade_button", typeof(Button)), ("instant_upgrade_cost_label", typeof(Text)), ("close_button", typeof(Button)));
 			Part("needed_level_indicator", upgrade.transform, typeof(IntegerValueIndicatorWithStatusAndIconUI));
 			SceneUtil.Set(upgrade.AddComponent<UpgradedBuildingPropertiesGUI>(), "_PropertyPrefab", Template<MilitaryBaseBuildingUpgradePropertyGUI>("upgrade_property"));
 			SceneUtil.Set(upgrade.AddComponent<CurrencyValuesGUI>(), "_CurrencyIndicatorPrefab", Template<IntegerValueIndicatorWithStatusAndIconUI>("currency_indicator"));
@@ -248,15 +256,17 @@ namespace Host
 			Wake(settings, typeof(SettingsScreen));
 		}
 
-		//! One building object per building, under MilitaryBaseBuildings; a click on it opens the actions panel.
+		//! One building object per building, under MilitaryBaseBuildings (the controller's registry, where each building
+		//! registers); a click on it opens the actions panel.
 		static void AddBuildingObjects()
 		{
-			Transform buildings = SceneUtil.Create("MilitaryBaseBuildings", null).transform;
+			Transform buildings = SceneUtil.Create("MilitaryBaseBuildings", null, typeof(MilitaryBaseBuildings)).transform;
+			GameObject.Find("MilitaryBaseController").GetComponent<MilitaryBaseController>().Buildings = buildings.GetComponent<MilitaryBaseBuildings>();
 			foreach (Type building in new[] { typeof(MilitaryBaseBuildingHeadquarters), typeof(MilitaryBaseBuildingCommander), typeof(MilitaryBaseBuildingArsenal),
 				typeof(MilitaryBaseBuildingRifleman), typeof(MilitaryBaseBuildingMedic), typeof(MilitaryBaseBuildingMachinegunner),
 				typeof(MilitaryBaseBuildingEngineer), typeof(MilitaryBaseBuildingShotgunner), typeof(MilitaryBaseBuildingCannoneer),
-				typeof(MilitaryBaseBuildingHospital), typeof(MilitaryBaseBuildingWorkshop), typeof(MilitaryBaseBuildingScrapyard),
-				typeof(MilitaryBaseBuildingResourceGenerator), typeof(MilitaryBaseBuildingGate) })
+				typeof(MilitaryBaseBuildingHospital), typeof(MilitaryBaseBuildingCoverInstitute), typeof(MilitaryBaseBuildingWorkshop),
+				typeof(MilitaryBaseBuildingScrapyard), typeof(MilitaryBaseBuildingResourceGenerator), typeof(MilitaryBaseBuildingGate) })
 			{
 				GameObject buildingObject = SceneUtil.Create(building.Name.Substring("MilitaryBaseBuilding".Length), buildings);
 				buildingObject.SetActive(false);
@@ -297,6 +307,13 @@ namespace Host
 		static GameObject Part(string id, Transform parent, params Type[] components)
 		{
 			return SceneUtil.Create(id, parent, components.Length == 0 ? new[] { typeof(RectTransform) } : components);
+		}
+
+		//! The parts a screen reads by ID, each a child with its component.
+		static void Parts(GameObject screen, params (string id, Type component)[] parts)
+		{
+			foreach (var (id, component) in parts)
+				Part(id, screen.transform, component == typeof(RectTransform) ? new[] { component } : new[] { typeof(RectTransform), component });
 		}
 
 		//! An inactive prefab-like object with the component, for the screens to copy.

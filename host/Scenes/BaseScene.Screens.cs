@@ -7,6 +7,7 @@ using System.Reflection;
 using Our;
 using Our.UI;
 using UnityEngine;
+using UnityEngine.UI;
 
 namespace Host
 {
@@ -25,8 +26,59 @@ namespace Host
 			AddScreenParent(loaderObject.GetComponent<ScreenParentManager>(), "", (RectTransform)root.transform);
 			loaderObject.SetActive(true);
 
-			foreach (Type screen in new[] { typeof(OperationWaitingScreen), typeof(CloudBusyPopupScreen), typeof(WaitingPopupScreen), typeof(MessageBoxScreen), typeof(FadeScreen) })
+			foreach (Type screen in new[] { typeof(OperationWaitingScreen), typeof(CloudBusyPopupScreen), typeof(WaitingPopupScreen), typeof(FadeScreen) })
 				SceneUtil.Create(screen.Name, root.transform, typeof(RectTransform), screen);
+			GameObject messageBox = SceneUtil.Create("MessageBoxScreen", root.transform, typeof(RectTransform));
+			messageBox.SetActive(false);
+			Parts(messageBox, ("ok_button", typeof(Button)), ("yes_button", typeof(Button)), ("no_button", typeof(Button)));
+			Wake(messageBox, typeof(MessageBoxScreen));
+
+			_Templates = SceneUtil.Create("Templates", null).transform;
+			_Templates.gameObject.SetActive(false);
+			AddGainedCurrencyAnimScreen(root.transform);
+		}
+
+		//! The screen of the currency icons that fly to the status bar when currency is gained: one icon prefab per currency.
+		static void AddGainedCurrencyAnimScreen(Transform root)
+		{
+			GameObject screenObject = SceneUtil.Create("GainedCurrencyAnimScreen", root, typeof(RectTransform));
+			screenObject.SetActive(false);
+			Part("indicators_parent", screenObject.transform);
+			GainedCurrencyAnimScreen screen = screenObject.AddComponent<GainedCurrencyAnimScreen>();
+			Type handlerType = typeof(GainedCurrencyAnimScreen).GetNestedType("CurrencyIndicatorsHandler", BindingFlags.NonPublic);
+			FieldInfo hardHandler = typeof(GainedCurrencyAnimScreen).GetField("_HardCurrencyIndicatorsHandler", BindingFlags.Instance | BindingFlags.NonPublic);
+			SceneUtil.Set(hardHandler.GetValue(screen), "_IndicatorPrefab", CurrencyAnimIcon("hard_currency_anim_icon"));
+			Array softHandlers = Array.CreateInstance(handlerType, SoftCurrency.Count);
+			for (int i = 0; i < SoftCurrency.Count; ++i)
+			{
+				object handler = Activator.CreateInstance(handlerType, true);
+				SceneUtil.Set(handler, "_IndicatorPrefab", CurrencyAnimIcon(((SoftCurrencyType)i) + "_anim_icon"));
+				softHandlers.SetValue(handler, i);
+			}
+			SceneUtil.Set(typeof(GainedCurrencyAnimScreen).GetField("_SoftCurrencyIndicatorsHandler", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(screen), "_Array", softHandlers);
+			screenObject.SetActive(true);
+		}
+
+		//! A flying currency icon's prefab with its animator and its scale and position transitions.
+		static GainedCurrencyAnimIndicator CurrencyAnimIcon(string name)
+		{
+			GainedCurrencyAnimIndicator icon = Template<GainedCurrencyAnimIndicator>(name);
+			Part("animator", icon.transform, typeof(Animator));
+			Part("scale_transition", icon.transform, typeof(RectTransform), typeof(ScaleTransition));
+			Part("position_transition", icon.transform, typeof(RectTransform), typeof(CombinedRectScreenTransition));
+			icon.gameObject.AddComponent<CurrencyIconFlightClip>();
+			return icon;
+		}
+
+		//! The icon's flight clip (art: a blank clip of no length): once its animator plays the flight ("animate_main"),
+		//! the clip ends at once and sends its end event to the icon, as the clip's animation event does.
+		class CurrencyIconFlightClip : MonoBehaviour
+		{
+			void Update()
+			{
+				if (transform.Find("animator").GetComponent<Animator>().GetBool("animate_main"))
+					GetComponent<GainedCurrencyAnimIndicator>().Animator_FinishAnimation();
+			}
 		}
 
 		//! Adds an entry (name, parent) to the manager's list of parents for loaded screens; "" is the default parent.

@@ -1,6 +1,6 @@
 // The base scene "military_base" (MissionController._BaseSceneName, SplashScreen._NextLevelName). Each part is added by
 // the part file of the helper that owns it (BaseScene.Controllers.cs, BaseScene.Screens.cs, BaseScene.Buildings.cs,
-// BaseScene.Defense.cs).
+// BaseScene.Defense.cs, BaseScene.Services.cs).
 namespace Host
 {
 	public static partial class BaseScene
@@ -13,11 +13,13 @@ namespace Host
 			AddScreens();
 			AddBuildings();
 			AddDefense();
+			AddServices();
 		}
 
 		static partial void AddControllers();
 		static partial void AddScreens();
 		static partial void AddBuildings();
 		static partial void AddDefense();
+		static partial void AddServices();
 	}
 }

@@ -2,8 +2,9 @@
 // grid of 1 m cells from the origin; the scene controller's object holds the objective, soldier and cover managers and
 // is where the player's soldiers enter; the player wins by taking a soldier across the finish line at x = 18; the
 // defender holds a power supply, two turrets and a mine (prefabs in Resources/Prefabs); the screens are the HUD with a
-// spawn button per unit kind and a button per commander ability (made from their templates), pause, result, fade and
-// message box. The units' prefabs are what the game data refers to; a data handler without one gets its prefab here.
+// spawn button per unit kind and a button per commander ability (made from their templates), pause, result (with the
+// battle's stats), fade and message box. The units' prefabs are what the game data refers to; a data handler without one
+// gets its prefab here.
 using System;
 using System.Reflection;
 using Our;
@@ -128,6 +129,25 @@ namespace Host
 			ResultScreen resultScreen = screen.AddComponent<ResultScreen>();
 			object animatorConfig = typeof(ResultScreen).GetField("_AnimatorConfig", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(resultScreen);
 			SceneUtil.Set(animatorConfig, "_Animator", screen.GetComponent<Animator>());
+
+			// The battle's stats: an entry per unit kind deployed, with the number, copied from its inactive template.
+			GameObject statsRow = SceneUtil.Create("BattleStats", screen.transform, typeof(RectTransform));
+			BattleStatsIndicator stats = statsRow.AddComponent<BattleStatsIndicator>();
+			SetPart(stats, typeof(BattleStatsIndicator), "_IndicatorParent", statsRow.transform);
+			GameObject unitTemplate = SceneUtil.Create("UnitStats", screen.transform, typeof(RectTransform));
+			unitTemplate.SetActive(false);
+			BattleStatsUnitIndicator unit = unitTemplate.AddComponent<BattleStatsUnitIndicator>();
+			SetPart(unit, typeof(BattleStatsElementIndicatorBase), "_UsageCountText", SceneUtil.Create("Count", unitTemplate.transform, typeof(RectTransform), typeof(Text)).GetComponent<Text>());
+			SceneUtil.Set(stats, "_IndicatorPrefabs", new System.Collections.Generic.List<BattleStatsElementIndicatorBase> { unit });
+		}
+
+		//! Sets a field of the behaviour's serialized _UIComponents struct.
+		static void SetPart(Component target, Type declaring, string part, object value)
+		{
+			FieldInfo field = declaring.GetField("_UIComponents", BindingFlags.Instance | BindingFlags.NonPublic);
+			object parts = field.GetValue(target);
+			SceneUtil.Set(parts, part, value);
+			field.SetValue(target, parts);
 		}
 	}
 }

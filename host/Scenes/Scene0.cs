@@ -1,4 +1,4 @@
-// Scene 0, the loader: GameLoader (splash, progress, loads scene 1) and OBBDownloadController (expansion files).
+// Scene 0, the loader: GameLoader (splash, progress, loads scene 1), OBBDownloadController (expansion files) and its tester.
 using Our;
 using UnityEngine;
 
@@ -16,6 +16,11 @@ namespace Host
 			GameObject obb = SceneUtil.Create("OBBDownloadController", null);
 			// The plugin stand-in needs no real key; this one only passes the controller's length check.
 			SceneUtil.Set(obb.AddComponent<OBBDownloadController>(), "_PublicBase64Key", "stand-in-public-key");
+
+			// A debug object, switched off as the testers of scene 1 are: it reads the controller above.
+			GameObject tester = SceneUtil.Create("OBBDownloaderControllerTester", null);
+			tester.SetActive(false);
+			tester.AddComponent<OBBDownloaderControllerTester>();
 		}
 	}
 }

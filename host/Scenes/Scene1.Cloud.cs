@@ -2,10 +2,12 @@
 // CloudRewardsController), the sign-in stages of the cloud start (GameInitalizationHandler, which switches itself off
 // while the save is offline) and the popups those stages open before the base scene is there. The save stays as the
 // game sets it (offline) unless the host is started with --cloud: then GameSaveController takes the cloud save, and the
-// server stand-in (stubs/CloudServer) is started on 127.0.0.1 for the whole run and the cloud pointed at it.
+// server stand-in (stubs/CloudServer) is started on 127.0.0.1 for the whole run, with the game's daily quest data (the
+// quests it hands out, and a final reward of _DailyQuestsFinalRewardHC gems), and the cloud pointed at it.
 using System;
 using System.Linq;
 using Gamajun.Web;
+using Newtonsoft.Json.Linq;
 using Our;
 using Our.UI;
 using UnityEngine;
@@ -14,6 +16,8 @@ namespace Host
 {
 	public static partial class Scene1
 	{
+		const int _DailyQuestsFinalRewardHC = 10;
+
 		static CloudServer _CloudServer;
 
 		static partial void AddCloud()
@@ -25,6 +29,7 @@ namespace Host
 				{
 					_CloudServer = new CloudServer();
 					_CloudServer.Start();
+					_CloudServer.SetDailyQuestsData(JObject.FromObject(GameData.Get().CloudDailyQuestsData), _DailyQuestsFinalRewardHC);
 					Console.WriteLine("== cloud server stand-in on 127.0.0.1:" + _CloudServer.Port);
 				}
 				cloud._Configuration._ServerURL = "127.0.0.1:" + _CloudServer.Port;

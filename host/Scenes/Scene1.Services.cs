@@ -67,7 +67,7 @@ namespace Host
 			// The testers are debug objects: they stand switched off (the scene's developer turns one on to try a service).
 			GameObject testers = SceneUtil.Create("ServiceTesters", null);
 			testers.SetActive(false);
-			foreach (System.Type tester in new[] { typeof(AchievementTester), typeof(AdsTester), typeof(AnalyticsTester), typeof(OBBDownloaderControllerTester) })
+			foreach (System.Type tester in new[] { typeof(AchievementTester), typeof(AdsTester), typeof(AnalyticsTester) })
 				SceneUtil.Create(tester.Name, testers.transform, tester);
 		}
 	}

@@ -1,6 +1,7 @@
 // Scene 1, social part: the social platforms' controller, the Google Play Games and Android e-mail sign-ins, their two
 // selection screens (the e-mail toggles come from a placeholder prefab), and the native dialogs (the stand-in shows each
-// open dialog as an object whose buttons `click` picks, e.g. `click DialogManager/Dialog1/Decide`).
+// open dialog as an object whose buttons `click` picks, e.g. `click DialogManager/Dialog1/Decide`). The cloud start signs in
+// through the debug platform. The social features tester is a debug object: it stands switched off.
 using GooglePlayGames;
 using Our;
 using Our.UI;
@@ -19,6 +20,7 @@ namespace Host
 			FB.SetDebugUser("debug-fb-player", "debug-fb-token");
 			GameObject social = SceneUtil.Create("SocialController", null, typeof(SocialController));
 			SceneUtil.Set(social.GetComponent<SocialController>(), "_DebugUserID", DebugUserID);
+			GameObject.Find("GameInitalizationHandler").GetComponent<GameInitalizationHandler>()._UseDebugSocialController = true;
 			SceneUtil.Create("GPGSController", null, typeof(GPGSController));
 			SceneUtil.Create("AndroidEmailAuthController", null, typeof(AndroidEmailAuthController));
 			SceneUtil.Create("DialogManager", null, typeof(DialogManager));
@@ -28,6 +30,10 @@ namespace Host
 			emailScreen.SetActive(false);
 			SceneUtil.Set(emailScreen.AddComponent<AndroidEmailSelectionScreen>(), "_EmailTogglePrefab", Resources.Load<GameObject>("UI/EmailToggle"));
 			emailScreen.SetActive(true);
+
+			GameObject tester = SceneUtil.Create("SocialFeaturesTest", null);
+			tester.SetActive(false);
+			tester.AddComponent<SocialFeaturesTest>();
 		}
 	}
 }

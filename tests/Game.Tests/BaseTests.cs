@@ -76,7 +76,22 @@ namespace Game.Tests
 			GameObject statusBar = Screen("PlayerStatusBarScreen");
 			CurrencyIndicator(statusBar.transform, typeof(CurrentHardCurrencyIndicatorUI), "hard_currency_indicator");
 			CurrencyIndicator(statusBar.transform, typeof(CurrentSoftCurrencyIndicatorUI), "soft_currency_indicator");
+			SetField(CurrencyIndicator(statusBar.transform, typeof(CurrentResourcesIndicatorUI), "soft_currency_indicator"), "_SoftCurrencyType", SoftCurrencyType.Resources);
 			Wake(statusBar, typeof(PlayerStatusBarScreen));
+
+			GameObject gainedCurrency = Screen("GainedCurrencyAnimScreen");
+			Part("indicators_parent", gainedCurrency.transform);
+			GainedCurrencyAnimScreen gainedCurrencyScreen = gainedCurrency.AddComponent<GainedCurrencyAnimScreen>();
+			Type handlerType = typeof(GainedCurrencyAnimScreen).GetNestedType("CurrencyIndicatorsHandler", BindingFlags.NonPublic);
+			SetField(GetField(gainedCurrencyScreen, "_HardCurrencyIndicatorsHandler"), "_IndicatorPrefab", CurrencyIcon());
+			Array softHandlers = Array.CreateInstance(handlerType, SoftCurrency.Count);
+			for (int i = 0; i < SoftCurrency.Count; ++i)
+			{
+				softHandlers.SetValue(Activator.CreateInstance(handlerType, true), i);
+				SetField(softHandlers.GetValue(i), "_IndicatorPrefab", CurrencyIcon());
+			}
+			SetField(GetField(gainedCurrencyScreen, "_SoftCurrencyIndicatorsHandler"), "_Array", softHandlers);
+			Wake(gainedCurrency, null);
 
 			GameObject actionButtons = Screen("MilitaryBaseActionButtonsScreen");
 			Part("open_tech_tree_screen_button", actionButtons.transform, typeof(Button));
@@ -137,6 +152,16 @@ namespace Game.Tests
 			missionIndicator.AddComponent<BuildingScreenScrapyardMissionIndicator>();
 			Wake(scrapyard, null);
 
+			GameObject hospital = Screen("BuildingScreenHospital");
+			hospital.AddComponent<BuildingScreenHospital>();
+			SetField(hospital.AddComponent<BuildingScreenHospitalUnitInfo>(), "_UnitInfoIndicatorPrefab", Template<BuildingScreenHospitalUnitInfoIndicator>());
+			Wake(hospital, null);
+
+			GameObject cover = Screen("BuildingScreenCover");
+			SetField(cover.AddComponent<BuildingScreenCover>(), "_CoverDataHandler", GameData.Get().Cover1x1DataHandler);
+			SetField(cover.AddComponent<BuildingScreenCoverUnitInfo>(), "_UnitInfoIndicatorPrefab", Template<BuildingScreenCoverUnitInfoIndicator>());
+			Wake(cover, null);
+
 			Wake(Screen("BuildingScreenArsenal"), typeof(BuildingScreenArsenal));
 			Wake(Screen("BuildingScreenCommander"), typeof(BuildingScreenCommander));
 
@@ -164,9 +189,11 @@ namespace Game.Tests
 				Part("settings_page", settings.transform).AddComponent(page);
 			Wake(settings, typeof(SettingsScreen));
 
-			Transform buildingsParent = new GameObject("MilitaryBaseBuildings").transform;
+			Transform buildingsParent = new GameObject("MilitaryBaseBuildings", typeof(MilitaryBaseBuildings)).transform;
+			MilitaryBaseController.Get().Buildings = buildingsParent.GetComponent<MilitaryBaseBuildings>();
 			foreach (Type building in new[] { typeof(MilitaryBaseBuildingHeadquarters), typeof(MilitaryBaseBuildingCommander), typeof(MilitaryBaseBuildingArsenal),
-				typeof(MilitaryBaseBuildingRifleman), typeof(MilitaryBaseBuildingHospital), typeof(MilitaryBaseBuildingWorkshop), typeof(MilitaryBaseBuildingScrapyard) })
+				typeof(MilitaryBaseBuildingRifleman), typeof(MilitaryBaseBuildingHospital), typeof(MilitaryBaseBuildingCoverInstitute), typeof(MilitaryBaseBuildingWorkshop),
+				typeof(MilitaryBaseBuildingScrapyard) })
 			{
 				GameObject buildingObject = Part(building.Name.Substring("MilitaryBaseBuilding".Length), buildingsParent);
 				buildingObject.SetActive(false);
@@ -180,7 +207,7 @@ namespace Game.Tests
 			Engine.Step();
 		}
 
-		private void CurrencyIndicator(Transform statusBar, Type indicator, string id)
+		private Component CurrencyIndicator(Transform statusBar, Type indicator, string id)
 		{
 			GameObject indicatorObject = Part(id, statusBar, typeof(RectTransform), indicator);
 			GameObject valueObject = Part("currency_value_indicator", indicatorObject.transform);
@@ -188,6 +215,28 @@ namespace Game.Tests
 			StatusBarIntegerValueIndicatorUI value = valueObject.AddComponent<StatusBarIntegerValueIndicatorUI>();
 			SetField(GetField(value, "_GuiObjects"), "_ValueLabel", Part("value_label", valueObject.transform, typeof(RectTransform), typeof(Text)).GetComponent<Text>());
 			valueObject.SetActive(true);
+			return indicatorObject.GetComponent(indicator);
+		}
+
+		//! A flying currency icon's template: its animator, transitions and flight clip.
+		private GainedCurrencyAnimIndicator CurrencyIcon()
+		{
+			GainedCurrencyAnimIndicator icon = Template<GainedCurrencyAnimIndicator>();
+			Part("animator", icon.transform, typeof(Animator));
+			Part("scale_transition", icon.transform, typeof(ScaleTransition));
+			Part("position_transition", icon.transform, typeof(CombinedRectScreenTransition));
+			icon.gameObject.AddComponent<FlightClip>();
+			return icon;
+		}
+
+		//! The icon's flight clip as the scene holds it (no length): it ends once played and sends its end event to the icon.
+		private class FlightClip : MonoBehaviour
+		{
+			private void Update()
+			{
+				if (transform.Find("animator").GetComponent<Animator>().GetBool("animate_main"))
+					GetComponent<GainedCurrencyAnimIndicator>().Animator_FinishAnimation();
+			}
 		}
 
 		//! A scout mission's panel with its reward indicators, copied from a template.
@@ -304,11 +353,11 @@ namespace Game.Tests
 			Click("MilitaryBaseBuildings/Rifleman");
 			Assert.Same(MilitaryBaseBuildingRifleman.Get(), MilitaryBaseBuildingBase.CurrentlyActiveBuilding);
 			Assert.Null(GameObject.Find("UIRoot/MilitaryBaseBuildingActions/button_enter"));
-			Assert.Equal("BUILD", TextOf("UIRoot/MilitaryBaseBuildingActions/button_upgrade/button_upgrade_text"));
+			Assert.Equal("Build", TextOf("UIRoot/MilitaryBaseBuildingActions/button_upgrade/button_upgrade_text"));
 
 			Click("MilitaryBaseBuildings/Headquarters");
 			Assert.NotNull(GameObject.Find("UIRoot/MilitaryBaseBuildingActions/button_enter"));
-			Assert.Equal("UPGRADE", TextOf("UIRoot/MilitaryBaseBuildingActions/button_upgrade/button_upgrade_text"));
+			Assert.Equal("Upgrade", TextOf("UIRoot/MilitaryBaseBuildingActions/button_upgrade/button_upgrade_text"));
 		}
 
 		[Fact]
@@ -381,6 +430,30 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void Hospital_EnterOpensItsScreenWithAnIndicatorPerSoldierType()
+		{
+			StartBase(("Hospital/BuildingLevel", 1));
+
+			BuildingAction("Hospital", "button_enter");
+
+			Assert.True(BuildingScreenHospital.Get().IsOpenedOrOpening);
+			BuildingScreenHospitalUnitInfoIndicator[] indicators = GameObject.Find("UIRoot/BuildingScreenHospital/unit_info_indicator_parent").GetComponentsInChildren<BuildingScreenHospitalUnitInfoIndicator>();
+			Assert.Equal(GameData.Get().GetSoldierDataHandlersCount(), indicators.Length);
+			Assert.All(indicators, indicator => Assert.Same(BuildingScreenHospital.Get(), indicator.GetComponent<BuildingScreenHospitalSoldierIndicator>().ParentScreen));
+		}
+
+		[Fact]
+		public void CoverInstitute_EnterOpensTheCoverScreenOfThatBuilding()
+		{
+			StartBase(("CoverInstitute/BuildingLevel", 1));
+
+			BuildingAction("CoverInstitute", "button_enter");
+
+			Assert.True(BuildingScreenCover.Get().IsOpenedOrOpening);
+			Assert.IsType<MilitaryBaseBuildingCoverInstitute>(BuildingScreenCover.Get().MilitaryBaseBuilding);
+		}
+
+		[Fact]
 		public void Workshop_UpgradesTheSelectedEmplacement()
 		{
 			StartBase(("Workshop/BuildingLevel", 1));
@@ -423,7 +496,12 @@ namespace Game.Tests
 			Click("UIRoot/BuildingScreenScrapyard/scout_mission_0/mission_button");
 
 			Assert.Equal(1, scrapyard.AvailableScoutsCount);
-			Assert.True(GameData.Get().PlayerDataHandler.CurrentSoftCurrency[SoftCurrencyType.Coins] > coins - 500);
+			int collectedCoins = GameData.Get().PlayerDataHandler.CurrentSoftCurrency[SoftCurrencyType.Coins];
+			Assert.True(collectedCoins > coins - 500);
+
+			// The coins fly to the status bar, which shows the new total once they have landed.
+			Assert.True(RunUntil(() => !GainedCurrencyAnimScreen.Get().IsOpenedOrOpening));
+			Assert.Equal(collectedCoins.ToString(), TextOf("UIRoot/PlayerStatusBarScreen/soft_currency_indicator/currency_value_indicator/value_label"));
 		}
 
 		[Fact]

@@ -1,21 +1,25 @@
 using System;
 using System.Diagnostics;
+using System.Linq;
 using System.Reflection;
 using System.Threading;
 using DalviVex;
 using Gamajun.Web;
+using Newtonsoft.Json.Linq;
 using Our;
 using Our.UI;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Utilities.Concurrency;
 using Xunit;
+using Object = UnityEngine.Object;
 
 namespace Game.Tests
 {
 	/// <summary>
 	/// The game's cloud layer against the server stand-in on 127.0.0.1: the cloud start of scene 1 (the sign-in stages of
-	/// GameInitalizationHandler) and what goes over the cloud afterwards: the save, rewards, the leaderboard, war reports.
+	/// GameInitalizationHandler) and what goes over the cloud afterwards: the save, rewards, the leaderboard, war reports,
+	/// daily quests.
 	/// </summary>
 	public class CloudGameTests : IDisposable
 	{
@@ -47,6 +51,10 @@ namespace Game.Tests
 			Assert.True(WaitUntil(() => _GameStarted));
 			Assert.True(Cloud.Get().IsAuthenticated());
 			Assert.Equal(ServerUser.ToString(), Cloud.Get().AuthenticatedUser.UserID);
+			// The social stage signed in through the debug platform and loaded its profile.
+			SocialProfile profile = SocialController.Get().GetDebug().PlayerInfo.UserProfile;
+			Assert.Equal(DebugUser, profile.ID);
+			Assert.Equal(SocialServiceType.Debug, profile.Service);
 			Assert.True(GameData.Get().DataInitialized);
 			Assert.False(GameSaveController.Get().HasKey("PlayerData/HardCurrency"));
 			Assert.True(WaitUntil(() => Application.loadedLevelName == "military_base"));
@@ -138,6 +146,23 @@ namespace Game.Tests
 			Assert.Equal(10, report._LostResources._Coins);
 			Assert.Equal(5, report._LostResources._Resources);
 		}
+
+		[Fact]
+		public void DailyQuests_OfTheDayComeWithTheSignIn_AndTheServerCountsTheirEvents()
+		{
+			_Server.SetDailyQuestsData(JObject.FromObject(GameData.Get().CloudDailyQuestsData), 5);
+			StartApp();
+
+			Assert.True(WaitUntil(() => _GameStarted));
+			UserDailyQuestsData quests = DailyQuests.Get().GetDailyQuestsData();
+			Assert.Equal(5, quests._FinalRewardHC);
+			int[] destroyQuests = quests._Quests.Where(q => q.GetQuestDescription()._Type == DailyQuestType.DestroyEmplacement).Select(q => q._ID).ToArray();
+			Assert.NotEmpty(destroyQuests);
+
+			GameplayEventLogger.Get().SendEmplacementDestroyedByPrimary("Turret");
+
+			Assert.True(WaitUntil(() => DailyQuests.Get().GetDailyQuestsData()._Quests.Where(q => q._ActionCount == 1).Select(q => q._ID).SequenceEqual(destroyQuests)));
+		}
 		#endregion
 
 		#region Rules the jobs rest on
@@ -183,7 +208,7 @@ namespace Game.Tests
 		//! Scene 1 as the game holds it, with the save on the cloud and the debug user signing in.
 		private void BuildAppRoot()
 		{
-			new GameObject("App", typeof(App));
+			new GameObject("App", typeof(App), typeof(MissionController));
 			new GameObject("GameController", typeof(GameController));
 			new GameObject("ActionScheduler", typeof(ActionScheduler));
 			new GameObject("ThreadingHelper", typeof(ThreadingHelper));
@@ -199,6 +224,17 @@ namespace Game.Tests
 			new GameObject("GameInitalizationHandler").AddComponent<GameInitalizationHandler>()._UseDebugSocialController = true;
 			new GameObject("WaitingPopupScreen", typeof(RectTransform), typeof(WaitingPopupScreen));
 			new GameObject("CloudBusyPopupScreen", typeof(RectTransform), typeof(CloudBusyPopupScreen));
+			GameObject logger = new GameObject("GameplayEventLogger");
+			logger.SetActive(false);
+			logger.AddComponent<GameplayEventLogger>();
+			logger.AddComponent<QuanolixCloudGameplayEventLoggerClient>();
+			logger.SetActive(true);
+			// The daily quests live from here on (they take the quests of the sign-in), after the message box they use.
+			GameObject messageBox = new GameObject("MessageBoxScreen", typeof(RectTransform));
+			messageBox.transform.SetParent(new GameObject("UIRoot", typeof(RectTransform), typeof(Canvas), typeof(UIRoot)).transform, false);
+			messageBox.AddComponent<MessageBoxScreen>();
+			Object.DontDestroyOnLoad(messageBox.transform.parent.gameObject);
+			Object.DontDestroyOnLoad(new GameObject("DailyQuests", typeof(DailyQuests)));
 		}
 
 		private void StartApp()

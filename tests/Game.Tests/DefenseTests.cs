@@ -155,6 +155,19 @@ namespace Game.Tests
 			Assert.False(DefenseEditorPreviewOpponentScreen.Get().IsOpenedOrOpening);
 		}
 
+		[Fact]
+		public void Editor_LeftWithNoDefenseSavedAndNothingChanged_AsksNothing()
+		{
+			StartBase(false);
+			EnterDefenseEditor();
+
+			Engine.Click(DefenseEditorControls("BaseMapButton"));
+			Engine.Run(1f);
+
+			Assert.False(MessageBoxScreen.Get().IsOpenedOrOpening);
+			Assert.Equal(MilitaryBaseController.MilitaryBaseMode.MilitaryBase, MilitaryBaseController.Get().BaseMode);
+		}
+
 		#region Helpers
 		//! Scene 1's objects the base rests on, then the base scene with the defense editor, as the host builds them; the
 		//! player has built the workshop and, in it, the machine-gun turret up to level 2. Online, the game reports to the

@@ -17,11 +17,11 @@ namespace Game.Tests
 	/// and the mission scene built as the host builds it: a 20 x 8 grid of 1 m cells from the origin seen by a camera
 	/// from above, the scene controller's object (objective, soldier and cover managers; the player's soldiers enter
 	/// at cell 0,4), a finish line the player's soldiers must cross at x = 18, a power supply at cell 15,4, and the HUD,
-	/// pause and result screens. Each test adds the turrets it needs.
+	/// pause and result screens (the result with the battle's stats). Each test adds the turrets it needs.
 	/// </summary>
 	public class MissionTests
 	{
-		private const string MissionID = "mission_01";
+		private const string MissionID = "1.1";
 
 		public MissionTests()
 		{
@@ -105,6 +105,22 @@ namespace Game.Tests
 			result.AddComponent<Animator>();
 			ResultScreen resultScreen = result.AddComponent<ResultScreen>();
 			SetField(GetField(resultScreen, "_AnimatorConfig"), "_Animator", result.GetComponent<Animator>());
+			GameObject statsRow = Child("BattleStats", result.transform);
+			BattleStatsIndicator stats = statsRow.AddComponent<BattleStatsIndicator>();
+			SetPart(stats, "_IndicatorParent", statsRow.transform);
+			GameObject unitTemplate = Child("UnitStats", result.transform);
+			unitTemplate.SetActive(false);
+			BattleStatsUnitIndicator unitStats = unitTemplate.AddComponent<BattleStatsUnitIndicator>();
+			SetPart(unitStats, "_UsageCountText", Child("Count", unitTemplate.transform).AddComponent<Text>());
+			SetField(stats, "_IndicatorPrefabs", new System.Collections.Generic.List<BattleStatsElementIndicatorBase> { unitStats });
+		}
+
+		//! A field of the behaviour's serialized _UIComponents struct.
+		static void SetPart(Component target, string name, object value)
+		{
+			object parts = GetField(target, "_UIComponents");
+			SetField(parts, name, value);
+			SetField(target, "_UIComponents", parts);
 		}
 
 		static GameObject Child(string name, Transform parent)
@@ -364,6 +380,39 @@ namespace Game.Tests
 			Engine.Click(GameObject.Find("GameplayScreen/PauseButton"));
 			Engine.Click(GameObject.Find("PauseScreen/ReturnToBase"));
 			Assert.True(Engine.RunUntil(() => Application.loadedLevelName == "military_base", 5f));
+		}
+
+		// The result screen shows each unit kind the player deployed in the battle with its number.
+		[Fact]
+		public void ResultScreen_ShowsTheUnitsDeployedInTheBattle()
+		{
+			GameSaveController.Get().SetInt(GameData.Get().Cover1x1DataHandler.GetCreatedCoversCountSaveKey(), 1);
+			StartMission();
+			Deploy(2, 4);
+			Engine.Run(Button<GameplayScreenSpawnButtonUIComponent>(b => b._Type == GameplayScreenSpawnButtonUIComponent.ButtonType.Soldier)._Cooldown + 0.1f);
+			Deploy(2, 5);
+			DragToCell(Button<GameplayScreenSpawnButtonUIComponent>(b => b._Type == GameplayScreenSpawnButtonUIComponent.ButtonType.Cover), 6, 2);
+
+			ObjectiveManager.Get().MissionEnded(true);
+			Assert.True(Engine.RunUntil(() => ResultScreen.Get().IsOpenedOrOpening, 5f));
+
+			BattleStatsUnitIndicator[] shown = GameObject.Find("ResultScreen/BattleStats").GetComponentsInChildren<BattleStatsUnitIndicator>();
+			Assert.Equal(new[] { "2", "1" }, shown.Select(entry => entry.GetComponentInChildren<Text>().text));
+		}
+
+		// A soldier on the cell before a cover, on its side of it, takes cover there.
+		[Fact]
+		public void SoldierBesideACover_TakesCoverBehindIt()
+		{
+			GameSaveController.Get().SetInt(GameData.Get().Cover1x1DataHandler.GetCreatedCoversCountSaveKey(), 1);
+			StartMission();
+			DragToCell(Button<GameplayScreenSpawnButtonUIComponent>(b => b._Type == GameplayScreenSpawnButtonUIComponent.ButtonType.Cover), 6, 4);
+			Cover cover = CoverManager.Get().AllCovers.Single();
+
+			Soldier soldier = Deploy(5, 4);
+			Assert.True(Engine.RunUntil(() => StandsOn(soldier, 5, 4), 10f));
+
+			Assert.Equal(cover, soldier.GetCurrentCover());
 		}
 	}
 }

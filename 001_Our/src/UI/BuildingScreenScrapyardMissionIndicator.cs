@@ -36,6 +36,8 @@ namespace Our.UI
 
 		private NewRequiredComponentsWithID _NewComponentsWithID;
 
+		private bool _Started = false;
+
 		#endregion // Fields -> Private
 
 		#region Properties -> Public
@@ -84,6 +86,15 @@ namespace Our.UI
 			NewComponentsWithID.GetRegisteredComponent<Button>(_MissionButtonComponentID).onClick.AddListener(OnMissionButtonClicked);
 		}
 
+		/// <summary>
+		/// The mission panel below wakes after this object's first OnEnable, so the first fill waits for Start.
+		/// </summary>
+		protected void Start()
+		{
+			_Started = true;
+			RebuildGUI();
+		}
+
 		protected void OnEnable()
 		{
 			ScrapyardBuildingDataHandler scrapyard = GameData.Get().ScrapyardDataHandler;
@@ -91,7 +102,9 @@ namespace Our.UI
 			scrapyard._OnScoutMissionFinished += OnScoutMissionChanged;
 			scrapyard._OnScoutMissionCleared += OnScoutMissionChanged;
 
-			RebuildGUI();
+			if (_Started) {
+				RebuildGUI();
+			}
 		}
 
 		protected void OnDisable()

@@ -193,6 +193,13 @@ namespace Our.UI {
         #region Public methods
 
         /// <summary>
+        /// Displays a message on the scene's message box.
+        /// </summary>
+        public static void DisplayMessageAsync(MessageConfig messageConfig) {
+            Get().DisplayMessage(messageConfig);
+        }
+
+        /// <summary>
         /// Displays a message.
         /// </summary>
         /// <param name="messageConfig">Encapsulates strings and sprite for displaying a message.</param>

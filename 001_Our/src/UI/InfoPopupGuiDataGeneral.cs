@@ -15,6 +15,9 @@ namespace Our.UI
         public class GeneralData : DataBase
         {
             public string _InfoPopupID = string.Empty;
+            public string[] _Modifiers = new string[0];
+
+            public bool HasModifier(string modifier) { return Array.IndexOf(_Modifiers, modifier) >= 0; }
         }
 
         [SerializeField]

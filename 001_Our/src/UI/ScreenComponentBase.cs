@@ -90,6 +90,14 @@ namespace Our.UI
 			}
 		}
 
+		/// <summary>
+		/// A part spawned as a root and then put under a screen finds its screen here, before its Start.
+		/// </summary>
+		protected void OnTransformParentChanged()
+		{
+			UpdateParentScreen();
+		}
+
 		protected void OnDestroy()
 		{
 			if (ParentScreen != null) {

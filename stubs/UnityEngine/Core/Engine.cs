@@ -102,6 +102,14 @@ namespace UnityEngine
 			ExecuteEvents.ExecuteHierarchy(target, data, ExecuteEvents.pointerUpHandler);
 			ExecuteEvents.ExecuteHierarchy(target, data, ExecuteEvents.pointerClickHandler);
 		}
+
+		// The app left (false) or resumed (true): Unity's OnApplicationFocus/OnApplicationPause to every active behaviour.
+		public static void SetApplicationFocus(bool focus)
+		{
+			if (!focus) SendToAll("OnApplicationFocus", false);
+			SendToAll("OnApplicationPause", !focus);
+			if (focus) SendToAll("OnApplicationFocus", true);
+		}
 		#endregion
 
 		#region objects
@@ -118,8 +126,10 @@ namespace UnityEngine
 			foreach (GameObject go in starts)
 			{
 				if (!go.activeInHierarchy || go.name != parts[0]) continue;
-				Transform t = parts.Length == 1 ? go.transform : go.transform.Find(string.Join("/", parts.Skip(1)));
-				if (t != null && t.gameObject.activeInHierarchy) return t.gameObject;
+				// An active object only: an inactive one of the same name (a template) is passed over.
+				Transform t = go.transform;
+				foreach (string part in parts.Skip(1)) if ((t = t._Children.FirstOrDefault(c => c.name == part && c.gameObject.activeInHierarchy)) == null) break;
+				if (t != null) return t.gameObject;
 			}
 			return null;
 		}

@@ -113,7 +113,10 @@ namespace UnityEngine
 		{
 			if (_Destroyed) return;
 			Engine.Deactivate(this, true);
-			foreach (Component c in _Components.ToArray()) if (!(c is Transform)) c.DestroyNow();
+			// As in Unity, every component gets its OnDestroy while its siblings still stand; then they go.
+			Component[] components = _Components.Where(c => !(c is Transform)).ToArray();
+			foreach (Component c in components) Engine.DestroyComponent(c);
+			foreach (Component c in components) c.DestroyNow();
 			foreach (Transform child in transform._Children.ToArray()) child.gameObject.DestroyNow();
 			transform.Detach();
 			_Transform._Destroyed = true;

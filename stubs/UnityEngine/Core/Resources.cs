@@ -1,6 +1,7 @@
 // Stand-in for Unity's engine (UnityEngine.Resources): <resourcesPath>/<path>.json fills a new object's serialized fields;
 // with no file a blank placeholder comes back. A prefab is an inactive asset GameObject holding the component asked for
-// (or the one the file's "m_Script" names; an abstract type asked for stands for its one concrete subclass).
+// (or the one the file's "m_Script" names; an abstract type asked for stands for its one concrete subclass), with the child
+// objects its "m_Children" list.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -68,6 +69,7 @@ namespace UnityEngine
 				{
 					var go = new GameObject(name);
 					if (type != typeof(GameObject)) Fill(json, go.AddComponent(type));
+					AddChildren(json, go);
 					return go;
 				}
 				finally { Engine._CreatingAsset = false; }
@@ -88,6 +90,26 @@ namespace UnityEngine
 		{
 			Type[] found = Engine.AllTypes().Where(t => !t.IsAbstract && type.IsAssignableFrom(t)).ToArray();
 			return found.Length == 1 ? found[0] : null;
+		}
+
+		//! A prefab's "m_Children": each a child object with its "m_Name", "m_LocalPosition" and "m_LocalEulerAngles" ([x, y, z]),
+		//! the component its "m_Script" names filled from its fields, and its own "m_Children". An object's further components
+		//! are its "m_Components" (each an "m_Script" and its fields).
+		static void AddChildren(JObject json, GameObject parent)
+		{
+			foreach (JObject component in (json?["m_Components"] as JArray ?? new JArray()))
+				Fill(component, parent.AddComponent(Engine.FindType((string)component["m_Script"])));
+			foreach (JObject child in (json?["m_Children"] as JArray ?? new JArray()))
+			{
+				var go = new GameObject((string)child["m_Name"] ?? "child");
+				go.transform.SetParent(parent.transform, false);
+				float[] p = child["m_LocalPosition"]?.ToObject<float[]>(), r = child["m_LocalEulerAngles"]?.ToObject<float[]>();
+				if (p != null) go.transform.localPosition = new Vector3(p[0], p[1], p[2]);
+				if (r != null) go.transform.localEulerAngles = new Vector3(r[0], r[1], r[2]);
+				Type script = child["m_Script"] != null ? Engine.FindType((string)child["m_Script"]) : null;
+				if (script != null) Fill(child, go.AddComponent(script));
+				AddChildren(child, go);
+			}
 		}
 
 		static void Fill(JObject json, object target)

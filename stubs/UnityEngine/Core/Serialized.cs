@@ -75,7 +75,7 @@ namespace UnityEngine
 				foreach (object x in l) c.Add(Copy(x, map, depth + 1));
 				return c;
 			}
-			if (t.IsValueType) return value;
+			if (t.IsValueType) { CopyFields(value, value, map, depth + 1); return value; }	// the boxed copy, its references remapped
 			object copy = Activator.CreateInstance(t, true);
 			CopyFields(value, copy, map, depth + 1);
 			return copy;

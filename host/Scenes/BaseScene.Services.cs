@@ -1,0 +1,76 @@
+// Base scene, services part: the ad player (its warning when no ad is ready), the daily quests with the HUD button
+// that opens their screen (loaded on demand: Resources/Screens/DailyQuestsScreen), the shop (opened by the status
+// bar's add_hard_currency_button) with the items it sells and the prefabs of its item, cost and category buttons,
+// and the currency indicator prefab of the purchase message box (Resources/Prefabs/CurrencyIndicator).
+using System.Collections.Generic;
+using Our;
+using Our.UI;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace Host
+{
+	public static partial class BaseScene
+	{
+		static partial void AddServices()
+		{
+			var noAdsWarning = new GamePurchaseManager.GeneralMessageConfiguration { _HeaderLocKey = "ADS_NOT_AVAILABLE_HEADER", _MessageLocKey = "ADS_NOT_AVAILABLE_MESSAGE" };
+			SceneUtil.Set(SceneUtil.Create("AdsPlayer", null, typeof(AdsPlayer)).GetComponent<AdsPlayer>(), "_NoAdsAvailableWarningConfig", noAdsWarning);
+
+			SceneUtil.Create("DailyQuests", null, typeof(DailyQuests));
+			GameObject actionButtons = _UIRoot.Find("MilitaryBaseActionButtonsScreen").gameObject;
+			GameObject openDailyQuests = Part("open_daily_quests_screen_button", actionButtons.transform, typeof(RectTransform), typeof(Button));
+			Part("available_rewards_count_text", Part("enable_on_available_rewards", openDailyQuests.transform).transform, typeof(RectTransform), typeof(Text));
+			actionButtons.AddComponent<OpenDailyQuestsScreenButton>();
+
+			AddShopScreen();
+
+			SceneUtil.Set(_UIRoot.Find("GamePurchaseMessageBoxScreen").GetComponent<CurrencyValuesGUI>(), "_CurrencyIndicatorPrefab",
+				Resources.Load<IntegerValueIndicatorWithStatusAndIconUI>("Prefabs/CurrencyIndicator"));
+		}
+
+		//! The shop: gems for money (the store's SKUs), coins and scrap for gems (a share of the storage), and the army
+		//! surplus of the purchase data; one category.
+		static void AddShopScreen()
+		{
+			GameObject shop = Screen("ShopScreen");
+			Part("close_screen_button", shop.transform, typeof(RectTransform), typeof(Button));
+			Part("category_buttons_parent", shop.transform);
+			Part("item_buttons_parent", Part("scroll_rect_with_items", shop.transform, typeof(RectTransform), typeof(ScrollRect)).transform);
+			ShopScreen shopScreen = shop.AddComponent<ShopScreen>();
+
+			SceneUtil.Set(shopScreen, "_MoneyCostIndicatorPrefab", Template<ShopScreenMoneyCostIndicator>("money_cost_indicator"));
+			SceneUtil.Set(shopScreen, "_HardCurrencyCostIndicatorPrefab", Template<ShopScreenHardCurrencyCostIndicator>("hard_currency_cost_indicator"));
+			ShopScreenItemButtom resourceItem = Template<ShopScreenItemButtom>("shop_item_resource");
+			resourceItem.gameObject.AddComponent<ShopScreenItemImmediateResourceDataGui>();
+			ShopScreenItemButtom armySurplusItem = Template<ShopScreenItemButtom>("shop_item_army_surplus");
+			armySurplusItem.gameObject.AddComponent<ShopScreenArmySurplusDataGui>();
+			SceneUtil.Set(shopScreen, "_ItemPrefabs", new List<ShopScreenItemButtom> { resourceItem, armySurplusItem });
+			SceneUtil.Set(shopScreen, "_CategoryButtonPrefab", Template<ShopScreenCategoryButton>("category_button"));
+			SceneUtil.Set(shopScreen, "_ShopScreenCategoryButtonsData", new List<ShopScreenCategoryButton.Data> { new ShopScreenCategoryButton.Data { _Category = ShopItemCategory.Resources } });
+
+			SceneUtil.Set(shopScreen, "_ItemDataHCForMoney", new List<ShopItemHCForMoney>
+			{
+				ShopItem(new ShopItemHCForMoney(), "Pouch of gems", 2, ("_SkuGameCode", "hc_pack_small"), ("_Cost", 1.99f), ("_Reward", 100)),
+				ShopItem(new ShopItemHCForMoney(), "Chest of gems", 1, ("_SkuGameCode", "hc_pack_large"), ("_Cost", 9.99f), ("_Reward", 600)),
+			});
+			SceneUtil.Set(shopScreen, "_ItemDataRelativeSCForHC", new List<ShopItemRelativeSCForHC>
+			{
+				ShopItem(new ShopItemRelativeSCForHC(), "Bag of coins", 0, ("_RewardType", SoftCurrencyType.Coins), ("_RelativeReward", 0.1f)),
+				ShopItem(new ShopItemRelativeSCForHC(), "Crate of coins", 0, ("_RewardType", SoftCurrencyType.Coins), ("_RelativeReward", 0.5f)),
+				ShopItem(new ShopItemRelativeSCForHC(), "Crate of scrap", 0, ("_RewardType", SoftCurrencyType.Resources), ("_RelativeReward", 0.5f)),
+			});
+			Wake(shop, null);
+		}
+
+		static T ShopItem<T>(T item, string name, int sortPriority, params (string field, object value)[] fields) where T : ShopItemImmediateResourceBase
+		{
+			SceneUtil.Set(item, "_ItemName", name);
+			SceneUtil.Set(item, "_Category", ShopItemCategory.Resources);
+			SceneUtil.Set(item, "_SortPriority", sortPriority);
+			foreach (var (field, value) in fields)
+				SceneUtil.Set(item, field, value);
+			return item;
+		}
+	}
+}
