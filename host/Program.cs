@@ -3,7 +3,7 @@
 //   click <path of a GameObject>   a pointer click (Button.onClick / IPointerClickHandler), then half a second of frames
 //   drag <path> <x> <y>            a drag from the object to the screen point (pixels of the 1024 x 768 screen from its
 //                                  bottom left), released there after a frame, then half a second of frames
-//   wait <seconds>                 runs frames
+//   wait <seconds>                 runs frames, paced to real time
 //   show                           prints the active objects with their texts
 //   focus off | focus on           the app is left / comes back (OnApplicationFocus, OnApplicationPause), then half a second of frames
 //   quit                           ends (PlayerPrefs are written, as Unity does on quit)
@@ -38,6 +38,7 @@ namespace Host
 			bool reached = Application.loadedLevelName == BaseScene.Name || Application.IsQuitting;
 			Console.WriteLine(reached ? "== scene '" + Application.loadedLevelName + "' reached at " + Time.time.ToString("0.0", CultureInfo.InvariantCulture) + " s"
 				: "== base scene not reached within " + _StartTimeLimit + " s; active scene: '" + Application.loadedLevelName + "'");
+			Engine.Step();	// the base scene's first frame has run Start on every screen's parts; closed screens are hidden from now on
 			Show();
 
 			string line;
@@ -66,7 +67,9 @@ namespace Host
 						UnityEngine.EventSystems.ExecuteEvents.ExecuteHierarchy(dragged, drag, UnityEngine.EventSystems.ExecuteEvents.pointerUpHandler);
 						Engine.Run(0.5f);
 						break;
-					case "wait": Engine.Run(float.Parse(arg, CultureInfo.InvariantCulture)); break;
+					case "wait":	// frames paced to real time, as at the start: the game's timers read the clock
+						for (float end = Time.time + float.Parse(arg, CultureInfo.InvariantCulture); Time.time < end; ) { Engine.Step(); System.Threading.Thread.Sleep(33); }
+						break;
 					case "show": Show(); break;
 					case "focus": Engine.SetApplicationFocus(arg != "off"); Engine.Run(0.5f); break;
 					case "quit": Application.Quit(); break;

@@ -1,6 +1,6 @@
 // The base scene "military_base" (MissionController._BaseSceneName, SplashScreen._NextLevelName). Each part is added by
 // the part file of the helper that owns it (BaseScene.Controllers.cs, BaseScene.Screens.cs, BaseScene.Buildings.cs,
-// BaseScene.Defense.cs, BaseScene.Services.cs).
+// BaseScene.Defense.cs, BaseScene.Services.cs, BaseScene.Guidance.cs).
 namespace Host
 {
 	public static partial class BaseScene
@@ -14,6 +14,7 @@ namespace Host
 			AddBuildings();
 			AddDefense();
 			AddServices();
+			AddGuidance();
 		}
 
 		static partial void AddControllers();
@@ -21,5 +22,6 @@ namespace Host
 		static partial void AddBuildings();
 		static partial void AddDefense();
 		static partial void AddServices();
+		static partial void AddGuidance();
 	}
 }

@@ -11,6 +11,7 @@ namespace Host
 			AddCloud();
 			AddSocial();
 			AddServices();
+			AddGuidance();
 		}
 
 		static partial void AddCore();
@@ -18,5 +19,6 @@ namespace Host
 		static partial void AddCloud();
 		static partial void AddSocial();
 		static partial void AddServices();
+		static partial void AddGuidance();
 	}
 }
