@@ -9,7 +9,7 @@ namespace Our
 	/// Runs a combat scene: the command points the player spends on units (full at the start, then
 	/// regenerating up to the headquarters' maximum), the mission clock, and the mission's end when
 	/// the objective manager's ActionCentral on this object receives a MissionEndAction (the result
-	/// screen follows).
+	/// screen follows). The HUD screen with the units' markers is open from the start.
 	/// </summary>
 	[RequireComponent(typeof(ActionCentral))]
 	public class CombatSceneController : MonoBehaviour
@@ -113,6 +113,12 @@ namespace Our
 			if (GameplayScreen.Get() != null)
 			{
 				GameplayScreen.Get().OpenScreen();
+			}
+
+			// The units' markers (buttons, health bars, ability targets) show over the combat.
+			if (HUDScreen.Get() != null)
+			{
+				HUDScreen.Get().OpenScreen();
 			}
 
 			if (GetCurrentMissionMode() == MissionMode.SinglePlayer && AnalyticsEventSender.Get() != null)

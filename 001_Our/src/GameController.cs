@@ -53,11 +53,6 @@ namespace Our
 		}
 
 
-		protected void OnDestroy()
-		{
-			if (_Instance == this)
-				_Instance = null;
-		}
 		#endregion
 	}
 }

@@ -1,9 +1,10 @@
 // Base scene, buildings part: the military base as the game lays it out - its controller, camera and ground, one
-// building object per building (under MilitaryBaseBuildings, each with its name and level label), the shared actions
-// panel of the buildings (button_enter / button_info / button_upgrade), the HUD (status bar, action buttons), the
-// purchase manager with its message box, the screens the buildings open, the settings screen with its pages, and the
-// first tutorial. Parts a screen looks up by ID and that are not made here are created blank by the lookup; list items
-// are copied from the inactive templates made here (the prefabs of the scene file).
+// building object per building (under MilitaryBaseBuildings, each with its name and level label, its progress bars on
+// the HUD screen and its markers), the shared actions panel of the buildings (button_enter / button_info /
+// button_upgrade), the HUD (status bar with level and experience, action buttons), the purchase manager with its
+// message box, the screens the buildings open with their panels, the settings screen with its pages, the first tutorial
+// and the buildings' tutorials. Parts a screen looks up by ID and that are not made here are created blank by the
+// lookup; list items are copied from the inactive templates made here (the prefabs of the scene file).
 using System;
 using Our;
 using Our.UI;
@@ -23,7 +24,9 @@ namespace Host
 
 			SceneUtil.Create("MilitaryBaseController", null, typeof(MilitaryBaseController));
 			SceneUtil.Create("GroundUICollider", null, typeof(GroundUICollider));
-			SceneUtil.Create("MilitaryBaseCamera", null, typeof(Camera), typeof(MilitaryBaseCameraController)).GetComponent<Camera>().orthographic = true;
+			GameObject baseCamera = SceneUtil.Create("MilitaryBaseCamera", null, typeof(Camera), typeof(MilitaryBaseCameraController));
+			baseCamera.GetComponent<Camera>().orthographic = true;
+			baseCamera.tag = "MainCamera";
 			SceneUtil.Create("GamePurchaseManager", null, typeof(GamePurchaseManager));
 			SceneUtil.Create("GenericTimeFormatter", null, typeof(GenericTimeFormatter));
 			SceneUtil.Create("BuildingUpgradeUnlockIndicatorsConfiguration", null, typeof(BuildingUpgradeUnlockIndicatorsConfiguration));
@@ -37,7 +40,8 @@ namespace Host
 
 			// The scene is saved with the base's HUD open.
 			SceneUtil.Create("OpenedScreens", null, typeof(OpenedOnStart)).GetComponent<OpenedOnStart>()._Screens =
-				new ScreenBase[] { _UIRoot.Find("PlayerStatusBarScreen").GetComponent<ScreenBase>(), _UIRoot.Find("MilitaryBaseActionButtonsScreen").GetComponent<ScreenBase>() };
+				new ScreenBase[] { _UIRoot.Find("PlayerStatusBarScreen").GetComponent<ScreenBase>(), _UIRoot.Find("MilitaryBaseActionButtonsScreen").GetComponent<ScreenBase>(),
+					_UIRoot.Find("HUDScreen").GetComponent<ScreenBase>() };
 		}
 
 		//! The screens a scene file holds open: they open once the scene's objects have woken.
@@ -72,7 +76,17 @@ namespace Host
 			CurrencyIndicator("hard_currency_indicator", statusBar.transform, typeof(CurrentHardCurrencyIndicatorUI));
 			CurrencyIndicator("soft_currency_indicator", statusBar.transform, typeof(CurrentSoftCurrencyIndicatorUI));
 			SceneUtil.Set(CurrencyIndicator("soft_currency_indicator", statusBar.transform, typeof(CurrentResourcesIndicatorUI)), "_SoftCurrencyType", SoftCurrencyType.Resources);
+			GameObject experience = Part("experience_indicator_ui", statusBar.transform);
+			ValueIndicator("experience_indicator", experience.transform);
+			ValueIndicator("level_indicator", experience.transform);
+			experience.AddComponent<CurrentExperienceIndicatorUI>();
+			GameObject level = Part("level_indicator_ui", statusBar.transform);
+			ValueIndicator("level_indicator", level.transform);
+			level.AddComponent<CurrentLevelIndicatorUI>();
 			Wake(statusBar, typeof(PlayerStatusBarScreen));
+
+			// The screen the buildings' progress bars are drawn on (over the buildings).
+			Wake(Screen("HUDScreen"), typeof(HUDScreen));
 
 			GameObject actionButtons = Screen("MilitaryBaseActionButtonsScreen");
 			Part("open_tech_tree_screen_button", actionButtons.transform, typeof(Button));
@@ -106,13 +120,19 @@ namespace Host
 		{
 			GameObject indicatorObject = Part(id, statusBar, typeof(RectTransform), indicator);
 			Part("currency_icon_parent", indicatorObject.transform);
-			GameObject valueObject = Part("currency_value_indicator", indicatorObject.transform);
+			ValueIndicator("currency_value_indicator", indicatorObject.transform);
+			return indicatorObject.GetComponent(indicator);
+		}
+
+		//! A value of the status bar with its label.
+		static void ValueIndicator(string id, Transform parent)
+		{
+			GameObject valueObject = Part(id, parent);
 			valueObject.SetActive(false);
 			StatusBarIntegerValueIndicatorUI value = valueObject.AddComponent<StatusBarIntegerValueIndicatorUI>();
 			object guiObjects = typeof(StatusBarIntegerValueIndicatorUI).GetField("_GuiObjects", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(value);
 			SceneUtil.Set(guiObjects, "_ValueLabel", Part("value_label", valueObject.transform, typeof(RectTransform), typeof(Text)).GetComponent<Text>());
 			valueObject.SetActive(true);
-			return indicatorObject.GetComponent(indicator);
 		}
 
 		//! The upgrade and info screens, and the screen of each building.
@@ -135,23 +155,47 @@ namespace Host
 			SceneUtil.Set(info.AddComponent<MilitaryBaseBuildingInfoNonUnit>(), "_PropertyPrefab", Template<MilitaryBaseBuildingPropertyGUI>("property"));
 			Wake(info, typeof(MilitaryBaseBuildingInfoScreen));
 
+			// The colours and texts the building screens show property changes and statuses with.
+			BuildingScreenData screenData = Resources.Load<BuildingScreenData>("Screens/BuildingScreenData");
 			foreach (Type soldierScreen in new[] { typeof(BuildingScreenRiffleman), typeof(BuildingScreenMedic), typeof(BuildingScreenMachinegunner),
 				typeof(BuildingScreenEngineer), typeof(BuildingScreenShotgunner), typeof(BuildingScreenCannoneer) })
 			{
 				GameObject screen = Screen(soldierScreen.Name);
-				screen.AddComponent(soldierScreen);
-				SoldierSkillTree(screen);
+				SoldierDataHandlerBase soldier = ((SoldierBuildingScreenBase)screen.AddComponent(soldierScreen)).SoldierData;
+				SceneUtil.Set(screen.AddComponent<SoldierPropertyChangeIndicatorUI>(), "_BuildingScreenData", screenData);
+				SkillTree(screen.AddComponent<SoldierBuildingScreenSkillTreeUI>());
+				SoldierPanels(screen, soldier);
 				Wake(screen, null);
 			}
 
 			GameObject hospital = Screen("BuildingScreenHospital");
 			hospital.AddComponent<BuildingScreenHospital>();
 			SceneUtil.Set(hospital.AddComponent<BuildingScreenHospitalUnitInfo>(), "_UnitInfoIndicatorPrefab", Template<BuildingScreenHospitalUnitInfoIndicator>("hospital_unit_info_indicator"));
+			GameObject healAll = Part("heal_all_gui", hospital.transform);
+			Parts(healAll, ("instant_heal_all_hc_button", typeof(Button)), ("instant_heal_all_hc_label", typeof(Text)), ("instant_heal_all_by_watching_ads_button", typeof(Button)),
+				("speed_up_healing_hc_button", typeof(Button)), ("speed_up_healing_hc_label", typeof(Text)), ("speed_up_healing_by_watching_ads_button", typeof(Button)),
+				("enable_on_instant_heal_mode", typeof(RectTransform)), ("enable_on_speed_up_healing_mode", typeof(RectTransform)), ("boost_button", typeof(Button)),
+				("boost_button_text", typeof(Text)), ("boost_remaining_time_indicator_image", typeof(Image)), ("remaining_boost_text_1", typeof(Text)),
+				("remaining_boost_text_2", typeof(Text)), ("boost_description_text", typeof(Text)), ("enable_on_boost_active", typeof(RectTransform)), ("enable_on_boost_inactive", typeof(RectTransform)));
+			healAll.AddComponent<BuildingScreenHospitalHealAllGui>();
+			GameObject capacity = Part("capacity_indicator", hospital.transform);
+			Parts(capacity, ("capacity_animator", typeof(Animator)), ("capacity_text", typeof(Text)), ("max_capacity_text", typeof(Text)), ("capacity_indicator_progress_image", typeof(Image)));
+			capacity.AddComponent<BuildingScreenHospitalCapacityIndicator>();
 			Wake(hospital, null);
 
+			// The cover institute's screen: the status of the cover shown (stock, stats, elite status) and its skill tree.
 			GameObject cover = Screen("BuildingScreenCover");
 			SceneUtil.Set(cover.AddComponent<BuildingScreenCover>(), "_CoverDataHandler", GameData.Get().Cover1x1DataHandler);
 			SceneUtil.Set(cover.AddComponent<BuildingScreenCoverUnitInfo>(), "_UnitInfoIndicatorPrefab", Template<BuildingScreenCoverUnitInfoIndicator>("cover_unit_info_indicator"));
+			Parts(cover, ("cover_status_animator", typeof(Animator)), ("cover_health_value_label", typeof(Text)), ("cover_health_value_progress_image", typeof(Image)),
+				("cover_damage_reduction_value_label", typeof(Text)), ("cover_damage_reduction_value_progress_image", typeof(Image)), ("cover_command_points_value_text", typeof(Text)),
+				("cover_command_points_value_progress_image", typeof(Image)), ("covers_in_stock_count_value_label", typeof(Text)), ("status_label", typeof(Text)),
+				("free_capacity_text", typeof(Text)), ("purchase_elite_status_button", typeof(Button)), ("max_health_value_change_label", typeof(Text)),
+				("damage_reduction_value_change_label", typeof(Text)));
+			SceneUtil.Set(cover.AddComponent<CoverCurrentStatusUI>(), "_BuildingScreenData", screenData);
+			SceneUtil.Set(cover.AddComponent<CoverPropertyChangeIndicatorUI>(), "_BuildingScreenData", screenData);
+			SceneUtil.Set(cover.AddComponent<CoverBuildingScreenSkillTreeUI>(), "_CoverDataHandler", GameData.Get().Cover1x1DataHandler);
+			SkillTree(cover.GetComponent<BuildingScreenSkillTreeUI>());
 			Wake(cover, null);
 
 			GameObject workshop = Screen("BuildingScreenWorkshop");
@@ -172,14 +216,23 @@ namespace Host
 				GameObject missionIndicator = Part("scout_mission_" + mission, scrapyard.transform);
 				MissionDataGui("mission_data_gui", missionIndicator.transform);
 				SceneUtil.Set(missionIndicator.AddComponent<BuildingScreenScrapyardMissionIndicator>(), "_ScoutMissionIndex", mission);
+				missionIndicator.AddComponent<PressureDragItem>();
 			}
+			// A pressed drag over the missions selects each and collects its rewards (the missions' scroll stops meanwhile).
+			Part("disable_on_pressure_drag", scrapyard.transform, typeof(RectTransform), typeof(ScrollRect));
+			scrapyard.AddComponent<BuildingScreenScrapyardPressureHandler>();
+			scrapyard.AddComponent<PressureDragEventsHandler>();
 			Wake(scrapyard, null);
 
 			Wake(Screen("BuildingScreenArsenal"), typeof(BuildingScreenArsenal));
 			Wake(Screen("BuildingScreenCommander"), typeof(BuildingScreenCommander));
 			Wake(Screen("BuildingScreenResourceGenerator"), typeof(BuildingScreenResourceGenerator));
 
+			// The headquarters' selected mission panel with its description, star objectives and rewards.
 			GameObject headquarters = Screen("BuildingScreenHeadquarters");
+			Parts(headquarters, ("selected_mission_description_label", typeof(Text)), ("2nd_star_objective_label", typeof(Text)), ("3rd_star_objective_label", typeof(Text)),
+				("selected_mission_soft_currency_label", typeof(Text)), ("selected_mission_resources_label", typeof(Text)));
+			headquarters.AddComponent<BuildingScreenHeadquartersMissionGuiExtended>();
 			SceneUtil.Set(headquarters.AddComponent<BuildingScreenHeadquarters>(), "_MissionIndicatorPrefab", Template<BuildingScreenHeadquartersMissionIndicator>("mission_indicator"));
 			AddMissionSets(Part("missions_scroll", headquarters.transform, typeof(RectTransform), typeof(PagingScrollRect)).transform);
 			Wake(headquarters, null);
@@ -216,11 +269,33 @@ namespace Host
 			GameObject missionData = Part(id, parent, typeof(RectTransform), typeof(ScrapyardScoutMissionDataGui));
 			GameObject rewards = Part("mission_reward_indicators", missionData.transform);
 			Part("mission_reward_indicators_parent", rewards.transform);
-			SceneUtil.Set(rewards.AddComponent<ScrapyardScoutMissionRewardIndicators>(), "_RewardIndicatorPrefab", Template<ScrapyardScoutMissionRewardIndicator>("reward_indicator"));
+			ScrapyardScoutMissionRewardIndicators indicators = rewards.AddComponent<ScrapyardScoutMissionRewardIndicators>();
+			SceneUtil.Set(indicators, "_RewardIndicatorPrefab", Template<ScrapyardScoutMissionRewardIndicator>("reward_indicator"));
+			SceneUtil.Set(indicators, "_RandomRewardIndicatorPrefab", Template<ScrapyardScoutMissionRandomRewardIndicator>("random_reward_indicator"));
 		}
 
-		//! A soldier building's screen shows its soldier's skill tree: one row per level, each with its two skills.
-		static void SoldierSkillTree(GameObject screen)
+		//! A soldier building screen's panels about its soldier: healthy and injured soldiers (with the way to the hospital),
+		//! the soldier's properties, its specialization, and the lock over the skill tree until it can be unlocked.
+		static void SoldierPanels(GameObject screen, SoldierDataHandlerBase soldier)
+		{
+			Parts(screen, ("healthy_soldiers_count_label", typeof(Text)), ("injured_soldiers_count_label", typeof(Text)), ("health_indicator_animator", typeof(Animator)),
+				("hospital_button", typeof(Button)));
+			Part("specialization_a_button", screen.transform, typeof(RectTransform), typeof(Button), typeof(Animator), typeof(BuildingScreenSoldierSpecializationButton));
+			SceneUtil.Set(screen.AddComponent<SoldierCurrentHealthStatusUI>(), "_SoldierData", soldier);
+			SceneUtil.Set(screen.AddComponent<SoldierSpecializationUI>(), "_SoldierData", soldier);
+
+			GameObject properties = Part("soldier_properties", screen.transform);
+			foreach (string property in new[] { "health", "damage", "armor", "movement_speed", "range", "command_points" })
+				Parts(properties, (property + "_value_label", typeof(Text)), (property + "_button", typeof(Button)));
+			SceneUtil.Set(properties.AddComponent<SoldierCurrentPropertiesUI>(), "_SoldierData", soldier);
+
+			GameObject skillTreeLock = Part("skill_tree_lock", screen.transform);
+			Parts(skillTreeLock, ("animator", typeof(Animator)), ("level_text", typeof(Text)));
+			skillTreeLock.AddComponent<SoldierContentLockGui>();
+		}
+
+		//! A building screen's skill tree (a soldier's or a cover's): one row per level, each with its two skills.
+		static void SkillTree(BuildingScreenSkillTreeUI skillTree)
 		{
 			SkillLevelDataIndicatorUI levelIndicator = Template<SkillLevelDataIndicatorUI>("skill_level_indicator");
 			foreach (string skill in new[] { "skill_a_button", "skill_b_button" })
@@ -229,7 +304,6 @@ namespace Host
 				SceneUtil.Set(skillButton.AddComponent<BuildingScreenSkillButton>(), "_SkillIcon", Part("skill_icon", skillButton.transform, typeof(Image)).GetComponent<Image>());
 			}
 
-			SoldierBuildingScreenSkillTreeUI skillTree = screen.AddComponent<SoldierBuildingScreenSkillTreeUI>();
 			SceneUtil.Set(skillTree, "_SkillLevelDataIndicatorUIPrefab", levelIndicator);
 			SceneUtil.Set(skillTree, "_SkillBetweenLevelIndicatorPrefab", Template<SkillBetweenLevelIndicatorUI>("skill_between_level_indicator"));
 		}
@@ -244,6 +318,12 @@ namespace Host
 			{
 				GameObject pageObject = Part("settings_page", settings.transform);
 				Component pageComponent = pageObject.AddComponent(page);
+				if (page == typeof(SettingsScreenPageMain))
+				{
+					GameObject sound = Part("sound_settings", pageObject.transform);
+					Parts(sound, ("music_toggle", typeof(Toggle)), ("audio_toggle", typeof(Toggle)));
+					sound.AddComponent<SoundSettingsWidget>();
+				}
 				if (page == typeof(SettingsScreenPageEnterLinkCode))
 					Part("link_code_input", pageObject.transform, typeof(RectTransform), typeof(InputField));
 				if (page == typeof(SettingsScreenPageLanguages))
@@ -253,6 +333,8 @@ namespace Host
 					SceneUtil.Set(pageComponent, "_LanguageButton", Template<SettingsScreenLanguageIndicator>("language_button"));
 				}
 			}
+			Part("disable_on_pressure_drag", settings.transform, typeof(RectTransform), typeof(ScrollRect));
+			settings.AddComponent<SettingsScreenPressureHandler>();
 			Wake(settings, typeof(SettingsScreen));
 		}
 
@@ -272,8 +354,60 @@ namespace Host
 				buildingObject.SetActive(false);
 				Component component = buildingObject.AddComponent(building);
 				SceneUtil.Set(component, "_LevelLabel", Part("label", buildingObject.transform, typeof(RectTransform), typeof(Text)).GetComponent<Text>());
+				HudProgressBars(buildingObject.transform, building);
+				if (building == typeof(MilitaryBaseBuildingHospital))
+					InjuredSoldiersIndicator(buildingObject);
+				if (building == typeof(MilitaryBaseBuildingHeadquarters))
+					ArmySurplusIndicator(buildingObject);
 				buildingObject.SetActive(true);
 			}
+		}
+
+		//! The building's HUD over it, drawn on the HUD screen: the bar of its upgrade and, on the buildings that work on
+		//! something over time (healing, creating covers, scout missions, emplacement upgrades), the bar of that work.
+		static void HudProgressBars(Transform building, Type buildingType)
+		{
+			bool special = buildingType == typeof(MilitaryBaseBuildingHospital) || buildingType == typeof(MilitaryBaseBuildingCoverInstitute)
+				|| buildingType == typeof(MilitaryBaseBuildingScrapyard) || buildingType == typeof(MilitaryBaseBuildingWorkshop);
+			GameObject anchor = Part("hud_anchor", building);
+			SceneUtil.Set(anchor.AddComponent<HUDWorldSpaceAnchor>(), "_UIPrefab", HudPrefab(special));
+			anchor.AddComponent<HUDBuildingUpgradeProgressBar>();
+			if (buildingType == typeof(MilitaryBaseBuildingHospital)) anchor.AddComponent<HUDBuildingSpecialProgressBarHospital>();
+			if (buildingType == typeof(MilitaryBaseBuildingCoverInstitute)) anchor.AddComponent<HUDBuildingSpecialProgressBarCover>();
+			if (buildingType == typeof(MilitaryBaseBuildingScrapyard)) anchor.AddComponent<HUDBuildingSpecialProgressBarScrapyard>();
+			if (buildingType == typeof(MilitaryBaseBuildingWorkshop)) anchor.AddComponent<HUDBuildingSpecialProgressBarWorkshop>();
+		}
+
+		//! The HUD prefab: a bar with its remaining time under "hud_root", and with special the second bar under "special_hud_root".
+		static GameObject HudPrefab(bool special)
+		{
+			string name = special ? "building_hud_special" : "building_hud";
+			Transform prefab = _Templates.Find(name);
+			if (prefab != null) return prefab.gameObject;
+			prefab = SceneUtil.Create(name, _Templates, typeof(RectTransform)).transform;
+			foreach (string prefix in special ? new[] { "", "special_" } : new[] { "" })
+			{
+				Transform root = Part(prefix + "hud_root", prefab).transform;
+				GameObject bar = Part(prefix + "bar", root, typeof(RectTransform), typeof(ProgressBarHUDComponent));
+				SceneUtil.Set(bar.GetComponent<ProgressBarHUDComponent>(), "_ProgressBarVisObject", Part("bar_fill", bar.transform, typeof(RectTransform), typeof(Image)));
+				Part(prefix + "time_remaining", root, typeof(RectTransform), typeof(Text));
+			}
+			return prefab.gameObject;
+		}
+
+		//! The marker of the army surplus reward that can be collected (a shop item's reward over time): a click collects it.
+		static void ArmySurplusIndicator(GameObject headquarters)
+		{
+			GameObject marker = Part("army_surplus", headquarters.transform);
+			ArmySurplusCollectRewardIndicator indicator = marker.AddComponent<ArmySurplusCollectRewardIndicator>();
+			Part("collect_army_surplus_reward_indicator", marker.transform, typeof(RectTransform), typeof(Button)).GetComponent<Button>().onClick.AddListener(indicator.OnClickedOnIndicator);
+		}
+
+		//! The hospital's marker of injured soldiers waiting for a bed: a click on it opens the hospital.
+		static void InjuredSoldiersIndicator(GameObject hospital)
+		{
+			HospitalBuildingInjuredSoldiersIndicator indicator = hospital.AddComponent<HospitalBuildingInjuredSoldiersIndicator>();
+			Part("injured_soldiers_indicator_parent", hospital.transform, typeof(RectTransform), typeof(Button)).GetComponent<Button>().onClick.AddListener(indicator.OnClickedOnIndicator);
 		}
 
 		//! The base's first tutorial: it opens the tech tree to show the player what the base offers, once.
@@ -285,6 +419,38 @@ namespace Host
 			GameObject step = Part("step_open_tech_tree", tutorial.transform);
 			step.SetActive(false);
 			SceneUtil.Set(step.AddComponent<TutorialActionOpenScreen>(), "_UIScreenTypeName", "TechTreeScreen");
+			tutorial.SetActive(true);
+
+			// The buildings' tutorials, each once: one runs when its building's screen first opens, the workshop's also once the
+			// workshop is built. Each first checks that its building is built, then shows its hint (on a background of which
+			// only one shows while several run).
+			GameData gameData = GameData.Get();
+			BuildingTutorial("TutorialBuildingHQ", typeof(TutorialFlowControllerBuildingHQ), gameData.HeadquartersBuildingDataHandler);
+			BuildingTutorial("TutorialBuildingRifleman", typeof(TutorialFlowControllerBuildingRifleman), gameData.RiflemanBuildingDataHandler);
+			BuildingTutorial("TutorialBuildingHospital", typeof(TutorialFlowControllerBuildingHospital), gameData.HospitalDataHandler);
+			BuildingTutorial("TutorialBuildingCover", typeof(TutorialFlowControllerBuildingCover), gameData.CoverBuildingDataHandler);
+			BuildingTutorial("TutorialBuildingWorkshop", typeof(TutorialFlowControllerBuildingWorkshop), gameData.WorkshopBuildingDataHandler);
+			BuildingTutorial("TutorialBuildingScrapyard", typeof(TutorialFlowControllerBuildingScrapyard), gameData.ScrapyardDataHandler);
+			BuildingTutorial("TutorialBuildingBuiltWorkshop", typeof(TutorialFlowControllerBuildingBuiltWorkshop), gameData.WorkshopBuildingDataHandler);
+		}
+
+		static void BuildingTutorial(string name, Type flow, BuildingDataHandlerBase building)
+		{
+			GameObject tutorial = SceneUtil.Create(name, _UIRoot, typeof(RectTransform));
+			tutorial.SetActive(false);
+			tutorial.AddComponent(flow);
+			GameObject built = Part("step_building_built", tutorial.transform);
+			built.SetActive(false);
+			TutorialConditionBuildingLevel condition = built.AddComponent<TutorialConditionBuildingLevel>();
+			SceneUtil.Set(condition, "_Building", building);
+			object atLeastOne = IntCompareCondition._Default;
+			SceneUtil.Set(atLeastOne, "_CompareType", Enum.Parse(typeof(IntCompareCondition).GetNestedType("CompareType", System.Reflection.BindingFlags.NonPublic), "GreaterOrEqual"));
+			SceneUtil.Set(atLeastOne, "_RightValue", BuildingDataHandlerBase._MinBuildingLevel);
+			SceneUtil.Set(condition, "_Condition", atLeastOne);
+			GameObject hint = Part("step_hint", tutorial.transform);
+			hint.SetActive(false);
+			hint.AddComponent<TutorialActionNop>();
+			Part("background", hint.transform, typeof(RectTransform), typeof(Image), typeof(TutorialSingleBackgroundLimiter));
 			tutorial.SetActive(true);
 		}
 

@@ -21,6 +21,8 @@ namespace Host
 			GameObject editor = SceneUtil.Create("DefenseEditorController", null, typeof(ActionCentral), typeof(DefenseEditorController));
 			SceneUtil.Set(editor.GetComponent<DefenseEditorController>(), "_CommandPointsPerSecond", 0f);
 			SceneUtil.Create("ObstacleManager", null, typeof(ObstacleManager));
+			// The obstacles and mud traps are not upgraded in the workshop: their level follows the player's level.
+			SceneUtil.Create("EmplacementNoUpgradeLevelController", null, typeof(EmplacementNoUpgradeLevelController));
 			SceneUtil.Create("GroundUIColliderDefenseEditor", null, typeof(GroundUIColliderDefenseEditor));
 
 			Transform root = GameObject.Find("UIRoot").transform;

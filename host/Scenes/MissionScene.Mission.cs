@@ -1,10 +1,12 @@
 // Mission scene, missions part: the combat of the mission chosen at the headquarters. The camera looks down on a 20 x 8
 // grid of 1 m cells from the origin; the scene controller's object holds the objective, soldier and cover managers and
 // is where the player's soldiers enter; the player wins by taking a soldier across the finish line at x = 18; the
-// defender holds a power supply, two turrets and a mine (prefabs in Resources/Prefabs); the screens are the HUD with a
-// spawn button per unit kind and a button per commander ability (made from their templates), pause, result (with the
-// battle's stats), fade and message box. The units' prefabs are what the game data refers to; a data handler without one
-// gets its prefab here.
+// grid holds the map's wall (a grid blocker) and a standard (a grid object abilities may target); the defender holds a
+// power supply, two turrets and a mine (prefabs in Resources/Prefabs), each but the mine with its health bar and ability
+// target in the HUD; the screens are the HUD screen (the units' markers: soldiers' and covers' own, from their prefabs),
+// the gameplay screen with a spawn button per unit kind and a button per commander ability (made from their templates),
+// command points, clock and pause button, pause, result (with the battle's stats), fade and message box. The units'
+// prefabs are what the game data refers to; a data handler without one gets its prefab here.
 using System;
 using System.Reflection;
 using Our;
@@ -28,17 +30,26 @@ namespace Host
 			if (EventSystem.current == null)
 				SceneUtil.Create("EventSystem", null, typeof(EventSystem));
 			UsePrefabs();
+			// First, so that the HUD screen is up before the markers of the scene's objects.
+			AddScreens();
 
 			GameObject cameraObject = SceneUtil.Create("Main Camera", null, typeof(Camera), typeof(CombatCameraController));
 			cameraObject.tag = "MainCamera";
 			cameraObject.transform.position = new Vector3(10f, 20f, 4f);
 			cameraObject.transform.rotation = Quaternion.Euler(90f, 0f, 0f);
 
-			SceneUtil.Create("Grid", null, typeof(Our.Grid), typeof(GridVisualizationLayerCommanderAbility));
-
 			GameObject controller = SceneUtil.Create("CombatSceneController", null, typeof(CombatSceneController), typeof(ObjectiveManager),
 				typeof(SoldierManager), typeof(CoverManager), typeof(EffectsManager));
 			controller.transform.position = new Vector3(0.5f, 0f, 4.5f);
+
+			// The map's objects stand on the grid, which comes after the controller they reach it through.
+			Transform grid = AddGrid().transform;
+			GameObject wall = SceneUtil.Create("Wall", grid, typeof(GridBlocker));
+			wall.transform.position = new Vector3(7f, 0f, 7.5f);
+			wall.GetComponent<GridBlocker>().GridSizeX = 2;
+			GameObject standard = SceneUtil.Create("Standard", grid, typeof(StandardGridObject));
+			standard.transform.position = new Vector3(10.5f, 0f, 6.5f);
+			AddHUD(standard.transform, "HUDTarget", "Prefabs/HUD/StandardTarget", typeof(HUDStandardSpecialAbilityTarget));
 
 			GameObject finishLine = SceneUtil.Create("FinishLine", null, typeof(FinishLineObjective));
 			finishLine.tag = "Objective";
@@ -47,17 +58,45 @@ namespace Host
 			objective._ForTeam = Team.Friendly;
 			objective._RequiredForMissionSuccess = true;
 
-			AddEmplacement("PowerSupply", "Prefabs/BasicGenerator", 15, 4);
-			AddEmplacement("TurretNorth", "Prefabs/TurretMachinegun", 13, 6);
-			AddEmplacement("TurretSouth", "Prefabs/TurretMachinegun", 13, 2);
+			AddHUD(AddEmplacement("PowerSupply", "Prefabs/BasicGenerator", 15, 4), typeof(HUDPowerSupplyHealth), typeof(HUDPowerSupplySpecialAbilityTarget));
+			AddHUD(AddEmplacement("TurretNorth", "Prefabs/TurretMachinegun", 13, 6), typeof(HUDTurretHealth), typeof(HUDTurretSpecialAbilityTarget));
+			AddHUD(AddEmplacement("TurretSouth", "Prefabs/TurretMachinegun", 13, 2), typeof(HUDTurretHealth), typeof(HUDTurretSpecialAbilityTarget));
 			AddEmplacement("Mine", "Prefabs/TrapMine", 9, 1);
+		}
 
+		//! The screens: the HUD screen that the units' markers show in, fade, message box, gameplay, pause and result; the
+		//! currency configuration their value indicators animate by.
+		static void AddScreens()
+		{
+			SceneUtil.Create("CurrencyIconsUIConfiguration", null, typeof(CurrencyIconsUIConfiguration));
 			Transform root = SceneUtil.Create("UIRoot", null, typeof(RectTransform), typeof(Canvas), typeof(UIRoot)).transform;
-			foreach (Type screen in new[] { typeof(FadeScreen), typeof(MessageBoxScreen) })
+			foreach (Type screen in new[] { typeof(HUDScreen), typeof(FadeScreen), typeof(MessageBoxScreen) })
 				SceneUtil.Create(screen.Name, root, typeof(RectTransform), screen);
 			AddGameplayScreen(root);
 			AddPauseScreen(root);
 			AddResultScreen(root);
+		}
+
+		//! The grid, with the layers that show a soldier's and a commander's ability range on it.
+		static GameObject AddGrid()
+		{
+			return SceneUtil.Create("Grid", null, typeof(Our.Grid), typeof(GridVisualizationLayerCommanderAbility), typeof(GridVisualizationLayerSpecialAbility));
+		}
+
+		//! A HUD anchor under the object: its marker (the UI prefab) shows in the HUD screen, run by the behaviours.
+		static void AddHUD(Transform target, string name, string uiPrefab, params Type[] behaviours)
+		{
+			GameObject anchor = SceneUtil.Create(name, target, typeof(HUDWorldSpaceAnchor));
+			SceneUtil.Set(anchor.GetComponent<HUDWorldSpaceAnchor>(), "_UIPrefab", Resources.Load<GameObject>(uiPrefab));
+			foreach (Type behaviour in behaviours)
+				anchor.AddComponent(behaviour);
+		}
+
+		//! An emplacement's health bar and the target the player's soldiers aim their abilities at.
+		static void AddHUD(Transform emplacement, Type health, Type target)
+		{
+			AddHUD(emplacement, "HUDHealth", "Prefabs/HUD/ProgressBar", health);
+			AddHUD(emplacement, "HUDTarget", "Prefabs/HUD/UnitButton", target);
 		}
 
 		//! The prefabs the data handlers of the player's soldiers and covers refer to.
@@ -71,9 +110,11 @@ namespace Host
 			}
 		}
 
-		static void AddEmplacement(string name, string prefab, int cellX, int cellY)
+		static Transform AddEmplacement(string name, string prefab, int cellX, int cellY)
 		{
-			Object.Instantiate(Resources.Load<GameObject>(prefab), new Vector3(cellX + 0.5f, 0f, cellY + 0.5f), Quaternion.identity).name = name;
+			GameObject emplacement = Object.Instantiate(Resources.Load<GameObject>(prefab), new Vector3(cellX + 0.5f, 0f, cellY + 0.5f), Quaternion.identity);
+			emplacement.name = name;
+			return emplacement.transform;
 		}
 
 		static void AddGameplayScreen(Transform root)
@@ -99,7 +140,18 @@ namespace Host
 				abilities.Add(Resources.Load<GameObject>("Prefabs/CommanderAbility" + name));
 			SceneUtil.Set(screen, "_CommanderAbilityPrefabs", abilities);
 
-			SceneUtil.Create("CommandPoints", screenObject.transform, typeof(RectTransform), typeof(Text), typeof(GameplayScreenCommandPointsUIComponent));
+			// The command points: the scene's current points (the text) inside the status bar of the headquarters' points.
+			Transform commandPoints = SceneUtil.Create("CommandPoints", screenObject.transform, typeof(RectTransform), typeof(CommandPointsIndicatorUI)).transform;
+			Transform indicator = SceneUtil.Create("command_points_indicator", commandPoints, typeof(RectTransform), typeof(StatusBarIntegerValueIndicatorUI)).transform;
+			SceneUtil.Create("Value", indicator, typeof(RectTransform), typeof(Text), typeof(GameplayScreenCommandPointsUIComponent));
+
+			// The mission clock with its bar and the stars still to be won (its parts by their IDs).
+			Transform clock = SceneUtil.Create("MissionTime", screenObject.transform, typeof(RectTransform), typeof(GameplayTimeProgressIndicator)).transform;
+			SceneUtil.Create("progress_indicator_image", clock, typeof(RectTransform), typeof(Image));
+			SceneUtil.Create("time_text", clock, typeof(RectTransform), typeof(Text));
+			foreach (string animator in new[] { "indicator_animator", "first_star_animator", "second_star_animator", "third_star_animator" })
+				SceneUtil.Create(animator, clock, typeof(RectTransform), typeof(Animator));
+
 			SceneUtil.Create("PauseButton", screenObject.transform, typeof(RectTransform), typeof(Image), typeof(GameplayScreenPauseButtonUIComponent));
 			SceneUtil.Create("Retreat", screenObject.transform, typeof(RectTransform), typeof(GameplayScreenRetreatGameButton));
 		}
@@ -120,6 +172,7 @@ namespace Host
 			SceneUtil.Create("Resume", screen.transform, typeof(RectTransform), typeof(Image), typeof(PauseScreenResumeButtonUIComponent));
 			SceneUtil.Create("Restart", screen.transform, typeof(RectTransform), typeof(Image), typeof(PauseScreenRestartButtonUIComponent));
 			SceneUtil.Create("ReturnToBase", screen.transform, typeof(RectTransform), typeof(Image), typeof(PauseScreenReturnToBaseButtonUIComponent));
+			SceneUtil.Create("PauseButton", screen.transform, typeof(RectTransform), typeof(Image), typeof(PauseScreenPauseButtonUIComponent));
 		}
 
 		//! The result screen plays its figures on its own animator (its parts are created blank by their IDs).
@@ -130,7 +183,8 @@ namespace Host
 			object animatorConfig = typeof(ResultScreen).GetField("_AnimatorConfig", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(resultScreen);
 			SceneUtil.Set(animatorConfig, "_Animator", screen.GetComponent<Animator>());
 
-			// The battle's stats: an entry per unit kind deployed, with the number, copied from its inactive template.
+			// The battle's stats: an entry per unit kind deployed and per commander ability used, with the number, copied from
+			// its inactive template.
 			GameObject statsRow = SceneUtil.Create("BattleStats", screen.transform, typeof(RectTransform));
 			BattleStatsIndicator stats = statsRow.AddComponent<BattleStatsIndicator>();
 			SetPart(stats, typeof(BattleStatsIndicator), "_IndicatorParent", statsRow.transform);
@@ -138,7 +192,18 @@ namespace Host
 			unitTemplate.SetActive(false);
 			BattleStatsUnitIndicator unit = unitTemplate.AddComponent<BattleStatsUnitIndicator>();
 			SetPart(unit, typeof(BattleStatsElementIndicatorBase), "_UsageCountText", SceneUtil.Create("Count", unitTemplate.transform, typeof(RectTransform), typeof(Text)).GetComponent<Text>());
-			SceneUtil.Set(stats, "_IndicatorPrefabs", new System.Collections.Generic.List<BattleStatsElementIndicatorBase> { unit });
+			GameObject abilityTemplate = SceneUtil.Create("AbilityStats", screen.transform, typeof(RectTransform));
+			abilityTemplate.SetActive(false);
+			BattleStatsCommanderAbilityIndicator ability = abilityTemplate.AddComponent<BattleStatsCommanderAbilityIndicator>();
+			SetPart(ability, typeof(BattleStatsElementIndicatorBase), "_UsageCountText", SceneUtil.Create("Count", abilityTemplate.transform, typeof(RectTransform), typeof(Text)).GetComponent<Text>());
+			SceneUtil.Set(stats, "_IndicatorPrefabs", new System.Collections.Generic.List<BattleStatsElementIndicatorBase> { unit, ability });
+
+			// The player's victory points (a multiplayer battle pays them), faded out while a restrictive screen is up.
+			Transform victoryPoints = SceneUtil.Create("VictoryPoints", screen.transform, typeof(RectTransform), typeof(VictoryPointsIndicator)).transform;
+			Transform fade = SceneUtil.Create("victory_points_indicator_transition", victoryPoints, typeof(RectTransform), typeof(AlphaScreenTransition)).transform;
+			StatusBarIntegerValueIndicatorUI value = SceneUtil.Create("victory_points_indicator", fade, typeof(RectTransform), typeof(StatusBarIntegerValueIndicatorUI)).GetComponent<StatusBarIntegerValueIndicatorUI>();
+			object label = typeof(StatusBarIntegerValueIndicatorUI).GetField("_GuiObjects", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(value);
+			SceneUtil.Set(label, "_ValueLabel", SceneUtil.Create("Value", value.transform, typeof(RectTransform), typeof(Text)).GetComponent<Text>());
 		}
 
 		//! Sets a field of the behaviour's serialized _UIComponents struct.

@@ -1,8 +1,7 @@
 // The combat_multiplayer scene, which the defense editor loads: the attack on the opponent that matchmaking found, or
 // the evaluation of the player's own defense. It is laid out as a mission scene (camera, grid, the player's units, HUD,
 // pause, result), but its controller is the multiplayer one, which puts the defense on the grid itself, and the
-// player's objective is the gate at the grid's far end, to be destroyed in time.
-using System;
+// player's objective is the gate at the grid's far end, to be destroyed in time (its health bar in the HUD).
 using Our;
 using Our.UI;
 using UnityEngine;
@@ -22,13 +21,14 @@ namespace Host
 				SceneUtil.Create("EventSystem", null, typeof(EventSystem));
 			UsePrefabs();
 			BaseScene.UseEmplacementPrefabs();
+			AddScreens();
 
 			GameObject cameraObject = SceneUtil.Create("Main Camera", null, typeof(Camera), typeof(CombatCameraController));
 			cameraObject.tag = "MainCamera";
 			cameraObject.transform.position = new Vector3(10f, 20f, 4f);
 			cameraObject.transform.rotation = Quaternion.Euler(90f, 0f, 0f);
 
-			SceneUtil.Create("Grid", null, typeof(Our.Grid), typeof(GridVisualizationLayerCommanderAbility));
+			AddGrid();
 
 			GameObject controller = SceneUtil.Create("MultiplayerCombatSceneController", null, typeof(MultiplayerCombatSceneController), typeof(ObjectiveManager),
 				typeof(SoldierManager), typeof(CoverManager), typeof(EffectsManager));
@@ -40,13 +40,7 @@ namespace Host
 			DestroyGateObjective objective = gate.GetComponent<DestroyGateObjective>();
 			objective._ForTeam = Team.Friendly;
 			objective._RequiredForMissionSuccess = true;
-
-			Transform root = SceneUtil.Create("UIRoot", null, typeof(RectTransform), typeof(Canvas), typeof(UIRoot)).transform;
-			foreach (Type screen in new[] { typeof(FadeScreen), typeof(MessageBoxScreen) })
-				SceneUtil.Create(screen.Name, root, typeof(RectTransform), screen);
-			AddGameplayScreen(root);
-			AddPauseScreen(root);
-			AddResultScreen(root);
+			AddHUD(gate.transform, "HUDHealth", "Prefabs/HUD/ProgressBar", typeof(HUDObjectiveHealth));
 		}
 	}
 }

@@ -155,6 +155,10 @@ namespace Game.Tests
 			GameObject hospital = Screen("BuildingScreenHospital");
 			hospital.AddComponent<BuildingScreenHospital>();
 			SetField(hospital.AddComponent<BuildingScreenHospitalUnitInfo>(), "_UnitInfoIndicatorPrefab", Template<BuildingScreenHospitalUnitInfoIndicator>());
+			GameObject healAll = Part("heal_all_gui", hospital.transform);
+			Part("instant_heal_all_hc_button", healAll.transform, typeof(Button));
+			Part("enable_on_instant_heal_mode", healAll.transform);
+			healAll.AddComponent<BuildingScreenHospitalHealAllGui>();
 			Wake(hospital, null);
 
 			GameObject cover = Screen("BuildingScreenCover");
@@ -440,6 +444,23 @@ namespace Game.Tests
 			BuildingScreenHospitalUnitInfoIndicator[] indicators = GameObject.Find("UIRoot/BuildingScreenHospital/unit_info_indicator_parent").GetComponentsInChildren<BuildingScreenHospitalUnitInfoIndicator>();
 			Assert.Equal(GameData.Get().GetSoldierDataHandlersCount(), indicators.Length);
 			Assert.All(indicators, indicator => Assert.Same(BuildingScreenHospital.Get(), indicator.GetComponent<BuildingScreenHospitalSoldierIndicator>().ParentScreen));
+		}
+
+		[Fact]
+		public void Hospital_HealAllForHardCurrencyHealsEveryInjuredSoldier()
+		{
+			StartBase(("Hospital/BuildingLevel", 1), ("Rifleman/BuildingLevel", 1), ("Rifleman/InjuredSoldiers", 2));
+			PlayerDataHandler player = GameData.Get().PlayerDataHandler;
+			int hardCurrency = player.HardCurrency;
+			int cost = GameData.Get().HospitalDataHandler.CalculateInstantHealAllCostHC();
+
+			BuildingAction("Hospital", "button_enter");
+			Assert.NotNull(GameObject.Find("UIRoot/BuildingScreenHospital/heal_all_gui/enable_on_instant_heal_mode"));
+			Click("UIRoot/BuildingScreenHospital/heal_all_gui/instant_heal_all_hc_button");
+
+			Assert.Equal(0, GameData.Get().RiflemanDataHandler.InjuredSoldiers);
+			Assert.True(cost > 0);
+			Assert.Equal(hardCurrency - cost, player.HardCurrency);
 		}
 
 		[Fact]

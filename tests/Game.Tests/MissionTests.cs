@@ -16,8 +16,8 @@ namespace Game.Tests
 	/// Missions through the game's own classes: the app's objects as scene 1 holds them (offline save), the base scene,
 	/// and the mission scene built as the host builds it: a 20 x 8 grid of 1 m cells from the origin seen by a camera
 	/// from above, the scene controller's object (objective, soldier and cover managers; the player's soldiers enter
-	/// at cell 0,4), a finish line the player's soldiers must cross at x = 18, a power supply at cell 15,4, and the HUD,
-	/// pause and result screens (the result with the battle's stats). Each test adds the turrets it needs.
+	/// at cell 0,4), a finish line the player's soldiers must cross at x = 18, a power supply at cell 15,4, and the HUD
+	/// screen (the units' markers), gameplay, pause and result screens (the result with the battle's stats). Each test adds the turrets it needs.
 	/// </summary>
 	public class MissionTests
 	{
@@ -63,7 +63,7 @@ namespace Game.Tests
 			cameraObject.transform.position = new Vector3(10f, 20f, 4f);
 			cameraObject.transform.rotation = Quaternion.Euler(90f, 0f, 0f);
 
-			new GameObject("Grid", typeof(Our.Grid), typeof(GridVisualizationLayerCommanderAbility));
+			new GameObject("Grid", typeof(Our.Grid), typeof(GridVisualizationLayerCommanderAbility), typeof(GridVisualizationLayerSpecialAbility));
 			GameObject controller = new GameObject("CombatSceneController", typeof(CombatSceneController), typeof(ObjectiveManager),
 				typeof(SoldierManager), typeof(CoverManager), typeof(EffectsManager));
 			controller.transform.position = new Vector3(0.5f, 0f, 4.5f);
@@ -74,10 +74,10 @@ namespace Game.Tests
 			finishLine.GetComponent<FinishLineObjective>()._ForTeam = Team.Friendly;
 			finishLine.GetComponent<FinishLineObjective>()._RequiredForMissionSuccess = true;
 
-			Place("Prefabs/BasicGenerator", 15, 4);
-
 			Transform root = new GameObject("UIRoot", typeof(RectTransform), typeof(Canvas), typeof(UIRoot)).transform;
+			Child("HUDScreen", root).AddComponent<HUDScreen>();
 			AddScreens(root);
+			Place("Prefabs/BasicGenerator", 15, 4);
 
 			GameObject gameplay = Child("GameplayScreen", root);
 			GameplayScreen screen = gameplay.AddComponent<GameplayScreen>();
@@ -187,7 +187,7 @@ namespace Game.Tests
 		}
 
 		//! Presses the button, drags onto the cell (a frame for the preview to follow), releases there.
-		static void DragToCell(ButtonCallbackHUDComponent button, int cellX, int cellY)
+		static void DragToCell<T>(T button, int cellX, int cellY) where T : IPointerDownHandler, IDragHandler, IPointerUpHandler
 		{
 			var data = new PointerEventData(EventSystem.current) { position = ScreenPointOf(cellX, cellY) };
 			button.OnPointerDown(data);
@@ -240,6 +240,26 @@ namespace Game.Tests
 			soldier.Body.Brain.Impulses.MoveTo(Our.Grid.GetActiveGrid().GetCell(19, 4));
 			Assert.True(Engine.RunUntil(() => CombatSceneController.Get().CurrentEndGameResult != null, 20f));
 			Assert.Equal(EndGameResult.EndGameState.PlayerWon, CombatSceneController.Get().CurrentEndGameResult.EndState);
+		}
+
+		// J15 from the HUD: a deployed soldier's button shows in the HUD screen; dragged onto a free cell it sends the
+		// soldier there, tapped it aims the soldier's special ability, which the enemy's power supply can be targeted by.
+		[Fact]
+		public void DeployedSoldiersHUDButton_DragMovesIt_TapAimsItsAbility()
+		{
+			StartMission();
+			Soldier soldier = Deploy(4, 4);
+			Assert.True(Engine.RunUntil(() => StandsOn(soldier, 4, 4), 10f));
+			SoldierButtonHUDComponent button = HUDWorldSpaceAnchor.GetHudComponent<SoldierButtonHUDComponent>(soldier.GetComponentInChildren<HUDSoldierButton>().gameObject);
+			Assert.True(button.transform.IsChildOf(HUDScreen.Get().transform) && button.gameObject.activeInHierarchy);
+
+			DragToCell(button, 7, 2);
+			Assert.True(Engine.RunUntil(() => StandsOn(soldier, 7, 2), 10f));
+
+			DragToCell(button, 7, 2);
+			Engine.Step();
+			Assert.Equal(soldier.GetComponent<SoldierSpecialAbilityHandler>(), CombatSceneController.Get().ActiveSpecialAbility);
+			Assert.True(Object.FindObjectOfType<PowerGeneratorBase>().IsTargetableByActiveAbility);
 		}
 
 		// J16: the result gives the stars for the time taken, pays the reward for new stars only and keeps the best result.

@@ -21,7 +21,8 @@ namespace UnityEngine
 		public static void LoadLevel(int index) { Engine.StartSceneLoad(index, null, false); }
 		public static void LoadLevel(string name) { Engine.StartSceneLoad(0, name, false); }
 		public static void OpenURL(string url) { Console.WriteLine("OpenURL: " + url); }
-		public static void Quit() { Console.WriteLine("Application.Quit"); IsQuitting = true; PlayerPrefs.Save(); }
+		//! As Unity does before a player quits, every behaviour gets OnApplicationQuit (before the objects are destroyed).
+		public static void Quit() { Console.WriteLine("Application.Quit"); IsQuitting = true; Engine.SendToAll("OnApplicationQuit"); PlayerPrefs.Save(); }
 
 		//! Set by Quit() (cleared by Engine.Reset); the host stops its frame loop.
 		internal static bool IsQuitting;

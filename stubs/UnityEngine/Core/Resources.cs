@@ -1,7 +1,8 @@
 // Stand-in for Unity's engine (UnityEngine.Resources): <resourcesPath>/<path>.json fills a new object's serialized fields;
 // with no file a blank placeholder comes back. A prefab is an inactive asset GameObject holding the component asked for
 // (or the one the file's "m_Script" names; an abstract type asked for stands for its one concrete subclass), with the child
-// objects its "m_Children" list.
+// objects its "m_Children" list. A field of the prefab given as "./<path>" (or ".") refers to the object at that path inside the
+// same prefab (its root), as a prefab's internal references do.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -14,6 +15,7 @@ namespace UnityEngine
 	public static class Resources
 	{
 		static readonly Dictionary<string, Object> _Loaded = new Dictionary<string, Object>();
+		static GameObject _Prefab;
 
 		internal static void ClearCache() { _Loaded.Clear(); }
 
@@ -64,15 +66,21 @@ namespace UnityEngine
 			}
 			if (typeof(Component).IsAssignableFrom(type) || type == typeof(GameObject))
 			{
+				// The whole hierarchy first, then the fields, so that they may refer to any object of it.
+				bool creating = Engine._CreatingAsset;
+				GameObject outer = _Prefab;
+				var fills = new List<KeyValuePair<JObject, Component>>();
 				Engine._CreatingAsset = true;
 				try
 				{
 					var go = new GameObject(name);
-					if (type != typeof(GameObject)) Fill(json, go.AddComponent(type));
-					AddChildren(json, go);
+					if (type != typeof(GameObject)) fills.Add(new KeyValuePair<JObject, Component>(json, go.AddComponent(type)));
+					AddChildren(json, go, fills);
+					_Prefab = go;
+					foreach (var fill in fills) Fill(fill.Key, fill.Value);
 					return go;
 				}
-				finally { Engine._CreatingAsset = false; }
+				finally { Engine._CreatingAsset = creating; _Prefab = outer; }
 			}
 			if (json == null && type == typeof(Object)) return null;
 			try
@@ -95,10 +103,13 @@ namespace UnityEngine
 		//! A prefab's "m_Children": each a child object with its "m_Name", "m_LocalPosition" and "m_LocalEulerAngles" ([x, y, z]),
 		//! the component its "m_Script" names filled from its fields, and its own "m_Children". An object's further components
 		//! are its "m_Components" (each an "m_Script" and its fields).
-		static void AddChildren(JObject json, GameObject parent)
+		static void AddChildren(JObject json, GameObject parent, List<KeyValuePair<JObject, Component>> fills)
 		{
 			foreach (JObject component in (json?["m_Components"] as JArray ?? new JArray()))
-				Fill(component, parent.AddComponent(Engine.FindType((string)component["m_Script"])));
+			{
+				Component added = parent.AddComponent(Engine.FindType((string)component["m_Script"]));
+				if (!(added is Transform)) fills.Add(new KeyValuePair<JObject, Component>(component, added));	// a RectTransform: no fields
+			}
 			foreach (JObject child in (json?["m_Children"] as JArray ?? new JArray()))
 			{
 				var go = new GameObject((string)child["m_Name"] ?? "child");
@@ -107,9 +118,18 @@ namespace UnityEngine
 				if (p != null) go.transform.localPosition = new Vector3(p[0], p[1], p[2]);
 				if (r != null) go.transform.localEulerAngles = new Vector3(r[0], r[1], r[2]);
 				Type script = child["m_Script"] != null ? Engine.FindType((string)child["m_Script"]) : null;
-				if (script != null) Fill(child, go.AddComponent(script));
-				AddChildren(child, go);
+				if (script != null) fills.Add(new KeyValuePair<JObject, Component>(child, go.AddComponent(script)));
+				AddChildren(child, go, fills);
 			}
+		}
+
+		//! The object at "./<path>" (or ".") of the prefab being filled, as the type asked for.
+		internal static Object FindInPrefab(string path, Type type)
+		{
+			Transform t = _Prefab == null ? null : path == "." ? _Prefab.transform : _Prefab.transform.Find(path.Substring(2));
+			if (t == null) return null;
+			if (type == typeof(GameObject) || type == typeof(Object)) return t.gameObject;
+			return typeof(Component).IsAssignableFrom(type) ? t.GetComponent(type) : null;
 		}
 
 		static void Fill(JObject json, object target)
@@ -117,6 +137,7 @@ namespace UnityEngine
 			if (json == null) return;
 			using (JsonReader reader = json.CreateReader())
 				JsonSerializer.Create(Serialized.Settings).Populate(reader, target);
+			Serialized.InitDefaults(target);	// what the file left out of the objects it holds
 		}
 	}
 }

@@ -42,8 +42,18 @@ namespace UnityEngine
 		{
 			foreach (FieldInfo f in Fields(target.GetType()))
 			{
-				if (f.GetValue(target) != null) continue;
 				Type t = f.FieldType;
+				object present = f.GetValue(target);
+				if (present != null)
+				{
+					// The fields of a serialized struct or plain object that a file left out are filled in too.
+					if (depth < 7 && !t.IsPrimitive && !t.IsEnum && t != typeof(string) && !(present is Object) && !(present is IEnumerable) && t.Namespace != "System")
+					{
+						InitDefaults(present, depth + 1);
+						if (t.IsValueType) f.SetValue(target, present);
+					}
+					continue;
+				}
 				if (t == typeof(string)) f.SetValue(target, "");
 				else if (t.IsArray) f.SetValue(target, Array.CreateInstance(t.GetElementType(), 0));
 				else if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) f.SetValue(target, Activator.CreateInstance(t));
@@ -115,11 +125,13 @@ namespace UnityEngine
 			public override void WriteJson(JsonWriter writer, object value, JsonSerializer serializer) { throw new NotSupportedException(); }
 			public override object ReadJson(JsonReader reader, Type objectType, object existingValue, JsonSerializer serializer)
 			{
+				if (reader.TokenType == JsonToken.String && ((string)reader.Value == "." || ((string)reader.Value).StartsWith("./"))) return Resources.FindInPrefab((string)reader.Value, objectType);
 				if (reader.TokenType == JsonToken.String) return Resources.Load((string)reader.Value, objectType);
 				if (reader.TokenType == JsonToken.StartObject && typeof(ScriptableObject).IsAssignableFrom(objectType))
 				{
 					var so = (ScriptableObject)Activator.CreateInstance(objectType, true);
 					serializer.Populate(reader, so);
+					InitDefaults(so);
 					Engine.InitScriptableObject(so);
 					return so;
 				}
