@@ -26,11 +26,7 @@ namespace Host
 			string data = Directory.Exists("host") ? Path.GetFullPath(Path.Combine("host", "data")) : Path.Combine(Path.GetTempPath(), "game-host-data");
 			Directory.CreateDirectory(data);
 			Engine.Reset(data, Path.Combine(AppContext.BaseDirectory, "Resources"));
-			Engine.RegisterScene(0, "game_loader", Scene0.Build);
-			Engine.RegisterScene(1, "app_root", Scene1.Build);
-			Engine.RegisterScene(2, BaseScene.Name, BaseScene.Build);
-			Engine.RegisterScene(3, MissionScene.Name, MissionScene.Build);
-			Engine.RegisterScene(4, MissionScene.MultiplayerName, MissionScene.BuildMultiplayer);
+			RegisterScenes();
 
 			SceneManager.LoadScene(0);
 			// Frames paced to real time, so that the game's worker threads and the server's replies keep up.
@@ -80,6 +76,16 @@ namespace Host
 			PlayerPrefs.Save();
 			Engine.Reset(data);	// destroys the objects, so that the cloud library's worker thread ends
 			return 0;
+		}
+
+		//! One builder per scene that the game loads (the tests load the scenes through these too).
+		public static void RegisterScenes()
+		{
+			Engine.RegisterScene(0, "game_loader", Scene0.Build);
+			Engine.RegisterScene(1, "app_root", Scene1.Build);
+			Engine.RegisterScene(2, BaseScene.Name, BaseScene.Build);
+			Engine.RegisterScene(3, MissionScene.Name, MissionScene.Build);
+			Engine.RegisterScene(4, MissionScene.MultiplayerName, MissionScene.BuildMultiplayer);
 		}
 
 		//! The active objects as a tree, each with the text it shows.

@@ -27,6 +27,8 @@ namespace Host
 			GameObject baseCamera = SceneUtil.Create("MilitaryBaseCamera", null, typeof(Camera), typeof(MilitaryBaseCameraController));
 			baseCamera.GetComponent<Camera>().orthographic = true;
 			baseCamera.tag = "MainCamera";
+			baseCamera.transform.position = new Vector3(10f, 20f, 4f);
+			baseCamera.transform.rotation = Quaternion.Euler(90f, 0f, 0f);
 			SceneUtil.Create("GamePurchaseManager", null, typeof(GamePurchaseManager));
 			SceneUtil.Create("GenericTimeFormatter", null, typeof(GenericTimeFormatter));
 			SceneUtil.Create("BuildingUpgradeUnlockIndicatorsConfiguration", null, typeof(BuildingUpgradeUnlockIndicatorsConfiguration));

@@ -28,10 +28,6 @@ namespace Host
 
 			foreach (Type screen in new[] { typeof(OperationWaitingScreen), typeof(CloudBusyPopupScreen), typeof(WaitingPopupScreen), typeof(FadeScreen) })
 				SceneUtil.Create(screen.Name, root.transform, typeof(RectTransform), screen);
-			GameObject messageBox = SceneUtil.Create("MessageBoxScreen", root.transform, typeof(RectTransform));
-			messageBox.SetActive(false);
-			Parts(messageBox, ("ok_button", typeof(Button)), ("yes_button", typeof(Button)), ("no_button", typeof(Button)));
-			Wake(messageBox, typeof(MessageBoxScreen));
 
 			_Templates = SceneUtil.Create("Templates", null).transform;
 			_Templates.gameObject.SetActive(false);

@@ -1,5 +1,5 @@
-// Base scene, services part: the ad player (its warning when no ad is ready), the daily quests with the HUD button
-// that opens their screen (loaded on demand: Resources/Screens/DailyQuestsScreen), the shop (opened by the status
+// Base scene, services part: the ad player (its warning when no ad is ready), the HUD button that opens the daily quests
+// (kept from scene 1 on) in their screen (loaded on demand: Resources/Screens/DailyQuestsScreen), the shop (opened by the status
 // bar's add_hard_currency_button) with the items it sells and the prefabs of its item, cost and category buttons,
 // and the currency indicator prefab of the purchase message box (Resources/Prefabs/CurrencyIndicator).
 using System.Collections.Generic;
@@ -17,7 +17,6 @@ namespace Host
 			var noAdsWarning = new GamePurchaseManager.GeneralMessageConfiguration { _HeaderLocKey = "ADS_NOT_AVAILABLE_HEADER", _MessageLocKey = "ADS_NOT_AVAILABLE_MESSAGE" };
 			SceneUtil.Set(SceneUtil.Create("AdsPlayer", null, typeof(AdsPlayer)).GetComponent<AdsPlayer>(), "_NoAdsAvailableWarningConfig", noAdsWarning);
 
-			SceneUtil.Create("DailyQuests", null, typeof(DailyQuests));
 			GameObject actionButtons = _UIRoot.Find("MilitaryBaseActionButtonsScreen").gameObject;
 			GameObject openDailyQuests = Part("open_daily_quests_screen_button", actionButtons.transform, typeof(RectTransform), typeof(Button));
 			Part("available_rewards_count_text", Part("enable_on_available_rewards", openDailyQuests.transform).transform, typeof(RectTransform), typeof(Text));

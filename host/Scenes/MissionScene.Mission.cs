@@ -70,7 +70,7 @@ namespace Host
 		{
 			SceneUtil.Create("CurrencyIconsUIConfiguration", null, typeof(CurrencyIconsUIConfiguration));
 			Transform root = SceneUtil.Create("UIRoot", null, typeof(RectTransform), typeof(Canvas), typeof(UIRoot)).transform;
-			foreach (Type screen in new[] { typeof(HUDScreen), typeof(FadeScreen), typeof(MessageBoxScreen) })
+			foreach (Type screen in new[] { typeof(HUDScreen), typeof(FadeScreen) })
 				SceneUtil.Create(screen.Name, root, typeof(RectTransform), screen);
 			AddGameplayScreen(root);
 			AddPauseScreen(root);

@@ -2,7 +2,7 @@
 // CloudRewardsController), the sign-in stages of the cloud start (GameInitalizationHandler, which switches itself off
 // while the save is offline) and the popups those stages open before the base scene is there. The save stays as the
 // game sets it (offline) unless the host is started with --cloud: then GameSaveController takes the cloud save, and the
-// server stand-in (stubs/CloudServer) is started on 127.0.0.1 for the whole run, with the game's daily quest data (the
+// server stand-in (stubs/CloudServer) is started on 127.0.0.1 for the whole run (or a test's own is used), with the game's daily quest data (the
 // quests it hands out, and a final reward of _DailyQuestsFinalRewardHC gems), and the cloud pointed at it.
 using System;
 using System.Linq;
@@ -20,10 +20,13 @@ namespace Host
 
 		static CloudServer _CloudServer;
 
+		//! The server stand-in the cloud save talks to: started here with --cloud; a test sets its own (null again: offline).
+		public static CloudServer Server { get { return _CloudServer; } set { _CloudServer = value; } }
+
 		static partial void AddCloud()
 		{
 			Cloud cloud = SceneUtil.Create("Cloud", null, typeof(Cloud)).GetComponent<Cloud>();
-			if (Environment.GetCommandLineArgs().Contains("--cloud"))
+			if (_CloudServer != null || Environment.GetCommandLineArgs().Contains("--cloud"))
 			{
 				if (_CloudServer == null)
 				{

@@ -1,7 +1,7 @@
 // Scene 1, services part: the store's IAPManager (with the SKUs the shop sells), the ad providers, the platform
 // configuration (Resources/Services/TCPlatformConfiguration, with the Adjust object it sets up), analytics
 // (AnalyticsController, fed by the AnalyticsEventSender of the core part; the gameplay event logger with its cloud and
-// Adjust clients), achievements (Resources/Services/AchievementMap) and the local notifications. Each keeps itself with
+// Adjust clients), achievements (Resources/Services/AchievementMap), the local notifications, the daily quests and the message box they use. Each keeps itself with
 // DontDestroyOnLoad, or shares an object that does. Their SDK stand-ins answer as a machine without store, ad network,
 // analytics or notification service would: purchases are not paid, no ad is ever ready, DeltaDNA stays unstarted while
 // the save is offline, and notifications are only kept (and printed) by the UTNotifications stand-in. The service
@@ -63,6 +63,18 @@ namespace Host
 			SceneUtil.Set(notificationsManager, "_MinPushNotificationID", _MinPushNotificationID);
 			notifications.SetActive(true);
 			SceneUtil.Create("ScheduledNotificationsSender", null, typeof(ScheduledNotificationsSender));
+
+			// The message box and the daily quests are kept for the run (the game has no code of its own for that): the quests
+			// of the sign-in reply reach them, and they follow the player between the base and the missions.
+			GameObject appScreens = SceneUtil.Create("AppScreens", null, typeof(RectTransform), typeof(Canvas));
+			Object.DontDestroyOnLoad(appScreens);
+			GameObject messageBox = SceneUtil.Create("MessageBoxScreen", appScreens.transform, typeof(RectTransform));
+			messageBox.SetActive(false);
+			foreach (string button in new[] { "ok_button", "yes_button", "no_button" })
+				SceneUtil.Create(button, messageBox.transform, typeof(RectTransform), typeof(UnityEngine.UI.Button));
+			messageBox.AddComponent<Our.UI.MessageBoxScreen>();
+			messageBox.SetActive(true);
+			Object.DontDestroyOnLoad(SceneUtil.Create("DailyQuests", null, typeof(DailyQuests)));
 
 			// The testers are debug objects: they stand switched off (the scene's developer turns one on to try a service).
 			GameObject testers = SceneUtil.Create("ServiceTesters", null);

@@ -1,30 +1,24 @@
 using System;
-using System.Diagnostics;
 using System.Linq;
-using System.Reflection;
-using System.Threading;
 using DalviVex;
 using Gamajun.Web;
 using Newtonsoft.Json.Linq;
 using Our;
 using Our.UI;
 using UnityEngine;
-using UnityEngine.SceneManagement;
-using Utilities.Concurrency;
 using Xunit;
-using Object = UnityEngine.Object;
+using static Game.Tests.TestUtil;
 
 namespace Game.Tests
 {
 	/// <summary>
-	/// The game's cloud layer against the server stand-in on 127.0.0.1: the cloud start of scene 1 (the sign-in stages of
-	/// GameInitalizationHandler) and what goes over the cloud afterwards: the save, rewards, the leaderboard, war reports,
+	/// The game's cloud layer against the server stand-in on 127.0.0.1: the cloud start of the host's scene 1 (the sign-in
+	/// stages of GameInitalizationHandler) and what goes over the cloud afterwards: the save, rewards, the leaderboard, war reports,
 	/// daily quests.
 	/// </summary>
 	public class CloudGameTests : IDisposable
 	{
-		private const string DebugUser = "cloud-tester";
-		//! The first user a fresh server creates: the debug user.
+		//! The first user a fresh server creates: scene 1's debug user.
 		private const uint ServerUser = 1;
 
 		private readonly CloudServer _Server = new CloudServer();
@@ -38,7 +32,7 @@ namespace Game.Tests
 
 		public void Dispose()
 		{
-			Engine.Reset();
+			TestUtil.Reset();
 			_Server.Stop();
 		}
 
@@ -53,7 +47,7 @@ namespace Game.Tests
 			Assert.Equal(ServerUser.ToString(), Cloud.Get().AuthenticatedUser.UserID);
 			// The social stage signed in through the debug platform and loaded its profile.
 			SocialProfile profile = SocialController.Get().GetDebug().PlayerInfo.UserProfile;
-			Assert.Equal(DebugUser, profile.ID);
+			Assert.Equal(Host.Scene1.DebugUserID, profile.ID);
 			Assert.Equal(SocialServiceType.Debug, profile.Service);
 			Assert.True(GameData.Get().DataInitialized);
 			Assert.False(GameSaveController.Get().HasKey("PlayerData/HardCurrency"));
@@ -154,7 +148,10 @@ namespace Game.Tests
 			StartApp();
 
 			Assert.True(WaitUntil(() => _GameStarted));
+			// In the base, the daily quests hold the quests of the sign-in.
+			Assert.True(WaitUntil(() => Application.loadedLevelName == Host.BaseScene.Name));
 			UserDailyQuestsData quests = DailyQuests.Get().GetDailyQuestsData();
+			Assert.NotNull(quests);
 			Assert.Equal(5, quests._FinalRewardHC);
 			int[] destroyQuests = quests._Quests.Where(q => q.GetQuestDescription()._Type == DailyQuestType.DestroyEmplacement).Select(q => q._ID).ToArray();
 			Assert.NotEmpty(destroyQuests);
@@ -200,68 +197,14 @@ namespace Game.Tests
 		private void ResetEngine()
 		{
 			Engine.Reset();
-			Engine.RegisterScene(1, "app_root", BuildAppRoot);
-			Engine.RegisterScene(2, "military_base", () => { });
 			_GameStarted = false;
 		}
 
-		//! Scene 1 as the game holds it, with the save on the cloud and the debug user signing in.
-		private void BuildAppRoot()
-		{
-			new GameObject("App", typeof(App), typeof(MissionController));
-			new GameObject("GameController", typeof(GameController));
-			new GameObject("ActionScheduler", typeof(ActionScheduler));
-			new GameObject("ThreadingHelper", typeof(ThreadingHelper));
-			new GameObject("TCSoundManager", typeof(TCSoundManager));
-			new GameObject("SplashScreen", typeof(SplashScreen));
-			SetField(new GameObject("GameSaveController").AddComponent<GameSaveController>(), "_UseOfflineSave", false);
-			new GameObject("SocialController").AddComponent<SocialController>()._DebugUserID = DebugUser;
-			new GameObject("DialogManager", typeof(DialogManager));
-			new GameObject("Cloud").AddComponent<Cloud>()._Configuration._ServerURL = "127.0.0.1:" + _Server.Port;
-			new GameObject("CloudGameController", typeof(CloudGameController));
-			new GameObject("WebMessages", typeof(WebMessages), typeof(StandardWebMessagesController));
-			new GameObject("CloudRewardsController", typeof(CloudRewardsController));
-			new GameObject("GameInitalizationHandler").AddComponent<GameInitalizationHandler>()._UseDebugSocialController = true;
-			new GameObject("WaitingPopupScreen", typeof(RectTransform), typeof(WaitingPopupScreen));
-			new GameObject("CloudBusyPopupScreen", typeof(RectTransform), typeof(CloudBusyPopupScreen));
-			GameObject logger = new GameObject("GameplayEventLogger");
-			logger.SetActive(false);
-			logger.AddComponent<GameplayEventLogger>();
-			logger.AddComponent<QuanolixCloudGameplayEventLoggerClient>();
-			logger.SetActive(true);
-			// The daily quests live from here on (they take the quests of the sign-in), after the message box they use.
-			GameObject messageBox = new GameObject("MessageBoxScreen", typeof(RectTransform));
-			messageBox.transform.SetParent(new GameObject("UIRoot", typeof(RectTransform), typeof(Canvas), typeof(UIRoot)).transform, false);
-			messageBox.AddComponent<MessageBoxScreen>();
-			Object.DontDestroyOnLoad(messageBox.transform.parent.gameObject);
-			Object.DontDestroyOnLoad(new GameObject("DailyQuests", typeof(DailyQuests)));
-		}
-
+		//! The host's scene 1 with the save on the cloud (the server stand-in), its debug user signing in.
 		private void StartApp()
 		{
-			SceneManager.LoadScene(1);
-			// As in Unity, the scene is there from the next frame on.
-			Engine.Step();
+			TestUtil.StartApp(_Server);
 			GameController.Get()._OnUserInitializationFinished += () => _GameStarted = true;
-		}
-
-		private static void SetField(object target, string name, object value)
-		{
-			target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(target, value);
-		}
-
-		//! Runs frames until the condition holds; the server answers in real time, so this waits real time too.
-		private static bool WaitUntil(Func<bool> condition, double seconds = 10)
-		{
-			Stopwatch watch = Stopwatch.StartNew();
-			while (!condition())
-			{
-				if (watch.Elapsed.TotalSeconds > seconds)
-					return false;
-				Engine.Step();
-				Thread.Sleep(1);
-			}
-			return true;
 		}
 		#endregion
 	}

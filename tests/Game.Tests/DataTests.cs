@@ -1,68 +1,25 @@
-using System;
-using System.Diagnostics;
-using System.IO;
-using System.Threading;
 using Our;
 using Our.UI;
 using UnityEngine;
 using Xunit;
+using static Game.Tests.TestUtil;
 
 namespace Game.Tests
 {
 	/// <summary>
 	/// The game data and its offline save, through GameData.Get() and the handlers as the game joins them: the save
-	/// controller of scene 1 (PlayerPrefs client) initialises the data from Resources/GameData/game_data.json, the
+	/// controller of the host's scene 1 (PlayerPrefs client) initialises the data from Resources/GameData/game_data.json, the
 	/// purchases go through GamePurchaseManager, and PlayerDataController pumps the timers. The timers finish on the
 	/// real clock (the server time), so the tests run frames while real time passes.
 	/// </summary>
-	public class DataTests : IDisposable
+	public class DataTests : SaveFolderTests
 	{
-		private readonly string _SaveFolder = Path.Combine(Path.GetTempPath(), "data-tests-" + Guid.NewGuid().ToString("N"));
-
-		public DataTests()
+		//! The host's scenes up to the base (scene 1's save and timer pump, the base scene's purchase manager and message
+		//! boxes), on the given save.
+		private static GameData StartGame(params (string key, int value)[] save)
 		{
-			Engine.Reset(_SaveFolder);
-		}
-
-		public void Dispose()
-		{
-			Engine.Reset();
-			Directory.Delete(_SaveFolder, true);
-		}
-
-		//! Scene 1's save and timer pump, and the base scene's purchase manager and message boxes, on the given save.
-		private static GameData StartGame(params (string key, long value)[] save)
-		{
-			foreach (var (key, value) in save)
-				PlayerPrefs.SetString(key, value.ToString());
-
-			new GameObject("App", typeof(App));
-			new GameObject("TCSoundManager", typeof(TCSoundManager));
-			new GameObject("Cloud", typeof(Cloud));
-			new GameObject("GameSaveController", typeof(GameSaveController));
-			new GameObject("PlayerDataController", typeof(PlayerDataController));
-			new GameObject("GameController", typeof(GameController));
-			new GameObject("AnalyticsController", typeof(AnalyticsController));
-			new GameObject("AnalyticsEventSender", typeof(AnalyticsEventSender));
-			new GameObject("GamePurchaseManager", typeof(GamePurchaseManager));
-			new GameObject("GamePurchaseMessageBoxScreen", typeof(RectTransform), typeof(GamePurchaseMessageBoxScreen));
-			new GameObject("MilitaryBaseUpgradeBuildingScreen", typeof(RectTransform), typeof(MilitaryBaseUpgradeBuildingScreen));
-			Engine.Step();
+			TestUtil.StartBase(save);
 			return GameData.Get();
-		}
-
-		//! Runs frames until the condition holds, for at most the given real seconds.
-		private static bool RunUntil(Func<bool> condition, double realSeconds = 5)
-		{
-			Stopwatch watch = Stopwatch.StartNew();
-			while (!condition())
-			{
-				if (watch.Elapsed.TotalSeconds > realSeconds)
-					return false;
-				Engine.Step(0.1f);
-				Thread.Sleep(20);
-			}
-			return true;
 		}
 
 		private static string Saved(string key)
@@ -84,7 +41,7 @@ namespace Game.Tests
 			Assert.NotNull(Saved("Rifleman/BuildingUpgradeTimer"));
 			Assert.Equal(1, building.BuildingLevel);
 
-			Assert.True(RunUntil(() => building.BuildingLevel == 2));
+			Assert.True(WaitUntil(() => building.BuildingLevel == 2));
 			Assert.False(building.IsUpgrading);
 			Assert.Equal("2", Saved("Rifleman/BuildingLevel"));
 		}
@@ -123,7 +80,7 @@ namespace Game.Tests
 			Assert.Equal(1000 - 200, data.PlayerDataHandler.Coins);
 			Assert.True(firepower.IsActivatingInProgress());
 			Assert.True(toughness.IsActivated);
-			Assert.True(RunUntil(() => firepower.IsActivated));
+			Assert.True(WaitUntil(() => firepower.IsActivated));
 			Assert.False(toughness.IsActivated);
 			Assert.Equal("0", Saved("Rifleman/Skills/RiflemanToughness/Activated"));
 			Assert.Equal("1", Saved("Rifleman/Skills/RiflemanFirepower/Activated"));
@@ -144,7 +101,7 @@ namespace Game.Tests
 			Assert.Equal(2, hospital.CalcHealedSoldiersCount());
 			Assert.Equal(0, rifleman.CalcInjuredNotHealedSoldiersCount());
 			Assert.Equal(1000 - 2 * 20, data.PlayerDataHandler.Coins);
-			Assert.True(RunUntil(() => rifleman.InjuredSoldiers == 0));
+			Assert.True(WaitUntil(() => rifleman.InjuredSoldiers == 0));
 			Assert.Equal(2, healed);
 			Assert.False(hospital.IsHealingSoldiers());
 			Assert.Equal("0", Saved("Rifleman/InjuredSoldiers"));
@@ -163,7 +120,7 @@ namespace Game.Tests
 
 			Assert.Equal(2, hospital.CalcHealedSoldiersCount());
 			Assert.Equal(1000 - 2 * 20, data.PlayerDataHandler.Coins);
-			Assert.True(RunUntil(() => !hospital.IsHealingSoldiers()));
+			Assert.True(WaitUntil(() => !hospital.IsHealingSoldiers()));
 		}
 
 		[Fact]
@@ -183,7 +140,7 @@ namespace Game.Tests
 			Assert.False(mortar.Upgrade());
 			Assert.Equal(1000 - 300, data.PlayerDataHandler.Coins);
 
-			Assert.True(RunUntil(() => machinegun.CurrentLevel == 2));
+			Assert.True(WaitUntil(() => machinegun.CurrentLevel == 2));
 			Assert.Equal("2", Saved("Emplacement/TurretMachinegun/Level"));
 			Assert.True(mortar.CanUpgradeNow());
 		}
@@ -199,7 +156,7 @@ namespace Game.Tests
 			Assert.Equal(0, scrapyard.AvailableScoutsCount);
 			Assert.False(scrapyard.CollectRewardsFromMission(0));
 
-			Assert.True(RunUntil(() => scrapyard.CanCollectRewardsFromMission(0)));
+			Assert.True(WaitUntil(() => scrapyard.CanCollectRewardsFromMission(0)));
 			Assert.True(scrapyard.CollectRewardsFromMission(0));
 
 			Assert.Equal(coins + 150, data.PlayerDataHandler.Coins);
@@ -217,7 +174,7 @@ namespace Game.Tests
 
 			Assert.False(scrapyard.StartScoutMission(0));
 
-			Assert.True(RunUntil(() => scrapyard.CanCollectRewardsFromMission(0)));
+			Assert.True(WaitUntil(() => scrapyard.CanCollectRewardsFromMission(0)));
 			scrapyard.CollectRewardsFromMission(0);
 		}
 
@@ -244,7 +201,7 @@ namespace Game.Tests
 			GameData data = StartGame(("Rifleman/BuildingLevel", 1), ("Rifleman/InjuredSoldiers", 3));
 			data.PlayerDataHandler.AddHardCurrency(5);
 			data.RiflemanBuildingDataHandler.UpgradeBuilingLevel();
-			Assert.True(RunUntil(() => data.RiflemanBuildingDataHandler.BuildingLevel == 2));
+			Assert.True(WaitUntil(() => data.RiflemanBuildingDataHandler.BuildingLevel == 2));
 			PlayerPrefs.Save();
 
 			Engine.Reset(_SaveFolder);

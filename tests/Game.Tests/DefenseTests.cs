@@ -1,9 +1,6 @@
 using System;
 using System.Collections.Generic;
-using System.Diagnostics;
-using System.Reflection;
 using System.Linq;
-using System.Threading;
 using DalviVex;
 using Gamajun.Web;
 using Newtonsoft.Json.Linq;
@@ -12,16 +9,16 @@ using Our.UI;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
-using UnityEngine.UI;
 using Utilities.Concurrency;
 using Xunit;
+using static Game.Tests.TestUtil;
 using Grid = Our.Grid;
 
 namespace Game.Tests
 {
 	/// <summary>
 	/// The defense editor of the base, matchmaking through the server stand-in and the attack on the opponent found, as
-	/// the base scene and the combat_multiplayer scene join them.
+	/// the host's base scene and combat_multiplayer scene join them.
 	/// </summary>
 	public class DefenseTests : IDisposable
 	{
@@ -38,7 +35,7 @@ namespace Game.Tests
 
 		public void Dispose()
 		{
-			Engine.Reset();
+			TestUtil.Reset();
 			_Server.Stop();
 		}
 
@@ -76,9 +73,8 @@ namespace Game.Tests
 		[Fact]
 		public void StartBattle_PreviewsTheOtherUsersDefense_TheAttacksResultReachesBoth()
 		{
-			SaveDefenseOnServer("defender", "[{\"_PlacementDataHandlerID\":\"TurretMachinegun\",\"_CellIndexX\":5,\"_CellIndexY\":3}]");
+			SaveOnServer("defender", "[{\"_PlacementDataHandlerID\":\"TurretMachinegun\",\"_CellIndexX\":5,\"_CellIndexY\":3}]");
 			StartBase(true);
-			SignIn("attacker");
 			EnterDefenseEditor();
 			Engine.Click(DefenseEditorControls("SaveButton"));
 
@@ -111,10 +107,11 @@ namespace Game.Tests
 			// The defender's game, when it next starts, shows the battle as a war report.
 			int looted = combat.ServerBattleResult.coins;
 			Engine.Reset();
-			Engine.RegisterScene(1, "app_root", () => BuildAppRoot("defender"));
-			Engine.RegisterScene(2, "military_base", () => { });
+			Host.Program.RegisterScenes();
+			// The host's scene 1 on the cloud save, its debug user the defender.
+			Engine.RegisterScene(1, "app_root", () => { Host.Scene1.Build(); GameObject.Find("SocialController").GetComponent<SocialController>()._DebugUserID = "defender"; });
 			SceneManager.LoadScene(1);
-			Assert.True(WaitUntil(() => Application.loadedLevelName == "military_base"));
+			Assert.True(WaitUntil(() => Application.loadedLevelName == Host.BaseScene.Name));
 			WebMessageMPResult report = Assert.IsType<WebMessageMPResult>(Assert.Single(StandardWebMessagesController.Get().AllMessages));
 			Assert.False(report._SuccessfullDefense);
 			Assert.Equal(looted, report._LostResources._Coins);
@@ -123,9 +120,8 @@ namespace Game.Tests
 		[Fact]
 		public void Evaluate_SpendsOneHardCurrencyOnACombatAgainstTheOwnDefense()
 		{
-			PlayerPrefs.SetString("PlayerData/HardCurrency", "5");
 			PlayerPrefs.SetString("DefenseGrid/PlayerDefenses", "[{\"_PlacementDataHandlerID\":\"TurretMachinegun\",\"_CellIndexX\":4,\"_CellIndexY\":5}]");
-			StartBase(false);
+			StartBase(false, ("PlayerData/HardCurrency", 5));
 			EnterDefenseEditor();
 
 			Engine.Click(DefenseEditorControls("EvaluateButton"));
@@ -142,7 +138,6 @@ namespace Game.Tests
 		public void StartBattle_WithNoOtherDefenseOnTheServer_SaysSoAndStaysInTheEditor()
 		{
 			StartBase(true);
-			SignIn("attacker");
 			EnterDefenseEditor();
 			Engine.Click(DefenseEditorControls("SaveButton"));
 
@@ -169,76 +164,20 @@ namespace Game.Tests
 		}
 
 		#region Helpers
-		//! Scene 1's objects the base rests on, then the base scene with the defense editor, as the host builds them; the
-		//! player has built the workshop and, in it, the machine-gun turret up to level 2. Online, the game reports to the
-		//! cloud (the host's --cloud).
-		private void StartBase(bool online)
+		//! The host's scenes up to the base (with the defense editor); the player has built the workshop and, in it, the
+		//! machine-gun turret up to level 2. Online, the save is on the cloud (the host's --cloud) and scene 1's debug user
+		//! signs in (the attacker).
+		private void StartBase(bool online, params (string key, int value)[] save)
 		{
-			PlayerPrefs.SetString("Workshop/BuildingLevel", "1");
-			PlayerPrefs.SetString("Emplacement/" + TurretID + "/Level", "2");
-			new GameObject("App", typeof(App), typeof(MissionController), typeof(AnalyticsEventSender));
-			foreach (Type type in new[] { typeof(GameController), typeof(ThreadingHelper), typeof(ActionScheduler), typeof(ResourceLoader),
-				typeof(Cloud), typeof(GameSaveController), typeof(AnalyticsController) })
-				new GameObject(type.Name, type);
-			SetField(GameSaveController.Get(), "_UseOfflineSave", !online);
-			SetField(GameData.Get().TurretMachinegunDataHandler, "_SpawnPrefab", Resources.Load<GameObject>("Prefabs/" + TurretID));
-			Engine.RegisterScene(4, MultiplayerScene, BuildMultiplayerScene);
-
-			GameObject camera = new GameObject("Main Camera", typeof(Camera), typeof(MilitaryBaseCameraController));
-			camera.transform.position = new Vector3(10f, 20f, 4f);
-			camera.transform.rotation = Quaternion.Euler(90f, 0f, 0f);
-
-			new GameObject("CurrencyIconsUIConfiguration", typeof(CurrencyIconsUIConfiguration));
-			GameObject root = new GameObject("UIRoot", typeof(RectTransform), typeof(Canvas), typeof(UIRoot));
-			foreach (Type screen in new[] { typeof(FadeScreen), typeof(MessageBoxScreen), typeof(CloudBusyPopupScreen), typeof(PlayerStatusBarScreen),
-				typeof(MilitaryBaseActionButtonsScreen), typeof(SettingsScreen), typeof(MilitaryBaseControllScreen), typeof(DefenseEditorStatusBarScreen),
-				typeof(DefenseEditorEditScreen), typeof(DefenseEditorPreviewOpponentScreen), typeof(DefenseEditorEmplacementInfoScreen) })
-				new GameObject(screen.Name, typeof(RectTransform), screen).transform.SetParent(root.transform, false);
-			new GameObject("MilitaryBaseController", typeof(MilitaryBaseController));
-
-			new GameObject("DefenseGrid", typeof(Grid));
-			GameObject editor = new GameObject("DefenseEditorController", typeof(ActionCentral), typeof(DefenseEditorController));
-			SetField(editor.GetComponent<DefenseEditorController>(), "_CommandPointsPerSecond", 0f);
-			new GameObject("ObstacleManager", typeof(ObstacleManager));
-			GameObject button = new GameObject("EmplacementButton", typeof(RectTransform), typeof(Image));
-			button.SetActive(false);
-			SetField(DefenseEditorEditScreen.Get(), "_EmplacementButtonPrefab", button.AddComponent<DefenseEditorSpawnButtonBase>());
-			// The base's control screen is part of the HUD the scene holds open.
+			if (!online)
+			{
+				TestUtil.StartBase(save.Concat(new[] { ("Workshop/BuildingLevel", 1), ("Emplacement/" + TurretID + "/Level", 2) }).ToArray());
+				return;
+			}
+			SaveOnServer(Host.Scene1.DebugUserID, "[]");
+			TestUtil.StartApp(_Server);
+			Assert.True(WaitUntil(() => Application.loadedLevelName == Host.BaseScene.Name));
 			Engine.Step();
-			MilitaryBaseControllScreen.Get().OpenScreen();
-			Engine.Step();
-		}
-
-		//! Scene 1 of a game whose save is on the cloud, the account signing in as its debug user.
-		private void BuildAppRoot(string account)
-		{
-			foreach (Type type in new[] { typeof(App), typeof(GameController), typeof(ActionScheduler), typeof(ThreadingHelper), typeof(TCSoundManager),
-				typeof(SplashScreen), typeof(DialogManager) })
-				new GameObject(type.Name, type);
-			SetField(new GameObject("GameSaveController").AddComponent<GameSaveController>(), "_UseOfflineSave", false);
-			new GameObject("SocialController").AddComponent<SocialController>()._DebugUserID = account;
-			new GameObject("Cloud").AddComponent<Cloud>()._Configuration._ServerURL = "127.0.0.1:" + _Server.Port;
-			foreach (Type type in new[] { typeof(CloudGameController), typeof(CloudRewardsController) })
-				new GameObject(type.Name, type);
-			new GameObject("WebMessages", typeof(WebMessages), typeof(StandardWebMessagesController));
-			new GameObject("GameInitalizationHandler").AddComponent<GameInitalizationHandler>()._UseDebugSocialController = true;
-			new GameObject("WaitingPopupScreen", typeof(RectTransform), typeof(WaitingPopupScreen));
-			new GameObject("CloudBusyPopupScreen", typeof(RectTransform), typeof(CloudBusyPopupScreen));
-		}
-
-		//! The attack's scene (as the host's, less the units and the objective manager: the test ends the mission as the
-		//! objective manager would): the opponent's defense on the grid, the gate to destroy, the gameplay and result screens.
-		private static void BuildMultiplayerScene()
-		{
-			new GameObject("Grid", typeof(Grid));
-			new GameObject("MultiplayerCombatSceneController", typeof(MultiplayerCombatSceneController));
-			new GameObject("Gate", typeof(DestroyGateObjective));
-			GameObject root = new GameObject("UIRoot", typeof(RectTransform), typeof(Canvas), typeof(UIRoot));
-			foreach (Type screen in new[] { typeof(FadeScreen), typeof(MessageBoxScreen), typeof(GameplayScreen) })
-				new GameObject(screen.Name, typeof(RectTransform), screen).transform.SetParent(root.transform, false);
-			GameObject result = new GameObject("ResultScreen", typeof(RectTransform), typeof(Animator));
-			result.transform.SetParent(root.transform, false);
-			SetField(GetField(result.AddComponent<ResultScreen>(), "_AnimatorConfig"), "_Animator", result.GetComponent<Animator>());
 		}
 
 		//! The defense map button of the base's control screen.
@@ -275,14 +214,15 @@ namespace Game.Tests
 			Engine.Step();
 		}
 
-		//! A user the server knows, with the workshop built and a defense in its save (the game's save write, as that
-		//! user's game sends it).
-		private void SaveDefenseOnServer(string account, string defenses)
+		//! A user the server knows, past the base's first tutorial, with riflemen, the workshop built and a defense in its
+		//! save (the game's save write, as that user's game sends it).
+		private void SaveOnServer(string account, string defenses)
 		{
 			new GameObject("ThreadingHelper", typeof(ThreadingHelper));
 			new GameObject("Cloud", typeof(Cloud));
 			SignIn(account);
-			JObject save = new JObject { ["Data"] = new JObject { ["Workshop/BuildingLevel"] = 1, ["Emplacement/" + TurretID + "/Level"] = 2, ["DefenseGrid/PlayerDefenses"] = defenses } };
+			JObject save = new JObject { ["Data"] = new JObject { ["Rifleman/BuildingLevel"] = 1, ["Workshop/BuildingLevel"] = 1, ["Emplacement/" + TurretID + "/Level"] = 2, ["DefenseGrid/PlayerDefenses"] = defenses,
+				["tutorial_military_base_inits"] = 2 } };
 			GCRetCode? written = null;
 			new CloudGameMessage(CloudGameMessage.Type.SAVEGAME_WRITE, save, (type, code, data) => written = code).Send();
 			Assert.True(WaitUntil(() => written != null));
@@ -301,34 +241,6 @@ namespace Game.Tests
 			Assert.Equal(GCRetCode.OK, signedIn);
 		}
 
-		private static object GetField(object target, string field)
-		{
-			return target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(target);
-		}
-
-		private static void SetField(object target, string field, object value)
-		{
-			for (Type t = target.GetType(); t != null; t = t.BaseType)
-			{
-				FieldInfo f = t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-				if (f != null) { f.SetValue(target, value); return; }
-			}
-			throw new MissingFieldException(target.GetType().Name, field);
-		}
-
-		//! Runs frames until the condition holds; the server answers in real time, so this waits real time too.
-		private static bool WaitUntil(Func<bool> condition, double seconds = 10)
-		{
-			Stopwatch watch = Stopwatch.StartNew();
-			while (!condition())
-			{
-				if (watch.Elapsed.TotalSeconds > seconds)
-					return false;
-				Engine.Step();
-				Thread.Sleep(1);
-			}
-			return true;
-		}
 		#endregion
 	}
 }

@@ -1,23 +1,23 @@
 using System;
 using System.Linq;
-using System.Reflection;
 using Our;
 using Our.UI;
 using UnityEngine;
 using UnityEngine.EventSystems;
-using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
+using static Game.Tests.TestUtil;
 using Object = UnityEngine.Object;
 
 namespace Game.Tests
 {
 	/// <summary>
-	/// Missions through the game's own classes: the app's objects as scene 1 holds them (offline save), the base scene,
-	/// and the mission scene built as the host builds it: a 20 x 8 grid of 1 m cells from the origin seen by a camera
-	/// from above, the scene controller's object (objective, soldier and cover managers; the player's soldiers enter
-	/// at cell 0,4), a finish line the player's soldiers must cross at x = 18, a power supply at cell 15,4, and the HUD
-	/// screen (the units' markers), gameplay, pause and result screens (the result with the battle's stats). Each test adds the turrets it needs.
+	/// Missions through the game's own classes, in the host's scenes (offline save): from the base to the host's mission
+	/// scene, a 20 x 8 grid of 1 m cells from the origin seen by a camera from above, the scene controller's object
+	/// (objective, soldier and cover managers; the player's soldiers enter at cell 0,4), a finish line the player's
+	/// soldiers must cross at x = 18, the defender's power supply at cell 15,4 with turrets at 13,2 and 13,6 and a mine at
+	/// 9,1, and the HUD screen (the units' markers), gameplay, pause and result screens (the result with the battle's
+	/// stats). A test adds the turrets it needs beside those.
 	/// </summary>
 	public class MissionTests
 	{
@@ -26,146 +26,16 @@ namespace Game.Tests
 		public MissionTests()
 		{
 			Engine.Reset();
-			Engine.RegisterScene(2, "military_base", () => AddScreens(new GameObject("UIRoot", typeof(RectTransform), typeof(Canvas), typeof(UIRoot)).transform));
-			Engine.RegisterScene(3, "mission", BuildMissionScene);
-
-			// A player with a rifleman building, an arsenal and a cover factory (the save read when the data starts).
+			// A player with a rifleman building, an arsenal and a cover factory, in the base.
 			GameData data = GameData.Get();
-			foreach (BuildingDataHandlerBase building in new BuildingDataHandlerBase[] { data.RiflemanBuildingDataHandler, data.ArsenalBuildingDataHandler, data.Cover1x1BuildingDataHandler })
-				PlayerPrefs.SetString(building.BuildingLevelSaveKey, "1");
-
-			// The app's object keeps the mission controller and the analytics sender across scenes.
-			new GameObject("App", typeof(App), typeof(MissionController), typeof(AnalyticsEventSender));
-			new GameObject("GameSaveController", typeof(GameSaveController));
-			foreach (Type service in new[] { typeof(ActionScheduler), typeof(DebugManager), typeof(GameController), typeof(Cloud), typeof(AnalyticsController) })
-				new GameObject(service.Name, service);
-			SceneManager.LoadScene("military_base");
-			Engine.Step();
-		}
-
-		#region Scenes
-
-		static void AddScreens(Transform root)
-		{
-			new GameObject("EventSystem", typeof(EventSystem));
-			foreach (Type screen in new[] { typeof(FadeScreen), typeof(MessageBoxScreen) })
-				new GameObject(screen.Name, typeof(RectTransform), screen).transform.SetParent(root, false);
-		}
-
-		static void BuildMissionScene()
-		{
-			foreach (IPlayerSpawnableUnit unit in GameData.Get().GetAllDataHandlersOfType<IPlayerSpawnableUnit>().Values)
-				if (unit.GetSpawnableUnitPrefab() == null)
-					SetField(unit, "_SpawnPrefab", Resources.Load<GameObject>((unit is SoldierDataHandlerBase ? "Prefabs/Soldier" : "Prefabs/") + ((GameDataHandlerBase)unit).GameDataTypeID));
-
-			GameObject cameraObject = new GameObject("Main Camera", typeof(Camera), typeof(CombatCameraController));
-			cameraObject.tag = "MainCamera";
-			cameraObject.transform.position = new Vector3(10f, 20f, 4f);
-			cameraObject.transform.rotation = Quaternion.Euler(90f, 0f, 0f);
-
-			new GameObject("Grid", typeof(Our.Grid), typeof(GridVisualizationLayerCommanderAbility), typeof(GridVisualizationLayerSpecialAbility));
-			GameObject controller = new GameObject("CombatSceneController", typeof(CombatSceneController), typeof(ObjectiveManager),
-				typeof(SoldierManager), typeof(CoverManager), typeof(EffectsManager));
-			controller.transform.position = new Vector3(0.5f, 0f, 4.5f);
-
-			GameObject finishLine = new GameObject("FinishLine", typeof(FinishLineObjective));
-			finishLine.tag = "Objective";
-			finishLine.transform.position = new Vector3(18f, 0f, 4f);
-			finishLine.GetComponent<FinishLineObjective>()._ForTeam = Team.Friendly;
-			finishLine.GetComponent<FinishLineObjective>()._RequiredForMissionSuccess = true;
-
-			Transform root = new GameObject("UIRoot", typeof(RectTransform), typeof(Canvas), typeof(UIRoot)).transform;
-			Child("HUDScreen", root).AddComponent<HUDScreen>();
-			AddScreens(root);
-			Place("Prefabs/BasicGenerator", 15, 4);
-
-			GameObject gameplay = Child("GameplayScreen", root);
-			GameplayScreen screen = gameplay.AddComponent<GameplayScreen>();
-			GameObject spawn = ButtonTemplate("SpawnButton", gameplay.transform);
-			GameplayScreenSpawnButtonUIComponent spawnButton = spawn.AddComponent<GameplayScreenSpawnButtonUIComponent>();
-			SetField(spawnButton, "_BackgroundIcon", spawn.transform.Find("Background").GetComponent<Image>());
-			SetField(spawnButton, "_CPCostText", spawn.transform.Find("Cost").GetComponent<Text>());
-			SetField(spawnButton, "_RemainingUnitsText", spawn.transform.Find("Cost").GetComponent<Text>());
-			SetField(screen, "_SpawnButtonTemplate", spawnButton);
-			GameObject ability = ButtonTemplate("AbilityButton", gameplay.transform);
-			GameplayScreenCommanderAbilityButtonUIComponent abilityButton = ability.AddComponent<GameplayScreenCommanderAbilityButtonUIComponent>();
-			SetField(abilityButton, "_BackgroundIcon", ability.transform.Find("Background").GetComponent<Image>());
-			SetField(abilityButton, "_CPCostText", ability.transform.Find("Cost").GetComponent<Text>());
-			SetField(screen, "_CommanderAbilityButtonTemplate", abilityButton);
-			SetField(screen, "_CommanderAbilityPrefabs", new System.Collections.Generic.List<GameObject> { Resources.Load<GameObject>("Prefabs/CommanderAbilitySabotage") });
-			Child("PauseButton", gameplay.transform).AddComponent<GameplayScreenPauseButtonUIComponent>();
-
-			GameObject pause = Child("PauseScreen", root);
-			pause.AddComponent<PauseScreen>();
-			Child("Resume", pause.transform).AddComponent<PauseScreenResumeButtonUIComponent>();
-			Child("Restart", pause.transform).AddComponent<PauseScreenRestartButtonUIComponent>();
-			Child("ReturnToBase", pause.transform).AddComponent<PauseScreenReturnToBaseButtonUIComponent>();
-
-			GameObject result = Child("ResultScreen", root);
-			result.AddComponent<Animator>();
-			ResultScreen resultScreen = result.AddComponent<ResultScreen>();
-			SetField(GetField(resultScreen, "_AnimatorConfig"), "_Animator", result.GetComponent<Animator>());
-			GameObject statsRow = Child("BattleStats", result.transform);
-			BattleStatsIndicator stats = statsRow.AddComponent<BattleStatsIndicator>();
-			SetPart(stats, "_IndicatorParent", statsRow.transform);
-			GameObject unitTemplate = Child("UnitStats", result.transform);
-			unitTemplate.SetActive(false);
-			BattleStatsUnitIndicator unitStats = unitTemplate.AddComponent<BattleStatsUnitIndicator>();
-			SetPart(unitStats, "_UsageCountText", Child("Count", unitTemplate.transform).AddComponent<Text>());
-			SetField(stats, "_IndicatorPrefabs", new System.Collections.Generic.List<BattleStatsElementIndicatorBase> { unitStats });
-		}
-
-		//! A field of the behaviour's serialized _UIComponents struct.
-		static void SetPart(Component target, string name, object value)
-		{
-			object parts = GetField(target, "_UIComponents");
-			SetField(parts, name, value);
-			SetField(target, "_UIComponents", parts);
-		}
-
-		static GameObject Child(string name, Transform parent)
-		{
-			GameObject child = new GameObject(name, typeof(RectTransform));
-			child.transform.SetParent(parent, false);
-			return child;
-		}
-
-		static GameObject ButtonTemplate(string name, Transform parent)
-		{
-			GameObject button = Child(name, parent);
-			button.SetActive(false);
-			button.AddComponent<Image>();
-			Child("Background", button.transform).AddComponent<Image>();
-			Child("Cost", button.transform).AddComponent<Text>();
-			return button;
+			TestUtil.StartBase(new BuildingDataHandlerBase[] { data.RiflemanBuildingDataHandler, data.ArsenalBuildingDataHandler, data.Cover1x1BuildingDataHandler }
+				.Select(building => (building.BuildingLevelSaveKey, 1)).ToArray());
 		}
 
 		static GameObject Place(string prefab, int cellX, int cellY)
 		{
 			return Object.Instantiate(Resources.Load<GameObject>(prefab), new Vector3(cellX + 0.5f, 0f, cellY + 0.5f), Quaternion.identity);
 		}
-
-		static object GetField(object target, string name)
-		{
-			for (Type t = target.GetType(); t != null; t = t.BaseType)
-			{
-				FieldInfo f = t.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-				if (f != null) return f.GetValue(target);
-			}
-			throw new MissingFieldException(name);
-		}
-
-		static void SetField(object target, string name, object value)
-		{
-			for (Type t = target.GetType(); t != null; t = t.BaseType)
-			{
-				FieldInfo f = t.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-				if (f != null) { f.SetValue(target, value); return; }
-			}
-			throw new MissingFieldException(name);
-		}
-
-		#endregion
 
 		#region Helpers
 
@@ -174,6 +44,15 @@ namespace Game.Tests
 			MissionController.Get().StartMission(MissionID);
 			Assert.True(Engine.RunUntil(() => Application.loadedLevelName == "mission" && CombatSceneController.Get() != null, 5f));
 			Engine.Step();
+		}
+
+		//! The defender's turrets of the mission destroyed (their health taken), so that only what the test places shoots.
+		static void KnockOutTurrets()
+		{
+			foreach (TurretBase turret in Object.FindObjectsOfType<TurretBase>())
+				turret.TakeRawDamage(turret.MaxHealth);
+			Engine.Step();
+			Assert.Empty(Object.FindObjectsOfType<TurretBase>());
 		}
 
 		static Vector2 ScreenPointOf(int cellX, int cellY)
@@ -237,6 +116,7 @@ namespace Game.Tests
 			Assert.Equal(1, CombatSceneController.Get()._SoldiersDeployed);
 			Assert.True(Engine.RunUntil(() => StandsOn(soldier, 4, 4), 10f));
 
+			KnockOutTurrets();
 			soldier.Body.Brain.Impulses.MoveTo(Our.Grid.GetActiveGrid().GetCell(19, 4));
 			Assert.True(Engine.RunUntil(() => CombatSceneController.Get().CurrentEndGameResult != null, 20f));
 			Assert.Equal(EndGameResult.EndGameState.PlayerWon, CombatSceneController.Get().CurrentEndGameResult.EndState);
@@ -323,6 +203,7 @@ namespace Game.Tests
 		public void PoweredTurret_ShootsSoldierInRange_UntilItDies()
 		{
 			StartMission();
+			KnockOutTurrets();
 			TurretBase turret = Place("Prefabs/TurretMachinegun", 14, 4).GetComponent<TurretBase>();
 			SoldierDataHandlerBase rifleman = GameData.Get().RiflemanDataHandler;
 			int remaining = rifleman.RemainingUnits;
@@ -363,11 +244,12 @@ namespace Game.Tests
 		public void Sabotage_ShocksTheTurret_WhichHoldsFireForItsDuration()
 		{
 			StartMission();
+			KnockOutTurrets();
 			TurretBase turret = Place("Prefabs/TurretMachinegun", 14, 4).GetComponent<TurretBase>();
 			Soldier soldier = Deploy(11, 4);
 			Assert.True(Engine.RunUntil(() => StandsOn(soldier, 11, 4), 10f));
 
-			DragToCell(Button<GameplayScreenCommanderAbilityButtonUIComponent>(b => true), 14, 4);
+			DragToCell(Button<GameplayScreenCommanderAbilityButtonUIComponent>(b => ((GameObject)GetField(b, "_AbilityPrefab")).GetComponent<CommanderAbilitySabotage>() != null), 14, 4);
 			Assert.True(Engine.RunUntil(() => turret.IsShocked, 5f));
 			float health = soldier.Health;
 			Engine.Run(2f);

@@ -6,6 +6,7 @@ using Our.UI;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static Game.Tests.TestUtil;
 
 namespace Game.Tests
 {
@@ -40,16 +41,6 @@ namespace Game.Tests
 			SetField(GetField(_ScreenLoader, "_LoadedScreensPolicy"), "_MaxOpenedScreens", 0);
 			loaderObject.SetActive(true);
 			Engine.Step();
-		}
-
-		private static object GetField(object target, string name)
-		{
-			return target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(target);
-		}
-
-		private static void SetField(object target, string name, object value)
-		{
-			target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(target, value);
 		}
 
 		[Fact]

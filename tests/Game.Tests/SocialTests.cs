@@ -1,17 +1,17 @@
-using System.Reflection;
 using GooglePlayGames;
 using Our;
 using Our.UI;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static Game.Tests.TestUtil;
 
 namespace Game.Tests
 {
 	/// <summary>
 	/// Social sign-in and accounts: the platforms behind SocialController over the SDK stand-ins (the stored login type; the
-	/// social stage of the cloud start is checked in CloudGameTests), Facebook connected and disconnected on the settings' account page, and the
-	/// commander's rename through the name screen's bad-word check (its prefab's word list).
+	/// social stage of the cloud start is checked in CloudGameTests), Facebook connected and disconnected on the account page
+	/// of the base's settings, and the commander's rename through the name screen's bad-word check (its prefab's word list).
 	/// </summary>
 	public class SocialTests
 	{
@@ -44,26 +44,14 @@ namespace Game.Tests
 		[Fact]
 		public void AccountPage_ConnectsAndDisconnectsFacebook()
 		{
-			new GameObject("SocialController", typeof(SocialController));
-			FB.SetDebugUser("fb-3", "token-3");
-			GameObject settings = new GameObject("SettingsScreen", typeof(RectTransform));
-			settings.SetActive(false);
-			foreach (System.Type page in new[] { typeof(SettingsScreenPageMain), typeof(SettingsScreenPageAccount) })
-			{
-				GameObject pageObject = new GameObject("settings_page", typeof(RectTransform));
-				pageObject.transform.SetParent(settings.transform, false);
-				pageObject.AddComponent(page);
-			}
-			settings.AddComponent<SettingsScreen>();
-			settings.SetActive(true);
-			Engine.Step();
-			SettingsScreen.Get().OpenScreen();
-			Engine.Step();
+			// Scene 1 gives the Facebook stand-in its debug user ("debug-fb-player", token "debug-fb-token").
+			TestUtil.StartBase();
+			Click("UIRoot/MilitaryBaseActionButtonsScreen/open_settings_screen_button");
 			Click("settings_page/accounts_button");
 
 			Click("settings_page/connect_button");
 			Assert.True(SettingsDebugAccount.Get().IsConnectedToFacebook);
-			Assert.Equal("token-3", SocialController.Get().GetFacebook().AccessToken);
+			Assert.Equal("debug-fb-token", SocialController.Get().GetFacebook().AccessToken);
 			Assert.NotNull(GameObject.Find("settings_page/disconnect_button"));
 
 			Click("settings_page/disconnect_button");
@@ -75,23 +63,7 @@ namespace Game.Tests
 		[Fact]
 		public void Rename_WithAListedWordIsRefused_ACleanOneIsSavedAfterItsCostIsPaid()
 		{
-			PlayerPrefs.SetString("PlayerData/HardCurrency", "80");
-			foreach (System.Type type in new[] { typeof(App), typeof(ActionScheduler), typeof(TCSoundManager), typeof(Cloud), typeof(GameSaveController),
-				typeof(PlayerDataController), typeof(GameController), typeof(ResourceLoader), typeof(GamePurchaseManager) })
-				new GameObject(type.Name, type);
-			Transform root = new GameObject("UIRoot", typeof(RectTransform), typeof(Canvas), typeof(UIRoot)).transform;
-			new GameObject("OperationWaitingScreen", typeof(RectTransform), typeof(OperationWaitingScreen)).transform.SetParent(root, false);
-			GameObject loader = new GameObject("ScreenLoader", typeof(RectTransform));
-			loader.SetActive(false);
-			loader.AddComponent<ScreenLoader>();
-			SetField(loader.GetComponent<ScreenLoader>(), "_ScreenReferences", Resources.Load<ScreenReferences>("ScreenReferences"));
-			System.Type parentType = typeof(ScreenParentManager).GetNestedType("ScreenParent", BindingFlags.NonPublic);
-			object parent = System.Activator.CreateInstance(parentType);
-			parentType.GetField("_Name").SetValue(parent, "");
-			parentType.GetField("_Parent").SetValue(parent, root);
-			((System.Collections.IList)typeof(ScreenParentManager).GetField("_ScreenParents", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(loader.GetComponent<ScreenParentManager>())).Add(parent);
-			loader.SetActive(true);
-			Engine.Step();
+			TestUtil.StartBase(("PlayerData/HardCurrency", 80));
 			PlayerDataHandler player = GameData.Get().PlayerDataHandler;
 			CommanderScreen.Get().OpenScreenAsync();
 			Assert.True(Engine.RunUntil(() => CommanderScreen.Get().IsLoadedAndOpenedOrOpening(), 5f));
@@ -111,19 +83,6 @@ namespace Game.Tests
 			Engine.Click(NewRequiredComponentsWithID.GetRegisteredComponent<Button>(screen, "ok_button").gameObject);
 			Assert.Equal("Major Payne", player.GetUserName());
 			Assert.False(WriteYourNameScreen.Get().IsLoadedAndOpenedOrOpening());
-		}
-
-		private static void SetField(object target, string name, object value)
-		{
-			target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(target, value);
-		}
-
-		private static void Click(string path)
-		{
-			GameObject target = GameObject.Find(path);
-			Assert.True(target != null, "no active object " + path);
-			Engine.Click(target);
-			Engine.Step();
 		}
 	}
 }

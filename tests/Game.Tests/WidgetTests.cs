@@ -1,10 +1,10 @@
 using System.Collections.Generic;
-using System.Reflection;
 using Our;
 using Our.UI;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static Game.Tests.TestUtil;
 
 namespace Game.Tests
 {
@@ -16,17 +16,6 @@ namespace Game.Tests
 		public WidgetTests()
 		{
 			Engine.Reset();
-		}
-
-		//! Sets a serialized field as the scene file would, before the object wakes.
-		private static void SetField(object target, string name, object value)
-		{
-			for (System.Type t = target.GetType(); t != null; t = t.BaseType)
-			{
-				FieldInfo field = t.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-				if (field != null) { field.SetValue(target, value); return; }
-			}
-			throw new System.MissingFieldException(target.GetType().Name, name);
 		}
 
 		[Fact]
