@@ -2,9 +2,10 @@
 // building object per building (under MilitaryBaseBuildings, each with its name and level label, its progress bars on
 // the HUD screen and its markers), the shared actions panel of the buildings (button_enter / button_info /
 // button_upgrade), the HUD (status bar with level and experience, action buttons), the purchase manager with its
-// message box, the screens the buildings open with their panels, the settings screen with its pages, the first tutorial
-// and the buildings' tutorials. Parts a screen looks up by ID and that are not made here are created blank by the
-// lookup; list items are copied from the inactive templates made here (the prefabs of the scene file).
+// message box, the screens the buildings open with their panels, the settings screen with its pages, the first tutorial,
+// the buildings' tutorials and the story after the first mission. Parts a screen looks up by ID and that are not made
+// here are created blank by the lookup; list items are copied from the inactive templates made here (the prefabs of the
+// scene file).
 using System;
 using Our;
 using Our.UI;
@@ -434,6 +435,17 @@ namespace Host
 			BuildingTutorial("TutorialBuildingWorkshop", typeof(TutorialFlowControllerBuildingWorkshop), gameData.WorkshopBuildingDataHandler);
 			BuildingTutorial("TutorialBuildingScrapyard", typeof(TutorialFlowControllerBuildingScrapyard), gameData.ScrapyardDataHandler);
 			BuildingTutorial("TutorialBuildingBuiltWorkshop", typeof(TutorialFlowControllerBuildingBuiltWorkshop), gameData.WorkshopBuildingDataHandler);
+
+			// The story after the intro battle (the first mission), once: its hint shows when the player comes back from that
+			// mission with a star.
+			GameObject story = SceneUtil.Create("TutorialPostMissionStory", _UIRoot, typeof(RectTransform));
+			story.SetActive(false);
+			SceneUtil.Set(story.AddComponent<TutorialFlowControllerPostMissionStory>(), "_MissionID", gameData.MissionDatabaseHandler.FindMissionData(m => true).MissionID);
+			GameObject storyHint = Part("step_story", story.transform);
+			storyHint.SetActive(false);
+			storyHint.AddComponent<TutorialActionNop>();
+			Part("background", storyHint.transform, typeof(RectTransform), typeof(Image), typeof(TutorialSingleBackgroundLimiter));
+			story.SetActive(true);
 		}
 
 		static void BuildingTutorial(string name, Type flow, BuildingDataHandlerBase building)

@@ -1,6 +1,7 @@
 // Base scene, services part: the ad player (its warning when no ad is ready), the HUD button that opens the daily quests
 // (kept from scene 1 on) in their screen (loaded on demand: Resources/Screens/DailyQuestsScreen), the shop (opened by the status
-// bar's add_hard_currency_button) with the items it sells and the prefabs of its item, cost and category buttons,
+// bar's add_hard_currency_button) with the items it sells, the prefabs of its item, cost and category buttons and its
+// decoration of each theme the server may set,
 // and the currency indicator prefab of the purchase message box (Resources/Prefabs/CurrencyIndicator).
 using System.Collections.Generic;
 using Our;
@@ -59,6 +60,12 @@ namespace Host
 				ShopItem(new ShopItemRelativeSCForHC(), "Crate of coins", 0, ("_RewardType", SoftCurrencyType.Coins), ("_RelativeReward", 0.5f)),
 				ShopItem(new ShopItemRelativeSCForHC(), "Crate of scrap", 0, ("_RewardType", SoftCurrencyType.Resources), ("_RelativeReward", 0.5f)),
 			});
+
+			// The shop's look of the server's theme (DynamicServerData): one decoration per theme, shown only in its theme.
+			foreach (DynamicServerDataHandler.IAPShopThemes theme in System.Enum.GetValues(typeof(DynamicServerDataHandler.IAPShopThemes)))
+				SceneUtil.Set(Part("theme_" + theme, shop.transform, typeof(RectTransform), typeof(IAPShopThemeGameObjectSwitch)).GetComponent<IAPShopThemeGameObjectSwitch>(),
+					"_Theme", 1 << (int)theme);
+			shop.AddComponent<IAPShopThemeGameObjectSwitchRoot>();
 			Wake(shop, null);
 		}
 

@@ -6,7 +6,8 @@
 // target in the HUD; the screens are the HUD screen (the units' markers: soldiers' and covers' own, from their prefabs),
 // the gameplay screen with a spawn button per unit kind and a button per commander ability (made from their templates),
 // command points, clock and pause button, pause, result (with the battle's stats), fade and message box. The units'
-// prefabs are what the game data refers to; a data handler without one gets its prefab here.
+// prefabs are what the game data refers to; a data handler without one gets its prefab here. The first mission's scene
+// also holds the intro tutorial.
 using System;
 using System.Reflection;
 using Our;
@@ -62,6 +63,26 @@ namespace Host
 			AddHUD(AddEmplacement("TurretNorth", "Prefabs/TurretMachinegun", 13, 6), typeof(HUDTurretHealth), typeof(HUDTurretSpecialAbilityTarget));
 			AddHUD(AddEmplacement("TurretSouth", "Prefabs/TurretMachinegun", 13, 2), typeof(HUDTurretHealth), typeof(HUDTurretSpecialAbilityTarget));
 			AddEmplacement("Mine", "Prefabs/TrapMine", 9, 1);
+
+			// The first mission is the intro battle: its scene holds the intro tutorial (last, so that it starts once the
+			// controller has opened the gameplay screen with its spawn buttons).
+			MissionConfiguration mission = MissionController.Get().CurrentMissionData;
+			if (mission != null && mission == GameData.Get().MissionDatabaseHandler.FindMissionData(m => true))
+				AddIntroTutorial();
+		}
+
+		//! The intro tutorial: a new player's riflemen and covers fight at level 1 and the spawn buttons don't use units up.
+		//! Its step holds the battle's HUD screen (the units' markers its hints point at), so it runs until the battle's
+		//! scene is left.
+		static void AddIntroTutorial()
+		{
+			GameObject tutorial = SceneUtil.Create("TutorialIntro", null);
+			tutorial.SetActive(false);
+			tutorial.AddComponent<TutorialFlowControllerIntroTutorial>();
+			GameObject step = SceneUtil.Create("step_battle", tutorial.transform);
+			step.SetActive(false);
+			SceneUtil.Set(step.AddComponent<TutorialActionOpenScreen>(), "_UIScreenTypeName", "HUDScreen");
+			tutorial.SetActive(true);
 		}
 
 		//! The screens: the HUD screen that the units' markers show in, fade, message box, gameplay, pause and result; the

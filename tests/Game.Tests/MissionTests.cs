@@ -21,7 +21,8 @@ namespace Game.Tests
 	/// </summary>
 	public class MissionTests
 	{
-		private const string MissionID = "1.1";
+		// A mission after the first (the first is the intro battle, see its own test).
+		private const string MissionID = "1.2";
 
 		public MissionTests()
 		{
@@ -39,9 +40,9 @@ namespace Game.Tests
 
 		#region Helpers
 
-		static void StartMission()
+		static void StartMission(string missionID = MissionID)
 		{
-			MissionController.Get().StartMission(MissionID);
+			MissionController.Get().StartMission(missionID);
 			Assert.True(Engine.RunUntil(() => Application.loadedLevelName == "mission" && CombatSceneController.Get() != null, 5f));
 			Engine.Step();
 		}
@@ -315,6 +316,28 @@ namespace Game.Tests
 			Assert.True(Engine.RunUntil(() => StandsOn(soldier, 5, 4), 10f));
 
 			Assert.Equal(cover, soldier.GetCurrentCover());
+		}
+
+		// J34 intro: the first mission is the intro battle, which its tutorial runs through: a new player's riflemen and
+		// covers fight at level 1 (the 1x2 cover without its building), every spawn button deploys with none in stock; back
+		// in the base the levels are the buildings' again.
+		[Fact]
+		public void FirstMission_IsTheIntroBattle_WithLevelOneUnitsNotUsedUp()
+		{
+			CoverDataHandlerBase cover1x2 = GameData.Get().Cover1x2DataHandler;
+			Assert.False(cover1x2.IsSpawnableUnitAvailable);
+
+			StartMission(GameData.Get().MissionDatabaseHandler.FindMissionData(m => true).MissionID);
+			Assert.True(TutorialFlowController.TutorialRunning);
+			Assert.True(cover1x2.IsSpawnableUnitAvailable);
+			GameplayScreenSpawnButtonUIComponent[] buttons = Object.FindObjectsOfType<GameplayScreenSpawnButtonUIComponent>();
+			Assert.Equal(2, buttons.Count(b => b._Type == GameplayScreenSpawnButtonUIComponent.ButtonType.Cover));
+			Assert.All(buttons, b => Assert.True(b.RemainingUnits >= 1));
+
+			MissionController.Get().LeaveMission();
+			Assert.True(Engine.RunUntil(() => Application.loadedLevelName == "military_base", 5f));
+			Assert.False(cover1x2.IsSpawnableUnitAvailable);
+			Assert.False(TutorialFlowController.TutorialRunning);
 		}
 	}
 }
