@@ -29,8 +29,7 @@ namespace Host
 			RegisterScenes();
 
 			SceneManager.LoadScene(0);
-			// Frames paced to real time, so that the game's worker threads and the server's replies keep up.
-			while (Application.loadedLevelName != BaseScene.Name && !Application.IsQuitting && Time.time < _StartTimeLimit) { Engine.Step(); System.Threading.Thread.Sleep(33); }
+			while (Application.loadedLevelName != BaseScene.Name && !Application.IsQuitting && Time.time < _StartTimeLimit) RealTimeFrame();
 			bool reached = Application.loadedLevelName == BaseScene.Name || Application.IsQuitting;
 			Console.WriteLine(reached ? "== scene '" + Application.loadedLevelName + "' reached at " + Time.time.ToString("0.0", CultureInfo.InvariantCulture) + " s"
 				: "== base scene not reached within " + _StartTimeLimit + " s; active scene: '" + Application.loadedLevelName + "'");
@@ -63,8 +62,8 @@ namespace Host
 						UnityEngine.EventSystems.ExecuteEvents.ExecuteHierarchy(dragged, drag, UnityEngine.EventSystems.ExecuteEvents.pointerUpHandler);
 						Engine.Run(0.5f);
 						break;
-					case "wait":	// frames paced to real time, as at the start: the game's timers read the clock
-						for (float end = Time.time + float.Parse(arg, CultureInfo.InvariantCulture); Time.time < end; ) { Engine.Step(); System.Threading.Thread.Sleep(33); }
+					case "wait":
+						for (float end = Time.time + float.Parse(arg, CultureInfo.InvariantCulture); Time.time < end; ) RealTimeFrame();
 						break;
 					case "show": Show(); break;
 					case "focus": Engine.SetApplicationFocus(arg != "off"); Engine.Run(0.5f); break;
@@ -86,6 +85,14 @@ namespace Host
 			Engine.RegisterScene(2, BaseScene.Name, BaseScene.Build);
 			Engine.RegisterScene(3, MissionScene.Name, MissionScene.Build);
 			Engine.RegisterScene(4, MissionScene.MultiplayerName, MissionScene.BuildMultiplayer);
+		}
+
+		//! A frame paced to real time, so that the game's worker threads, the server's replies and the game's timers, which
+		//! read the clock, keep up.
+		static void RealTimeFrame()
+		{
+			Engine.Step();
+			System.Threading.Thread.Sleep(33);
 		}
 
 		//! The active objects as a tree, each with the text it shows.

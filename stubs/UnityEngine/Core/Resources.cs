@@ -59,7 +59,6 @@ namespace UnityEngine
 			{
 				var so = (ScriptableObject)Activator.CreateInstance(type, true);
 				so.name = name;
-				Serialized.InitDefaults(so);
 				Fill(json, so);
 				Engine.InitScriptableObject(so);
 				return so;
@@ -134,10 +133,10 @@ namespace UnityEngine
 
 		static void Fill(JObject json, object target)
 		{
-			if (json == null) return;
-			using (JsonReader reader = json.CreateReader())
-				JsonSerializer.Create(Serialized.Settings).Populate(reader, target);
-			Serialized.InitDefaults(target);	// what the file left out of the objects it holds
+			if (json != null)
+				using (JsonReader reader = json.CreateReader())
+					JsonSerializer.Create(Serialized.Settings).Populate(reader, target);
+			Serialized.InitDefaults(target);	// what the file left out, also of the objects it holds
 		}
 	}
 }
