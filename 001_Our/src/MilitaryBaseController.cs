@@ -85,6 +85,10 @@ namespace Our
             // Enable server data save on military base screen
             GameSaveController.Get().SetWriteToCloudStorageEnabled(true);
             GameSaveController.Get().StartSaveTimer();
+
+            // Back in the base: the rating prompt that a completed mission or the sign-in asked for.
+            if (RateApplicationController.Get().ShouldDisplayRateMeScreen)
+                RateUsPopupScreen.Get().OpenScreenAsync();
         }
 
 	    private void BaseModeChanged(MilitaryBaseMode newMode)

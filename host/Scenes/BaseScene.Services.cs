@@ -1,9 +1,11 @@
 // Base scene, services part: the ad player (its warning when no ad is ready), the HUD button that opens the daily quests
-// (kept from scene 1 on) in their screen (loaded on demand: Resources/Screens/DailyQuestsScreen), the shop (opened by the status
+// (kept from scene 1 on) in their screen (loaded on demand: Resources/Screens/DailyQuestsScreen; the final reward box's
+// opening clip, art: a blank clip here, sends its event at once, which pays the box), the shop (opened by the status
 // bar's add_hard_currency_button) with the items it sells, the prefabs of its item, cost and category buttons and its
 // decoration of each theme the server may set,
 // and the currency indicator prefab of the purchase message box (Resources/Prefabs/CurrencyIndicator).
 using System.Collections.Generic;
+using System.Reflection;
 using Our;
 using Our.UI;
 using UnityEngine;
@@ -22,11 +24,26 @@ namespace Host
 			GameObject openDailyQuests = Part("open_daily_quests_screen_button", actionButtons.transform, typeof(RectTransform), typeof(Button));
 			Part("available_rewards_count_text", Part("enable_on_available_rewards", openDailyQuests.transform).transform, typeof(RectTransform), typeof(Text));
 			actionButtons.AddComponent<OpenDailyQuestsScreenButton>();
+			SceneUtil.Create("DailyQuestsRewardBoxClip", null, typeof(DailyQuestsRewardBoxClip));
 
 			AddShopScreen();
 
 			SceneUtil.Set(_UIRoot.Find("GamePurchaseMessageBoxScreen").GetComponent<CurrencyValuesGUI>(), "_CurrencyIndicatorPrefab",
 				Resources.Load<IntegerValueIndicatorWithStatusAndIconUI>("Prefabs/CurrencyIndicator"));
+		}
+
+		//! The final reward box's opening clip: once the claim button has set the box's animator to opened while its reward is
+		//! unclaimed (the button still on), it ends at once and sends its event to the box, as the clip's animation event does.
+		class DailyQuestsRewardBoxClip : MonoBehaviour
+		{
+			static readonly MethodInfo _ClipEvent = typeof(DailyQuestsRewardBoxGUI).GetMethod("Animator_BeginExplodeAnimation", BindingFlags.Instance | BindingFlags.NonPublic);
+
+			void Update()
+			{
+				foreach (DailyQuestsRewardBoxGUI box in FindObjectsOfType<DailyQuestsRewardBoxGUI>())
+					if (box.transform.Find("animator").GetComponent<Animator>().GetBool("opened") && box.transform.Find("claim_reward_button").GetComponent<Button>().enabled)
+						_ClipEvent.Invoke(box, null);
+			}
 		}
 
 		//! The shop: gems for money (the store's SKUs), coins and scrap for gems (a share of the storage), and the army

@@ -1,7 +1,8 @@
 // Scene 1, social part: the social platforms' controller, the Google Play Games and Android e-mail sign-ins, their two
 // selection screens (the e-mail toggles come from a placeholder prefab), and the native dialogs (the stand-in shows each
 // open dialog as an object whose buttons `click` picks, e.g. `click DialogManager/Dialog1/Decide`). The cloud start signs in
-// through the debug platform. The social features tester is a debug object: it stands switched off.
+// as the game does on Android, through Google Play Games (the stand-in's debug user); the debug platform keeps its user
+// for the platform resolver and the social features tester, a debug object that stands switched off.
 using GooglePlayGames;
 using Our;
 using Our.UI;
@@ -13,14 +14,14 @@ namespace Host
 	{
 		//! The debug users that the debug platform and the sign-in stand-ins sign in (the Android e-mail plugin has none).
 		public const string DebugUserID = "debug-player";
+		public const string PlayGamesUserID = "debug-gpgs-player";
 
 		static partial void AddSocial()
 		{
-			PlayGamesPlatform.SetDebugUser("debug-gpgs-player", "Debug Player");
+			PlayGamesPlatform.SetDebugUser(PlayGamesUserID, "Debug Player");
 			FB.SetDebugUser("debug-fb-player", "debug-fb-token");
 			GameObject social = SceneUtil.Create("SocialController", null, typeof(SocialController));
 			SceneUtil.Set(social.GetComponent<SocialController>(), "_DebugUserID", DebugUserID);
-			GameObject.Find("GameInitalizationHandler").GetComponent<GameInitalizationHandler>()._UseDebugSocialController = true;
 			SceneUtil.Create("GPGSController", null, typeof(GPGSController));
 			SceneUtil.Create("AndroidEmailAuthController", null, typeof(AndroidEmailAuthController));
 			SceneUtil.Create("DialogManager", null, typeof(DialogManager));

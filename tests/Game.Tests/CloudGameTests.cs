@@ -6,6 +6,8 @@ using Newtonsoft.Json.Linq;
 using Our;
 using Our.UI;
 using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
 using Xunit;
 using static Game.Tests.TestUtil;
 
@@ -18,7 +20,7 @@ namespace Game.Tests
 	/// </summary>
 	public class CloudGameTests : IDisposable
 	{
-		//! The first user a fresh server creates: scene 1's debug user.
+		//! The first user a fresh server creates: scene 1's Play Games user.
 		private const uint ServerUser = 1;
 
 		private readonly CloudServer _Server = new CloudServer();
@@ -45,10 +47,10 @@ namespace Game.Tests
 			Assert.True(WaitUntil(() => _GameStarted));
 			Assert.True(Cloud.Get().IsAuthenticated());
 			Assert.Equal(ServerUser.ToString(), Cloud.Get().AuthenticatedUser.UserID);
-			// The social stage signed in through the debug platform and loaded its profile.
-			SocialProfile profile = SocialController.Get().GetDebug().PlayerInfo.UserProfile;
-			Assert.Equal(Host.Scene1.DebugUserID, profile.ID);
-			Assert.Equal(SocialServiceType.Debug, profile.Service);
+			// The social stage signed in through Google Play Games, as on Android, and loaded its profile.
+			SocialProfile profile = SocialController.Get().GetGPGS().PlayerInfo.UserProfile;
+			Assert.Equal(Host.Scene1.PlayGamesUserID, profile.ID);
+			Assert.Equal(SocialServiceType.GPGS, profile.Service);
 			Assert.True(GameData.Get().DataInitialized);
 			Assert.False(GameSaveController.Get().HasKey("PlayerData/HardCurrency"));
 			Assert.True(WaitUntil(() => Application.loadedLevelName == "military_base"));
@@ -160,6 +162,77 @@ namespace Game.Tests
 
 			Assert.True(WaitUntil(() => DailyQuests.Get().GetDailyQuestsData()._Quests.Where(q => q._ActionCount == 1).Select(q => q._ID).SequenceEqual(destroyQuests)));
 		}
+
+		[Fact]
+		public void DailyQuests_FinishedQuestOfTheGamesPoolPaysItsRewardWhenClaimed()
+		{
+			_Server.SetDailyQuestsData(JObject.FromObject(GameData.Get().CloudDailyQuestsData), 5);
+			StartApp();
+			Assert.True(WaitUntil(() => Application.loadedLevelName == Host.BaseScene.Name));
+			int upgradeQuest = DailyQuests.Get().GetDailyQuestsData()._Quests.Single(q => q.GetQuestDescription()._Type == DailyQuestType.Upgrade)._ID;
+
+			// The headquarters built (level 1) finishes the upgrade quest.
+			GameData.Get().HeadquartersBuildingDataHandler.UpgradeBuilingLevel();
+			Assert.True(WaitUntil(() => DailyQuests.Get().GetDailyQuestsData()._Quests.Single(q => q._ID == upgradeQuest).IsFinishedUnclaimedReward()));
+			PlayerDataHandler player = GameData.Get().PlayerDataHandler;
+			int coins = player.Coins;
+
+			DailyQuests.Get().ClaimQuestReward(upgradeQuest);
+
+			Assert.Equal(coins + 100, player.Coins);
+		}
+
+		//! Headquarters level 2 (commander level 2 first) is the first tier of OperationConqueror: 5 gems.
+		[Fact]
+		public void Achievements_CloudStartSignsInToPlayGames_SoHeadquartersLevel2UnlocksAndPaysItsAchievement()
+		{
+			StartApp();
+			Assert.True(WaitUntil(() => Application.loadedLevelName == Host.BaseScene.Name));
+			PlayerDataHandler player = GameData.Get().PlayerDataHandler;
+			HeadquartersBuildingDataHandler headquarters = GameData.Get().HeadquartersBuildingDataHandler;
+			player.AddDebugExperience(100);
+			int hardCurrency = player.HardCurrency;
+
+			headquarters.UpgradeBuilingLevel();
+			Assert.True(WaitUntil(() => headquarters.BuildingLevel == 1));
+			headquarters.UpgradeBuilingLevel();
+			Assert.True(WaitUntil(() => headquarters.BuildingLevel == 2));
+			Engine.Step();
+
+			Assert.True(AchievementManager.Get().IsAchievementUnlocked("OperationConquerorL1"));
+			Assert.Equal(hardCurrency + 5, player.HardCurrency);
+			Assert.Equal("OperationConquerorL1", GameSaveController.Get().GetString("achievements"));
+		}
+
+		[Fact]
+		public void LinkCode_ShownToOneUser_TypedOnAnotherUsersDevice_SignsInAsThatUserWithItsSave()
+		{
+			StartApp();
+			Assert.True(WaitUntil(() => Application.loadedLevelName == Host.BaseScene.Name));
+			Engine.Step();
+			GameData.Get().PlayerDataHandler.AddHardCurrency(27, false);
+			OpenSettingsPage("link_device_button", "old_device_button", "another_device_button");
+			Text codeText = GameObject.Find("settings_page/link_code_text").GetComponent<Text>();
+			Assert.True(WaitUntil(() => codeText.text.Length == 8));
+			string code = codeText.text;
+			Assert.True(WaitUntil(() => (int?)_Server.GetSave(ServerUser)?.SelectToken("$..['PlayerData/HardCurrency']") == 77));
+
+			// Another user's device: its own Play Games account signs in (a new cloud user) and types the code.
+			ResetEngine();
+			Host.Program.RegisterScenes();
+			Engine.RegisterScene(1, "app_root", () => { Host.Scene1.Build(); GooglePlayGames.PlayGamesPlatform.SetDebugUser("other-player", "Other"); });
+			SceneManager.LoadScene(1);
+			Assert.True(WaitUntil(() => Application.loadedLevelName == Host.BaseScene.Name));
+			Engine.Step();
+			Assert.Equal((ServerUser + 1).ToString(), Cloud.Get().AuthenticatedUser.UserID);
+			OpenSettingsPage("link_device_button", "new_device_button");
+			GameObject.Find("settings_page/link_code_input").GetComponent<InputField>().text = code.ToLowerInvariant();
+			Click("UIRoot/SettingsScreen/okay_button");
+
+			Assert.True(WaitUntil(() => SettingsScreen.Get().GetPage<SettingsScreenPageMessage>().IsOpened));
+			Assert.Equal(ServerUser.ToString(), Cloud.Get().AuthenticatedUser.UserID);
+			Assert.Equal(77, GameData.Get().PlayerDataHandler.HardCurrency);
+		}
 		#endregion
 
 		#region Rules the jobs rest on
@@ -198,6 +271,15 @@ namespace Game.Tests
 		{
 			Engine.Reset();
 			_GameStarted = false;
+		}
+
+		//! The settings screen of the base, its account page, then a click on each button of the pages that follow.
+		private static void OpenSettingsPage(params string[] buttons)
+		{
+			Click("UIRoot/MilitaryBaseActionButtonsScreen/open_settings_screen_button");
+			Click("settings_page/accounts_button");
+			foreach (string button in buttons)
+				Click("settings_page/" + button);
 		}
 
 		//! The host's scene 1 with the save on the cloud (the server stand-in), its debug user signing in.

@@ -108,8 +108,8 @@ namespace Game.Tests
 			int looted = combat.ServerBattleResult.coins;
 			Engine.Reset();
 			Host.Program.RegisterScenes();
-			// The host's scene 1 on the cloud save, its debug user the defender.
-			Engine.RegisterScene(1, "app_root", () => { Host.Scene1.Build(); GameObject.Find("SocialController").GetComponent<SocialController>()._DebugUserID = "defender"; });
+			// The host's scene 1 on the cloud save, its Play Games user the defender.
+			Engine.RegisterScene(1, "app_root", () => { Host.Scene1.Build(); GooglePlayGames.PlayGamesPlatform.SetDebugUser("defender", "Defender"); });
 			SceneManager.LoadScene(1);
 			Assert.True(WaitUntil(() => Application.loadedLevelName == Host.BaseScene.Name));
 			WebMessageMPResult report = Assert.IsType<WebMessageMPResult>(Assert.Single(StandardWebMessagesController.Get().AllMessages));
@@ -165,8 +165,8 @@ namespace Game.Tests
 
 		#region Helpers
 		//! The host's scenes up to the base (with the defense editor); the player has built the workshop and, in it, the
-		//! machine-gun turret up to level 2. Online, the save is on the cloud (the host's --cloud) and scene 1's debug user
-		//! signs in (the attacker).
+		//! machine-gun turret up to level 2. Online, the save is on the cloud (the host's --cloud) and scene 1's Play Games
+		//! user signs in (the attacker).
 		private void StartBase(bool online, params (string key, int value)[] save)
 		{
 			if (!online)
@@ -174,7 +174,7 @@ namespace Game.Tests
 				TestUtil.StartBase(save.Concat(new[] { ("Workshop/BuildingLevel", 1), ("Emplacement/" + TurretID + "/Level", 2) }).ToArray());
 				return;
 			}
-			SaveOnServer(Host.Scene1.DebugUserID, "[]");
+			SaveOnServer(Host.Scene1.PlayGamesUserID, "[]");
 			TestUtil.StartApp(_Server);
 			Assert.True(WaitUntil(() => Application.loadedLevelName == Host.BaseScene.Name));
 			Engine.Step();
@@ -230,13 +230,13 @@ namespace Game.Tests
 			Engine.Reset();
 		}
 
-		//! The account signs in on the cloud (the server stand-in).
+		//! The Play Games account signs in on the cloud (the server stand-in).
 		private void SignIn(string account)
 		{
 			Cloud.Get()._Configuration._ServerURL = "127.0.0.1:" + _Server.Port;
 			Cloud.Get().Initalise(result => { });
 			GCRetCode? signedIn = null;
-			CloudUserRequest.CreateOrAuthenticate(GCLogInType.OTHER_ACCOUNT_USER, account, "", result => signedIn = result);
+			CloudUserRequest.CreateOrAuthenticate(GCLogInType.GOOGLE_PLUS_USER, account, "", result => signedIn = result);
 			Assert.True(WaitUntil(() => signedIn != null));
 			Assert.Equal(GCRetCode.OK, signedIn);
 		}

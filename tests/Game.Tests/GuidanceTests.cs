@@ -55,17 +55,21 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void RatePrompt_AskedAfterTheTriggerMission_LaterSnoozesIt()
+		public void RatePrompt_OpensInTheBaseAfterTheTriggerMissionIsWon_LaterSnoozesIt()
 		{
-			StartBase();
-			MissionConfiguration mission = GameData.Get().MissionDatabaseHandler.FindMissionData("1.5");
-			mission.SetPlayerStarResult(1);
+			StartBase(("Rifleman/BuildingLevel", 1));
+			// The mission RateApplicationController._DisplayAfterMissionID names, won.
+			MissionController.Get().StartMission("1.5");
+			Assert.True(Engine.RunUntil(() => Application.loadedLevelName == "mission" && CombatSceneController.Get() != null, 5f));
+			Engine.Step();
+			ObjectiveManager.Get().MissionEnded(true);
+			Assert.True(Engine.RunUntil(() => ResultScreen.Get().IsOpenedOrOpening, 5f));
+			Assert.False(RateUsPopupScreen.Get().IsLoadedAndOpenedOrOpening());
 
-			RateApplicationController.Get().OnMissionCompleted(mission);
-			Assert.True(RateApplicationController.Get().ShouldDisplayRateMeScreen);
+			MissionController.Get().LeaveMission();
 
-			RateUsPopupScreen.Get().OpenScreenAsync();
 			Assert.True(Engine.RunUntil(() => RateUsPopupScreen.Get().IsLoadedAndOpenedOrOpening(), 5f));
+			Assert.Equal(Host.BaseScene.Name, Application.loadedLevelName);
 			Assert.False(RateApplicationController.Get().ShouldDisplayRateMeScreen);
 			Engine.Click(RateUsPopupScreen.Get().GetLoaded().transform.Find("android_window/RateLaterAndroid").gameObject);
 

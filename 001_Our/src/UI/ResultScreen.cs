@@ -381,7 +381,10 @@ namespace Our.UI
     {
       MissionConfiguration missionConfiguration = MissionController.Get().CurrentMissionData;
       if (missionConfiguration != null) 
+      {
         missionConfiguration.SetPlayerStarResult(resultData._StarCount);
+        RateApplicationController.Get().OnMissionCompleted(missionConfiguration);
+      }
 
       PlayerDataHandler playerData = GameData.Get().PlayerDataHandler;
       playerData.AddCoins(resultData._Reward._Coins);

@@ -44,7 +44,13 @@ namespace Our.UI
 			base.OnOkayButtonClicked();
 
 			SettingsScreen.SetInputEnabled(false);
-			CloudUserRequest.CreateOrAuthenticate(GCLogInType.OTHER_ACCOUNT_USER, _LinkCodeInput.text.Trim().ToUpperInvariant(), string.Empty, OnSignedIn);
+			// The cloud refuses a sign-in while a user is signed in, so the current one is signed out
+			// first, as the start's authentication stage does.
+			if (Cloud.Get().IsAuthenticated()) {
+				CloudUserRequest.LogOut(OnSignedOut);
+			} else {
+				SignInWithLinkCode();
+			}
 		}
 
 		#endregion // Methods -> Public
@@ -80,6 +86,21 @@ namespace Our.UI
 		private void OnLinkCodeChanged(string linkCode)
 		{
 			SetOkayButtonEnabled(!linkCode.Trim().IsEmptyOrNull());
+		}
+
+		private void OnSignedOut(GCRetCode code)
+		{
+			if (code != GCRetCode.OK) {
+				OnLinkFinished(false);
+				return;
+			}
+
+			SignInWithLinkCode();
+		}
+
+		private void SignInWithLinkCode()
+		{
+			CloudUserRequest.CreateOrAuthenticate(GCLogInType.OTHER_ACCOUNT_USER, _LinkCodeInput.text.Trim().ToUpperInvariant(), string.Empty, OnSignedIn);
 		}
 
 		private void OnSignedIn(GCRetCode code)
