@@ -1,10 +1,12 @@
 // The start: does Unity's part for the game. Sets the folders, registers the scene builders, loads scene 0 and runs
-// frames until the base scene is reached, then reads commands on standard input:
+// frames until the base scene is reached, then reads commands on standard input. With --debug it is a development
+// build (Debug.isDebugBuild): the scenes switch their debug menu and testers on.
 //   click <path of a GameObject>   a pointer click (Button.onClick / IPointerClickHandler), then half a second of frames
+//   click gui:<text>               presses the IMGUI button or toggle of that text on the next OnGUI pass, then half a second of frames
 //   drag <path> <x> <y>            a drag from the object to the screen point (pixels of the 1024 x 768 screen from its
 //                                  bottom left), released there after a frame, then half a second of frames
 //   wait <seconds>                 runs frames, paced to real time
-//   show                           prints the active objects with their texts
+//   show                           prints the active objects with their texts, then what the last OnGUI pass drew
 //   focus off | focus on           the app is left / comes back (OnApplicationFocus, OnApplicationPause), then half a second of frames
 //   quit                           ends (PlayerPrefs are written, as Unity does on quit)
 using System;
@@ -26,6 +28,7 @@ namespace Host
 			string data = Directory.Exists("host") ? Path.GetFullPath(Path.Combine("host", "data")) : Path.Combine(Path.GetTempPath(), "game-host-data");
 			Directory.CreateDirectory(data);
 			Engine.Reset(data, Path.Combine(AppContext.BaseDirectory, "Resources"));
+			Debug.isDebugBuild = args.Contains("--debug");
 			RegisterScenes();
 
 			SceneManager.LoadScene(0);
@@ -43,6 +46,10 @@ namespace Host
 				string arg = parts.Length > 1 ? parts[1].Trim() : "";
 				switch (parts[0])
 				{
+					case "click" when arg.StartsWith("gui:"):
+						if (!Engine.ClickGui(arg.Substring(4))) Console.WriteLine("no drawn button or toggle '" + arg.Substring(4) + "'");
+						else Engine.Run(0.5f);
+						break;
 					case "click":
 						GameObject target = GameObject.Find(arg);
 						if (target == null) Console.WriteLine("no active object '" + arg + "'");
@@ -100,6 +107,7 @@ namespace Host
 		{
 			Console.WriteLine("== screen (scene '" + Application.loadedLevelName + "', " + Time.time.ToString("0.0", CultureInfo.InvariantCulture) + " s)");
 			foreach (Transform root in Engine.Roots()) Show(root, 0);
+			foreach (string drawn in Engine.GuiDrawn()) Console.WriteLine("gui " + drawn);
 		}
 
 		static void Show(Transform t, int depth)

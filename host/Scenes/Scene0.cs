@@ -17,9 +17,9 @@ namespace Host
 			// The plugin stand-in needs no real key; this one only passes the controller's length check.
 			SceneUtil.Set(obb.AddComponent<OBBDownloadController>(), "_PublicBase64Key", "stand-in-public-key");
 
-			// A debug object, switched off as the testers of scene 1 are: it reads the controller above.
+			// A debug object, on in a development build only, as the testers of scene 1: it reads the controller above.
 			GameObject tester = SceneUtil.Create("OBBDownloaderControllerTester", null);
-			tester.SetActive(false);
+			tester.SetActive(Debug.isDebugBuild);
 			tester.AddComponent<OBBDownloaderControllerTester>();
 		}
 	}

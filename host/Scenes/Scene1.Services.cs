@@ -5,7 +5,7 @@
 // DontDestroyOnLoad, or shares an object that does. Their SDK stand-ins answer as a machine without store, ad network,
 // analytics or notification service would: purchases are not paid, no ad is ever ready, DeltaDNA stays unstarted while
 // the save is offline, and notifications are only kept (and printed) by the UTNotifications stand-in. The service
-// testers stand switched off.
+// testers are switched on in a development build (--debug) only.
 using com.adjust.sdk;
 using Our;
 using UnityEngine;
@@ -76,11 +76,13 @@ namespace Host
 			messageBox.SetActive(true);
 			Object.DontDestroyOnLoad(SceneUtil.Create("DailyQuests", null, typeof(DailyQuests)));
 
-			// The testers are debug objects: they stand switched off (the scene's developer turns one on to try a service).
+			// The testers are debug objects: on in a development build only. The achievement tester tries the platform's
+			// service (Google Play Games), which its scene sets; it does nothing with none.
 			GameObject testers = SceneUtil.Create("ServiceTesters", null);
-			testers.SetActive(false);
+			testers.SetActive(Debug.isDebugBuild);
 			foreach (System.Type tester in new[] { typeof(AchievementTester), typeof(AdsTester), typeof(AnalyticsTester) })
 				SceneUtil.Create(tester.Name, testers.transform, tester);
+			testers.GetComponentInChildren<AchievementTester>(true).serviceType = SocialServiceType.GPGS;
 		}
 	}
 }

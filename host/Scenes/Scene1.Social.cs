@@ -1,7 +1,7 @@
 // Scene 1, social part: the social platforms' controller, the Google Play Games and Android e-mail sign-ins, their two
 // selection screens (the e-mail toggles come from a placeholder prefab), and the native dialogs (the stand-in shows each
 // open dialog as an object whose buttons `click` picks, e.g. `click DialogManager/Dialog1/Decide`). The cloud start signs in
-// through the debug platform. The social features tester is a debug object: it stands switched off.
+// through the debug platform. The social features tester is a debug object: on in a development build (--debug) only.
 using GooglePlayGames;
 using Our;
 using Our.UI;
@@ -32,7 +32,7 @@ namespace Host
 			emailScreen.SetActive(true);
 
 			GameObject tester = SceneUtil.Create("SocialFeaturesTest", null);
-			tester.SetActive(false);
+			tester.SetActive(Debug.isDebugBuild);
 			tester.AddComponent<SocialFeaturesTest>();
 		}
 	}

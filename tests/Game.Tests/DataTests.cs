@@ -196,6 +196,22 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void DebugMenu_CoinsCheatOfADevelopmentBuildAddsAThousandCoins()
+		{
+			Debug.isDebugBuild = true;
+			PlayerDataHandler player = StartGame().PlayerDataHandler;
+			int coins = player.Coins;
+
+			foreach (string button in new[] { "+ Debug", "+ Cheats", "+ Currency", "Add Coins" })
+			{
+				Assert.True(Engine.ClickGui(button), button);
+				Engine.Step();
+			}
+
+			Assert.Equal(coins + 1000, player.Coins);
+		}
+
+		[Fact]
 		public void Save_WrittenAndReadBackGivesTheSameValues()
 		{
 			GameData data = StartGame(("Rifleman/BuildingLevel", 1), ("Rifleman/InjuredSoldiers", 3));

@@ -6,7 +6,8 @@ namespace UnityEngine
 	public static class Debug
 	{
 		public static bool developerConsoleVisible { get; set; }
-		public static bool isDebugBuild { get { return false; } }
+		//! A release build unless the host is started with --debug (or a test says so); Engine.Reset makes it one again.
+		public static bool isDebugBuild { get; internal set; }
 
 		static void Write(string level, object message) { Console.Error.WriteLine(level + (message == null ? "Null" : message.ToString())); }
 

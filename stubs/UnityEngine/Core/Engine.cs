@@ -43,6 +43,8 @@ namespace UnityEngine
 			_ToDestroy.Clear(); _Scenes.Clear(); _Operations.Clear();
 			_ActiveSceneIndex = -1; _ActiveSceneName = ""; _Loading = false;
 			Application.IsQuitting = false;
+			Debug.isDebugBuild = false;
+			GUI.BeginPass(); GUI.EndPass();
 			Time.Reset();
 			Resources.ClearCache();
 			_PersistentDataPath = persistentDataPath ?? Path.Combine(Path.GetTempPath(), "unity-standin-" + Guid.NewGuid().ToString("N"));
@@ -73,7 +75,10 @@ namespace UnityEngine
 			RunInvokes();
 			RunCoroutines(false);
 			CallOnActive("LateUpdate");
-			CallOnActive("OnGUI");
+			GUI.BeginPass();
+			foreach (Behaviour b in LiveBehaviours())
+				if (_States[b].Started && b.isActiveAndEnabled) { GUI._Owner = b.name; CallMessage(b, "OnGUI"); }
+			GUI.EndPass();
 			RunCoroutines(true);
 			foreach (var d in _ToDestroy.ToArray())
 				if (d.Value <= Time.time) { _ToDestroy.Remove(d); Object.DestroyImmediate(d.Key); }
@@ -101,6 +106,20 @@ namespace UnityEngine
 			ExecuteEvents.ExecuteHierarchy(target, data, ExecuteEvents.pointerDownHandler);
 			ExecuteEvents.ExecuteHierarchy(target, data, ExecuteEvents.pointerUpHandler);
 			ExecuteEvents.ExecuteHierarchy(target, data, ExecuteEvents.pointerClickHandler);
+		}
+
+		//! What the last OnGUI pass drew: a line for each drawing object, its name and its items.
+		public static IEnumerable<string> GuiDrawn()
+		{
+			return GUI._Drawn.GroupBy(d => d.Owner).Select(g => g.Key + ": " + string.Join(" | ", g.Select(d => d.Kind + "\"" + d.Text.Replace("\n", "\\n") + "\"")));
+		}
+
+		//! Presses the button or toggle of the text on the next OnGUI pass; false if the last pass drew none.
+		public static bool ClickGui(string text)
+		{
+			if (!GUI._Drawn.Any(d => d.Text == text && (d.Kind.StartsWith("[button") || d.Kind.StartsWith("[toggle")))) return false;
+			GUI._Press = text;
+			return true;
 		}
 
 		// The app left (false) or resumed (true): Unity's OnApplicationFocus/OnApplicationPause to every active behaviour.

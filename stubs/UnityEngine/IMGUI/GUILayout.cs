@@ -1,14 +1,14 @@
-// Stand-in for the Unity engine's UnityEngine.GUILayout and GUILayoutUtility: no layout and nothing drawn; buttons are
-// never pressed, rects asked for are empty, scroll positions stay where they are.
+// Stand-in for the Unity engine's UnityEngine.GUILayout and GUILayoutUtility: no layout and nothing drawn; labels and
+// buttons are kept and pressed as GUI's are; rects asked for are empty, scroll positions stay where they are.
 namespace UnityEngine
 {
 	public sealed class GUILayoutOption { }
 
 	public static class GUILayout
 	{
-		public static void Label(string text, params GUILayoutOption[] options) { }
-		public static void Label(GUIContent content, params GUILayoutOption[] options) { }
-		public static bool Button(string text, params GUILayoutOption[] options) { return false; }
+		public static void Label(string text, params GUILayoutOption[] options) { GUI.Draw("", text); }
+		public static void Label(GUIContent content, params GUILayoutOption[] options) { GUI.Draw("", content.text); }
+		public static bool Button(string text, params GUILayoutOption[] options) { return GUI.Pressed("[button] ", text); }
 		public static void BeginArea(Rect screenRect) { }
 		public static void EndArea() { }
 		public static void BeginHorizontal(params GUILayoutOption[] options) { }
