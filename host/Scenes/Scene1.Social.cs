@@ -2,7 +2,7 @@
 // selection screens (the e-mail toggles come from a placeholder prefab), and the native dialogs (the stand-in shows each
 // open dialog as an object whose buttons `click` picks, e.g. `click DialogManager/Dialog1/Decide`). The cloud start signs in
 // as the game does on Android, through Google Play Games (the stand-in's debug user); the debug platform keeps its user
-// for the platform resolver and the social features tester, a debug object that stands switched off.
+// for the platform resolver and the social features tester, a debug object: on in a development build (--debug) only.
 using GooglePlayGames;
 using Our;
 using Our.UI;
@@ -33,7 +33,7 @@ namespace Host
 			emailScreen.SetActive(true);
 
 			GameObject tester = SceneUtil.Create("SocialFeaturesTest", null);
-			tester.SetActive(false);
+			tester.SetActive(Debug.isDebugBuild);
 			tester.AddComponent<SocialFeaturesTest>();
 		}
 	}
