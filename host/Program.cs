@@ -3,14 +3,24 @@
 //   click <path of a GameObject>   a pointer click (Button.onClick / IPointerClickHandler), then half a second of frames
 //   drag <path> <x> <y>            a drag from the object to the screen point (pixels of the 1024 x 768 screen from its
 //                                  bottom left), released there after a frame, then half a second of frames
-//   wait <seconds>                 runs frames, paced to real time
+//   type <path> <text>             sets the text of the object's InputField as typing does (its onValueChanged), then
+//                                  half a second of frames
+//   wait <seconds>                 runs frames for that many seconds of real time (also while the game is paused)
 //   show                           prints the active objects with their texts
 //   focus off | focus on           the app is left / comes back (OnApplicationFocus, OnApplicationPause), then half a second of frames
-//   quit                           ends (PlayerPrefs are written, as Unity does on quit)
+//   quit                           the app is left, as a phone's player leaves it (focus off: the game writes its cloud
+//                                  save), and after a second of frames it ends (PlayerPrefs are written, as Unity does on quit)
+// A path is that of GameObject.Find (active objects only; a leading / starts at a root); a segment `name[n]` names the
+// n-th (from 1) of the active same-named siblings, e.g. `UIRoot/GameplayScreen/SpawnButton[2]` (as the first segment:
+// the n-th active object of that name).
+// Options: --cloud (the cloud save against the server stand-in, its state kept in host/data/cloud_server.json),
+// --user <id> (the account the cloud start signs in; another id is another player on the same server).
 using System;
+using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
@@ -44,13 +54,13 @@ namespace Host
 				switch (parts[0])
 				{
 					case "click":
-						GameObject target = GameObject.Find(arg);
+						GameObject target = Find(arg);
 						if (target == null) Console.WriteLine("no active object '" + arg + "'");
 						else { Engine.Click(target); Engine.Run(0.5f); }
 						break;
 					case "drag":
 						string[] dragArgs = arg.Split(' ');
-						GameObject dragged = dragArgs.Length >= 3 ? GameObject.Find(string.Join(" ", dragArgs.Take(dragArgs.Length - 2))) : null;
+						GameObject dragged = dragArgs.Length >= 3 ? Find(string.Join(" ", dragArgs.Take(dragArgs.Length - 2))) : null;
 						if (dragged == null) { Console.WriteLine("no active object '" + arg + "'"); break; }
 						var drag = new UnityEngine.EventSystems.PointerEventData(UnityEngine.EventSystems.EventSystem.current) { position = new Vector2(
 							float.Parse(dragArgs[dragArgs.Length - 2], CultureInfo.InvariantCulture), float.Parse(dragArgs[dragArgs.Length - 1], CultureInfo.InvariantCulture)) };
@@ -62,14 +72,19 @@ namespace Host
 						UnityEngine.EventSystems.ExecuteEvents.ExecuteHierarchy(dragged, drag, UnityEngine.EventSystems.ExecuteEvents.pointerUpHandler);
 						Engine.Run(0.5f);
 						break;
-					case "wait":
-						for (float end = Time.time + float.Parse(arg, CultureInfo.InvariantCulture); Time.time < end; ) RealTimeFrame();
+					case "type":
+						string[] typeArgs = arg.Split(new[] { ' ' }, 2);
+						InputField field = Find(typeArgs[0])?.GetComponent<InputField>();
+						if (field == null) { Console.WriteLine("no active input field '" + typeArgs[0] + "'"); break; }
+						field.text = typeArgs.Length > 1 ? typeArgs[1] : "";
+						Engine.Run(0.5f);
 						break;
+					case "wait": Wait(float.Parse(arg, CultureInfo.InvariantCulture)); break;
 					case "show": Show(); break;
 					case "focus": Engine.SetApplicationFocus(arg != "off"); Engine.Run(0.5f); break;
-					case "quit": Application.Quit(); break;
+					case "quit": Engine.SetApplicationFocus(false); Wait(1f); Application.Quit(); break;
 					case "": break;
-					default: Console.WriteLine("commands: click <path>, drag <path> <x> <y>, wait <seconds>, show, focus off|on, quit"); break;
+					default: Console.WriteLine("commands: click <path>, drag <path> <x> <y>, type <path> <text>, wait <seconds>, show, focus off|on, quit"); break;
 				}
 			}
 			PlayerPrefs.Save();
@@ -85,6 +100,29 @@ namespace Host
 			Engine.RegisterScene(2, BaseScene.Name, BaseScene.Build);
 			Engine.RegisterScene(3, MissionScene.Name, MissionScene.Build);
 			Engine.RegisterScene(4, MissionScene.MultiplayerName, MissionScene.BuildMultiplayer);
+		}
+
+		//! The active object at the path (see the header): each segment picks among the active children of the objects
+		//! the segments before it found, all of them or the n-th of `name[n]`; the first object found.
+		static GameObject Find(string path)
+		{
+			IEnumerable<Transform> found = path.StartsWith("/") ? Engine.Roots() : Engine.SceneObjects().Select(g => g.transform);
+			string[] parts = path.TrimStart('/').Split('/');
+			for (int i = 0; i < parts.Length; i++)
+			{
+				Match segment = Regex.Match(parts[i], @"^(.*)\[(\d+)\]$");
+				string name = segment.Success ? segment.Groups[1].Value : parts[i];
+				Func<IEnumerable<Transform>, IEnumerable<Transform>> pick = named => segment.Success ? named.Skip(int.Parse(segment.Groups[2].Value) - 1).Take(1) : named;
+				found = i == 0 ? pick(found.Where(t => t.name == name && t.gameObject.activeInHierarchy))
+					: found.SelectMany(parent => pick(parent.Cast<Transform>().Where(t => t.name == name && t.gameObject.activeInHierarchy)));
+			}
+			return found.FirstOrDefault()?.gameObject;
+		}
+
+		//! Frames for that many seconds on unscaled time, which a pause (Time.timeScale 0) does not stop.
+		static void Wait(float seconds)
+		{
+			for (float end = Time.unscaledTime + seconds; Time.unscaledTime < end; ) RealTimeFrame();
 		}
 
 		//! A frame paced to real time, so that the game's worker threads, the server's replies and the game's timers, which

@@ -3,7 +3,8 @@
 // while the save is offline) and the popups those stages open before the base scene is there. The save stays as the
 // game sets it (offline) unless the host is started with --cloud: then GameSaveController takes the cloud save, and the
 // server stand-in (stubs/CloudServer) is started on 127.0.0.1 for the whole run (or a test's own is used), with the game's daily quest data (the
-// quests it hands out, and a final reward of _DailyQuestsFinalRewardHC gems), and the cloud pointed at it.
+// quests it hands out, and a final reward of _DailyQuestsFinalRewardHC gems), and the cloud pointed at it. The host's
+// server keeps its state in the data folder (cloud_server.json), so that the next --cloud start finds it.
 using System;
 using System.Linq;
 using Gamajun.Web;
@@ -31,6 +32,7 @@ namespace Host
 				if (_CloudServer == null)
 				{
 					_CloudServer = new CloudServer();
+					_CloudServer.KeepState(System.IO.Path.Combine(Application.persistentDataPath, "cloud_server.json"));
 					_CloudServer.Start();
 					_CloudServer.SetDailyQuestsData(JObject.FromObject(GameData.Get().CloudDailyQuestsData), _DailyQuestsFinalRewardHC);
 					Console.WriteLine("== cloud server stand-in on 127.0.0.1:" + _CloudServer.Port);

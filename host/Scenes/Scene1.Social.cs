@@ -1,7 +1,8 @@
 // Scene 1, social part: the social platforms' controller, the Google Play Games and Android e-mail sign-ins, their two
 // selection screens (the e-mail toggles come from a placeholder prefab), and the native dialogs (the stand-in shows each
 // open dialog as an object whose buttons `click` picks, e.g. `click DialogManager/Dialog1/Decide`). The cloud start signs in
-// through the debug platform. The social features tester is a debug object: it stands switched off.
+// through the debug platform, as the account that `--user <id>` names (another player on the same server). The social
+// features tester is a debug object: it stands switched off.
 using GooglePlayGames;
 using Our;
 using Our.UI;
@@ -14,12 +15,22 @@ namespace Host
 		//! The debug users that the debug platform and the sign-in stand-ins sign in (the Android e-mail plugin has none).
 		public const string DebugUserID = "debug-player";
 
+		//! The account the start signs in: `--user <id>` on the command line, else the debug users above; another id
+		//! signs in as itself on the debug platform and as "<id>-gpgs" / "<id>-fb" on the Play Games and Facebook stand-ins.
+		static string User()
+		{
+			string[] args = System.Environment.GetCommandLineArgs();
+			int at = System.Array.IndexOf(args, "--user");
+			return at >= 0 && at + 1 < args.Length ? args[at + 1] : DebugUserID;
+		}
+
 		static partial void AddSocial()
 		{
-			PlayGamesPlatform.SetDebugUser("debug-gpgs-player", "Debug Player");
-			FB.SetDebugUser("debug-fb-player", "debug-fb-token");
+			string user = User();
+			PlayGamesPlatform.SetDebugUser(user == DebugUserID ? "debug-gpgs-player" : user + "-gpgs", user == DebugUserID ? "Debug Player" : user);
+			FB.SetDebugUser(user == DebugUserID ? "debug-fb-player" : user + "-fb", "debug-fb-token");
 			GameObject social = SceneUtil.Create("SocialController", null, typeof(SocialController));
-			SceneUtil.Set(social.GetComponent<SocialController>(), "_DebugUserID", DebugUserID);
+			SceneUtil.Set(social.GetComponent<SocialController>(), "_DebugUserID", user);
 			GameObject.Find("GameInitalizationHandler").GetComponent<GameInitalizationHandler>()._UseDebugSocialController = true;
 			SceneUtil.Create("GPGSController", null, typeof(GPGSController));
 			SceneUtil.Create("AndroidEmailAuthController", null, typeof(AndroidEmailAuthController));

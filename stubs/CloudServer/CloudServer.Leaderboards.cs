@@ -15,7 +15,8 @@ public partial class CloudServer
 		lock (_Lock)
 		{
 			_BoardDescriptions[name] = description;
-			_Boards[name] = new Dictionary<ulong, ulong>();
+			if (!_Boards.ContainsKey(name))	// a board kept from an earlier start keeps its scores
+				_Boards[name] = new Dictionary<ulong, ulong>();
 		}
 	}
 

@@ -1,6 +1,6 @@
 // Stands in for the game's cloud server (not part of this project): a minimal HTTP server on 127.0.0.1 that reads
 // the 16-byte HermodrHeader and the JSON message of each POST and answers the cloud library's user, storage and
-// leaderboard requests from users, sessions, records and boards kept in memory.
+// leaderboard requests from users, sessions, records and boards kept in memory (and in a file: CloudServer.State.cs).
 //   var server = new CloudServer(); server.Start();          // listens on a free port of 127.0.0.1
 //   configuration._ServerURL = "127.0.0.1:" + server.Port;   // the library's configuration points at it
 //   server.AddBoard("pvp", "Weekly PvP");                     // boards are set up on the server, as on the real one
@@ -90,6 +90,8 @@ public partial class CloudServer
 					reply = null;
 					status = "400 Bad Request";
 				}
+				lock (_Lock)
+					WriteState();
 				byte[] content = reply == null ? new byte[0] : Encoding.UTF8.GetBytes(reply + "\0");
 				stream.Write(Encoding.ASCII.GetBytes("HTTP/1.1 " + status + "\r\nContent-Length: " + content.Length + "\r\nConnection: close\r\n\r\n"));
 				stream.Write(content);
