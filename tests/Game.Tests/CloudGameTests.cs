@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Linq;
 using DalviVex;
 using Gamajun.Web;
@@ -85,6 +86,38 @@ namespace Game.Tests
 
 			Assert.True(WaitUntil(() => _GameStarted));
 			Assert.Equal(77, GameSaveController.Get().GetInt("PlayerData/HardCurrency", 0));
+		}
+
+		[Fact]
+		public void CloudSave_KeptInTheServersStateFileIsReadThroughTheNextServer()
+		{
+			string file = Path.Combine(Path.GetTempPath(), "cloud-state-" + Guid.NewGuid().ToString("N") + ".json");
+			_Server.KeepState(file);
+			StartApp();
+			Assert.True(WaitUntil(() => _GameStarted));
+			GameSaveController.Get().SetWriteToCloudStorageEnabled(true);
+			GameSaveController.Get().SetInt("PlayerData/HardCurrency", 77);
+			GCRetCode? written = null;
+			GameSaveController.Get().SerializeToCloudStorage(result => written = result);
+			Assert.True(WaitUntil(() => written == GCRetCode.OK));
+
+			ResetEngine();
+			CloudServer next = new CloudServer();
+			next.KeepState(file);
+			next.Start();
+			try
+			{
+				StartApp(next);
+				Assert.True(WaitUntil(() => _GameStarted));
+				// The same account signs in as the same user and reads its save.
+				Assert.Equal(ServerUser.ToString(), Cloud.Get().AuthenticatedUser.UserID);
+				Assert.Equal(77, GameSaveController.Get().GetInt("PlayerData/HardCurrency", 0));
+			}
+			finally
+			{
+				next.Stop();
+				File.Delete(file);
+			}
 		}
 
 		[Fact]
@@ -201,9 +234,9 @@ namespace Game.Tests
 		}
 
 		//! The host's scene 1 with the save on the cloud (the server stand-in), its debug user signing in.
-		private void StartApp()
+		private void StartApp(CloudServer server = null)
 		{
-			TestUtil.StartApp(_Server);
+			TestUtil.StartApp(server ?? _Server);
 			GameController.Get()._OnUserInitializationFinished += () => _GameStarted = true;
 		}
 		#endregion
