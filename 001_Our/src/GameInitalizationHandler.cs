@@ -131,6 +131,9 @@ namespace Our
 			// their work, so the data is reinitialised instead of initialised.
 			if(GameData.Get().DataInitialized == false)
 			{
+				// The achievements read the save when they woke, before the cloud save was read: they
+				// take its unlocks now, before the data raises the events that unlock them.
+				AchievementManager.Get().LoadAllAchievements();
 				GameData.Get().InitializeGameData();
 			}
 			else

@@ -286,6 +286,29 @@ namespace Game.Tests
 			Assert.NotNull(rewards.FindUnclaimedReward(CloudRewardsController.RewardType.SonyFeature));
 		}
 
+		//! The cloud save is read after the achievements woke: the unlocks it holds are kept at the start, before the data
+		//! raises the events that would unlock and pay them again.
+		[Fact]
+		public void Achievements_UnlockedInTheCloudSave_AreKeptAtTheNextStartAndNotPaidAgain()
+		{
+			StartApp();
+			Assert.True(WaitUntil(() => _GameStarted));
+			int hardCurrency = GameData.Get().PlayerDataHandler.HardCurrency;
+			GameSaveController.Get().SetWriteToCloudStorageEnabled(true);
+			GameSaveController.Get().SetInt("Headquarters/BuildingLevel", 2);
+			GameSaveController.Get().SetString("achievements", "OperationConquerorL1");
+			GCRetCode? written = null;
+			GameSaveController.Get().SerializeToCloudStorage(result => written = result);
+			Assert.True(WaitUntil(() => written == GCRetCode.OK));
+
+			ResetEngine();
+			StartApp();
+
+			Assert.True(WaitUntil(() => _GameStarted));
+			Assert.True(AchievementManager.Get().IsAchievementUnlocked("OperationConquerorL1"));
+			Assert.Equal(hardCurrency, GameData.Get().PlayerDataHandler.HardCurrency);
+		}
+
 		[Fact]
 		public void CloudStart_BusyBaseWaitsInThePopupAndAsksAgain()
 		{
