@@ -243,7 +243,10 @@ namespace Game.Tests
 			StartApp();
 			Assert.True(WaitUntil(() => Application.loadedLevelName == Host.BaseScene.Name));
 			Engine.Step();
+			// The first user: 77 gems, no coins, the headquarters at level 2 (the other user's not built).
 			GameData.Get().PlayerDataHandler.AddHardCurrency(27, false);
+			GameData.Get().PlayerDataHandler.SpendSoftCurrency(new SoftCurrency { _Coins = 1000 });
+			GameSaveController.Get().SetInt("Headquarters/BuildingLevel", 2);
 			OpenSettingsPage("link_device_button", "old_device_button", "another_device_button");
 			Text codeText = GameObject.Find("settings_page/link_code_text").GetComponent<Text>();
 			Assert.True(WaitUntil(() => codeText.text.Length == 8));
@@ -262,9 +265,14 @@ namespace Game.Tests
 			GameObject.Find("settings_page/link_code_input").GetComponent<InputField>().text = code.ToLowerInvariant();
 			Click("UIRoot/SettingsScreen/okay_button");
 
-			Assert.True(WaitUntil(() => SettingsScreen.Get().GetPage<SettingsScreenPageMessage>().IsOpened));
+			// The base comes again, with the first user's save, none of this device's values to be sent.
+			Assert.True(WaitUntil(() => GameObject.Find("UIRoot/PlayerStatusBarScreen/soft_currency_indicator/currency_value_indicator/value_label")?.GetComponent<Text>().text == "0"));
 			Assert.Equal(ServerUser.ToString(), Cloud.Get().AuthenticatedUser.UserID);
 			Assert.Equal(77, GameData.Get().PlayerDataHandler.HardCurrency);
+			GCRetCode? written = null;
+			GameSaveController.Get().SerializeToCloudStorage(result => written = result);
+			Assert.True(WaitUntil(() => written != null));
+			Assert.Equal(0, (int)_Server.GetSave(ServerUser).SelectToken("$..['PlayerData/SoftCurrency']"));
 		}
 		#endregion
 

@@ -120,7 +120,18 @@ namespace Our.UI
 				GameSaveController.Get().Deserialize(data, delegate (GCRetCode deserializeCode)
 				{
 					if (deserializeCode == GCRetCode.OK) {
+						// The linked user's unlocks, before the data raises the events that unlock them.
+						AchievementManager.Get().LoadAllAchievements();
 						GameData.Get().ReinitializeGameData();
+						// The data still held this device's values while it was initialised again, and
+						// the handlers that answer the others' events wrote them into the save (the
+						// currencies, where the headquarters' level differs): a second pass on the
+						// linked save, with none of this device's changes still to be sent, finds them
+						// matching it and writes nothing.
+						GameSaveController.Get().ResetSavedValuesToDefault();
+						GameSaveController.Get().Deserialize(data, delegate { GameData.Get().ReinitializeGameData(); });
+						// The base is loaded again, so that all it shows is the linked user's.
+						App.Get().ReloadCurrentMap();
 					}
 					OnLinkFinished(deserializeCode == GCRetCode.OK);
 				});
