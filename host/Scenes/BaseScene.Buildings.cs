@@ -1,11 +1,11 @@
 // Base scene, buildings part: the military base as the game lays it out - its controller, camera and ground, one
-// building object per building (under MilitaryBaseBuildings, each with its name and level label, its progress bars on
-// the HUD screen and its markers), the shared actions panel of the buildings (button_enter / button_info /
-// button_upgrade), the HUD (status bar with level and experience, action buttons), the purchase manager with its
-// message box, the screens the buildings open with their panels, the settings screen with its pages, the first tutorial,
-// the buildings' tutorials and the story after the first mission. Parts a screen looks up by ID and that are not made
-// here are created blank by the lookup; list items are copied from the inactive templates made here (the prefabs of the
-// scene file).
+// building object per building, the cover types' too (under MilitaryBaseBuildings, each with its name and level label,
+// its progress bars on the HUD screen and its markers), the shared actions panel of the buildings (button_enter /
+// button_info / button_upgrade), the HUD (status bar with level and experience, action buttons), the purchase manager
+// with its message box, the screens the buildings open with their panels, the settings screen with its pages, the first
+// tutorial, the buildings' tutorials and the story after the first mission. Parts a screen looks up by ID and that are
+// not made here are created blank by the lookup; list items are copied from the inactive templates made here (the
+// prefabs of the scene file).
 using System;
 using Our;
 using Our.UI;
@@ -32,7 +32,12 @@ namespace Host
 			baseCamera.transform.rotation = Quaternion.Euler(90f, 0f, 0f);
 			SceneUtil.Create("GamePurchaseManager", null, typeof(GamePurchaseManager));
 			SceneUtil.Create("GenericTimeFormatter", null, typeof(GenericTimeFormatter));
-			SceneUtil.Create("BuildingUpgradeUnlockIndicatorsConfiguration", null, typeof(BuildingUpgradeUnlockIndicatorsConfiguration));
+			// The names of the upgrade screen's rows that the buildings and units share.
+			var upgradeRows = SceneUtil.Create("BuildingUpgradeUnlockIndicatorsConfiguration", null, typeof(BuildingUpgradeUnlockIndicatorsConfiguration)).GetComponent<BuildingUpgradeUnlockIndicatorsConfiguration>();
+			foreach (var (row, key) in new[] { (upgradeRows._HealthUpgradeConfig, "PROPERTY_HEALTH"), (upgradeRows._ArmorUpgradeConfig, "PROPERTY_ARMOR"),
+				(upgradeRows._DamageUpgradeConfig, "PROPERTY_DAMAGE"), (upgradeRows._CapacityUpgradeConfig, "PROPERTY_SOLDIER_CAPACITY"),
+				(upgradeRows._CoverCapacityUpgradeConfig, "PROPERTY_COVER_CAPACITY"), (upgradeRows._SkillUpgradeConfig, "PROPERTY_SKILLS"), (upgradeRows._ExperienceGainConfig, "PROPERTY_EXPERIENCE") })
+				row._PropertyName = new LocalisedString(key);
 			AddCurrencyIcons();
 
 			AddHud();
@@ -150,12 +155,26 @@ namespace Host
 			Part("needed_level_indicator", upgrade.transform, typeof(IntegerValueIndicatorWithStatusAndIconUI));
 			SceneUtil.Set(upgrade.AddComponent<UpgradedBuildingPropertiesGUI>(), "_PropertyPrefab", Template<MilitaryBaseBuildingUpgradePropertyGUI>("upgrade_property"));
 			SceneUtil.Set(upgrade.AddComponent<CurrencyValuesGUI>(), "_CurrencyIndicatorPrefab", Template<IntegerValueIndicatorWithStatusAndIconUI>("currency_indicator"));
-			Wake(upgrade, typeof(MilitaryBaseUpgradeBuildingScreen));
+			MilitaryBaseUpgradeBuildingScreen upgradeScreen = upgrade.AddComponent<MilitaryBaseUpgradeBuildingScreen>();
+			SceneUtil.Set(upgradeScreen, "_BuildBuildingString", new LocalisedString("BUILD"));
+			SceneUtil.Set(upgradeScreen, "_UpgradeBuildingString", new LocalisedString("UPGRADE"));
+			// The gem purchases of the screen ask first (a purchase with a name or question shows the purchase message box).
+			foreach (var (field, key) in new[] { ("_InstantUpgradePurchaseConfiguration", "INSTANT_UPGRADE"), ("_InstantFinishUpgradePurchaseConfiguration", "INSTANT_FINISH_UPGRADE"),
+				("_InstantFinishAndUpgradeAnotherBuildingPurchaseConfiguration", "INSTANT_FINISH_AND_UPGRADE") })
+				SceneUtil.Set(upgradeScreen, field, new GamePurchaseManager.PurchaseForHardCurrencyConfiguration { _PurchaseNameLocKey = key + "_TITLE", _PurchaseQuestionLocKey = key + "_QUESTION" });
+			Wake(upgrade, null);
 
+			// The info screen's panels of a soldier's, a cover's and any other building, each under a parent of its own that
+			// only the panel shown activates; the level and description labels are shared.
 			GameObject info = Screen("MilitaryBaseBuildingInfoScreen");
-			info.AddComponent<MilitaryBaseBuildingInfoSoldier>();
-			info.AddComponent<MilitaryBaseBuildingInfoCover>();
-			SceneUtil.Set(info.AddComponent<MilitaryBaseBuildingInfoNonUnit>(), "_PropertyPrefab", Template<MilitaryBaseBuildingPropertyGUI>("property"));
+			InfoPanel(info, typeof(MilitaryBaseBuildingInfoSoldier), "soldier_info_parent", ("soldier_image", typeof(Image)), ("soldier_status_text", typeof(Text)),
+				("soldier_standard_status_indicator", typeof(RectTransform)), ("soldier_elite_status_indicator", typeof(RectTransform)),
+				("soldier_talent_image", typeof(Image)), ("soldier_talent_name_text", typeof(Text)), ("soldier_talent_description_text", typeof(Text)));
+			InfoPanel(info, typeof(MilitaryBaseBuildingInfoCover), "cover_info_parent", ("cover_image", typeof(Image)), ("cover_type_image", typeof(Image)),
+				("cover_status_text", typeof(Text)), ("cover_standard_status_indicator", typeof(RectTransform)), ("cover_elite_status_indicator", typeof(RectTransform)),
+				("cover_skin_description_text", typeof(Text)));
+			SceneUtil.Set(InfoPanel(info, typeof(MilitaryBaseBuildingInfoNonUnit), "non_unit_info_parent", ("status_parent", typeof(RectTransform))),
+				"_PropertyPrefab", Template<MilitaryBaseBuildingPropertyGUI>("property"));
 			Wake(info, typeof(MilitaryBaseBuildingInfoScreen));
 
 			// The colours and texts the building screens show property changes and statuses with.
@@ -204,6 +223,9 @@ namespace Host
 			GameObject workshop = Screen("BuildingScreenWorkshop");
 			workshop.AddComponent<BuildingScreenWorkshop>();
 			SceneUtil.Set(workshop.AddComponent<BuildingScreenWorkshopEmplacementIndicators>(), "_IndicatorPrefab", Template<EmplacementIndicator>("emplacement_indicator"));
+			// The selected emplacement's panel has a level label of its own (each indicator has one of the default ID).
+			SceneUtil.Set(workshop.GetComponent<EmplacementGuiData>(), "_LevelLabelComponentID", "selected_emplacement_level_label");
+			Part("selected_emplacement_level_label", Part("selected_emplacement_content", workshop.transform).transform, typeof(RectTransform), typeof(Text));
 			Wake(workshop, null);
 
 			GameObject scrapyard = Screen("BuildingScreenScrapyard");
@@ -297,6 +319,15 @@ namespace Host
 			skillTreeLock.AddComponent<SoldierContentLockGui>();
 		}
 
+		//! A panel of the info screen, with its parts under its own parent.
+		static Component InfoPanel(GameObject screen, Type panel, string parentID, params (string id, Type component)[] parts)
+		{
+			Component component = screen.AddComponent(panel);
+			SceneUtil.Set(component, "_InfoParentComponentID", parentID);
+			Parts(Part(parentID, screen.transform), parts);
+			return component;
+		}
+
 		//! A building screen's skill tree (a soldier's or a cover's): one row per level, each with its two skills.
 		static void SkillTree(BuildingScreenSkillTreeUI skillTree)
 		{
@@ -309,6 +340,27 @@ namespace Host
 
 			SceneUtil.Set(skillTree, "_SkillLevelDataIndicatorUIPrefab", levelIndicator);
 			SceneUtil.Set(skillTree, "_SkillBetweenLevelIndicatorPrefab", Template<SkillBetweenLevelIndicatorUI>("skill_between_level_indicator"));
+
+			// The timer shown over a skill while it is being learnt.
+			TimerIndicatorUI timer = Template<TimerIndicatorUI>("skill_timer_indicator");
+			Parts(timer.gameObject, ("remaining_time_label", typeof(Text)), ("animator", typeof(Animator)));
+			timer.gameObject.AddComponent<TimerFinishedClip>();
+			SceneUtil.Set(skillTree.GetComponent<TimerIndicatorUIManager>(), "_TimerIndicatorPrefab", timer);
+		}
+
+		//! The timer's finish clip (art: a blank clip): once the animator's "finished" trigger starts it, it ends at once and
+		//! sends its end event to the timer, as the clip's animation event does.
+		class TimerFinishedClip : MonoBehaviour
+		{
+			void Update()
+			{
+				Animator animator = transform.Find("animator").GetComponent<Animator>();
+				if (animator.GetBool("finished"))
+				{
+					animator.ResetTrigger("finished");
+					GetComponent<TimerIndicatorUI>().Animator_AnimationFinished();
+				}
+			}
 		}
 
 		//! The settings screen with its pages (each page an object with the "settings_page" ID).
@@ -353,17 +405,32 @@ namespace Host
 				typeof(MilitaryBaseBuildingHospital), typeof(MilitaryBaseBuildingCoverInstitute), typeof(MilitaryBaseBuildingWorkshop),
 				typeof(MilitaryBaseBuildingScrapyard), typeof(MilitaryBaseBuildingResourceGenerator), typeof(MilitaryBaseBuildingGate) })
 			{
-				GameObject buildingObject = SceneUtil.Create(building.Name.Substring("MilitaryBaseBuilding".Length), buildings);
-				buildingObject.SetActive(false);
-				Component component = buildingObject.AddComponent(building);
-				SceneUtil.Set(component, "_LevelLabel", Part("label", buildingObject.transform, typeof(RectTransform), typeof(Text)).GetComponent<Text>());
-				HudProgressBars(buildingObject.transform, building);
+				GameObject buildingObject = BuildingObject(building.Name.Substring("MilitaryBaseBuilding".Length), buildings, building);
 				if (building == typeof(MilitaryBaseBuildingHospital))
 					InjuredSoldiersIndicator(buildingObject);
 				if (building == typeof(MilitaryBaseBuildingHeadquarters))
 					ArmySurplusIndicator(buildingObject);
 				buildingObject.SetActive(true);
 			}
+
+			// The cover types' buildings (named after their covers): building one makes its cover available in the cover
+			// institute, and each upgrade raises the cover's level.
+			foreach (CoverDataHandlerBase cover in CoverDataHandlerHelper.CoverDataHandlerList)
+			{
+				GameObject coverObject = BuildingObject(cover.GameDataTypeID, buildings, typeof(MilitaryBaseBuildingCover));
+				SceneUtil.Set(coverObject.GetComponent<MilitaryBaseBuildingCover>(), "_CoverDataHandler", cover);
+				coverObject.SetActive(true);
+			}
+		}
+
+		//! An inactive building object with its building component, level label and HUD.
+		static GameObject BuildingObject(string name, Transform buildings, Type building)
+		{
+			GameObject buildingObject = SceneUtil.Create(name, buildings);
+			buildingObject.SetActive(false);
+			SceneUtil.Set(buildingObject.AddComponent(building), "_LevelLabel", Part("label", buildingObject.transform, typeof(RectTransform), typeof(Text)).GetComponent<Text>());
+			HudProgressBars(buildingObject.transform, building);
+			return buildingObject;
 		}
 
 		//! The building's HUD over it, drawn on the HUD screen: the bar of its upgrade and, on the buildings that work on

@@ -3,8 +3,9 @@
 // reward is pending and nothing else is in the way; the screen's level-up clip (art: a blank clip here) plays on the Next
 // button's trigger and sends its event, which hands out the reward.
 // InfoPopupManager routes the data of a tapped info button to the InfoPopup that takes it: one popup for the currencies
-// (the coin and scrap info buttons beside their status bar indicators) and one for a soldier type's status (the info
-// button of each soldier building's screen).
+// (the coin and scrap info buttons beside their status bar indicators), one for a soldier type's status (the info
+// button of each soldier building's screen), one for a soldier property (the property buttons of those screens, whose
+// texts SoldierInfoPopupConfiguration holds) and one for a soldier type's specialization (their specialization button).
 using System;
 using System.Linq;
 using Our;
@@ -25,6 +26,17 @@ namespace Host
 			SceneUtil.Create("InfoPopupManager", null, typeof(InfoPopupManager));
 			AddInfoPopup("InfoPopupCurrency", uiRoot, typeof(InfoPopupGuiDataCurrency), "storage_capacity_label", "protected_by_vault_label");
 			AddInfoPopup("InfoPopupSoldierStatus", uiRoot, typeof(InfoPopupGuiDataEliteStatus), "status_name_label");
+			AddInfoPopup("InfoPopupSoldierProperty", uiRoot, typeof(InfoPopupGuiDataSoldierProperty));
+			AddInfoPopup("InfoPopupSoldierSpecialization", uiRoot, typeof(InfoPopupGuiDataSoldierSpecialization), "specialization_type_label");
+
+			// What the soldier screens' property buttons show (the popup of a soldier property).
+			SoldierInfoPopupConfiguration properties = SceneUtil.Create("SoldierInfoPopupConfiguration", null, typeof(SoldierInfoPopupConfiguration)).GetComponent<SoldierInfoPopupConfiguration>();
+			foreach (var (property, key) in new[] { (properties._Health, "HEALTH"), (properties._Damage, "DAMAGE"), (properties._Armor, "ARMOR"),
+				(properties._MovementSpeed, "MOVEMENT_SPEED"), (properties._Range, "RANGE"), (properties._CommandPoints, "COMMAND_POINTS") })
+			{
+				property._Header = new LocalisedString("PROPERTY_" + key);
+				property._Description = new LocalisedString("PROPERTY_" + key + "_INFO_DESC");
+			}
 
 			Transform statusBar = uiRoot.Find("PlayerStatusBarScreen");
 			CurrencyInfoButton("coins_info", statusBar, SoftCurrencyType.Coins, "COINS_INFO_HEADER", "COINS_INFO_DESC");

@@ -91,7 +91,8 @@ namespace Our.UI
 			if (CoverData != null) {
 				_CoverNameLabel.text = CoverData.CoverName;
 				_CoverIcon.sprite = CoverData.CoverProfileSprite;
-				_CoversCountLabel.text = CoverData.GetCreatedCoversCount() + "/" + CoverData.GetCurrentPlayerCreatedCoversCapacity();
+				// A cover not available yet has no capacity (its properties are not there to read).
+				_CoversCountLabel.text = CoverData.GetCreatedCoversCount() + "/" + (CoverData.IsCoverCreated ? CoverData.GetCurrentPlayerCreatedCoversCapacity() : 0);
 			}
 		}
 
