@@ -1,3 +1,4 @@
+using System.Linq;
 using Our;
 using Our.UI;
 using UnityEngine;
@@ -116,6 +117,96 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void SoldierSkill_LearningTakesItsPrice_AndTheNextPurchaseGoesThrough()
+		{
+			StartBase(("Rifleman/BuildingLevel", 2));
+			PlayerDataHandler player = GameData.Get().PlayerDataHandler;
+			int coins = player.CurrentSoftCurrency[SoftCurrencyType.Coins];
+			int gems = player.HardCurrency;
+
+			BuildingAction("Rifleman", "button_enter");
+			Click("UIRoot/BuildingScreenRiffleman/skill_tree_parent/skill_level_indicator/skill_a_button");
+			Click("UIRoot/BuildingScreenRiffleman/change_skill_button");
+			Assert.Equal(coins - 200, player.CurrentSoftCurrency[SoftCurrencyType.Coins]);
+
+			Click("UIRoot/BuildingScreenRiffleman/purchase_elite_status_button");
+			Assert.True(GameData.Get().RiflemanDataHandler.SkillTree.EliteStatusUnlocked);
+			Assert.Equal(gems - 50, player.HardCurrency);
+		}
+
+		[Fact]
+		public void InstantUpgrade_AsksFirst_ThenSpendsTheGems()
+		{
+			StartBase();
+			PlayerDataHandler player = GameData.Get().PlayerDataHandler;
+			int gems = player.HardCurrency;
+
+			BuildingAction("Rifleman", "button_upgrade");
+			Assert.Equal("Build", TextOf("UIRoot/MilitaryBaseUpgradeBuildingScreen/upgrade_button_label"));
+			Click("UIRoot/MilitaryBaseUpgradeBuildingScreen/instant_upgrade_button");
+			Assert.True(GamePurchaseMessageBoxScreen.Get().IsOpenedOrOpening);
+			Assert.Equal(gems, player.HardCurrency);
+
+			Click("UIRoot/GamePurchaseMessageBoxScreen/purchase_button");
+			Assert.Equal(1, GameData.Get().RiflemanBuildingDataHandler.BuildingLevel);
+			Assert.True(player.HardCurrency < gems);
+		}
+
+		[Fact]
+		public void InfoScreen_ShowsTheBuildingsOwnPanel_WithItsTalentDescriptionAndPropertyNames()
+		{
+			StartBase();
+			string info = "UIRoot/MilitaryBaseBuildingInfoScreen/";
+
+			BuildingAction("Rifleman", "button_info");
+			Assert.Equal("Explosive Grenade", TextOf(info + "soldier_info_parent/soldier_talent_name_text"));
+			Click(info + "close_button");
+			BuildingAction("Headquarters", "button_info");
+
+			Assert.Null(GameObject.Find(info + "soldier_info_parent"));
+			Assert.StartsWith("The heart of your base", TextOf(info + "description_text"));
+			Assert.Equal(new[] { "Coin storage", "Scrap storage", "Command points" }, GameObject.Find(info + "non_unit_info_parent/status_parent")
+				.GetComponentsInChildren<MilitaryBaseBuildingPropertyGUI>().Select(p => p.transform.Find("property_name_text").GetComponent<Text>().text));
+		}
+
+		[Fact]
+		public void UpgradeScreen_ShowsTheArsenalsDamageBonusInPercent()
+		{
+			StartBase(("Arsenal/BuildingLevel", 1));
+
+			BuildingAction("Arsenal", "button_upgrade");
+
+			Transform row = GameObject.Find("UIRoot/MilitaryBaseUpgradeBuildingScreen/upgrade_properties_parent").transform.GetChild(0);
+			Assert.Equal("Troop damage bonus", row.Find("property_name_text").GetComponent<Text>().text);
+			Assert.Equal("+5%", row.Find("value_text").GetComponent<Text>().text);
+		}
+
+		[Fact]
+		public void CoverBuilding_MakesItsCoverAvailable_ThenTheInstituteMakesAndTrainsIt()
+		{
+			StartBase(("CoverInstitute/BuildingLevel", 1));
+			CoverDataHandlerBase cover = GameData.Get().Cover1x1DataHandler;
+			PlayerDataHandler player = GameData.Get().PlayerDataHandler;
+			string covers = "UIRoot/BuildingScreenCover/unit_info_indicator_parent/";
+
+			BuildingAction("Cover1x1", "button_upgrade");
+			Click("UIRoot/MilitaryBaseUpgradeBuildingScreen/upgrade_button");
+			Assert.True(WaitUntil(() => cover.IsCoverCreated));
+			int coins = player.CurrentSoftCurrency[SoftCurrencyType.Coins];
+
+			BuildingAction("CoverInstitute", "button_enter");
+			Assert.Equal("0/3", TextOf(covers + "Cover1x1/covers_count_label"));
+			Assert.Equal("0/0", TextOf(covers + "Cover1x2/covers_count_label"));
+			Click(covers + "Cover1x1/cover_button");
+			Assert.Equal(coins - 30, player.CurrentSoftCurrency[SoftCurrencyType.Coins]);
+			Assert.True(WaitUntil(() => cover.GetCreatedCoversCount() == 1));
+
+			Click("UIRoot/BuildingScreenCover/skill_tree_parent/skill_level_indicator/skill_a_button");
+			Click("UIRoot/BuildingScreenCover/change_skill_button");
+			Assert.True(WaitUntil(() => cover.CurrentPlayerCoverProperties._MaxHealth == 120));
+		}
+
+		[Fact]
 		public void Hospital_EnterOpensItsScreenWithAnIndicatorPerSoldierType()
 		{
 			StartBase(("Hospital/BuildingLevel", 1));
@@ -170,6 +261,19 @@ namespace Game.Tests
 
 			Assert.True(WaitUntil(() => firstEmplacement.CurrentLevel == level + 1));
 			Assert.Equal((level + 1).ToString(), TextOf("UIRoot/BuildingScreenWorkshop/emplacement_indicator_parent/" + firstEmplacement.GameDataTypeID + "/emplacement_level_label"));
+		}
+
+		[Fact]
+		public void Workshop_SelectedPanelShowsTheSelectedEmplacementsOwnLevel()
+		{
+			StartBase(("Workshop/BuildingLevel", 1), ("Emplacement/TurretMachinegun/Level", 1));
+			string workshop = "UIRoot/BuildingScreenWorkshop/";
+
+			BuildingAction("Workshop", "button_enter");
+			Click(workshop + "emplacement_indicator_parent/TurretMortar/select_button");
+
+			Assert.Equal("0", TextOf(workshop + "selected_emplacement_content/selected_emplacement_level_label"));
+			Assert.Equal("1", TextOf(workshop + "emplacement_indicator_parent/TurretMachinegun/emplacement_level_label"));
 		}
 
 		[Fact]
@@ -252,6 +356,21 @@ namespace Game.Tests
 			Assert.Single(UnityEngine.Object.FindObjectsOfType<TechTreeScreen>());
 			Assert.Equal(UnityEngine.Object.FindObjectsOfType<MilitaryBaseBuildingBase>().Length,
 				TechTreeScreen.Get().GetLoaded().GetComponentsInChildren<TechTreeBuildingItem>().Length);
+		}
+
+		[Fact]
+		public void TechTree_DrawsTheItemsOfHigherLevelsLocked()
+		{
+			StartBase();
+
+			Click("UIRoot/MilitaryBaseActionButtonsScreen/open_tech_tree_screen_button");
+			Assert.True(WaitUntil(() => TechTreeScreen.Get().IsLoadedAndOpenedOrOpening()));
+
+			GameObject items = TechTreeScreen.Get().GetLoaded().gameObject;
+			Text levelTwoGems = items.GetComponentInChildren<TechTreeHardCurrencyItem>().transform.Find("description_text").GetComponent<Text>();
+			Text levelOneBuilding = items.GetComponentInChildren<TechTreeBuildingItem>().transform.Find("description_text").GetComponent<Text>();
+			Assert.Equal(0.5f, levelTwoGems.color.a);
+			Assert.Equal(1f, levelOneBuilding.color.a);
 		}
 
 		[Fact]

@@ -13,7 +13,7 @@ namespace Game.Tests
 	/// <summary>
 	/// What guides the player, as the host's scenes hold it (their Scene1.Guidance / BaseScene.Guidance parts): the server's
 	/// critical messages on the splash (cloud start, against the server stand-in), the rate-us prompt, the commander's
-	/// level-up reward screen and the info popups of the status bar.
+	/// level-up reward screen and the info popups of the status bar and the soldier screens.
 	/// </summary>
 	public class GuidanceTests : SaveFolderTests
 	{
@@ -119,6 +119,20 @@ namespace Game.Tests
 			Assert.Equal("Coins", data.Find("header_label").GetComponent<Text>().text);
 			SoftCurrency max = GameData.Get().PlayerDataHandler.MaxSoftCurrency;
 			Assert.Equal(new IntegerValueUIFormatter().Format(max[SoftCurrencyType.Coins]), data.Find("storage_capacity_label").GetComponent<Text>().text);
+		}
+
+		[Fact]
+		public void SoldierScreensPropertyAndSpecializationButtons_OpenTheirPopups()
+		{
+			StartBase(("Rifleman/BuildingLevel", 1));
+			Click("MilitaryBaseBuildings/Rifleman");
+			Click("UIRoot/MilitaryBaseBuildingActions/button_enter");
+
+			Click("UIRoot/BuildingScreenRiffleman/soldier_properties/health_button");
+			Click("UIRoot/BuildingScreenRiffleman/specialization_a_button");
+
+			Assert.Equal("Health", GameObject.Find("UIRoot/InfoPopupSoldierProperty/indicator_target/data_component/header_label").GetComponent<Text>().text);
+			Assert.Equal("Explosive Grenade", GameObject.Find("UIRoot/InfoPopupSoldierSpecialization/indicator_target/data_component/header_label").GetComponent<Text>().text);
 		}
 
 		#endregion
