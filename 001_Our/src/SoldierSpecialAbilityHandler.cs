@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 
 namespace Our
@@ -6,6 +7,8 @@ namespace Our
 	/// A soldier's special ability; while the player aims it, it is the combat scene's active
 	/// special ability, and the targets it can be used on mark themselves. Using it orders the
 	/// soldier to play it and starts its cooldown; it is enabled again when the cooldown runs out.
+	/// The ability's clip then sends Animator_UseSpecialAbility, which applies the ability to its
+	/// target as the soldier's current special ability data says.
 	/// </summary>
 	public class SoldierSpecialAbilityHandler : MonoBehaviour
 	{
@@ -19,6 +22,8 @@ namespace Our
 		public event OnSpecialAbilityEnabledDelegate _OnSpecialAbilityEnabled;
 
 		private float _CurrentCooldown;
+
+		private ISpecialAbilityTarget _Target;
 
 		public SpecialAbilityBase SpecialAbility { get { return _SpecialAbility; } }
 
@@ -73,6 +78,7 @@ namespace Our
 			}
 
 			Soldier soldier = Soldier;
+			_Target = target;
 			soldier.Body.Brain.EnqueueAction(new SoldierSpecialAbilityAction(soldier, _SpecialAbility.SpecialAbilityTrigger));
 
 			CombatSceneController controller = CombatSceneController.Get();
@@ -86,6 +92,56 @@ namespace Our
 			{
 				_OnSpecialAbilityEnabled(this, false);
 			}
+		}
+
+		/// <summary>
+		/// The ability clip's animation event: the ability takes effect on the target it was used
+		/// on (the grenade's damage on it and its splash damage around it, the burst's damage, the
+		/// static shock, the taunt or the coffee shock for their duration), and the soldier's
+		/// ability order is done.
+		/// </summary>
+		public void Animator_UseSpecialAbility()
+		{
+			Soldier soldier = Soldier;
+			SoldierDataHandlerBase.SpecialAbilityDataBase data = soldier.SoldierDataHandler.CurrentSpecialAbilityData;
+			MonoBehaviour target = _Target as MonoBehaviour;
+
+			if (target != null)
+			{
+				List<DamageAction> damage = new List<DamageAction>();
+
+				if (data is SpecialAbilityExplosiveGrenadeData)
+				{
+					SpecialAbilityExplosiveGrenadeData grenade = (SpecialAbilityExplosiveGrenadeData)data;
+					damage = DamageAction.ShortRangedExplosion(soldier, target.transform.position, grenade._Damage, grenade._SplashDamage);
+				}
+				else if (data is SpecialAbilityBurstFireData)
+				{
+					damage.Add(new DamageAction(soldier, target, ((SpecialAbilityBurstFireData)data)._Damage));
+				}
+				else if (data is SpecialAbilityStaticShockData)
+				{
+					_Target.ActionCentral.DoAction(EffectOverTimeStaticShock.Create(((SpecialAbilityStaticShockData)data)._Duration, _Target, null));
+				}
+				else if (data is SpecialAbilityTauntAbilityData)
+				{
+					_Target.ActionCentral.DoAction(EffectOverTimeTaunted.Create(((SpecialAbilityTauntAbilityData)data)._Duration, _Target, soldier, null));
+				}
+				else if (data is SpecialAbilityCoffeeShockData)
+				{
+					_Target.ActionCentral.DoAction(EffectOverTimeCoffeeShock.Create(((SpecialAbilityCoffeeShockData)data)._Duration, _Target, null));
+				}
+
+				foreach (DamageAction action in damage)
+				{
+					action.GetTarget().GetComponent<ActionCentral>().DoAction(action);
+				}
+
+				Debug.Log(TAG + soldier.name + " used its special ability on " + target.name);
+			}
+
+			_Target = null;
+			soldier.ActionCentral.FinishActiveAction<SoldierSpecialAbilityAction>(this);
 		}
 	}
 }

@@ -4,8 +4,9 @@ namespace Our
 {
 	/// <summary>
 	/// A defender's turret on the combat grid. While it has the power it needs and is not shocked,
-	/// it shoots the closest of the player's soldiers in its range, one shot per idle time of its
-	/// data; its level in this scene sets damage, range and health.
+	/// it shoots the closest of the player's soldiers in its range (a taunted one, the soldier that
+	/// taunted it), one shot per idle time of its data; its level in this scene sets damage, range
+	/// and health.
 	/// </summary>
 	[RequireComponent(typeof(DamageHandlerComponent))]
 	public class TurretBase : GridPlaceableObject, IDamageReceiver, IDamager, ISpecialAbilityTarget
@@ -91,7 +92,10 @@ namespace Our
 				return;
 			}
 
-			MonoBehaviour target = TargetSelector.SelectTarget(this, Team.Friendly, _CachedTurretProperties._DamageOverDistance.MinRange, _CachedTurretProperties.MaxRange);
+			// A taunted turret shoots the soldier that taunted it.
+			EffectOverTimeTaunted taunt = ActionCentral.GetActiveAction<EffectOverTimeTaunted>();
+			MonoBehaviour target = taunt != null ? taunt.TauntedBy
+				: TargetSelector.SelectTarget(this, Team.Friendly, _CachedTurretProperties._DamageOverDistance.MinRange, _CachedTurretProperties.MaxRange);
 			if (target == null)
 			{
 				return;
@@ -160,6 +164,7 @@ namespace Our
 
 		public void ShowDamage(float damage)
 		{
+			Debug.Log(TAG + name + " takes " + damage + " damage: " + Health + " of " + MaxHealth + " left");
 		}
 
 		public bool IsAlive()
