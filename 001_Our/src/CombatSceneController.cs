@@ -205,7 +205,7 @@ namespace Our
 
 		/// <summary>
 		/// Stops the clock and the command points, hands the battle's stats to the result screen and
-		/// brings it up.
+		/// brings it up in place of the gameplay and HUD screens.
 		/// </summary>
 		protected virtual void OnMissionEnd(MissionEndAction action)
 		{
@@ -241,6 +241,12 @@ namespace Our
 			if (GameplayScreen.Get() != null)
 			{
 				GameplayScreen.Get().CloseScreen();
+			}
+
+			// The units' markers go with the combat they were opened for.
+			if (HUDScreen.Get() != null)
+			{
+				HUDScreen.Get().CloseScreen();
 			}
 
 			ResultScreen.Get().OpenScreen();

@@ -39,6 +39,8 @@ namespace Our
 		/// </summary>
 		private int _CurrentStep = -1;
 
+		private bool _Finished;
+
 		#endregion // Fields -> Private
 
 		#region Properties -> Public
@@ -58,7 +60,7 @@ namespace Our
 		#region Methods -> Protected
 
 		/// <summary>
-		/// Checked every frame until the tutorial starts.
+		/// Checked every frame until the tutorial starts; a finished tutorial does not start again.
 		/// </summary>
 		protected virtual bool CheckStartCondition()
 		{
@@ -70,6 +72,7 @@ namespace Our
 		/// </summary>
 		protected virtual void FinishTutorial()
 		{
+			_Finished = true;
 			StopRunning();
 			OnTutorialFinished();
 		}
@@ -95,7 +98,7 @@ namespace Our
 		protected void Update()
 		{
 			if (!IsRunning) {
-				if (CheckStartCondition()) {
+				if (!_Finished && CheckStartCondition()) {
 					StartTutorial();
 				}
 				return;
