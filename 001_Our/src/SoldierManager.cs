@@ -5,8 +5,9 @@ using UnityEngine;
 namespace Our
 {
 	/// <summary>
-	/// The soldiers in the combat scene. New soldiers enter at their team's spawn point (this
-	/// object's position when none is set); the player's count in the battle's stats.
+	/// The soldiers in the combat scene, children of this object. New soldiers enter at their
+	/// team's spawn point (this object's position when none is set); the player's count in the
+	/// battle's stats.
 	/// </summary>
 	public class SoldierManager : GameObjectManager<Soldier, SoldierManager>
 	{
@@ -29,7 +30,9 @@ namespace Our
 				spawnPoint = transform;
 			}
 
-			GameObject spawned = Instantiate(prefab, spawnPoint.position, Quaternion.LookRotation(team == Team.Enemy ? Vector3.left : Vector3.right));
+			// Under this object, so that the scene's soldiers go with it, before the grid their HUD
+			// buttons reach on their way out.
+			GameObject spawned = Instantiate(prefab, spawnPoint.position, Quaternion.LookRotation(team == Team.Enemy ? Vector3.left : Vector3.right), transform);
 			Soldier soldier = spawned.GetComponent<Soldier>();
 			soldier.Team = team;
 			Register(soldier);
