@@ -3,11 +3,12 @@
 // is where the player's soldiers enter; the player wins by taking a soldier across the finish line at x = 18; the
 // grid holds the map's wall (a grid blocker) and a standard (a grid object abilities may target); the defender holds a
 // power supply, two turrets and a mine (prefabs in Resources/Prefabs), each but the mine with its health bar and ability
-// target in the HUD; the screens are the HUD screen (the units' markers: soldiers' and covers' own, from their prefabs),
-// the gameplay screen with a spawn button per unit kind and a button per commander ability (made from their templates),
-// command points, clock and pause button, pause, result (with the battle's stats), fade and message box. The units'
-// prefabs are what the game data refers to; a data handler without one gets its prefab here. The first mission's scene
-// also holds the intro tutorial.
+// target in the HUD (named after it: screen_transform_TurretNorthTarget, ...); the screens are the HUD screen (the units'
+// markers: soldiers' and covers' own, from their prefabs), the gameplay screen with a spawn button per unit kind and a
+// button per commander ability (made from their templates), command points, clock and pause button, pause, result (with
+// the battle's stats and its clips), fade and message box. The units' prefabs are what the game data refers to; a data
+// handler without one gets its prefab here; their ability clip is played by a host component. The first mission's scene
+// holds the intro tutorial until the mission has a result.
 using System;
 using System.Reflection;
 using Our;
@@ -22,6 +23,7 @@ namespace Host
 	public static partial class MissionScene
 	{
 		static readonly string[] _CommanderAbilities = { "ExplosiveBarrage", "FieldRepairs", "FocusFire", "Sabotage" };
+		static readonly string[] _StarAnimators = { "first_star_animator", "second_star_animator", "third_star_animator" };
 
 		static partial void AddMission()
 		{
@@ -64,16 +66,17 @@ namespace Host
 			AddHUD(AddEmplacement("TurretSouth", "Prefabs/TurretMachinegun", 13, 2), typeof(HUDTurretHealth), typeof(HUDTurretSpecialAbilityTarget));
 			AddEmplacement("Mine", "Prefabs/TrapMine", 9, 1);
 
-			// The first mission is the intro battle: its scene holds the intro tutorial (last, so that it starts once the
-			// controller has opened the gameplay screen with its spawn buttons).
+			// The first mission is the intro battle until its result is recorded: its scene holds the intro tutorial (last,
+			// so that it starts once the controller has opened the gameplay screen with its spawn buttons).
 			MissionConfiguration mission = MissionController.Get().CurrentMissionData;
-			if (mission != null && mission == GameData.Get().MissionDatabaseHandler.FindMissionData(m => true))
+			if (mission != null && mission == GameData.Get().MissionDatabaseHandler.FindMissionData(m => true)
+				&& !GameSaveController.Get().HasKey(mission.GetPlayerStarResultSaveKey()))
 				AddIntroTutorial();
 		}
 
 		//! The intro tutorial: a new player's riflemen and covers fight at level 1 and the spawn buttons don't use units up.
-		//! Its step holds the battle's HUD screen (the units' markers its hints point at), so it runs until the battle's
-		//! scene is left.
+		//! Its step holds the battle's HUD screen (the units' markers its hints point at), which the scene controller
+		//! closes when the battle ends: the tutorial ends there, and the result screen records the mission's result.
 		static void AddIntroTutorial()
 		{
 			GameObject tutorial = SceneUtil.Create("TutorialIntro", null);
@@ -113,21 +116,37 @@ namespace Host
 				anchor.AddComponent(behaviour);
 		}
 
-		//! An emplacement's health bar and the target the player's soldiers aim their abilities at.
+		//! An emplacement's health bar and the target the player's soldiers aim their abilities at, named after it.
 		static void AddHUD(Transform emplacement, Type health, Type target)
 		{
-			AddHUD(emplacement, "HUDHealth", "Prefabs/HUD/ProgressBar", health);
-			AddHUD(emplacement, "HUDTarget", "Prefabs/HUD/UnitButton", target);
+			AddHUD(emplacement, emplacement.name + "Health", "Prefabs/HUD/ProgressBar", health);
+			AddHUD(emplacement, emplacement.name + "Target", "Prefabs/HUD/UnitButton", target);
 		}
 
-		//! The prefabs the data handlers of the player's soldiers and covers refer to.
+		//! The prefabs the data handlers of the player's soldiers and covers refer to, and the soldiers' ability clip.
 		static void UsePrefabs()
 		{
+			SceneUtil.Create("SoldierAbilityClip", null, typeof(SoldierAbilityClip));
 			foreach (IPlayerSpawnableUnit unit in GameData.Get().GetAllDataHandlersOfType<IPlayerSpawnableUnit>().Values)
 			{
 				string prefix = unit is SoldierDataHandlerBase ? "Prefabs/Soldier" : "Prefabs/";
 				if (unit.GetSpawnableUnitPrefab() == null)
 					SceneUtil.Set(unit, "_SpawnPrefab", Resources.Load<GameObject>(prefix + ((GameDataHandlerBase)unit).GameDataTypeID));
+			}
+		}
+
+		//! A soldier's ability clip (art: a blank clip): once the soldier plays its ability (the fire state with the
+		//! ability order taken), the clip sends its event to the soldier's ability, as the clip's animation event does.
+		class SoldierAbilityClip : MonoBehaviour
+		{
+			void Update()
+			{
+				foreach (SoldierSpecialAbilityHandler ability in FindObjectsOfType<SoldierSpecialAbilityHandler>())
+				{
+					Soldier soldier = ability.Soldier;
+					if (soldier.Body.Brain.CurrentAnimBehaviour is AnimBehaviourFire && soldier.ActionCentral.GetActiveAction<SoldierSpecialAbilityAction>() != null)
+						ability.Animator_UseSpecialAbility();
+				}
 			}
 		}
 
@@ -196,13 +215,22 @@ namespace Host
 			SceneUtil.Create("PauseButton", screen.transform, typeof(RectTransform), typeof(Image), typeof(PauseScreenPauseButtonUIComponent));
 		}
 
-		//! The result screen plays its figures on its own animator (its parts are created blank by their IDs).
+		//! The result screen plays its figures on its own animator, whose clips the host plays (ResultScreenClip); each
+		//! star's animator holds its star's image, hidden until the star is shown (the other parts are created blank by
+		//! their IDs). Its objective texts are the language file's.
 		static void AddResultScreen(Transform root)
 		{
 			GameObject screen = SceneUtil.Create("ResultScreen", root, typeof(RectTransform), typeof(Animator));
+			foreach (string star in _StarAnimators)
+				SceneUtil.Create("star", SceneUtil.Create(star, screen.transform, typeof(RectTransform), typeof(Animator)).transform, typeof(RectTransform), typeof(Image)).SetActive(false);
 			ResultScreen resultScreen = screen.AddComponent<ResultScreen>();
 			object animatorConfig = typeof(ResultScreen).GetField("_AnimatorConfig", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(resultScreen);
 			SceneUtil.Set(animatorConfig, "_Animator", screen.GetComponent<Animator>());
+			object strings = typeof(ResultScreen).GetField("_Strings", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(resultScreen);
+			SceneUtil.Set(strings, "_SingleplayerFirstObjectiveString", new LocalisedString("RESULT_FIRST_OBJECTIVE"));
+			SceneUtil.Set(strings, "_SingleplayerSecondObjectiveString", new LocalisedString("RESULT_SECOND_OBJECTIVE"));
+			SceneUtil.Set(strings, "_MultiplayerObjectiveString", new LocalisedString("RESULT_MULTIPLAYER_OBJECTIVE"));
+			screen.AddComponent<ResultScreenClip>();
 
 			// The battle's stats: an entry per unit kind deployed and per commander ability used, with the number, copied from
 			// its inactive template.
@@ -225,6 +253,67 @@ namespace Host
 			StatusBarIntegerValueIndicatorUI value = SceneUtil.Create("victory_points_indicator", fade, typeof(RectTransform), typeof(StatusBarIntegerValueIndicatorUI)).GetComponent<StatusBarIntegerValueIndicatorUI>();
 			object label = typeof(StatusBarIntegerValueIndicatorUI).GetField("_GuiObjects", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(value);
 			SceneUtil.Set(label, "_ValueLabel", SceneUtil.Create("Value", value.transform, typeof(RectTransform), typeof(Text)).GetComponent<Text>());
+		}
+
+		//! The result screen's clips (art: blank clips of no length), as their animation events do: once the screen opens,
+		//! its main clip shows each figure when the one before it is displayed (the animator's bools; at once after
+		//! fast-forward), then the objectives and the stars, and enables the buttons when the stars are displayed; a won
+		//! star's clip shows its star and reports it.
+		class ResultScreenClip : MonoBehaviour
+		{
+			int _Step;
+
+			void Update()
+			{
+				ResultScreen screen = GetComponent<ResultScreen>();
+				Animator animator = GetComponent<Animator>();
+				if (!screen.IsOpenedOrOpening)
+					return;
+				bool fastForward = animator.GetBool("fast_forward");
+				switch (_Step)
+				{
+					case 0:
+						screen.Animator_DisableButtons();
+						screen.Animator_DisplayMissionDurationValue();
+						break;
+					case 1:
+						if (!animator.GetBool("mission_duration_displayed") && !fastForward) return;
+						screen.Animator_DisplayDeployedInjuredSoldiersValue();
+						break;
+					case 2:
+						if (!animator.GetBool("deployed_injured_soldiers_displayed") && !fastForward) return;
+						screen.Animator_DisplaySoftCurrencyGainValue();
+						break;
+					case 3:
+						if (!animator.GetBool("soft_currency_gain_displayed") && !fastForward) return;
+						if (animator.GetBool("resources_gained")) screen.Animator_DisplayResourcesCurrencyGainValue();
+						break;
+					case 4:
+						if (animator.GetBool("resources_gained") && !animator.GetBool("resources_gain_displayed") && !fastForward) return;
+						if (animator.GetBool("is_multiplayer")) screen.Animator_DisplayVictoryPointsGainValue();
+						screen.Animator_DisplayPrimaryObjectiveResult();
+						screen.Animator_DisplaySecondaryObjectiveResult();
+						screen.Animator_DisplayStars();
+						break;
+					case 5:
+						foreach (string name in _StarAnimators)
+						{
+							Animator star = transform.Find(name).GetComponent<Animator>();
+							if (!star.GetBool("display_star")) continue;
+							star.ResetTrigger("display_star");
+							if (!star.GetBool("star_gained")) continue;
+							star.transform.Find("star").gameObject.SetActive(true);
+							screen.Animator_StarDisplayed();
+						}
+						if (!animator.GetBool("stars_displayed")) return;
+						screen.Animator_EnableButtons();
+						screen.Animator_DisableFastForward();
+						break;
+					default:
+						return;
+				}
+				_Step++;
+			}
 		}
 
 		//! Sets a field of the behaviour's serialized _UIComponents struct.

@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Linq;
 using Our;
 using Our.UI;
@@ -89,6 +90,11 @@ namespace Game.Tests
 			return soldier.CurrentCell == Our.Grid.GetActiveGrid().GetCell(cellX, cellY);
 		}
 
+		static string TextOf(string path)
+		{
+			return GameObject.Find(path).GetComponent<Text>().text;
+		}
+
 		#endregion
 
 		// J14: the mission chosen at the headquarters is stored and its scene comes up with its grid and defenses.
@@ -141,6 +147,47 @@ namespace Game.Tests
 			Engine.Step();
 			Assert.Equal(soldier.GetComponent<SoldierSpecialAbilityHandler>(), CombatSceneController.Get().ActiveSpecialAbility);
 			Assert.True(Object.FindObjectOfType<PowerGeneratorBase>().IsTargetableByActiveAbility);
+		}
+
+		// J15 ability: the aimed rifleman throws its grenade at the turret tapped next: the turret loses the grenade's
+		// damage of the rifleman's data, and the soldier's ability order is done.
+		[Fact]
+		public void RiflemansGrenade_ThrownAtATurret_TakesItsDamage()
+		{
+			StartMission();
+			Soldier soldier = Deploy(4, 4);
+			Assert.True(Engine.RunUntil(() => StandsOn(soldier, 4, 4), 10f));
+			TurretBase turret = GameObject.Find("TurretNorth").GetComponent<TurretBase>();
+			float damage = ((SpecialAbilityExplosiveGrenadeData)soldier.SoldierDataHandler.CurrentSpecialAbilityData)._Damage;
+
+			DragToCell(HUDWorldSpaceAnchor.GetHudComponent<SoldierButtonHUDComponent>(soldier.GetComponentInChildren<HUDSoldierButton>().gameObject), 4, 4);
+			Engine.Step();
+			Engine.Click(GameObject.Find("UIRoot/HUDScreen/screen_transform_TurretNorthTarget/UnitButton(Clone)"));
+
+			Assert.True(Engine.RunUntil(() => turret.Health < turret.MaxHealth, 5f));
+			Assert.Equal(turret.MaxHealth - damage, turret.Health);
+			Assert.True(Engine.RunUntil(() => soldier.ActionCentral.GetActiveAction<SoldierSpecialAbilityAction>() == null, 5f));
+		}
+
+		// A taunt: the machine gunner's ability used on a turret makes it shoot the machine gunner, not the closer rifleman.
+		[Fact]
+		public void MachineGunnersTaunt_MakesTheTurretShootIt()
+		{
+			StartMission();
+			KnockOutTurrets();
+			TurretBase turret = Place("Prefabs/TurretMachinegun", 14, 4).GetComponent<TurretBase>();
+			Soldier rifleman = Deploy(12, 4);
+			GameData.Get().MachineGunnerDataHandler.LevelModifier = 1;
+			Soldier gunner = SoldierManager.Get().SpawnSoldier(GameData.Get().MachineGunnerDataHandler.GetSpawnableUnitPrefab(), Team.Friendly);
+			gunner.Body.Brain.Impulses.MoveTo(Our.Grid.GetActiveGrid().GetCell(11, 4));
+			Assert.True(Engine.RunUntil(() => StandsOn(rifleman, 12, 4) && StandsOn(gunner, 11, 4), 10f));
+
+			gunner.GetComponent<SoldierSpecialAbilityHandler>().UseSpecialAbility(turret);
+			Assert.True(Engine.RunUntil(() => turret.ActionCentral.GetActiveAction<EffectOverTimeTaunted>() != null, 5f));
+			float riflemanHealth = rifleman.Health;
+
+			Assert.True(Engine.RunUntil(() => gunner.Health < gunner.MaxHealth, 5f));
+			Assert.Equal(riflemanHealth, rifleman.Health);
 		}
 
 		// J16: the result gives the stars for the time taken, pays the reward for new stars only and keeps the best result.
@@ -303,6 +350,63 @@ namespace Game.Tests
 			Assert.Equal(new[] { "2", "1" }, shown.Select(entry => entry.GetComponentInChildren<Text>().text));
 		}
 
+		// J16 figures: after a win the result screen shows the battle's time, the units deployed, the coins and scrap won
+		// and its stars; fast-forward hides its button and shows the rest at once.
+		[Fact]
+		public void ResultScreen_AfterAWin_ShowsTheBattlesFigures()
+		{
+			MissionConfiguration mission = GameData.Get().MissionDatabaseHandler.FindMissionData(MissionID);
+			StartMission();
+			Deploy(2, 4);
+			ObjectiveManager.Get().MissionEnded(true);
+			Assert.True(Engine.RunUntil(() => ResultScreen.Get().IsOpenedOrOpening, 5f));
+			Engine.Step();
+
+			Engine.Click(GameObject.Find("UIRoot/ResultScreen/fast_forward_button"));
+			Engine.Run(0.2f);
+			Assert.Null(GameObject.Find("UIRoot/ResultScreen/fast_forward_button"));
+
+			// The figures count up in real time, those not yet begun at once, within a second.
+			Assert.True(WaitUntil(() => TextOf("UIRoot/ResultScreen/soft_currency_gain_label") == mission.RewardPool._Coins.ToString()
+				&& TextOf("UIRoot/ResultScreen/resources_gain_label") == mission.RewardPool._Resources.ToString(), 1.5));
+			Assert.Equal(TimeUtils.FormatStaticTime(CombatSceneController.Get().GetCurrentMissionTimeSeconds()), TextOf("UIRoot/ResultScreen/mission_duration_label"));
+			Assert.Equal("1/0", TextOf("UIRoot/ResultScreen/deployed_injured_soldiers_label"));
+			Assert.Equal(3, GameObject.Find("UIRoot/ResultScreen").GetComponentsInChildren<Image>().Count(star => star.name == "star"));
+			Assert.Equal(Localisation.Get().GetString("RESULT_FIRST_OBJECTIVE"), TextOf("UIRoot/ResultScreen/first_objective_text"));
+		}
+
+		// Leaving a mission with soldiers on the field: their HUD buttons go before the grid they reach, nothing throws.
+		[Fact]
+		public void LeavingAMission_WithSoldiersAlive_LogsNoException()
+		{
+			StartMission();
+			Soldier soldier = Deploy(4, 4);
+			Assert.True(Engine.RunUntil(() => StandsOn(soldier, 4, 4), 10f));
+
+			var log = new StringWriter();
+			TextWriter console = Console.Error;
+			Console.SetError(log);
+			try
+			{
+				MissionController.Get().LeaveMission();
+				Assert.True(Engine.RunUntil(() => Application.loadedLevelName == "military_base", 5f));
+			}
+			finally
+			{
+				Console.SetError(console);
+			}
+			Assert.DoesNotContain("Exception", log.ToString());
+		}
+
+		// The commander abilities' buttons show their abilities' icons (from the arsenal's data).
+		[Fact]
+		public void CommanderAbilityButtons_ShowTheirIcons()
+		{
+			StartMission();
+
+			Assert.All(Object.FindObjectsOfType<GameplayScreenCommanderAbilityButtonUIComponent>(), button => Assert.NotNull(button.GetComponent<Image>().overrideSprite));
+		}
+
 		// A soldier on the cell before a cover, on its side of it, takes cover there.
 		[Fact]
 		public void SoldierBesideACover_TakesCoverBehindIt()
@@ -338,6 +442,26 @@ namespace Game.Tests
 			Assert.True(Engine.RunUntil(() => Application.loadedLevelName == "military_base", 5f));
 			Assert.False(cover1x2.IsSpawnableUnitAvailable);
 			Assert.False(TutorialFlowController.TutorialRunning);
+		}
+
+		// The intro tutorial ends with its battle, whose result is recorded: a replay of the first mission is a battle like
+		// the others, which uses the player's riflemen up.
+		[Fact]
+		public void IntroTutorial_EndsWithItsBattle_AndAReplayUsesRiflemenUp()
+		{
+			StartMission(GameData.Get().MissionDatabaseHandler.FindMissionData(m => true).MissionID);
+			ObjectiveManager.Get().MissionEnded(true);
+			Assert.True(Engine.RunUntil(() => ResultScreen.Get().IsOpenedOrOpening && !TutorialFlowController.TutorialRunning, 5f));
+
+			CombatSceneController first = CombatSceneController.Get();
+			App.Get().RestartLevel();
+			Assert.True(Engine.RunUntil(() => CombatSceneController.Get() != null && CombatSceneController.Get() != first, 5f));
+			Engine.Step();
+			Assert.False(TutorialFlowController.TutorialRunning);
+			GameplayScreenSpawnButtonUIComponent button = Button<GameplayScreenSpawnButtonUIComponent>(b => b._Type == GameplayScreenSpawnButtonUIComponent.ButtonType.Soldier);
+			int remaining = button.RemainingUnits;
+			Deploy(2, 4);
+			Assert.Equal(remaining - 1, button.RemainingUnits);
 		}
 	}
 }
