@@ -256,46 +256,53 @@ namespace Host
 		}
 
 		//! The result screen's clips (art: blank clips of no length), as their animation events do: once the screen opens,
-		//! its main clip shows each figure when the one before it is displayed (the animator's bools; at once after
-		//! fast-forward), then the objectives and the stars, and enables the buttons when the stars are displayed; a won
-		//! star's clip shows its star and reports it.
+		//! its main clip shows each figure when the one before it is displayed (the animator's bools; after fast-forward
+		//! without waiting), then the objectives and the stars, and enables the buttons (ending fast-forward) once the
+		//! figures and the stars are displayed; a won star's clip shows its star and reports it.
 		class ResultScreenClip : MonoBehaviour
 		{
 			int _Step;
 
 			void Update()
 			{
+				if (GetComponent<ResultScreen>().IsOpenedOrOpening)
+					while (_Step < 6 && Play(_Step))
+						_Step++;
+			}
+
+			//! Plays the clip's part for the step; false while the step waits.
+			bool Play(int step)
+			{
 				ResultScreen screen = GetComponent<ResultScreen>();
 				Animator animator = GetComponent<Animator>();
-				if (!screen.IsOpenedOrOpening)
-					return;
 				bool fastForward = animator.GetBool("fast_forward");
-				switch (_Step)
+				bool resourcesShown = !animator.GetBool("resources_gained") || animator.GetBool("resources_gain_displayed");
+				switch (step)
 				{
 					case 0:
 						screen.Animator_DisableButtons();
 						screen.Animator_DisplayMissionDurationValue();
-						break;
+						return true;
 					case 1:
-						if (!animator.GetBool("mission_duration_displayed") && !fastForward) return;
+						if (!animator.GetBool("mission_duration_displayed") && !fastForward) return false;
 						screen.Animator_DisplayDeployedInjuredSoldiersValue();
-						break;
+						return true;
 					case 2:
-						if (!animator.GetBool("deployed_injured_soldiers_displayed") && !fastForward) return;
+						if (!animator.GetBool("deployed_injured_soldiers_displayed") && !fastForward) return false;
 						screen.Animator_DisplaySoftCurrencyGainValue();
-						break;
+						return true;
 					case 3:
-						if (!animator.GetBool("soft_currency_gain_displayed") && !fastForward) return;
+						if (!animator.GetBool("soft_currency_gain_displayed") && !fastForward) return false;
 						if (animator.GetBool("resources_gained")) screen.Animator_DisplayResourcesCurrencyGainValue();
-						break;
+						return true;
 					case 4:
-						if (animator.GetBool("resources_gained") && !animator.GetBool("resources_gain_displayed") && !fastForward) return;
+						if (!resourcesShown && !fastForward) return false;
 						if (animator.GetBool("is_multiplayer")) screen.Animator_DisplayVictoryPointsGainValue();
 						screen.Animator_DisplayPrimaryObjectiveResult();
 						screen.Animator_DisplaySecondaryObjectiveResult();
 						screen.Animator_DisplayStars();
-						break;
-					case 5:
+						return true;
+					default:
 						foreach (string name in _StarAnimators)
 						{
 							Animator star = transform.Find(name).GetComponent<Animator>();
@@ -305,14 +312,12 @@ namespace Host
 							star.transform.Find("star").gameObject.SetActive(true);
 							screen.Animator_StarDisplayed();
 						}
-						if (!animator.GetBool("stars_displayed")) return;
+						if (!animator.GetBool("stars_displayed") || !animator.GetBool("mission_duration_displayed") || !animator.GetBool("deployed_injured_soldiers_displayed")
+							|| !animator.GetBool("soft_currency_gain_displayed") || !resourcesShown) return false;
 						screen.Animator_EnableButtons();
 						screen.Animator_DisableFastForward();
-						break;
-					default:
-						return;
+						return true;
 				}
-				_Step++;
 			}
 		}
 

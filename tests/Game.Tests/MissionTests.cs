@@ -362,15 +362,15 @@ namespace Game.Tests
 			Assert.True(Engine.RunUntil(() => ResultScreen.Get().IsOpenedOrOpening, 5f));
 			Engine.Step();
 
+			// The figures not yet begun count up together, each within a second.
 			Engine.Click(GameObject.Find("UIRoot/ResultScreen/fast_forward_button"));
-			Engine.Run(0.2f);
-			Assert.Null(GameObject.Find("UIRoot/ResultScreen/fast_forward_button"));
+			Engine.Run(1.5f);
 
-			// The figures count up in real time, those not yet begun at once, within a second.
-			Assert.True(WaitUntil(() => TextOf("UIRoot/ResultScreen/soft_currency_gain_label") == mission.RewardPool._Coins.ToString()
-				&& TextOf("UIRoot/ResultScreen/resources_gain_label") == mission.RewardPool._Resources.ToString(), 1.5));
+			Assert.Null(GameObject.Find("UIRoot/ResultScreen/fast_forward_button"));
 			Assert.Equal(TimeUtils.FormatStaticTime(CombatSceneController.Get().GetCurrentMissionTimeSeconds()), TextOf("UIRoot/ResultScreen/mission_duration_label"));
 			Assert.Equal("1/0", TextOf("UIRoot/ResultScreen/deployed_injured_soldiers_label"));
+			Assert.Equal(mission.RewardPool._Coins.ToString(), TextOf("UIRoot/ResultScreen/soft_currency_gain_label"));
+			Assert.Equal(mission.RewardPool._Resources.ToString(), TextOf("UIRoot/ResultScreen/resources_gain_label"));
 			Assert.Equal(3, GameObject.Find("UIRoot/ResultScreen").GetComponentsInChildren<Image>().Count(star => star.name == "star"));
 			Assert.Equal(Localisation.Get().GetString("RESULT_FIRST_OBJECTIVE"), TextOf("UIRoot/ResultScreen/first_objective_text"));
 		}
