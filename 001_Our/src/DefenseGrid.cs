@@ -161,6 +161,12 @@ namespace Our
 				{
 					generator.SetLevel(level);
 				}
+
+				// In the editor the layout spends its command points, as placing it by hand does.
+				if (DefenseEditorController.Get() != null)
+				{
+					DefenseEditorController.Get().DecreaseCommandPoints(dataHandler.GetEmplacementProperties(level)._CommandPointsCost);
+				}
 			}
 		}
 	}

@@ -133,6 +133,7 @@ namespace Our
         [SerializeField] protected       TrapMineDataHandler         _TrapMineDataHandler;
         [SerializeField] protected       TrapMudDataHandler          _TrapMudDataHandler;
         [SerializeField] protected       BasicGeneratorDataHandler   _BasicGeneratorDataHandler;
+        [SerializeField] protected       ObstacleDataHandler         _ObstacleDataHandler;
         
         // Building data handlers
         [SerializeField] protected       MachineGunnerBuildingDataHandler          _MachineGunnerBuildingDataHandler;

@@ -70,6 +70,12 @@ namespace Our
 
 			_WasWorking = true;
 			PowerGeneratorManager.Get().Register(this);
+
+			// In a multiplayer battle it is part of the loot.
+			if (MultiplayerCombatSceneController.Get() != null)
+			{
+				MultiplayerCombatSceneController.Get().OnLootableEmplacementObjectAdded();
+			}
 		}
 
 		void OnDestroy()
@@ -135,6 +141,10 @@ namespace Our
 
 		private void OnDestroyed()
 		{
+			if (MultiplayerCombatSceneController.Get() != null)
+			{
+				MultiplayerCombatSceneController.Get().OnLootableEmplacementObjectDestroyed();
+			}
 			RemoveFromGrid();
 			PowerGeneratorManager.Get().UpdatePowerLines(this);
 			Destroy(gameObject);

@@ -73,6 +73,12 @@ namespace Our
 			CombatSceneDelegates.Get().GridOnPowerGridStateChanged += ComputePowerLevel;
 			PowerGeneratorManager.Get().UpdatePowerLines(this);
 			_NextShotTime = Time.time + _CachedDataHandler._AIData._IdleTimeToEnterCombat.Random();
+
+			// In a multiplayer battle it is part of the loot.
+			if (MultiplayerCombatSceneController.Get() != null)
+			{
+				MultiplayerCombatSceneController.Get().OnLootableEmplacementObjectAdded();
+			}
 		}
 
 		void OnDestroy()
@@ -141,6 +147,10 @@ namespace Our
 
 		private void OnDestroyed()
 		{
+			if (MultiplayerCombatSceneController.Get() != null)
+			{
+				MultiplayerCombatSceneController.Get().OnLootableEmplacementObjectDestroyed();
+			}
 			RemoveFromGrid();
 			Destroy(gameObject);
 		}

@@ -2,12 +2,14 @@
 // defense grid whose command points do not come back by themselves (the layout spends them); beside it the obstacle
 // manager and the ground the editor deselects on. Its screens go under the GUI root (after the screens part), with the
 // spawn buttons the edit screen makes for each built emplacement (a plain one, and one for obstacles). The emplacements'
-// prefabs are what the game data refers to; a data handler without one gets the prefab of its name, where there is one.
+// prefabs are what the game data refers to; a data handler without one gets the prefab of its name, where there is one
+// (each with the HUD button that picks the placed emplacement). The intelligence screen's row is set here too.
 using System;
 using System.IO;
 using Our;
 using Our.UI;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
 namespace Host
@@ -17,6 +19,9 @@ namespace Host
 		static partial void AddDefense()
 		{
 			UseEmplacementPrefabs();
+			// The placed emplacements' HUD buttons read the event system's drag threshold.
+			if (EventSystem.current == null)
+				SceneUtil.Create("EventSystem", null, typeof(EventSystem));
 			SceneUtil.Create("DefenseGrid", null, typeof(Our.Grid));
 			GameObject editor = SceneUtil.Create("DefenseEditorController", null, typeof(ActionCentral), typeof(DefenseEditorController));
 			SceneUtil.Set(editor.GetComponent<DefenseEditorController>(), "_CommandPointsPerSecond", 0f);
@@ -37,6 +42,9 @@ namespace Host
 			DefenseEditorEditScreen editScreen = root.GetComponentInChildren<DefenseEditorEditScreen>(true);
 			SceneUtil.Set(editScreen, "_EmplacementButtonPrefab", SpawnButtonPrefab(typeof(DefenseEditorSpawnButtonBase)));
 			SceneUtil.Set(editScreen, "_ObstacleButtonPrefab", SpawnButtonPrefab(typeof(DefenseEditorSpawnButtonObstacle)));
+
+			// The intelligence screen (made with the base's screens) lists war reports and the leaderboard in rows.
+			SceneUtil.Set(root.GetComponentInChildren<IntelligenceScreen>(true), "_RowPrefab", Template<Text>("intelligence_row"));
 		}
 
 		internal static void UseEmplacementPrefabs()

@@ -1,5 +1,6 @@
 // Stands in for the game's cloud server (not part of this project): its leaderboard service. Boards are set up with
-// AddBoard; each keeps one score per user id. Ranks count from 0, highest score first (equal scores by id).
+// AddBoard, besides the game's GlobalVictoryPoints board, which the server holds from the start (the multiplayer battles
+// add to it); each keeps one score per user id. Ranks count from 0, highest score first (equal scores by id).
 // Replies: {"ok":true,...} with numbers as strings, or {"ok":false,"err":<text>}.
 using System.Collections.Generic;
 using System.Linq;
@@ -7,8 +8,8 @@ using Newtonsoft.Json.Linq;
 
 public partial class CloudServer
 {
-	private readonly SortedDictionary<string, string> _BoardDescriptions = new SortedDictionary<string, string>();
-	private readonly Dictionary<string, Dictionary<ulong, ulong>> _Boards = new Dictionary<string, Dictionary<ulong, ulong>>();
+	private readonly SortedDictionary<string, string> _BoardDescriptions = new SortedDictionary<string, string> { [VICTORY_POINTS_BOARD] = "Victory points" };
+	private readonly Dictionary<string, Dictionary<ulong, ulong>> _Boards = new Dictionary<string, Dictionary<ulong, ulong>> { [VICTORY_POINTS_BOARD] = new Dictionary<ulong, ulong>() };
 
 	public void AddBoard(string name, string description)
 	{

@@ -4,8 +4,9 @@
 //   8 MATCHMAKING_FIND_OPPONENTS -> [{gateLevel, workshopLevel, defenses, emplacementLevels}]: the next such user after
 //     the one offered last (none: []); the server keeps it as the user's opponent
 //   9 MULTIPLAYER_END_GAME {"result":"WON"|"LOST","game":{objcount, dstrcount, gatedmg, time}} -> the battle result
-//     {coins, scrap, stars, vpoints, max, limit2, limit3}; the opponent gets the battle as a defense report at its next
-//     post-authentication; -404 when the user has no opponent
+//     {coins, scrap, stars, vpoints, max, limit2, limit3}; the victory points are added to the user's score on the
+//     GlobalVictoryPoints board; the opponent gets the battle as a defense report at its next post-authentication;
+//     -404 when the user has no opponent
 // Loot: LOOT_COINS and LOOT_SCRAP for each destroyed lootable emplacement; a won attack earns a star, one more from a
 // quarter and one more from three quarters of them destroyed, and VICTORY_POINTS_PER_STAR a star.
 using System;
@@ -68,6 +69,8 @@ public partial class CloudServer
 		int coins = destroyed * LOOT_COINS, scrap = destroyed * LOOT_SCRAP;
 
 		History(defender).Add(new JObject { ["attacker"] = user.ToString(), ["victory"] = !won, ["lostCoins"] = coins, ["lostScrap"] = scrap });
+		Dictionary<ulong, ulong> board = _Boards[VICTORY_POINTS_BOARD];
+		board[user] = (board.TryGetValue(user, out ulong score) ? score : 0) + (ulong)(stars * VICTORY_POINTS_PER_STAR);
 		return GameReply(OK, "Ok", new JObject
 		{
 			["coins"] = coins, ["scrap"] = scrap, ["stars"] = stars, ["vpoints"] = stars * VICTORY_POINTS_PER_STAR,

@@ -226,7 +226,9 @@ namespace Our.UI
 		{
 			CombatSceneController controller = CombatSceneController.Get();
 			if (controller != null) {
-				_AvailableCommandPoints = (int)controller.CurrentCommandPoints;
+				// The points may have changed since SetButtonData (the editor refills them and
+				// its saved layout spends them), so the button state follows them from here on.
+				OnCommandPointsChanged(controller);
 				controller.OnCommandPointsChanged += OnCommandPointsChanged;
 			}
 		}
