@@ -9,6 +9,7 @@ using Our.UI;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
+using UnityEngine.UI;
 using Utilities.Concurrency;
 using Xunit;
 using static Game.Tests.TestUtil;
@@ -71,6 +72,65 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void Editor_ReenteredSpendsTheSavedLayoutsPoints_AndPlacesNoMoreThanTheyCover()
+		{
+			StartBase(false);
+			EnterDefenseEditor();
+			// The mud trap (3 points) comes with the player's level, the rock obstacles (counted, no points) too.
+			Assert.IsType<DefenseEditorSpawnButtonObstacle>(SpawnButton("ObstacleRock"));
+			Drag(SpawnButton("TrapMud"), 2, 2);
+			Drag(SpawnButton(TurretID), 4, 2);
+			Engine.Click(DefenseEditorControls("SaveButton"));
+			LeaveDefenseEditor();
+
+			EnterDefenseEditor();
+
+			Assert.Single(Turrets());
+			Assert.Equal(4, (int)CombatSceneController.Get().CurrentCommandPoints);
+			Drag(SpawnButton(TurretID), 6, 2);
+			Drag(SpawnButton(TurretID), 8, 2);
+			Assert.Equal(2, Turrets().Length);
+			Assert.Equal(1, (int)CombatSceneController.Get().CurrentCommandPoints);
+		}
+
+		[Fact]
+		public void Editor_LeftWithTooFewPoints_ReenteredPlacesAgain()
+		{
+			StartBase(false);
+			EnterDefenseEditor();
+			Drag(SpawnButton(TurretID), 4, 2);
+			Drag(SpawnButton(TurretID), 6, 2);
+			Drag(SpawnButton(TurretID), 8, 2);
+			Assert.Equal(1, (int)CombatSceneController.Get().CurrentCommandPoints);
+			LeaveDefenseEditor();
+
+			// Nothing was saved: all the points are there again, and the palette spends them.
+			EnterDefenseEditor();
+			Drag(SpawnButton(TurretID), 4, 2);
+
+			Assert.Single(Turrets());
+			Assert.Equal(7, (int)CombatSceneController.Get().CurrentCommandPoints);
+		}
+
+		[Fact]
+		public void PlacedTurret_ItsHUDButtonShowsItsInfo_AndTappedAgainRemovesIt()
+		{
+			StartBase(false);
+			EnterDefenseEditor();
+			Drag(SpawnButton(TurretID), 4, 2);
+			GameObject hudButton = Assert.Single(UnityEngine.Object.FindObjectsOfType<ArsenalButtonHUDComponent>()).gameObject;
+
+			Engine.Click(hudButton);
+			Assert.True(DefenseEditorEmplacementInfoScreen.Get().IsOpenedOrOpening);
+			Assert.Equal("Machine Gun Turret", DefenseEditorEmplacementInfoScreen.Get().gameObject.FindGameObject("info_name").GetComponent<Text>().text);
+
+			Engine.Click(hudButton);
+			Engine.Step();
+			Assert.Empty(Turrets());
+			Assert.False(DefenseEditorEmplacementInfoScreen.Get().IsOpenedOrOpening);
+		}
+
+		[Fact]
 		public void StartBattle_PreviewsTheOtherUsersDefense_TheAttacksResultReachesBoth()
 		{
 			SaveOnServer("defender", "[{\"_PlacementDataHandlerID\":\"TurretMachinegun\",\"_CellIndexX\":5,\"_CellIndexY\":3}]");
@@ -94,9 +154,8 @@ namespace Game.Tests
 			Assert.False(combat.IsEvaluationOnly);
 			Assert.Single(Turrets());
 
-			// The attacker wins, having destroyed the one lootable emplacement of one.
-			combat.OnLootableEmplacementObjectAdded();
-			combat.OnLootableEmplacementObjectDestroyed();
+			// The attacker wins, having destroyed the one emplacement, which is the loot.
+			Turrets()[0].TakeRawDamage(Turrets()[0].MaxHealth);
 			combat.GetComponent<ActionCentral>().DoAction(MissionEndAction.Create(new EndGameResult { EndState = EndGameResult.EndGameState.PlayerWon }));
 			int coins = GameData.Get().PlayerDataHandler.Coins;
 			Assert.True(WaitUntil(() => ResultScreen.Get().IsOpenedOrOpening));
@@ -106,6 +165,7 @@ namespace Game.Tests
 
 			// The defender's game, when it next starts, shows the battle as a war report.
 			int looted = combat.ServerBattleResult.coins;
+			string attacker = Cloud.Get().AuthenticatedUser.UserID;
 			Engine.Reset();
 			Host.Program.RegisterScenes();
 			// The host's scene 1 on the cloud save, its debug user the defender.
@@ -115,6 +175,11 @@ namespace Game.Tests
 			WebMessageMPResult report = Assert.IsType<WebMessageMPResult>(Assert.Single(StandardWebMessagesController.Get().AllMessages));
 			Assert.False(report._SuccessfullDefense);
 			Assert.Equal(looted, report._LostResources._Coins);
+			// Its intelligence screen lists the report, and the attacker's victory points on the leaderboard.
+			IntelligenceScreen.Get().OpenScreen();
+			Assert.Equal("ID:" + attacker + " attacked your base and won. Lost: " + looted + " coins, " + report._LostResources._Resources + " scrap", IntelligenceRows("reports_root").Single());
+			Assert.True(WaitUntil(() => IntelligenceRows("leaderboard_root").Any()));
+			Assert.Equal("1. " + attacker + " (level 1): 30 victory points", IntelligenceRows("leaderboard_root").Single());
 		}
 
 		[Fact]
@@ -188,6 +253,15 @@ namespace Game.Tests
 			Engine.Step();
 		}
 
+		//! The base map button; unsaved changes are not saved.
+		private static void LeaveDefenseEditor()
+		{
+			Engine.Click(DefenseEditorControls("BaseMapButton"));
+			if (MessageBoxScreen.Get().IsOpenedOrOpening)
+				Engine.Click(MessageBoxScreen.Get().gameObject.FindGameObject("no_button"));
+			Assert.True(Engine.RunUntil(() => !DefenseEditorEditScreen.Get().IsOpenedOrOpening && !FadeScreen.IsFading, 5f));
+		}
+
 		private static DefenseEditorSpawnButtonBase SpawnButton(string emplacementID)
 		{
 			return DefenseEditorEditScreen.Get().GetComponentsInChildren<DefenseEditorSpawnButtonBase>().Single(b => b.name == emplacementID);
@@ -196,6 +270,12 @@ namespace Game.Tests
 		private static GameObject DefenseEditorControls(string buttonID)
 		{
 			return MilitaryBaseControllScreen.Get().gameObject.FindGameObject(buttonID);
+		}
+
+		private static string[] IntelligenceRows(string listID)
+		{
+			GameObject list = IntelligenceScreen.Get().gameObject.FindGameObject(listID);
+			return list == null ? new string[0] : list.GetComponentsInChildren<Text>().Select(t => t.text).ToArray();
 		}
 
 		private static TurretBase[] Turrets()
