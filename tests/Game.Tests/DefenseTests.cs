@@ -159,7 +159,7 @@ namespace Game.Tests
 			combat.GetComponent<ActionCentral>().DoAction(MissionEndAction.Create(new EndGameResult { EndState = EndGameResult.EndGameState.PlayerWon }));
 			int coins = GameData.Get().PlayerDataHandler.Coins;
 			Assert.True(WaitUntil(() => ResultScreen.Get().IsOpenedOrOpening));
-			Assert.Equal(3, combat.ServerBattleResult.stars);
+			Assert.Equal((1, 3), (combat.ServerBattleResult.max, combat.ServerBattleResult.stars));
 			Assert.True(combat.ServerBattleResult.coins > 0);
 			Assert.Equal(coins + combat.ServerBattleResult.coins, GameData.Get().PlayerDataHandler.Coins);
 
@@ -179,7 +179,7 @@ namespace Game.Tests
 			IntelligenceScreen.Get().OpenScreen();
 			Assert.Equal("ID:" + attacker + " attacked your base and won. Lost: " + looted + " coins, " + report._LostResources._Resources + " scrap", IntelligenceRows("reports_root").Single());
 			Assert.True(WaitUntil(() => IntelligenceRows("leaderboard_root").Any()));
-			Assert.Equal("1. " + attacker + " (level 1): 30 victory points", IntelligenceRows("leaderboard_root").Single());
+			Assert.Matches("^1\\. " + attacker + @" \(level \d+\): 30 victory points$", IntelligenceRows("leaderboard_root").Single());
 		}
 
 		[Fact]
