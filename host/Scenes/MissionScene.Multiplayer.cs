@@ -28,11 +28,11 @@ namespace Host
 			cameraObject.transform.position = new Vector3(10f, 20f, 4f);
 			cameraObject.transform.rotation = Quaternion.Euler(90f, 0f, 0f);
 
-			AddGrid();
-
 			GameObject controller = SceneUtil.Create("MultiplayerCombatSceneController", null, typeof(MultiplayerCombatSceneController), typeof(ObjectiveManager),
 				typeof(SoldierManager), typeof(CoverManager), typeof(EffectsManager));
 			controller.transform.position = new Vector3(0.5f, 0f, 4.5f);
+			// After the controller, so that leaving the battle removes the soldiers (under its soldier manager) before the grid.
+			AddGrid();
 
 			GameObject gate = SceneUtil.Create("Gate", null, typeof(DestroyGateObjective));
 			gate.tag = "Objective";
