@@ -87,12 +87,6 @@ public partial class CloudServer
 			return _Saves.TryGetValue(user, out JObject save) ? (JObject)save.DeepClone() : null;
 	}
 
-	public JArray GetGameEvents(uint user)
-	{
-		lock (_Lock)
-			return _GameEvents.TryGetValue(user, out JArray events) ? (JArray)events.DeepClone() : new JArray();
-	}
-
 	private string HandleGame(ushort msgID, JObject message)
 	{
 		uint user = SessionUser(message);

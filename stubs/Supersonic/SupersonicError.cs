@@ -4,12 +4,6 @@ public class SupersonicError
 	readonly int m_Code;
 	readonly string m_Description;
 
-	public SupersonicError(int code, string description)
-	{
-		m_Code = code;
-		m_Description = description;
-	}
-
 	public int getErrorCode() { return m_Code; }
 	public string getDescription() { return m_Description; }
 }

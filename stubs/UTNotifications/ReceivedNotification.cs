@@ -7,12 +7,5 @@ namespace UTNotifications
 		public readonly string title;
 		public readonly string text;
 		public readonly int id;
-
-		public ReceivedNotification(string title, string text, int id)
-		{
-			this.title = title;
-			this.text = text;
-			this.id = id;
-		}
 	}
 }

@@ -16,7 +16,6 @@ namespace UnityEngine
 		public static string persistentDataPath { get { if (Engine._PersistentDataPath == null) Engine.Reset(); return Engine._PersistentDataPath; } }
 		public static string dataPath { get { return Path.GetDirectoryName(Engine._ResourcesPath ?? Path.Combine(AppContext.BaseDirectory, "Resources")); } }
 		public static string loadedLevelName { get { return Engine._ActiveSceneName; } }
-		public static int loadedLevel { get { return Engine._ActiveSceneIndex; } }
 
 		public static void LoadLevel(int index) { Engine.StartSceneLoad(index, null, false); }
 		public static void LoadLevel(string name) { Engine.StartSceneLoad(0, name, false); }

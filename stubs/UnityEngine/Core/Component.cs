@@ -11,22 +11,17 @@ namespace UnityEngine
 		public GameObject gameObject { get { return _GameObject; } }
 		public Transform transform { get { return _GameObject?.transform; } }
 		public override string name { get { return _GameObject != null ? _GameObject.name : base.name; } set { if (_GameObject != null) _GameObject.name = value; else base.name = value; } }
-		public string tag { get { return _GameObject.tag; } set { _GameObject.tag = value; } }
 		public bool CompareTag(string t) { return _GameObject.CompareTag(t); }
 
 		public T GetComponent<T>() { return _GameObject.GetComponent<T>(); }
 		public Component GetComponent(Type type) { return _GameObject.GetComponent(type); }
 		public T[] GetComponents<T>() { return _GameObject.GetComponents<T>(); }
-		public Component[] GetComponents(Type type) { return _GameObject.GetComponents(type); }
 		public T GetComponentInChildren<T>() { return _GameObject.GetComponentInChildren<T>(); }
 		public T GetComponentInChildren<T>(bool includeInactive) { return _GameObject.GetComponentInChildren<T>(includeInactive); }
-		public Component GetComponentInChildren(Type type) { return _GameObject.GetComponentInChildren(type); }
 		public T[] GetComponentsInChildren<T>() { return _GameObject.GetComponentsInChildren<T>(); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive) { return _GameObject.GetComponentsInChildren<T>(includeInactive); }
 		public void GetComponentsInChildren<T>(bool includeInactive, List<T> results) { _GameObject.GetComponentsInChildren(includeInactive, results); }
-		public Component[] GetComponentsInChildren(Type type, bool includeInactive = false) { return _GameObject.GetComponentsInChildren(type, includeInactive); }
 		public T GetComponentInParent<T>() { return _GameObject.GetComponentInParent<T>(); }
-		public Component GetComponentInParent(Type type) { return _GameObject.GetComponentInParent(type); }
 
 		internal override void DestroyNow()
 		{

@@ -10,8 +10,6 @@ namespace UnityEngine
 	public sealed class Coroutine : YieldInstruction
 	{
 		internal MonoBehaviour _Owner;
-		internal IEnumerator _Root;
-		internal string _MethodName;
 		internal readonly Stack<IEnumerator> _Stack = new Stack<IEnumerator>();
 		internal object _Wait;
 		internal int _WaitFrame;

@@ -16,7 +16,7 @@ namespace UnityEngine
 	public static class Engine
 	{
 		class Scene { public int Index; public string Name; public Action Builder; }
-		class InvokeEntry { public MonoBehaviour Owner; public string Method; public float Time; public float Repeat; }
+		class InvokeEntry { public MonoBehaviour Owner; public string Method; public float Time; }
 		class BehaviourState { public bool Awoken, OnEnabled, Started; }
 
 		static readonly List<GameObject> _Objects = new List<GameObject>();
@@ -31,7 +31,6 @@ namespace UnityEngine
 		static readonly Dictionary<string, MethodInfo> _Methods = new Dictionary<string, MethodInfo>();
 		internal static bool _CreatingAsset, _Loading;
 		internal static string _PersistentDataPath, _ResourcesPath;
-		internal static int _ActiveSceneIndex = -1;
 		internal static string _ActiveSceneName = "";
 
 		#region control surface
@@ -41,7 +40,7 @@ namespace UnityEngine
 			foreach (ScriptableObject so in _ScriptableObjects.ToArray()) so.DestroyNow();
 			_Objects.Clear(); _ScriptableObjects.Clear(); _Behaviours.Clear(); _States.Clear(); _Coroutines.Clear(); _Invokes.Clear();
 			_ToDestroy.Clear(); _Scenes.Clear(); _Operations.Clear();
-			_ActiveSceneIndex = -1; _ActiveSceneName = ""; _Loading = false;
+			_ActiveSceneName = ""; _Loading = false;
 			Application.IsQuitting = false;
 			Debug.isDebugBuild = false;
 			GUI.BeginPass(); GUI.EndPass();
@@ -229,7 +228,7 @@ namespace UnityEngine
 				if (c is Behaviour b)
 				{
 					Disable(b);
-					if (b is MonoBehaviour mb) StopCoroutines(mb, x => true);
+					if (b is MonoBehaviour mb) StopCoroutines(mb);
 				}
 			foreach (Transform child in go.transform._Children.ToArray()) Deactivate(child.gameObject, destroying);
 		}
@@ -246,7 +245,7 @@ namespace UnityEngine
 			if (!(c is Behaviour b)) return;
 			Disable(b);
 			if (_States.TryGetValue(b, out BehaviourState s) && s.Awoken) CallMessage(b, "OnDestroy");
-			if (b is MonoBehaviour mb) { StopCoroutines(mb, x => true); CancelInvoke(mb, null); }
+			if (b is MonoBehaviour mb) { StopCoroutines(mb); CancelInvoke(mb); }
 			_States.Remove(b);
 			_Behaviours.RemoveAll(x => ReferenceEquals(x, b));
 		}
@@ -289,7 +288,7 @@ namespace UnityEngine
 				Debug.LogError("Coroutine couldn't be started because the the game object '" + owner.name + "' is inactive!");
 				return null;
 			}
-			var c = new Coroutine { _Owner = owner, _Root = routine, _MethodName = routine.GetType().Name.Split('<', '>').Skip(1).FirstOrDefault() };
+			var c = new Coroutine { _Owner = owner };
 			c._Stack.Push(routine);
 			_Coroutines.Add(c);
 			Advance(c);
@@ -337,18 +336,17 @@ namespace UnityEngine
 				if (!c._Done && !c._Owner._Destroyed && (c._Wait is WaitForEndOfFrame) == endOfFrame && (endOfFrame || Ready(c))) Advance(c);
 		}
 
-		internal static void StopCoroutines(MonoBehaviour owner, Func<Coroutine, bool> match)
+		internal static void StopCoroutines(MonoBehaviour owner)
 		{
-			foreach (Coroutine c in _Coroutines.ToArray()) if (c._Owner == (object)owner && match(c)) Finish(c);
+			foreach (Coroutine c in _Coroutines.ToArray()) if (c._Owner == (object)owner) Finish(c);
 		}
 
-		internal static void AddInvoke(MonoBehaviour owner, string method, float time, float repeat)
+		internal static void AddInvoke(MonoBehaviour owner, string method, float time)
 		{
-			_Invokes.Add(new InvokeEntry { Owner = owner, Method = method, Time = Time.time + time, Repeat = repeat });
+			_Invokes.Add(new InvokeEntry { Owner = owner, Method = method, Time = Time.time + time });
 		}
 
-		internal static void CancelInvoke(MonoBehaviour owner, string method) { _Invokes.RemoveAll(i => i.Owner == (object)owner && (method == null || i.Method == method)); }
-		internal static bool IsInvoking(MonoBehaviour owner, string method) { return _Invokes.Any(i => i.Owner == (object)owner && (method == null || i.Method == method)); }
+		internal static void CancelInvoke(MonoBehaviour owner) { _Invokes.RemoveAll(i => i.Owner == (object)owner); }
 
 		static void RunInvokes()
 		{
@@ -356,7 +354,7 @@ namespace UnityEngine
 			{
 				if (i.Time > Time.time || !_Invokes.Contains(i)) continue;
 				if (i.Owner._Destroyed) { _Invokes.Remove(i); continue; }
-				if (i.Repeat > 0f) i.Time += i.Repeat; else _Invokes.Remove(i);
+				_Invokes.Remove(i);
 				if (FindMethod(i.Owner.GetType(), i.Method) == null) Debug.LogError("Trying to Invoke method: " + i.Owner.GetType().Name + "." + i.Method + " couldn't be called.");
 				else CallMessage(i.Owner, i.Method);
 			}
@@ -382,7 +380,6 @@ namespace UnityEngine
 		{
 			foreach (GameObject go in SceneObjects())
 				if (go.transform.parent == null && !go._DontDestroy) go.DestroyNow();
-			_ActiveSceneIndex = scene.Index;
 			_ActiveSceneName = scene.Name;
 			Time.SceneLoaded();
 			//! As in Unity, the scene's objects and their serialized fields are all there before the first Awake.

@@ -15,7 +15,6 @@ namespace UnityEngine
 		public virtual string name { get { return _Name ?? ""; } set { _Name = value; } }
 		public HideFlags hideFlags { get; set; }
 
-		public int GetInstanceID() { return _ID; }
 		public override int GetHashCode() { return _ID; }
 		public override bool Equals(object other) { return other is Object o ? this == o : other == null && IsNull(this); }
 		public override string ToString() { return name + " (" + GetType().FullName + ")"; }
@@ -35,7 +34,6 @@ namespace UnityEngine
 		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object { return (T)Cloner.Instantiate(original, null, false, position, rotation); }
 		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object { return (T)Cloner.Instantiate(original, parent, false, position, rotation); }
 		public static Object Instantiate(Object original) { return Cloner.Instantiate(original, null, false, null, null); }
-		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) { return Cloner.Instantiate(original, null, false, position, rotation); }
 
 		public static void Destroy(Object obj) { Destroy(obj, 0f); }
 		public static void Destroy(Object obj, float t)

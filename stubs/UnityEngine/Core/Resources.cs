@@ -20,7 +20,6 @@ namespace UnityEngine
 		internal static void ClearCache() { _Loaded.Clear(); }
 
 		public static T Load<T>(string path) where T : Object { return Load(path, typeof(T)) as T; }
-		public static Object Load(string path) { return Load(path, typeof(Object)); }
 		public static Object Load(string path, Type systemTypeInstance)
 		{
 			Object asset;

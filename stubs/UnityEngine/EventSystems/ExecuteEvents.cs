@@ -18,11 +18,9 @@ namespace UnityEngine.EventSystems
 		public static EventFunction<IPointerDownHandler> pointerDownHandler { get; } = (h, d) => h.OnPointerDown(ValidateEventData<PointerEventData>(d));
 		public static EventFunction<IPointerUpHandler> pointerUpHandler { get; } = (h, d) => h.OnPointerUp(ValidateEventData<PointerEventData>(d));
 		public static EventFunction<IPointerClickHandler> pointerClickHandler { get; } = (h, d) => h.OnPointerClick(ValidateEventData<PointerEventData>(d));
-		public static EventFunction<IInitializePotentialDragHandler> initializePotentialDrag { get; } = (h, d) => h.OnInitializePotentialDrag(ValidateEventData<PointerEventData>(d));
 		public static EventFunction<IBeginDragHandler> beginDragHandler { get; } = (h, d) => h.OnBeginDrag(ValidateEventData<PointerEventData>(d));
 		public static EventFunction<IDragHandler> dragHandler { get; } = (h, d) => h.OnDrag(ValidateEventData<PointerEventData>(d));
 		public static EventFunction<IEndDragHandler> endDragHandler { get; } = (h, d) => h.OnEndDrag(ValidateEventData<PointerEventData>(d));
-		public static EventFunction<ISubmitHandler> submitHandler { get; } = (h, d) => h.OnSubmit(d);
 
 		//! The target's components that implement T and are active and enabled, in component order.
 		static List<T> Handlers<T>(GameObject target) where T : IEventSystemHandler
@@ -48,15 +46,6 @@ namespace UnityEngine.EventSystems
 				catch (Exception e) { Debug.LogException(e); }
 			}
 			return handlers.Count > 0;
-		}
-
-		public static bool CanHandleEvent<T>(GameObject go) where T : IEventSystemHandler { return Handlers<T>(go).Count > 0; }
-
-		public static GameObject GetEventHandler<T>(GameObject root) where T : IEventSystemHandler
-		{
-			for (Transform t = root != null ? root.transform : null; t != null; t = t.parent)
-				if (CanHandleEvent<T>(t.gameObject)) return t.gameObject;
-			return null;
 		}
 
 		public static GameObject ExecuteHierarchy<T>(GameObject root, BaseEventData eventData, EventFunction<T> callbackFunction) where T : IEventSystemHandler

@@ -8,7 +8,6 @@ namespace UnityEngine.Events
 		internal readonly List<System.Delegate> _Listeners = new List<System.Delegate>();
 
 		protected void Add(System.Delegate call) { if (call != null) _Listeners.Add(call); }
-		protected void Remove(System.Delegate call) { _Listeners.Remove(call); }
 
 		//! A copy, so a listener may add or remove listeners while the event runs.
 		protected System.Delegate[] Calls() { return _Listeners.ToArray(); }
@@ -20,7 +19,6 @@ namespace UnityEngine.Events
 	public class UnityEvent : UnityEventBase
 	{
 		public void AddListener(UnityAction call) { Add(call); }
-		public void RemoveListener(UnityAction call) { Remove(call); }
 		public void Invoke() { foreach (UnityAction call in Calls()) call(); }
 	}
 
@@ -28,15 +26,6 @@ namespace UnityEngine.Events
 	public class UnityEvent<T0> : UnityEventBase
 	{
 		public void AddListener(UnityAction<T0> call) { Add(call); }
-		public void RemoveListener(UnityAction<T0> call) { Remove(call); }
 		public void Invoke(T0 arg0) { foreach (UnityAction<T0> call in Calls()) call(arg0); }
-	}
-
-	[System.Serializable]
-	public class UnityEvent<T0, T1> : UnityEventBase
-	{
-		public void AddListener(UnityAction<T0, T1> call) { Add(call); }
-		public void RemoveListener(UnityAction<T0, T1> call) { Remove(call); }
-		public void Invoke(T0 arg0, T1 arg1) { foreach (UnityAction<T0, T1> call in Calls()) call(arg0, arg1); }
 	}
 }

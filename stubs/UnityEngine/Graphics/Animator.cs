@@ -10,27 +10,20 @@ namespace UnityEngine
 	public class AnimatorControllerParameter
 	{
 		public string name { get; set; }
-		public int nameHash { get { return Animator.StringToHash(name); } }
 		public AnimatorControllerParameterType type { get; set; }
 	}
 
 	public struct AnimatorStateInfo
 	{
-		internal int m_FullPath;
 		internal float m_NormalizedTime;
 
-		public int fullPathHash { get { return m_FullPath; } }
-		public int shortNameHash { get { return m_FullPath; } }
 		public float normalizedTime { get { return m_NormalizedTime; } }
-		public bool IsName(string name) { return Animator.StringToHash(name) == m_FullPath; }
 	}
 
 	public struct AnimatorClipInfo
 	{
 		public float weight { get { return 0f; } }
 	}
-
-	public class RuntimeAnimatorController : Object { }
 
 	public class StateMachineBehaviour : ScriptableObject
 	{
@@ -46,7 +39,6 @@ namespace UnityEngine
 		AnimatorStateInfo m_State;
 
 		public float speed { get; set; } = 1f;
-		public RuntimeAnimatorController runtimeAnimatorController { get; set; }
 
 		//! A stable 32-bit FNV-1a hash of the name.
 		public static int StringToHash(string name)
@@ -74,20 +66,13 @@ namespace UnityEngine
 		public void SetBool(string name, bool value) { Set(name, value, AnimatorControllerParameterType.Bool); }
 		public void SetBool(int id, bool value) { m_Values[id] = value; }
 		public bool GetBool(string name) { return Get<bool>(StringToHash(name)); }
-		public bool GetBool(int id) { return Get<bool>(id); }
 		public void SetInteger(string name, int value) { Set(name, value, AnimatorControllerParameterType.Int); }
 		public void SetInteger(int id, int value) { m_Values[id] = value; }
-		public int GetInteger(string name) { return Get<int>(StringToHash(name)); }
-		public int GetInteger(int id) { return Get<int>(id); }
 		public void SetFloat(string name, float value) { Set(name, value, AnimatorControllerParameterType.Float); }
-		public void SetFloat(int id, float value) { m_Values[id] = value; }
-		public float GetFloat(string name) { return Get<float>(StringToHash(name)); }
-		public float GetFloat(int id) { return Get<float>(id); }
 		//! A trigger stays set until reset (no state machine consumes it).
 		public void SetTrigger(string name) { Set(name, true, AnimatorControllerParameterType.Trigger); }
 		public void SetTrigger(int id) { m_Values[id] = true; }
 		public void ResetTrigger(string name) { m_Values[StringToHash(name)] = false; }
-		public void ResetTrigger(int id) { m_Values[id] = false; }
 
 		public bool IsInTransition(int layerIndex) { return false; }
 		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) { return m_State; }
@@ -96,7 +81,6 @@ namespace UnityEngine
 		public void Play(string stateName, int layer = -1, float normalizedTime = 0f) { Play(StringToHash(stateName), layer, normalizedTime); }
 		public void Play(int stateNameHash, int layer = -1, float normalizedTime = 0f)
 		{
-			m_State.m_FullPath = stateNameHash;
 			m_State.m_NormalizedTime = normalizedTime;
 		}
 

@@ -1,15 +1,10 @@
 // Stand-in for the Unity engine's UnityEngine.Canvas, CanvasGroup and ICanvasRaycastFilter: hold their settings; nothing is drawn.
 namespace UnityEngine
 {
-	public enum RenderMode { ScreenSpaceOverlay = 0, ScreenSpaceCamera = 1, WorldSpace = 2 }
-
 	public sealed class Canvas : Behaviour
 	{
-		public RenderMode renderMode { get; set; }
-		public Camera worldCamera { get; set; }
 		public float scaleFactor { get; set; } = 1f;
 		public float referencePixelsPerUnit { get; set; } = 100f;
-		public int sortingOrder { get; set; }
 
 		//! Layout is not computed: nothing to bring up to date.
 		public static void ForceUpdateCanvases() { }

@@ -4,7 +4,6 @@ namespace UnityEngine
 	public class Collider : Component
 	{
 		public bool enabled { get; set; } = true;
-		public bool isTrigger { get; set; }
 
 		protected virtual Bounds LocalBounds { get { return new Bounds(Vector3.zero, Vector3.zero); } }
 
@@ -30,7 +29,5 @@ namespace UnityEngine
 	public sealed class Rigidbody : Component
 	{
 		public bool useGravity { get; set; } = true;
-		public bool isKinematic { get; set; }
-		public Vector3 velocity { get; set; }
 	}
 }

@@ -10,6 +10,5 @@ namespace UnityEngine
 		public static void DrawWireCube(Vector3 center, Vector3 size) { }
 		public static void DrawWireSphere(Vector3 center, float radius) { }
 		public static void DrawIcon(Vector3 center, string name) { }
-		public static void DrawLine(Vector3 from, Vector3 to) { }
 	}
 }

@@ -13,6 +13,5 @@ namespace UnityEngine
 	public sealed class MeshFilter : Component
 	{
 		public Mesh mesh { get; set; }
-		public Mesh sharedMesh { get { return mesh; } set { mesh = value; } }
 	}
 }

@@ -11,7 +11,6 @@ namespace UnityEngine
 		float m_StartedAt;
 
 		public float duration { get { return m_Duration; } }
-		public bool loop { get { return m_Loop; } set { m_Loop = value; } }
 		public int particleCount { get { return 0; } }
 
 		public float time
@@ -27,7 +26,6 @@ namespace UnityEngine
 			return withChildren ? GetComponentsInChildren<ParticleSystem>() : new[] { this };
 		}
 
-		public void Play() { Play(true); }
 		public void Play(bool withChildren)
 		{
 			foreach (ParticleSystem ps in Systems(withChildren))
@@ -38,7 +36,6 @@ namespace UnityEngine
 			}
 		}
 
-		public void Stop() { Stop(true); }
 		public void Stop(bool withChildren)
 		{
 			foreach (ParticleSystem ps in Systems(withChildren))

@@ -4,10 +4,6 @@ namespace UnityEngine
 	public struct RaycastHit
 	{
 		public Vector3 point { get; set; }
-		public Vector3 normal { get; set; }
-		public float distance { get; set; }
-		public Collider collider { get { return null; } }
-		public Transform transform { get { return null; } }
 	}
 
 	public static class Physics
@@ -15,12 +11,6 @@ namespace UnityEngine
 		public const int DefaultRaycastLayers = -5;
 
 		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
-		{
-			hitInfo = new RaycastHit();
-			return false;
-		}
-
-		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
 		{
 			hitInfo = new RaycastHit();
 			return false;

@@ -6,13 +6,10 @@ namespace UnityEngine
 {
 	public class Renderer : Component
 	{
-		public bool enabled { get; set; } = true;
 		public Material material { get; set; }
-		public Material sharedMaterial { get { return material; } set { material = value; } }
 		public ShadowCastingMode shadowCastingMode { get; set; } = ShadowCastingMode.On;
 		public bool receiveShadows { get; set; } = true;
 		public int sortingOrder { get; set; }
-		public bool isVisible { get { return enabled && gameObject.activeInHierarchy; } }
 
 		protected virtual Bounds LocalBounds { get { return new Bounds(Vector3.zero, Vector3.zero); } }
 
@@ -32,7 +29,6 @@ namespace UnityEngine
 	public class SpriteRenderer : Renderer
 	{
 		public Sprite sprite { get; set; }
-		public Color color { get; set; } = Color.white;
 
 		protected override Bounds LocalBounds { get { return sprite != null ? sprite.bounds : base.LocalBounds; } }
 	}

@@ -11,22 +11,10 @@ namespace UnityEngine
 		//! A blank placeholder: a 1x1 texture, centred pivot.
 		internal Sprite() { m_Texture = new Texture2D(1, 1); }
 
-		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit = 100f)
-		{
-			Sprite sprite = new Sprite();
-			sprite.m_Texture = texture;
-			sprite.m_Rect = rect;
-			sprite.m_Pivot = pivot;
-			sprite.m_PixelsPerUnit = pixelsPerUnit;
-			return sprite;
-		}
-
 		public Texture2D texture { get { return m_Texture; } }
 		public Rect rect { get { return m_Rect; } }
 		public Rect textureRect { get { return m_Rect; } }
 		public float pixelsPerUnit { get { return m_PixelsPerUnit; } }
-		//! Pivot in pixels from the rect's bottom-left corner, as Unity gives it.
-		public Vector2 pivot { get { return new Vector2(m_Pivot.x * m_Rect.width, m_Pivot.y * m_Rect.height); } }
 
 		//! Local bounds in units, the pivot at the origin.
 		public Bounds bounds

@@ -20,19 +20,14 @@ namespace UnityEngine
 
 		public static Color color { get; set; } = Color.white;
 		public static Color backgroundColor { get; set; } = Color.white;
-		public static Color contentColor { get; set; } = Color.white;
-		public static bool enabled { get; set; } = true;
 
 		public static void Label(Rect position, string text) { Draw("", text); }
 		public static void Label(Rect position, string text, GUIStyle style) { Draw("", text); }
-		public static void Label(Rect position, GUIContent content) { Draw("", content.text); }
 		public static void Label(Rect position, GUIContent content, GUIStyle style) { Draw("", content.text); }
 		public static void DrawTexture(Rect position, Texture image) { }
 		public static void DrawTexture(Rect position, Texture image, ScaleMode scaleMode) { }
 		public static void DrawTextureWithTexCoords(Rect position, Texture image, Rect texCoords) { }
 		public static bool Button(Rect position, string text) { return Pressed("[button] ", text); }
-		public static bool Button(Rect position, string text, GUIStyle style) { return Pressed("[button] ", text); }
-		public static bool Toggle(Rect position, bool value, string text) { return Pressed(value ? "[toggle on] " : "[toggle off] ", text) != value; }
 		public static bool Toggle(Rect position, bool value, GUIContent content, GUIStyle style) { return Pressed(value ? "[toggle on] " : "[toggle off] ", content.text) != value; }
 		public static Rect Window(int id, Rect clientRect, WindowFunction func, string text) { Draw("[window] ", text); func(id); return clientRect; }
 		public static void BeginGroup(Rect position) { }
@@ -58,6 +53,5 @@ namespace UnityEngine
 
 	public static class GUIUtility
 	{
-		public static string systemCopyBuffer { get; set; } = "";
 	}
 }

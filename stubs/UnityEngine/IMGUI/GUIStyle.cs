@@ -8,9 +8,6 @@ namespace UnityEngine
 		public string name = "";
 		public int fontSize;
 		public float fixedHeight;
-		public FontStyle fontStyle;
-		public TextAnchor alignment;
-		public bool wordWrap;
 
 		public GUIStyle() { }
 		public GUIStyle(string styleName) { name = styleName; }

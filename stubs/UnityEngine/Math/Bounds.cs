@@ -14,7 +14,6 @@ namespace UnityEngine
 		public Vector3 min { get { return m_Center - m_Extents; } }
 		public Vector3 max { get { return m_Center + m_Extents; } }
 
-		public void Expand(float amount) { m_Extents += new Vector3(amount, amount, amount) * 0.5f; }
 		public void Expand(Vector3 amount) { m_Extents += amount * 0.5f; }
 
 		public void Encapsulate(Vector3 point)

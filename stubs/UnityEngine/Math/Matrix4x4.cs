@@ -13,18 +13,6 @@ namespace UnityEngine
 			get { Matrix4x4 m = new Matrix4x4(); m.m00 = m.m11 = m.m22 = m.m33 = 1f; return m; }
 		}
 
-		public Vector4 GetColumn(int index)
-		{
-			switch (index)
-			{
-				case 0: return new Vector4(m00, m10, m20, m30);
-				case 1: return new Vector4(m01, m11, m21, m31);
-				case 2: return new Vector4(m02, m12, m22, m32);
-				case 3: return new Vector4(m03, m13, m23, m33);
-				default: throw new System.IndexOutOfRangeException("Invalid column index!");
-			}
-		}
-
 		public void SetColumn(int index, Vector4 column)
 		{
 			switch (index)

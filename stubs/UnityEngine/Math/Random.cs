@@ -5,8 +5,6 @@ namespace UnityEngine
 	{
 		static System.Random s_Random = new System.Random();
 
-		public static void InitState(int seed) { s_Random = new System.Random(seed); }
-
 		//! Max is exclusive; an empty range gives min.
 		public static int Range(int min, int max)
 		{

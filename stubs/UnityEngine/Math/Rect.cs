@@ -9,9 +9,6 @@ namespace UnityEngine
 		public float height;
 
 		public Rect(float x, float y, float width, float height) { this.x = x; this.y = y; this.width = width; this.height = height; }
-		public Rect(Vector2 position, Vector2 size) : this(position.x, position.y, size.x, size.y) { }
-
-		public static Rect zero { get { return new Rect(0f, 0f, 0f, 0f); } }
 
 		public Vector2 position { get { return new Vector2(x, y); } set { x = value.x; y = value.y; } }
 		public Vector2 size { get { return new Vector2(width, height); } set { width = value.x; height = value.y; } }
@@ -20,23 +17,11 @@ namespace UnityEngine
 			get { return new Vector2(x + width / 2f, y + height / 2f); }
 			set { x = value.x - width / 2f; y = value.y - height / 2f; }
 		}
-		public Vector2 min { get { return new Vector2(xMin, yMin); } }
-		public Vector2 max { get { return new Vector2(xMax, yMax); } }
 
 		public float xMin { get { return System.Math.Min(x, x + width); } set { float old = xMax; x = value; width = old - x; } }
 		public float yMin { get { return System.Math.Min(y, y + height); } set { float old = yMax; y = value; height = old - y; } }
 		public float xMax { get { return System.Math.Max(x, x + width); } set { width = value - x; } }
 		public float yMax { get { return System.Math.Max(y, y + height); } set { height = value - y; } }
-
-		public bool Contains(Vector2 point)
-		{
-			return point.x >= xMin && point.x < xMax && point.y >= yMin && point.y < yMax;
-		}
-
-		public bool Overlaps(Rect other)
-		{
-			return other.xMax > xMin && other.xMin < xMax && other.yMax > yMin && other.yMin < yMax;
-		}
 
 		public static bool operator ==(Rect a, Rect b) { return a.x == b.x && a.y == b.y && a.width == b.width && a.height == b.height; }
 		public static bool operator !=(Rect a, Rect b) { return !(a == b); }

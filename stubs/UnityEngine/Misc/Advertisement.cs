@@ -8,7 +8,6 @@ namespace UnityEngine.Advertisements
 	public class ShowOptions
 	{
 		public Action<ShowResult> resultCallback { get; set; }
-		public string gamerSid { get; set; }
 	}
 
 	public static class Advertisement
@@ -27,10 +26,8 @@ namespace UnityEngine.Advertisements
 			Advertisement.testMode = testMode;
 		}
 
-		public static bool IsReady() { return IsReady(null); }
 		public static bool IsReady(string placementId) { return isInitialized && s_Ready; }
 
-		public static void Show() { Show(null, null); }
 		public static void Show(string placementId) { Show(placementId, null); }
 		public static void Show(string placementId, ShowOptions showOptions)
 		{

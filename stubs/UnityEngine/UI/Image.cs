@@ -4,20 +4,15 @@ namespace UnityEngine.UI
 	public class Image : MaskableGraphic
 	{
 		public enum Type { Simple, Sliced, Tiled, Filled }
-		public enum FillMethod { Horizontal, Vertical, Radial90, Radial180, Radial360 }
 
 		[SerializeField] Sprite m_Sprite;
 		[SerializeField] Type m_Type;
-		[SerializeField] FillMethod m_FillMethod = FillMethod.Radial360;
 		[SerializeField] float m_FillAmount = 1f;
-		[SerializeField] bool m_PreserveAspect;
 		Sprite m_OverrideSprite;
 
 		public Sprite sprite { get { return m_Sprite; } set { m_Sprite = value; } }
 		public Sprite overrideSprite { get { return m_OverrideSprite != null ? m_OverrideSprite : m_Sprite; } set { m_OverrideSprite = value; } }
 		public Type type { get { return m_Type; } set { m_Type = value; } }
-		public FillMethod fillMethod { get { return m_FillMethod; } set { m_FillMethod = value; } }
 		public float fillAmount { get { return m_FillAmount; } set { m_FillAmount = Mathf.Clamp01(value); } }
-		public bool preserveAspect { get { return m_PreserveAspect; } set { m_PreserveAspect = value; } }
 	}
 }

@@ -6,11 +6,8 @@ namespace UnityEngine.UI
 	public class Selectable : UIBehaviour, IPointerDownHandler, IPointerUpHandler
 	{
 		[SerializeField] bool m_Interactable = true;
-		[SerializeField] Graphic m_TargetGraphic;
 
 		public bool interactable { get { return m_Interactable; } set { m_Interactable = value; } }
-		public Graphic targetGraphic { get { return m_TargetGraphic; } set { m_TargetGraphic = value; } }
-		public Image image { get { return m_TargetGraphic as Image; } set { m_TargetGraphic = value; } }
 
 		//! CanvasGroups above can switch interaction off, as in Unity.
 		public virtual bool IsInteractable()

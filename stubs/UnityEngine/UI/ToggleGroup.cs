@@ -23,8 +23,5 @@ namespace UnityEngine.UI
 
 		//! Whether a toggle other than the one asking is on.
 		internal bool AnyTogglesOn(Toggle except) { return m_Toggles.Any(t => t != except && t.isOn); }
-		public bool AnyTogglesOn() { return m_Toggles.Any(t => t.isOn); }
-		public IEnumerable<Toggle> ActiveToggles() { return m_Toggles.Where(t => t.isOn); }
-		public void SetAllTogglesOff() { bool old = m_AllowSwitchOff; m_AllowSwitchOff = true; foreach (Toggle t in m_Toggles.ToArray()) t.isOn = false; m_AllowSwitchOff = old; }
 	}
 }
