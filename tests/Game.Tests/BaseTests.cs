@@ -71,12 +71,14 @@ namespace Game.Tests
 			Assert.Equal(GameData.Get().WorkshopBuildingDataHandler.BuildingName, TextOf("UIRoot/MilitaryBaseBuildingInfoScreen/building_name_text"));
 		}
 
+		//! The status bar shows the coins left; the timer and the coins are saved at once, the level when it is built.
 		[Fact]
 		public void UpgradeButton_BuildsTheBuildingToTheNextLevelAndSavesIt()
 		{
 			StartBase();
 			RiflemanBuildingDataHandler rifleman = GameData.Get().RiflemanBuildingDataHandler;
-			int coins = GameData.Get().PlayerDataHandler.CurrentSoftCurrency[SoftCurrencyType.Coins];
+			string coinsLabel = "UIRoot/PlayerStatusBarScreen/soft_currency_indicator/currency_value_indicator/value_label";
+			Assert.Equal("1 000", TextOf(coinsLabel));
 
 			BuildingAction("Rifleman", "button_upgrade");
 			Assert.True(MilitaryBaseUpgradeBuildingScreen.Get().IsOpenedOrOpening);
@@ -84,36 +86,49 @@ namespace Game.Tests
 
 			Assert.True(rifleman.IsUpgrading);
 			Assert.False(MilitaryBaseUpgradeBuildingScreen.Get().IsOpenedOrOpening);
-			Assert.Equal(coins - 200, GameData.Get().PlayerDataHandler.CurrentSoftCurrency[SoftCurrencyType.Coins]);
+			Assert.Equal(800, GameData.Get().PlayerDataHandler.CurrentSoftCurrency[SoftCurrencyType.Coins]);
+			Assert.Equal("800", TextOf(coinsLabel));
+			Assert.Equal(800, GameSaveController.Get().GetInt("PlayerData/SoftCurrency", 0));
+			Assert.NotNull(GameSaveController.Get().GetString("Rifleman/BuildingUpgradeTimer", null));
+			Assert.Equal(0, rifleman.BuildingLevel);
 
 			Assert.True(WaitUntil(() => rifleman.BuildingLevel == 1));
+			Assert.False(rifleman.IsUpgrading);
 			Assert.Equal(1, GameSaveController.Get().GetInt(rifleman.BuildingLevelSaveKey, 0));
 			Assert.Equal(rifleman.BuildingName + " 1", TextOf("MilitaryBaseBuildings/Rifleman/label"));
 		}
 
+		//! Each building's enter button opens the building's own screen, filled from its data.
 		[Fact]
-		public void StatusBar_ShowsTheCoinsLeftAfterAPurchase()
+		public void EnterButton_OpensEachBuildingsOwnScreen()
 		{
-			StartBase();
-			string coinsLabel = "UIRoot/PlayerStatusBarScreen/soft_currency_indicator/currency_value_indicator/value_label";
-			Assert.Equal("1 000", TextOf(coinsLabel));
-
-			BuildingAction("Rifleman", "button_upgrade");
-			Click("UIRoot/MilitaryBaseUpgradeBuildingScreen/upgrade_button");
-
-			Assert.Equal("800", TextOf(coinsLabel));
-		}
-
-		[Fact]
-		public void SoldierBuilding_EnterOpensItsScreenWithItsSkillTree()
-		{
-			StartBase(("Rifleman/BuildingLevel", 1));
+			StartBase(("Headquarters/BuildingLevel", 1), ("Rifleman/BuildingLevel", 1), ("Hospital/BuildingLevel", 1), ("CoverInstitute/BuildingLevel", 1),
+				("Arsenal/BuildingLevel", 1), ("Commander/BuildingLevel", 1));
 
 			BuildingAction("Rifleman", "button_enter");
-
 			Assert.True(BuildingScreenRiffleman.Get().IsOpenedOrOpening);
 			Assert.Equal(GameData.Get().RiflemanDataHandler.SoldierName, TextOf("UIRoot/BuildingScreenRiffleman/unit_name_text"));
 			Assert.NotEmpty(GameObject.Find("UIRoot/BuildingScreenRiffleman/skill_tree_parent").GetComponentsInChildren<SkillLevelDataIndicatorUI>());
+
+			BuildingAction("Hospital", "button_enter");
+			Assert.True(BuildingScreenHospital.Get().IsOpenedOrOpening);
+			BuildingScreenHospitalUnitInfoIndicator[] indicators = GameObject.Find("UIRoot/BuildingScreenHospital/unit_info_indicator_parent").GetComponentsInChildren<BuildingScreenHospitalUnitInfoIndicator>();
+			Assert.Equal(GameData.Get().GetSoldierDataHandlersCount(), indicators.Length);
+			Assert.All(indicators, indicator => Assert.Same(BuildingScreenHospital.Get(), indicator.GetComponent<BuildingScreenHospitalSoldierIndicator>().ParentScreen));
+
+			BuildingAction("CoverInstitute", "button_enter");
+			Assert.True(BuildingScreenCover.Get().IsOpenedOrOpening);
+			Assert.IsType<MilitaryBaseBuildingCoverInstitute>(BuildingScreenCover.Get().MilitaryBaseBuilding);
+
+			BuildingAction("Headquarters", "button_enter");
+			Assert.True(BuildingScreenHeadquarters.Get().IsOpenedOrOpening);
+			Assert.Equal(GameData.Get().MissionDatabaseHandler._MissionSets[0]._MissionConfigurationList.Count,
+				GameObject.Find("UIRoot/BuildingScreenHeadquarters/missions_scroll").GetComponentsInChildren<BuildingScreenHeadquartersMissionIndicator>().Length);
+
+			BuildingAction("Arsenal", "button_enter");
+			Assert.True(BuildingScreenArsenal.Get().IsOpenedOrOpening);
+			BuildingAction("Commander", "button_enter");
+			Assert.True(BuildingScreenCommander.Get().IsOpenedOrOpening);
 		}
 
 		[Fact]
@@ -207,19 +222,6 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void Hospital_EnterOpensItsScreenWithAnIndicatorPerSoldierType()
-		{
-			StartBase(("Hospital/BuildingLevel", 1));
-
-			BuildingAction("Hospital", "button_enter");
-
-			Assert.True(BuildingScreenHospital.Get().IsOpenedOrOpening);
-			BuildingScreenHospitalUnitInfoIndicator[] indicators = GameObject.Find("UIRoot/BuildingScreenHospital/unit_info_indicator_parent").GetComponentsInChildren<BuildingScreenHospitalUnitInfoIndicator>();
-			Assert.Equal(GameData.Get().GetSoldierDataHandlersCount(), indicators.Length);
-			Assert.All(indicators, indicator => Assert.Same(BuildingScreenHospital.Get(), indicator.GetComponent<BuildingScreenHospitalSoldierIndicator>().ParentScreen));
-		}
-
-		[Fact]
 		public void Hospital_HealAllForHardCurrencyHealsEveryInjuredSoldier()
 		{
 			StartBase(("Hospital/BuildingLevel", 1), ("Rifleman/BuildingLevel", 1), ("Rifleman/InjuredSoldiers", 2));
@@ -237,30 +239,24 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void CoverInstitute_EnterOpensTheCoverScreenOfThatBuilding()
-		{
-			StartBase(("CoverInstitute/BuildingLevel", 1));
-
-			BuildingAction("CoverInstitute", "button_enter");
-
-			Assert.True(BuildingScreenCover.Get().IsOpenedOrOpening);
-			Assert.IsType<MilitaryBaseBuildingCoverInstitute>(BuildingScreenCover.Get().MilitaryBaseBuilding);
-		}
-
-		[Fact]
 		public void Workshop_UpgradesTheSelectedEmplacement()
 		{
-			StartBase(("Workshop/BuildingLevel", 1));
+			// The machine-gun turret, the first of the list, built: its next level is paid and takes its time.
+			StartBase(("Workshop/BuildingLevel", 1), ("Emplacement/TurretMachinegun/Level", 1));
 			EmplacementDataHandlerBase firstEmplacement = GameData.Get().WorkshopBuildingDataHandler.EmplacementList[0];
-
-			int level = firstEmplacement.CurrentLevel;
+			Assert.Same(GameData.Get().TurretMachinegunDataHandler, firstEmplacement);
+			PlayerDataHandler player = GameData.Get().PlayerDataHandler;
+			int coins = player.Coins;
 
 			BuildingAction("Workshop", "button_enter");
 			Assert.True(BuildingScreenWorkshop.Get().IsOpenedOrOpening);
 			Click("UIRoot/BuildingScreenWorkshop/upgrade_emplacement_button");
+			Assert.True(GameData.Get().WorkshopBuildingDataHandler.IsEmplacementUpgrading());
+			Assert.Equal(coins - 300, player.Coins);
 
-			Assert.True(WaitUntil(() => firstEmplacement.CurrentLevel == level + 1));
-			Assert.Equal((level + 1).ToString(), TextOf("UIRoot/BuildingScreenWorkshop/emplacement_indicator_parent/" + firstEmplacement.GameDataTypeID + "/emplacement_level_label"));
+			Assert.True(WaitUntil(() => firstEmplacement.CurrentLevel == 2));
+			Assert.Equal(2, GameSaveController.Get().GetInt("Emplacement/TurretMachinegun/Level", 0));
+			Assert.Equal("2", TextOf("UIRoot/BuildingScreenWorkshop/emplacement_indicator_parent/TurretMachinegun/emplacement_level_label"));
 		}
 
 		[Fact]
@@ -277,23 +273,13 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void ArsenalAndCommander_EnterOpensTheirScreens()
-		{
-			StartBase(("Arsenal/BuildingLevel", 1), ("Commander/BuildingLevel", 1));
-
-			BuildingAction("Arsenal", "button_enter");
-			Assert.True(BuildingScreenArsenal.Get().IsOpenedOrOpening);
-			BuildingAction("Commander", "button_enter");
-			Assert.True(BuildingScreenCommander.Get().IsOpenedOrOpening);
-		}
-
-		[Fact]
 		public void Scrapyard_SendsAScoutAndCollectsTheRewardsWhenItIsBack()
 		{
 			StartBase(("Scrapyard/BuildingLevel", 1));
 			ScrapyardBuildingDataHandler scrapyard = GameData.Get().ScrapyardDataHandler;
-			int coins = GameData.Get().PlayerDataHandler.CurrentSoftCurrency[SoftCurrencyType.Coins];
-			GameData.Get().PlayerDataHandler.SpendCoins(500);
+			PlayerDataHandler player = GameData.Get().PlayerDataHandler;
+			player.SpendCoins(500);
+			int coins = player.Coins, scrap = player.Resources;
 
 			BuildingAction("Scrapyard", "button_enter");
 			Click("UIRoot/BuildingScreenScrapyard/scout_mission_0/mission_button");
@@ -303,24 +289,14 @@ namespace Game.Tests
 			Click("UIRoot/BuildingScreenScrapyard/scout_mission_0/mission_button");
 
 			Assert.Equal(1, scrapyard.AvailableScoutsCount);
-			int collectedCoins = GameData.Get().PlayerDataHandler.CurrentSoftCurrency[SoftCurrencyType.Coins];
-			Assert.True(collectedCoins > coins - 500);
+			Assert.False(scrapyard.IsOngoingScoutMissionOnSlot(0));
+			int collectedCoins = player.Coins;
+			Assert.Equal(coins + 150, collectedCoins);
+			Assert.Equal(scrap + 60, player.Resources);
 
 			// The coins fly to the status bar, which shows the new total once they have landed.
 			Assert.True(WaitUntil(() => !GainedCurrencyAnimScreen.Get().IsOpenedOrOpening));
 			Assert.Equal(collectedCoins.ToString(), TextOf("UIRoot/PlayerStatusBarScreen/soft_currency_indicator/currency_value_indicator/value_label"));
-		}
-
-		[Fact]
-		public void Headquarters_ShowsTheMissionsOfItsSets()
-		{
-			StartBase(("Headquarters/BuildingLevel", 1));
-
-			BuildingAction("Headquarters", "button_enter");
-
-			Assert.True(BuildingScreenHeadquarters.Get().IsOpenedOrOpening);
-			Assert.Equal(GameData.Get().MissionDatabaseHandler._MissionSets[0]._MissionConfigurationList.Count,
-				GameObject.Find("UIRoot/BuildingScreenHeadquarters/missions_scroll").GetComponentsInChildren<BuildingScreenHeadquartersMissionIndicator>().Length);
 		}
 
 		[Fact]

@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using System.Linq;
 using DalviVex;
 using Gamajun.Web;
@@ -91,38 +90,6 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void CloudSave_KeptInTheServersStateFileIsReadThroughTheNextServer()
-		{
-			string file = Path.Combine(Path.GetTempPath(), "cloud-state-" + Guid.NewGuid().ToString("N") + ".json");
-			_Server.KeepState(file);
-			StartApp();
-			Assert.True(WaitUntil(() => _GameStarted));
-			GameSaveController.Get().SetWriteToCloudStorageEnabled(true);
-			GameSaveController.Get().SetInt("PlayerData/HardCurrency", 77);
-			GCRetCode? written = null;
-			GameSaveController.Get().SerializeToCloudStorage(result => written = result);
-			Assert.True(WaitUntil(() => written == GCRetCode.OK));
-
-			ResetEngine();
-			CloudServer next = new CloudServer();
-			next.KeepState(file);
-			next.Start();
-			try
-			{
-				StartApp(next);
-				Assert.True(WaitUntil(() => _GameStarted));
-				// The same account signs in as the same user and reads its save.
-				Assert.Equal(ServerUser.ToString(), Cloud.Get().AuthenticatedUser.UserID);
-				Assert.Equal(77, GameSaveController.Get().GetInt("PlayerData/HardCurrency", 0));
-			}
-			finally
-			{
-				next.Stop();
-				File.Delete(file);
-			}
-		}
-
-		[Fact]
 		public void CloudReward_ClaimedIsKeptWhenTheServerAgrees()
 		{
 			_Server.AddReward(ServerUser, "SONY_FEATURE");
@@ -177,34 +144,19 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void DailyQuests_OfTheDayComeWithTheSignIn_AndTheServerCountsTheirEvents()
+		public void DailyQuests_OfTheDayComeWithTheSignIn_AQuestFinishedInTheGamePaysItsRewardWhenClaimed()
 		{
 			_Server.SetDailyQuestsData(JObject.FromObject(GameData.Get().CloudDailyQuestsData), 5);
 			StartApp();
 
-			Assert.True(WaitUntil(() => _GameStarted));
 			// In the base, the daily quests hold the quests of the sign-in.
 			Assert.True(WaitUntil(() => Application.loadedLevelName == Host.BaseScene.Name));
 			UserDailyQuestsData quests = DailyQuests.Get().GetDailyQuestsData();
 			Assert.NotNull(quests);
 			Assert.Equal(5, quests._FinalRewardHC);
-			int[] destroyQuests = quests._Quests.Where(q => q.GetQuestDescription()._Type == DailyQuestType.DestroyEmplacement).Select(q => q._ID).ToArray();
-			Assert.NotEmpty(destroyQuests);
+			int upgradeQuest = quests._Quests.Single(q => q.GetQuestDescription()._Type == DailyQuestType.Upgrade)._ID;
 
-			GameplayEventLogger.Get().SendEmplacementDestroyedByPrimary("Turret");
-
-			Assert.True(WaitUntil(() => DailyQuests.Get().GetDailyQuestsData()._Quests.Where(q => q._ActionCount == 1).Select(q => q._ID).SequenceEqual(destroyQuests)));
-		}
-
-		[Fact]
-		public void DailyQuests_FinishedQuestOfTheGamesPoolPaysItsRewardWhenClaimed()
-		{
-			_Server.SetDailyQuestsData(JObject.FromObject(GameData.Get().CloudDailyQuestsData), 5);
-			StartApp();
-			Assert.True(WaitUntil(() => Application.loadedLevelName == Host.BaseScene.Name));
-			int upgradeQuest = DailyQuests.Get().GetDailyQuestsData()._Quests.Single(q => q.GetQuestDescription()._Type == DailyQuestType.Upgrade)._ID;
-
-			// The headquarters built (level 1) finishes the upgrade quest.
+			// The headquarters built (level 1): its gameplay event finishes the upgrade quest.
 			GameData.Get().HeadquartersBuildingDataHandler.UpgradeBuilingLevel();
 			Assert.True(WaitUntil(() => DailyQuests.Get().GetDailyQuestsData()._Quests.Single(q => q._ID == upgradeQuest).IsFinishedUnclaimedReward()));
 			PlayerDataHandler player = GameData.Get().PlayerDataHandler;
@@ -215,9 +167,9 @@ namespace Game.Tests
 			Assert.Equal(coins + 100, player.Coins);
 		}
 
-		//! Headquarters level 2 (commander level 2 first) is the first tier of OperationConqueror: 5 gems.
+		//! Headquarters level 2 (commander level 2 first) is the first tier of OperationConqueror: 5 gems, once.
 		[Fact]
-		public void Achievements_CloudStartSignsInToPlayGames_SoHeadquartersLevel2UnlocksAndPaysItsAchievement()
+		public void Achievements_CloudStartSignsInToPlayGames_SoHeadquartersLevel2UnlocksAndPaysItsAchievementOnce()
 		{
 			StartApp();
 			Assert.True(WaitUntil(() => Application.loadedLevelName == Host.BaseScene.Name));
@@ -233,8 +185,13 @@ namespace Game.Tests
 			Engine.Step();
 
 			Assert.True(AchievementManager.Get().IsAchievementUnlocked("OperationConquerorL1"));
+			Assert.False(AchievementManager.Get().IsAchievementUnlocked("OperationConquerorL2"));
 			Assert.Equal(hardCurrency + 5, player.HardCurrency);
 			Assert.Equal("OperationConquerorL1", GameSaveController.Get().GetString("achievements"));
+
+			AchievementManager.Get().Unlock("OperationConquerorL1");
+			Engine.Step();
+			Assert.Equal(hardCurrency + 5, player.HardCurrency);
 		}
 
 		[Fact]

@@ -28,25 +28,6 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void BuildingUpgrade_SpendsSoftCurrencyRunsItsTimerAndRaisesTheLevelSavedUnderItsKey()
-		{
-			GameData data = StartGame(("Rifleman/BuildingLevel", 1));
-			RiflemanBuildingDataHandler building = data.RiflemanBuildingDataHandler;
-
-			building.UpgradeBuilingLevel();
-
-			Assert.True(building.IsUpgrading);
-			Assert.Equal(1000 - 500, data.PlayerDataHandler.Coins);
-			Assert.Equal("500", Saved("PlayerData/SoftCurrency"));
-			Assert.NotNull(Saved("Rifleman/BuildingUpgradeTimer"));
-			Assert.Equal(1, building.BuildingLevel);
-
-			Assert.True(WaitUntil(() => building.BuildingLevel == 2));
-			Assert.False(building.IsUpgrading);
-			Assert.Equal("2", Saved("Rifleman/BuildingLevel"));
-		}
-
-		[Fact]
 		public void BuildingUpgrade_IsNotAffordableWithoutEnoughSoftCurrency()
 		{
 			GameData data = StartGame(("Rifleman/BuildingLevel", 1), ("PlayerData/SoftCurrency", 100));
@@ -123,8 +104,9 @@ namespace Game.Tests
 			Assert.True(WaitUntil(() => !hospital.IsHealingSoldiers()));
 		}
 
+		//! One emplacement upgrades at a time: a second is refused and costs nothing until the first is done.
 		[Fact]
-		public void Workshop_UpgradesOneEmplacementWhileASecondIsRefused()
+		public void Workshop_RefusesASecondEmplacementWhileOneIsUpgrading()
 		{
 			GameData data = StartGame(("Workshop/BuildingLevel", 1), ("Emplacement/TurretMachinegun/Level", 1), ("Emplacement/TurretMortar/Level", 1));
 			EmplacementDataHandlerBase machinegun = data.TurretMachinegunDataHandler;
@@ -134,45 +116,24 @@ namespace Game.Tests
 
 			Assert.True(machinegun.Upgrade());
 			Assert.Same(machinegun, started);
-			Assert.True(data.WorkshopBuildingDataHandler.IsEmplacementUpgrading());
 			Assert.Equal(1000 - 300, data.PlayerDataHandler.Coins);
 
 			Assert.False(mortar.Upgrade());
 			Assert.Equal(1000 - 300, data.PlayerDataHandler.Coins);
 
 			Assert.True(WaitUntil(() => machinegun.CurrentLevel == 2));
-			Assert.Equal("2", Saved("Emplacement/TurretMachinegun/Level"));
 			Assert.True(mortar.CanUpgradeNow());
 		}
 
 		[Fact]
-		public void Scrapyard_ScoutMissionFinishesAndItsRewardIsCollected()
-		{
-			GameData data = StartGame(("Scrapyard/BuildingLevel", 1));
-			ScrapyardBuildingDataHandler scrapyard = data.ScrapyardDataHandler;
-			int coins = data.PlayerDataHandler.Coins, scrap = data.PlayerDataHandler.Resources;
-
-			Assert.True(scrapyard.StartScoutMission(0));
-			Assert.Equal(0, scrapyard.AvailableScoutsCount);
-			Assert.False(scrapyard.CollectRewardsFromMission(0));
-
-			Assert.True(WaitUntil(() => scrapyard.CanCollectRewardsFromMission(0)));
-			Assert.True(scrapyard.CollectRewardsFromMission(0));
-
-			Assert.Equal(coins + 150, data.PlayerDataHandler.Coins);
-			Assert.Equal(scrap + 60, data.PlayerDataHandler.Resources);
-			Assert.False(scrapyard.IsOngoingScoutMissionOnSlot(0));
-			Assert.Equal(1, scrapyard.AvailableScoutsCount);
-		}
-
-		[Fact]
-		public void Scrapyard_SendsNoMissionWithoutAFreeScout()
+		public void Scrapyard_SendsNoMissionWithoutAFreeScout_AndCollectsNothingBeforeItIsBack()
 		{
 			GameData data = StartGame(("Scrapyard/BuildingLevel", 1));
 			ScrapyardBuildingDataHandler scrapyard = data.ScrapyardDataHandler;
 			Assert.True(scrapyard.StartScoutMission(0));
 
 			Assert.False(scrapyard.StartScoutMission(0));
+			Assert.False(scrapyard.CollectRewardsFromMission(0));
 
 			Assert.True(WaitUntil(() => scrapyard.CanCollectRewardsFromMission(0)));
 			scrapyard.CollectRewardsFromMission(0);

@@ -332,35 +332,23 @@ namespace Game.Tests
 			Assert.True(Engine.RunUntil(() => Application.loadedLevelName == "military_base", 5f));
 		}
 
-		// The result screen shows each unit kind the player deployed in the battle with its number.
+		// J16 figures: after a win the result screen shows the battle's time, the units deployed (each kind with its number),
+		// the coins and scrap won and its stars; fast-forward hides its button and shows the rest at once.
 		[Fact]
-		public void ResultScreen_ShowsTheUnitsDeployedInTheBattle()
+		public void ResultScreen_AfterAWin_ShowsTheBattlesFigures()
 		{
+			MissionConfiguration mission = GameData.Get().MissionDatabaseHandler.FindMissionData(MissionID);
 			GameSaveController.Get().SetInt(GameData.Get().Cover1x1DataHandler.GetCreatedCoversCountSaveKey(), 1);
 			StartMission();
 			Deploy(2, 4);
 			Engine.Run(Button<GameplayScreenSpawnButtonUIComponent>(b => b._Type == GameplayScreenSpawnButtonUIComponent.ButtonType.Soldier)._Cooldown + 0.1f);
 			Deploy(2, 5);
 			DragToCell(Button<GameplayScreenSpawnButtonUIComponent>(b => b._Type == GameplayScreenSpawnButtonUIComponent.ButtonType.Cover), 6, 2);
-
-			ObjectiveManager.Get().MissionEnded(true);
-			Assert.True(Engine.RunUntil(() => ResultScreen.Get().IsOpenedOrOpening, 5f));
-
-			BattleStatsUnitIndicator[] shown = GameObject.Find("ResultScreen/BattleStats").GetComponentsInChildren<BattleStatsUnitIndicator>();
-			Assert.Equal(new[] { "2", "1" }, shown.Select(entry => entry.GetComponentInChildren<Text>().text));
-		}
-
-		// J16 figures: after a win the result screen shows the battle's time, the units deployed, the coins and scrap won
-		// and its stars; fast-forward hides its button and shows the rest at once.
-		[Fact]
-		public void ResultScreen_AfterAWin_ShowsTheBattlesFigures()
-		{
-			MissionConfiguration mission = GameData.Get().MissionDatabaseHandler.FindMissionData(MissionID);
-			StartMission();
-			Deploy(2, 4);
 			ObjectiveManager.Get().MissionEnded(true);
 			Assert.True(Engine.RunUntil(() => ResultScreen.Get().IsOpenedOrOpening, 5f));
 			Engine.Step();
+			BattleStatsUnitIndicator[] shown = GameObject.Find("ResultScreen/BattleStats").GetComponentsInChildren<BattleStatsUnitIndicator>();
+			Assert.Equal(new[] { "2", "1" }, shown.Select(entry => entry.GetComponentInChildren<Text>().text));
 
 			// The figures not yet begun count up together, each within a second.
 			Engine.Click(GameObject.Find("UIRoot/ResultScreen/fast_forward_button"));
@@ -368,7 +356,7 @@ namespace Game.Tests
 
 			Assert.Null(GameObject.Find("UIRoot/ResultScreen/fast_forward_button"));
 			Assert.Equal(TimeUtils.FormatStaticTime(CombatSceneController.Get().GetCurrentMissionTimeSeconds()), TextOf("UIRoot/ResultScreen/mission_duration_label"));
-			Assert.Equal("1/0", TextOf("UIRoot/ResultScreen/deployed_injured_soldiers_label"));
+			Assert.Equal("2/0", TextOf("UIRoot/ResultScreen/deployed_injured_soldiers_label"));
 			Assert.Equal(mission.RewardPool._Coins.ToString(), TextOf("UIRoot/ResultScreen/soft_currency_gain_label"));
 			Assert.Equal(mission.RewardPool._Resources.ToString(), TextOf("UIRoot/ResultScreen/resources_gain_label"));
 			Assert.Equal(3, GameObject.Find("UIRoot/ResultScreen").GetComponentsInChildren<Image>().Count(star => star.name == "star"));
