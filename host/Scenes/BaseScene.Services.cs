@@ -3,7 +3,8 @@
 // opening clip, art: a blank clip here, sends its event at once, which pays the box), the shop (opened by the status
 // bar's add_hard_currency_button) with the items it sells, the prefabs of its item, cost and category buttons and its
 // decoration of each theme the server may set,
-// and the currency indicator prefab of the purchase message box (Resources/Prefabs/CurrencyIndicator).
+// and the currency indicator prefab of the purchase message box (Resources/Prefabs/CurrencyIndicator); in a development
+// build (--debug), the service testers and the social features tester.
 using System.Collections.Generic;
 using System.Reflection;
 using Our;
@@ -30,6 +31,18 @@ namespace Host
 
 			SceneUtil.Set(_UIRoot.Find("GamePurchaseMessageBoxScreen").GetComponent<CurrencyValuesGUI>(), "_CurrencyIndicatorPrefab",
 				Resources.Load<IntegerValueIndicatorWithStatusAndIconUI>("Prefabs/CurrencyIndicator"));
+
+			// The testers are debug objects: on in a development build only, here where the game stays while it is used. The
+			// achievement tester tries the platform's service (Google Play Games), which its scene sets; it does nothing with none.
+			// The social features test starts first, so that it hears that sign-in and loads the profile.
+			GameObject socialTester = SceneUtil.Create("SocialFeaturesTest", null);
+			socialTester.SetActive(Debug.isDebugBuild);
+			socialTester.AddComponent<SocialFeaturesTest>();
+			GameObject testers = SceneUtil.Create("ServiceTesters", null);
+			testers.SetActive(Debug.isDebugBuild);
+			foreach (System.Type tester in new[] { typeof(AchievementTester), typeof(AdsTester), typeof(AnalyticsTester) })
+				SceneUtil.Create(tester.Name, testers.transform, tester);
+			testers.GetComponentInChildren<AchievementTester>(true).serviceType = SocialServiceType.GPGS;
 		}
 
 		//! The final reward box's opening clip: once the claim button has set the box's animator to opened while its reward is

@@ -21,7 +21,6 @@ namespace Host
 				SceneUtil.Create("EventSystem", null, typeof(EventSystem));
 			UsePrefabs();
 			BaseScene.UseEmplacementPrefabs();
-			AddScreens();
 
 			GameObject cameraObject = SceneUtil.Create("Main Camera", null, typeof(Camera), typeof(CombatCameraController));
 			cameraObject.tag = "MainCamera";
@@ -31,6 +30,8 @@ namespace Host
 			GameObject controller = SceneUtil.Create("MultiplayerCombatSceneController", null, typeof(MultiplayerCombatSceneController), typeof(ObjectiveManager),
 				typeof(SoldierManager), typeof(CoverManager), typeof(EffectsManager));
 			controller.transform.position = new Vector3(0.5f, 0f, 4.5f);
+			// After the controller, as the scene holds them: the result screen hides its restart button in a multiplayer battle.
+			AddScreens();
 			// After the controller, so that leaving the battle removes the soldiers (under its soldier manager) before the grid.
 			AddGrid();
 

@@ -75,14 +75,6 @@ namespace Host
 			messageBox.AddComponent<Our.UI.MessageBoxScreen>();
 			messageBox.SetActive(true);
 			Object.DontDestroyOnLoad(SceneUtil.Create("DailyQuests", null, typeof(DailyQuests)));
-
-			// The testers are debug objects: on in a development build only. The achievement tester tries the platform's
-			// service (Google Play Games), which its scene sets; it does nothing with none.
-			GameObject testers = SceneUtil.Create("ServiceTesters", null);
-			testers.SetActive(Debug.isDebugBuild);
-			foreach (System.Type tester in new[] { typeof(AchievementTester), typeof(AdsTester), typeof(AnalyticsTester) })
-				SceneUtil.Create(tester.Name, testers.transform, tester);
-			testers.GetComponentInChildren<AchievementTester>(true).serviceType = SocialServiceType.GPGS;
 		}
 	}
 }

@@ -3,7 +3,7 @@
 // open dialog as an object whose buttons `click` picks, e.g. `click DialogManager/Dialog1/Decide`). The cloud start signs in
 // as the game does on Android, through Google Play Games (the stand-in's debug user), as the account that `--user <id>`
 // names (another player on the same server); the debug platform keeps its user for the platform resolver and the social
-// features tester, a debug object: on in a development build (--debug) only.
+// features tester of the base scene.
 using GooglePlayGames;
 using Our;
 using Our.UI;
@@ -42,10 +42,6 @@ namespace Host
 			emailScreen.SetActive(false);
 			SceneUtil.Set(emailScreen.AddComponent<AndroidEmailSelectionScreen>(), "_EmailTogglePrefab", Resources.Load<GameObject>("UI/EmailToggle"));
 			emailScreen.SetActive(true);
-
-			GameObject tester = SceneUtil.Create("SocialFeaturesTest", null);
-			tester.SetActive(Debug.isDebugBuild);
-			tester.AddComponent<SocialFeaturesTest>();
 		}
 	}
 }

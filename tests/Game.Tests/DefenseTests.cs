@@ -162,6 +162,12 @@ namespace Game.Tests
 			Assert.Equal((1, 3), (combat.ServerBattleResult.max, combat.ServerBattleResult.stars));
 			Assert.True(combat.ServerBattleResult.coins > 0);
 			Assert.Equal(coins + combat.ServerBattleResult.coins, GameData.Get().PlayerDataHandler.Coins);
+			// No restart (there is no opponent to restart against); next takes the attacker back to the base.
+			Assert.False(ResultScreen.Get().gameObject.FindGameObject("restart_button").activeInHierarchy);
+			Button next = ResultScreen.Get().gameObject.FindGameObject("next_button").GetComponent<Button>();
+			Assert.True(WaitUntil(() => next.interactable));
+			Engine.Click(next.gameObject);
+			Assert.True(Engine.RunUntil(() => Application.loadedLevelName == Host.BaseScene.Name, 5f));
 
 			// The defender's game, when it next starts, shows the battle as a war report.
 			int looted = combat.ServerBattleResult.coins;
