@@ -113,6 +113,30 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void PlacedRock_IsAnObstacleOnItsCell_WhichRefusesATurret_ThePreviewIsNeither()
+		{
+			StartBase(false);
+			EnterDefenseEditor();
+			GridCell cell = Grid.GetActiveGrid().GetCell(3, 2);
+			var told = new List<string>();
+			DefenseEditorController.Get().OnEmplacementUsageChanged += (id, current, max) => told.Add(id);
+
+			Drag(SpawnButton("ObstacleRock"), 3, 2, () =>
+			{
+				Assert.Empty(ObstacleManager.Get().AllObstacles);
+				Assert.True(cell.ObstacleLayer.IsEmpty());
+				told.Clear();
+			});
+			GridActor rock = Assert.Single(ObstacleManager.Get().AllObstacles);
+			Assert.Same(rock, cell.ObstacleLayer.GetActiveOccupier());
+			Assert.Contains("ObstacleRock", told);
+
+			Drag(SpawnButton(TurretID), 3, 2);
+			Assert.Empty(Turrets());
+			Assert.Equal(10, (int)CombatSceneController.Get().CurrentCommandPoints);
+		}
+
+		[Fact]
 		public void PlacedTurret_ItsHUDButtonShowsItsInfo_AndTappedAgainRemovesIt()
 		{
 			StartBase(false);
@@ -283,13 +307,15 @@ namespace Game.Tests
 			return UnityEngine.Object.FindObjectsOfType<TurretBase>();
 		}
 
-		//! Drags the emplacement from its button onto the cell, as the pointer would, and lets it start there.
-		private static void Drag(DefenseEditorSpawnButtonBase button, int cellX, int cellY)
+		//! Drags the emplacement from its button onto the cell, as the pointer would (whileDragged runs before the release),
+		//! and lets it start there.
+		private static void Drag(DefenseEditorSpawnButtonBase button, int cellX, int cellY, Action whileDragged = null)
 		{
 			Vector3 cell = Grid.GetActiveGrid().GetCellWorldPos(cellX, cellY);
 			PointerEventData data = new PointerEventData(EventSystem.current) { position = MilitaryBaseCameraController.Get().Camera.WorldToScreenPoint(cell) };
 			ExecuteEvents.Execute(button.gameObject, data, ExecuteEvents.pointerDownHandler);
 			ExecuteEvents.Execute(button.gameObject, data, ExecuteEvents.dragHandler);
+			whileDragged?.Invoke();
 			ExecuteEvents.Execute(button.gameObject, data, ExecuteEvents.pointerUpHandler);
 			Engine.Step();
 		}
