@@ -231,6 +231,27 @@ namespace Game.Tests
 			Assert.True(WaitUntil(() => written != null));
 			Assert.Equal(0, (int)_Server.GetSave(ServerUser).SelectToken("$..['PlayerData/SoftCurrency']"));
 		}
+
+		[Fact]
+		public void LinkCode_ThatNoAccountHas_IsRefused_AndTheDeviceGoesOnSignedInWithItsOwnSave()
+		{
+			StartApp();
+			Assert.True(WaitUntil(() => Application.loadedLevelName == Host.BaseScene.Name));
+			Engine.Step();
+			GameData.Get().PlayerDataHandler.AddHardCurrency(27, false);
+			OpenSettingsPage("link_device_button", "new_device_button");
+			GameObject.Find("settings_page/link_code_input").GetComponent<InputField>().text = "ZZZZ9999";
+			Click("UIRoot/SettingsScreen/okay_button");
+
+			Assert.True(WaitUntil(() => GameObject.Find("settings_page/upper_message_text")?.GetComponent<Text>().text == Localisation.Get().GetString("DEVICE_LINK_WRONG_CODE")));
+			// No new user for the code: the device's own user is signed in again, and its save is written to it.
+			Assert.Equal(ServerUser.ToString(), Cloud.Get().AuthenticatedUser.UserID);
+			Assert.Equal(77, GameData.Get().PlayerDataHandler.HardCurrency);
+			GCRetCode? written = null;
+			GameSaveController.Get().SerializeToCloudStorage(result => written = result);
+			Assert.True(WaitUntil(() => written != null));
+			Assert.Equal(77, (int)_Server.GetSave(ServerUser).SelectToken("$..['PlayerData/HardCurrency']"));
+		}
 		#endregion
 
 		#region Rules the jobs rest on

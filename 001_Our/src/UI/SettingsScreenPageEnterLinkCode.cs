@@ -6,7 +6,8 @@ namespace Our.UI
 {
 	/// <summary>
 	/// Settings page on the new device: takes the link code shown on the other device, signs in to
-	/// that account with it and loads the account's save.
+	/// that account with it and loads the account's save. A code that no account has is refused: the
+	/// account signed out for it is signed in again, and the game goes on with its own save.
 	/// </summary>
 	public class SettingsScreenPageEnterLinkCode : SettingsScreenPageBase
 	{
@@ -100,13 +101,13 @@ namespace Our.UI
 
 		private void SignInWithLinkCode()
 		{
-			CloudUserRequest.CreateOrAuthenticate(GCLogInType.OTHER_ACCOUNT_USER, _LinkCodeInput.text.Trim().ToUpperInvariant(), string.Empty, OnSignedIn);
+			CloudUserRequest.Authenticate(GCLogInType.OTHER_ACCOUNT_USER, _LinkCodeInput.text.Trim().ToUpperInvariant(), string.Empty, OnSignedIn);
 		}
 
 		private void OnSignedIn(GCRetCode code)
 		{
 			if (code != GCRetCode.OK) {
-				OnLinkFinished(false);
+				CloudUserRequest.SignInAgain(delegate { OnLinkFinished(false); });
 				return;
 			}
 
