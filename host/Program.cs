@@ -3,8 +3,9 @@
 // build (Debug.isDebugBuild): the scenes switch their debug menu and testers on.
 //   click <path of a GameObject>   a pointer click (Button.onClick / IPointerClickHandler), then half a second of frames
 //   click gui:<text>               presses the IMGUI button or toggle of that text on the next OnGUI pass, then half a second of frames
-//   drag <path> <x> <y>            a drag from the object to the screen point (pixels of the 1024 x 768 screen from its
-//                                  bottom left), released there after a frame, then half a second of frames
+//   drag <path> <x> <y>            a drag from where the object is on the screen (a UI object's middle) to the screen point
+//                                  (pixels of the 1024 x 768 screen from its bottom left) over a few frames, released there
+//                                  after a frame, then half a second of frames
 //   type <path> <text>             sets the text of the object's InputField as typing does (its onValueChanged), then
 //                                  half a second of frames
 //   wait <seconds>                 runs frames for that many seconds of real time (also while the game is paused)
@@ -69,14 +70,7 @@ namespace Host
 						string[] dragArgs = arg.Split(' ');
 						GameObject dragged = dragArgs.Length >= 3 ? Find(string.Join(" ", dragArgs.Take(dragArgs.Length - 2))) : null;
 						if (dragged == null) { Console.WriteLine("no active object '" + arg + "'"); break; }
-						var drag = new UnityEngine.EventSystems.PointerEventData(UnityEngine.EventSystems.EventSystem.current) { position = new Vector2(
-							float.Parse(dragArgs[dragArgs.Length - 2], CultureInfo.InvariantCulture), float.Parse(dragArgs[dragArgs.Length - 1], CultureInfo.InvariantCulture)) };
-						UnityEngine.EventSystems.ExecuteEvents.ExecuteHierarchy(dragged, drag, UnityEngine.EventSystems.ExecuteEvents.pointerDownHandler);
-						UnityEngine.EventSystems.ExecuteEvents.ExecuteHierarchy(dragged, drag, UnityEngine.EventSystems.ExecuteEvents.beginDragHandler);
-						UnityEngine.EventSystems.ExecuteEvents.ExecuteHierarchy(dragged, drag, UnityEngine.EventSystems.ExecuteEvents.dragHandler);
-						Engine.Step();
-						UnityEngine.EventSystems.ExecuteEvents.ExecuteHierarchy(dragged, drag, UnityEngine.EventSystems.ExecuteEvents.endDragHandler);
-						UnityEngine.EventSystems.ExecuteEvents.ExecuteHierarchy(dragged, drag, UnityEngine.EventSystems.ExecuteEvents.pointerUpHandler);
+						Engine.Drag(dragged, new Vector2(float.Parse(dragArgs[dragArgs.Length - 2], CultureInfo.InvariantCulture), float.Parse(dragArgs[dragArgs.Length - 1], CultureInfo.InvariantCulture)));
 						Engine.Run(0.5f);
 						break;
 					case "type":

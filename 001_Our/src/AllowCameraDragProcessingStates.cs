@@ -1,7 +1,8 @@
 namespace Our
 {
 	/// <summary>
-	/// A component's answer to whether a drag over it moves the camera: yes, no, or not decided yet.
+	/// A camera drag component's answer while a drag that started on it runs: it takes the drag (the
+	/// camera leaves it), it does not, or not decided yet.
 	/// </summary>
 	public enum AllowCameraDragProcessingStates
 	{

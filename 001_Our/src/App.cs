@@ -42,10 +42,10 @@ namespace Our
 
 
 		#region Properties
-		//! the screen's area in square pixels, the measure that squared drag distances are divided by.
+		//! the screen's diagonal in pixels, the measure that squared drag distances are divided by.
 		public float AproximatedScreenSize
 		{
-			get { return (float)Screen.width * Screen.height; }
+			get { return Mathf.Sqrt((float)Screen.width * Screen.width + (float)Screen.height * Screen.height); }
 		}
 		#endregion
 

@@ -1,6 +1,6 @@
 // Base scene, defense part: the defense editor the base holds. Its controller is a combat scene controller on the
-// defense grid whose command points do not come back by themselves (the layout spends them); beside it the obstacle
-// manager and the ground the editor deselects on. Its screens go under the GUI root (after the screens part), with the
+// defense grid whose command points do not come back by themselves (the layout spends them), with the effects manager
+// of its pickup particles; beside it the obstacle manager and the ground the editor deselects on. Its screens go under the GUI root (after the screens part), with the
 // spawn buttons the edit screen makes for each built emplacement (a plain one, and one for obstacles). The emplacements'
 // prefabs are what the game data refers to; a data handler without one gets the prefab of its name, where there is one
 // (each with the HUD button that picks the placed emplacement). The intelligence screen's row is set here too.
@@ -23,8 +23,10 @@ namespace Host
 			if (EventSystem.current == null)
 				SceneUtil.Create("EventSystem", null, typeof(EventSystem));
 			SceneUtil.Create("DefenseGrid", null, typeof(Our.Grid));
-			GameObject editor = SceneUtil.Create("DefenseEditorController", null, typeof(ActionCentral), typeof(DefenseEditorController));
+			// With the effects manager that shows a placed emplacement's pickup particles (their art: a blank placeholder).
+			GameObject editor = SceneUtil.Create("DefenseEditorController", null, typeof(ActionCentral), typeof(DefenseEditorController), typeof(EffectsManager));
 			SceneUtil.Set(editor.GetComponent<DefenseEditorController>(), "_CommandPointsPerSecond", 0f);
+			SceneUtil.Set(editor.GetComponent<DefenseEditorController>(), "_EmplacementPickupParticles", Resources.Load<ParticleSystem>("Prefabs/Effects/EmplacementPickup").gameObject);
 			SceneUtil.Create("ObstacleManager", null, typeof(ObstacleManager));
 			// The obstacles and mud traps are not upgraded in the workshop: their level follows the player's level.
 			SceneUtil.Create("EmplacementNoUpgradeLevelController", null, typeof(EmplacementNoUpgradeLevelController));

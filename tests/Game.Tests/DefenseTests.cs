@@ -131,6 +131,27 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void PlacedTurret_DraggedUpFromItsHUDButtonMovesToTheDropCell_DraggedSidewaysStays()
+		{
+			StartBase(false);
+			EnterDefenseEditor();
+			Drag(SpawnButton(TurretID), 4, 2);
+			GameObject hudButton = Assert.Single(UnityEngine.Object.FindObjectsOfType<ArsenalButtonHUDComponent>()).gameObject;
+
+			// Dragged upward from its HUD button it is picked up and dropped three cells higher, at no cost; sideways it stays.
+			Engine.Drag(hudButton, MilitaryBaseCameraController.Get().Camera.WorldToScreenPoint(Grid.GetActiveGrid().GetCellWorldPos(4, 5)));
+			Assert.Equal((4, 5), TurretCell());
+			Assert.Equal(7, (int)CombatSceneController.Get().CurrentCommandPoints);
+			Engine.Drag(hudButton, MilitaryBaseCameraController.Get().Camera.WorldToScreenPoint(Grid.GetActiveGrid().GetCellWorldPos(8, 5)));
+			Assert.Equal((4, 5), TurretCell());
+
+			Engine.Click(DefenseEditorControls("SaveButton"));
+			LeaveDefenseEditor();
+			EnterDefenseEditor();
+			Assert.Equal((4, 5), TurretCell());
+		}
+
+		[Fact]
 		public void StartBattle_PreviewsTheOtherUsersDefense_TheAttacksResultReachesBoth()
 		{
 			SaveOnServer("defender", "[{\"_PlacementDataHandlerID\":\"TurretMachinegun\",\"_CellIndexX\":5,\"_CellIndexY\":3}]");
@@ -281,6 +302,13 @@ namespace Game.Tests
 		private static TurretBase[] Turrets()
 		{
 			return UnityEngine.Object.FindObjectsOfType<TurretBase>();
+		}
+
+		//! The cell of the one turret on the grid.
+		private static (int, int) TurretCell()
+		{
+			GridCell cell = Grid.GetActiveGrid().GetClosestCell(Assert.Single(Turrets()).transform.position);
+			return (cell.CellIndexX, cell.CellIndexY);
 		}
 
 		//! Drags the emplacement from its button onto the cell, as the pointer would, and lets it start there.

@@ -1,4 +1,4 @@
-// Stand-in for Unity's engine: the control surface the host and the tests drive (reset, scenes, frame loop, clicks),
+// Stand-in for Unity's engine: the control surface the host and the tests drive (reset, scenes, frame loop, clicks, drags),
 // and the engine's own bookkeeping (objects, lifecycle messages, coroutines, Invoke, delayed Destroy).
 using System;
 using System.Collections;
@@ -105,6 +105,41 @@ namespace UnityEngine
 			ExecuteEvents.ExecuteHierarchy(target, data, ExecuteEvents.pointerDownHandler);
 			ExecuteEvents.ExecuteHierarchy(target, data, ExecuteEvents.pointerUpHandler);
 			ExecuteEvents.ExecuteHierarchy(target, data, ExecuteEvents.pointerClickHandler);
+		}
+
+		//! A drag of the pointer from where the target is on the screen to the point, in steps of a frame each, released
+		//! there after a frame (the pointer events to the target and its parents, as Click).
+		public static void Drag(GameObject target, Vector2 to, int steps = 4)
+		{
+			Vector2 from = ScreenPoint(target);
+			var data = new PointerEventData(EventSystem.current) { position = from };
+			Input.mousePosition = Input._PressPosition = from;
+			Input._PressFrame = Time.frameCount + 1;
+			Input._Pressed = target;
+			ExecuteEvents.ExecuteHierarchy(target, data, ExecuteEvents.pointerDownHandler);
+			ExecuteEvents.ExecuteHierarchy(target, data, ExecuteEvents.beginDragHandler);
+			for (int i = 1; i <= steps; i++)
+			{
+				Step();
+				Input.mousePosition = data.position = from + (to - from) * ((float)i / steps);
+				ExecuteEvents.ExecuteHierarchy(target, data, ExecuteEvents.dragHandler);
+			}
+			Step();
+			ExecuteEvents.ExecuteHierarchy(target, data, ExecuteEvents.endDragHandler);
+			ExecuteEvents.ExecuteHierarchy(target, data, ExecuteEvents.pointerUpHandler);
+			Input._Pressed = null;
+		}
+
+		//! Where the object is on the screen: the middle of a UI object's rect (or of the rect it lies in), the topmost
+		//! one (the canvas) spanning the screen; another object where the main camera sees it.
+		static Vector2 ScreenPoint(GameObject target)
+		{
+			RectTransform ui = target.GetComponentInParent<RectTransform>();
+			if (ui == null) return Camera.main.WorldToScreenPoint(target.transform.position);
+			RectTransform canvas = ui;
+			while (canvas.parent is RectTransform parent) canvas = parent;
+			Vector3 middle = canvas.InverseTransformPoint(ui.TransformPoint(ui.rect.center));
+			return new Vector2((middle.x - canvas.rect.x) / canvas.rect.width * Screen.width, (middle.y - canvas.rect.y) / canvas.rect.height * Screen.height);
 		}
 
 		//! What the last OnGUI pass drew: a line for each drawing object, its name and its items.
