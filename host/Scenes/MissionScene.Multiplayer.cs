@@ -41,7 +41,7 @@ namespace Host
 			DestroyGateObjective objective = gate.GetComponent<DestroyGateObjective>();
 			objective._ForTeam = Team.Friendly;
 			objective._RequiredForMissionSuccess = true;
-			gate.GetComponent<DestructableObjective>()._DestructionParticlePrefab = Resources.Load<GameObject>("Prefabs/Effects/GateDestruction");	// its art: a blank placeholder
+			gate.GetComponent<DestructableObjective>()._DestructionParticlePrefab = Resources.Load<ParticleSystem>("Prefabs/Effects/GateDestruction").gameObject;	// its art: a blank placeholder
 			AddHUD(gate.transform, "HUDHealth", "Prefabs/HUD/ProgressBar", typeof(HUDObjectiveHealth));
 		}
 	}
