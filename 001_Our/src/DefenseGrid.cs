@@ -5,7 +5,7 @@ using UnityEngine;
 namespace Our
 {
 	/// <summary>
-	/// A defense as it is stored: the emplacements (turrets, traps, power supplies) on the combat
+	/// A defense as it is stored: the emplacements (turrets, traps, power supplies, obstacles) on the combat
 	/// grid, each as its data handler's ID and its cell. The player's own defense is kept in the
 	/// save; an opponent's comes with its emplacement levels.
 	/// </summary>
@@ -47,6 +47,10 @@ namespace Our
 				foreach (PowerGeneratorBase generator in Object.FindObjectsOfType<PowerGeneratorBase>())
 				{
 					emplacements.Add(CreateEmplacement(grid, generator, generator.CachedDataHandler));
+				}
+				foreach (GridActor obstacle in PlacedObstacles())
+				{
+					emplacements.Add(CreateEmplacement(grid, obstacle, obstacle.CachedDataHandler));
 				}
 			}
 
@@ -114,6 +118,16 @@ namespace Our
 			{
 				generator.DestroyGeneratorImmediate();
 			}
+			foreach (GridActor obstacle in PlacedObstacles())
+			{
+				Object.DestroyImmediate(obstacle.gameObject);
+			}
+		}
+
+		//! The obstacles placed on the grid (registered while enabled), as a copy: destroying one unregisters it.
+		private static GridActor[] PlacedObstacles()
+		{
+			return ObstacleManager.Get() != null ? ObstacleManager.Get().AllObstacles.ToArray() : new GridActor[0];
 		}
 
 		private static DefenseGridEmplacement CreateEmplacement(Grid grid, Component emplacement, GameDataHandlerBase dataHandler)

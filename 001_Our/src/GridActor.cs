@@ -8,9 +8,19 @@ namespace Our
 	/// </summary>
 	public class GridActor : MonoBehaviour
 	{
+		[GameDataBinder(typeof(ObstacleDataHandler)), SerializeField]
+		protected string _ObstacleDataID;
+
 		private GridCell _Cell;
 
+		public ObstacleDataHandler CachedDataHandler { get; private set; }
+
 		#region Init/Destroy
+		void Awake()
+		{
+			CachedDataHandler = GameData.Get().GetDataHandler<ObstacleDataHandler>(_ObstacleDataID);
+		}
+
 		void OnEnable()
 		{
 			_Cell = Grid.GetActiveGrid().GetClosestCell(transform.position);

@@ -1,6 +1,6 @@
 // The combat_multiplayer scene, which the defense editor loads: the attack on the opponent that matchmaking found, or
 // the evaluation of the player's own defense. It is laid out as a mission scene (camera, grid, the player's units, HUD,
-// pause, result), but its controller is the multiplayer one, which puts the defense on the grid itself, and the
+// pause, result), but its controller is the multiplayer one, which puts the defense (obstacles too) on the grid itself, and the
 // player's objective is the gate at the grid's far end, to be destroyed in time (its health bar in the HUD).
 using Our;
 using Our.UI;
@@ -30,6 +30,8 @@ namespace Host
 			GameObject controller = SceneUtil.Create("MultiplayerCombatSceneController", null, typeof(MultiplayerCombatSceneController), typeof(ObjectiveManager),
 				typeof(SoldierManager), typeof(CoverManager), typeof(EffectsManager));
 			controller.transform.position = new Vector3(0.5f, 0f, 4.5f);
+			// The defense the controller loads may hold obstacles, which register with it.
+			SceneUtil.Create("ObstacleManager", null, typeof(ObstacleManager));
 			// After the controller, as the scene holds them: the result screen hides its restart button in a multiplayer battle.
 			AddScreens();
 			// After the controller, so that leaving the battle removes the soldiers (under its soldier manager) before the grid.

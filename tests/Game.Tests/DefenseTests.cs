@@ -137,6 +137,34 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void PlacedRocks_CountAgainstTheirLimit_AndAreSavedLoadedAndClearedWithTheDefense()
+		{
+			StartBase(false);
+			EnterDefenseEditor();
+			Assert.Equal("3", RocksLeft());
+
+			Drag(SpawnButton("ObstacleRock"), 3, 2);
+			Assert.Equal("2", RocksLeft());
+			Drag(SpawnButton("ObstacleRock"), 5, 2);
+			Drag(SpawnButton("ObstacleRock"), 7, 2);
+			Assert.Equal("0", RocksLeft());
+			// The defense holds three at most.
+			Drag(SpawnButton("ObstacleRock"), 9, 2);
+			Assert.Equal(3, ObstacleManager.Get().AllObstacles.Count);
+
+			Engine.Click(DefenseEditorControls("SaveButton"));
+			LeaveDefenseEditor();
+			Assert.Empty(UnityEngine.Object.FindObjectsOfType<GridActor>());
+
+			EnterDefenseEditor();
+			Assert.Equal(new[] { 3, 5, 7 }, ObstacleManager.Get().AllObstacles.Select(r => Grid.GetActiveGrid().GetClosestCell(r.transform.position).CellIndexX).OrderBy(x => x));
+			Assert.Equal("0", RocksLeft());
+			Engine.Click(DefenseEditorControls("ClearButton"));
+			Assert.Empty(ObstacleManager.Get().AllObstacles);
+			Assert.Equal("3", RocksLeft());
+		}
+
+		[Fact]
 		public void PlacedTurret_ItsHUDButtonShowsItsInfo_AndTappedAgainRemovesIt()
 		{
 			StartBase(false);
@@ -178,7 +206,7 @@ namespace Game.Tests
 		[Fact]
 		public void StartBattle_PreviewsTheOtherUsersDefense_TheAttacksResultReachesBoth()
 		{
-			SaveOnServer("defender", "[{\"_PlacementDataHandlerID\":\"TurretMachinegun\",\"_CellIndexX\":5,\"_CellIndexY\":3}]");
+			SaveOnServer("defender", "[{\"_PlacementDataHandlerID\":\"TurretMachinegun\",\"_CellIndexX\":5,\"_CellIndexY\":3},{\"_PlacementDataHandlerID\":\"ObstacleRock\",\"_CellIndexX\":5,\"_CellIndexY\":4}]");
 			StartBase(true);
 			EnterDefenseEditor();
 			Engine.Click(DefenseEditorControls("SaveButton"));
@@ -198,6 +226,9 @@ namespace Game.Tests
 			MultiplayerCombatSceneController combat = MultiplayerCombatSceneController.Get();
 			Assert.False(combat.IsEvaluationOnly);
 			Assert.Single(Turrets());
+			// The defender's rock stands on its cell.
+			GridCell rockCell = Grid.GetActiveGrid().GetCell(5, 4);
+			Assert.Same(rockCell.ObstacleLayer.GetActiveOccupier(), Assert.Single(ObstacleManager.Get().AllObstacles));
 
 			// The attacker wins, having destroyed the one emplacement, which is the loot.
 			Turrets()[0].TakeRawDamage(Turrets()[0].MaxHealth);
@@ -311,6 +342,11 @@ namespace Game.Tests
 			if (MessageBoxScreen.Get().IsOpenedOrOpening)
 				Engine.Click(MessageBoxScreen.Get().gameObject.FindGameObject("no_button"));
 			Assert.True(Engine.RunUntil(() => !DefenseEditorEditScreen.Get().IsOpenedOrOpening && !FadeScreen.IsFading, 5f));
+		}
+
+		private static string RocksLeft()
+		{
+			return SpawnButton("ObstacleRock").gameObject.FindGameObject("CountText").GetComponent<Text>().text;
 		}
 
 		private static DefenseEditorSpawnButtonBase SpawnButton(string emplacementID)

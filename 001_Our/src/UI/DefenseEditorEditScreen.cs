@@ -1,3 +1,4 @@
+using System.Collections;
 using UnityEngine;
 
 namespace Our.UI
@@ -5,7 +6,8 @@ namespace Our.UI
 	/// <summary>
 	/// The defense editor's palette: a spawn button for each emplacement the player has built,
 	/// dragged from onto the defense grid. The buttons are made anew on every opening, so newly
-	/// built emplacements show up.
+	/// built emplacements show up, a frame after it: the saved layout, whose obstacles the obstacle
+	/// buttons count, is loaded after the screen is opened.
 	/// </summary>
 	[RequireComponent(typeof(NewRequiredComponentsWithID))]
 	public class DefenseEditorEditScreen : BaseUnityUIScreen
@@ -51,6 +53,16 @@ namespace Our.UI
 		protected override void OnBeginOpening()
 		{
 			base.OnBeginOpening();
+			StartCoroutine(CreateButtons());
+		}
+
+		#endregion // Methods -> Protected
+
+		#region Methods -> Private
+
+		private IEnumerator CreateButtons()
+		{
+			yield return null;
 
 			Transform buttonsRoot = _ComponentsWithID.GetRegisteredComponent<RectTransform>(_ButtonsRootID);
 			foreach (Transform oldButton in buttonsRoot) {
@@ -70,7 +82,7 @@ namespace Our.UI
 			}
 		}
 
-		#endregion // Methods -> Protected
+		#endregion // Methods -> Private
 
 		#region Unity Methods
 
