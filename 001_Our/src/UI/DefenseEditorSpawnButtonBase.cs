@@ -226,9 +226,7 @@ namespace Our.UI
 		{
 			CombatSceneController controller = CombatSceneController.Get();
 			if (controller != null) {
-				// The points may have changed since SetButtonData (the editor refills them and
-				// its saved layout spends them), so the button state follows them from here on.
-				OnCommandPointsChanged(controller);
+				_AvailableCommandPoints = (int)controller.CurrentCommandPoints;
 				controller.OnCommandPointsChanged += OnCommandPointsChanged;
 			}
 		}
