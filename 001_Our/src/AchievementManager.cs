@@ -96,7 +96,7 @@ namespace Our
 
                 GooglePlayGames.PlayGamesPlatform.Instance.ReportProgress(achievement, 100.0f, (result) =>
                 {
-                    if (result)
+                    if (result && _UnlockedAchievements.Contains(achievementName) == false)
                     {
                         // Only a successful report records the unlock, so a failed one can be
                         // retried later.
@@ -106,7 +106,7 @@ namespace Our
                         // persisted.
                         if (_OnAchievementUnlocked != null) _OnAchievementUnlocked(achievementName);
                     }
-                    else
+                    else if (result == false)
                     {
                         if (_OnUnLockAchievementFailed != null) _OnUnLockAchievementFailed(achievementName);
                     }
@@ -226,8 +226,14 @@ namespace Our
                 yield return StartCoroutine(UnlockCoroutine(ach));
             }
             // Success means every name was re-added; a failed or unmapped name lowers the count
-            // and is dropped from the list.
-            if (_UnlockedAchievements.Count == previouslyUnlockedAchievements.Length)
+            // and is restored to the list afterwards.
+            bool allSynced = _UnlockedAchievements.Count == previouslyUnlockedAchievements.Length;
+            foreach (string ach in previouslyUnlockedAchievements)
+            {
+                if (_UnlockedAchievements.Contains(ach) == false) _UnlockedAchievements.Add(ach);
+            }
+            SaveAllAchievements();
+            if (allSynced)
             {
                 Debug.Log(TAG + previouslyUnlockedAchievements.Length);
                 if (OnAchievementsSynced != null) OnAchievementsSynced();
