@@ -118,7 +118,7 @@ namespace Our
 
 		public void SendScrapyardMissionStarted(int missionType)
 		{
-			AnalyticsController.Get().SendSingleParameterEvent("tcScrapyardMissionStarted ", "tcParamScrapyardMissionType", missionType);
+			AnalyticsController.Get().SendSingleParameterEvent("tcScrapyardMissionStarted", "tcParamScrapyardMissionType", missionType);
 		}
 		
 		public void SendMissionSuccess ()
