@@ -93,7 +93,7 @@ namespace Our
 
 			// Without a main sprite there is nothing to scale from, so images are only prepared
 			// and hidden.
-			if((spriteInfos.Count > 0) && (mainSpriteInfo.Sprite != null))
+			if((spriteInfos.Count > 0) && (mainSpriteInfo._Renderer != null) && (mainSpriteInfo.Sprite != null))
 			{
 				Transform mainTransform = mainSpriteInfo.Transform;
 				Sprite mainSprite = mainSpriteInfo.Sprite;
