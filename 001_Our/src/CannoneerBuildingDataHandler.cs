@@ -17,7 +17,7 @@ namespace Our
 		// Log Tag
 		private const string	TAG						= "CannoneerBuildingDataHandler: ";
 
-		private const string					_SkillTreeLockSaveKey				= "RifflemanBuilding/SkillTreeLock";
+		private const string					_SkillTreeLockSaveKey				= "CannoneerBuilding/SkillTreeLock";
 
 		///////////////////////////////////////
 		// serializing properties
