@@ -46,9 +46,8 @@ namespace Our
       if (_SystemCopyBufferProperty == null)
       {
         var type = typeof(GUIUtility);
-        // Only static non-public members are searched; a public property of that name is not found
-        // and the fallback buffer is used.
-        _SystemCopyBufferProperty = type.GetProperty("systemCopyBuffer", BindingFlags.Static | BindingFlags.NonPublic);
+        // Static members are searched, whether public or non-public.
+        _SystemCopyBufferProperty = type.GetProperty("systemCopyBuffer", BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic);
       }
       
       return _SystemCopyBufferProperty;
