@@ -389,7 +389,7 @@ namespace Our
 			get
 			{
 				// Level 0 or less means the cover is not created yet; see IsCoverCreated.
-				return CoverBuildingHandler.BuildingLevel + _LevelModifier;
+				return Mathf.Min( CoverBuildingHandler.BuildingLevel + _LevelModifier, MaxLevel );
 			}
 		}
 		
