@@ -25,8 +25,15 @@ namespace Our {
 
     public float ConvertCurrency(float inputCurrencyValue) {
       // Picks the first plateau whose input is at least the value, so plateaus must be sorted by
-      // rising input; a value above the last plateau gives index -1 and the next line throws.
+      // rising input; a value above the last plateau continues along the last segment.
       var plateauIndex = _Plateaus.FindIndex(p => p._InputCurrency >= inputCurrencyValue);
+      if (plateauIndex < 0) {
+        if (_Plateaus.Count == 0) {
+          Debug.LogWarning(TAG + "No plateaus defined, returning input unchanged");
+          return inputCurrencyValue;
+        }
+        plateauIndex = _Plateaus.Count - 1;
+      }
       var currentPlateau = _Plateaus[plateauIndex];
       // Below the first plateau, interpolation starts from the origin (0, 0).
       var lastPlateau =
