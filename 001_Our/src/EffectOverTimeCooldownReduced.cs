@@ -42,6 +42,8 @@ namespace Our
             {
                 _PinDownParticles.ForceStop();
             }
+
+            base.Finish(finisher);
         }
     }
 }
