@@ -35,6 +35,8 @@ namespace Our
             {
                 _StunnedParticles.ForceStop();
             }
+
+            base.Finish(finisher);
         }
     }
 }
