@@ -35,6 +35,8 @@ namespace Our
             {
                 _SuppressedParticles.ForceStop();
             }
+
+            base.Finish(finisher);
         }
     }
 }
