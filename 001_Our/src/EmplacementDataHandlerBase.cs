@@ -583,11 +583,10 @@ namespace Our
 
             int oldLevel = CurrentLevel;
             int newLevel = CurrentLevel + 1;
-            // Assigns CurrentLevel + 1 to the raw field. With a non-zero LevelModifier, the stored
-            // level then also includes the modifier.
-            CurrentLevel = newLevel;
+            // Increments the raw field only, so LevelModifier is never stored in the saved level.
+            CurrentLevel = _CurrentLevel + 1;
           
-            GameSaveController.Get().SetInt( GetCurrentLevelSaveKey(), CurrentLevel );
+            GameSaveController.Get().SetInt( GetCurrentLevelSaveKey(), _CurrentLevel );
                 
             UpdateLevelBasedValues();
 
