@@ -698,6 +698,11 @@ namespace Our
 			private bool _HasFinished = false;
 			private bool _HasSucceeded = false;
 			
+			private readonly object _WorkerLock = new object();
+			private bool _WorkerDone = false;
+			private bool _WorkerSucceeded = false;
+			private Dictionary<string, string> _WorkerHashes = null;
+			
 			public Dictionary<string, string> GameDataHashes { get { return _GameDataHashes; } }
 			private Dictionary<string, string> _GameDataHashes = new Dictionary<string,string>();
 
@@ -735,11 +740,32 @@ namespace Our
 			}
 			
 			/// <summary>
-			/// Runs on the hashing thread, not the main thread; the flags are set last, after the
-			/// dialog request, and the manager reads them from Update.
+			/// Runs on the hashing thread, not the main thread; it only hands the result over under
+			/// the lock, and Update finishes the stage on the main thread.
 			/// </summary>
 			void OnFinishedHashingGameData(bool success, Dictionary<string, string> hashTable)
 			{
+				lock(_WorkerLock)
+				{
+					_WorkerSucceeded = success;
+					_WorkerHashes = hashTable;
+					_WorkerDone = true;
+				}
+			}
+			
+			public override void Update()
+			{
+				bool success;
+				Dictionary<string, string> hashTable;
+				lock(_WorkerLock)
+				{
+					if(!_WorkerDone)
+						return;
+					_WorkerDone = false;
+					success = _WorkerSucceeded;
+					hashTable = _WorkerHashes;
+				}
+				
 				Cloud.Get().Log(TAG + "OnFinishedHashingGameData: " + success);
 				
 				if(success == false)
@@ -1388,8 +1414,8 @@ namespace Our
 					_Result = ScanResultCodes(results);
 
 					// Only this code triggers partial population; the successful keys are
-					// populated and the failed keys remain for the next batch request, but no
-					// retry dialog is set here.
+					// populated and the failed keys remain for the next batch request, which the
+					// retry dialog issues.
 					if(_Result == GCRetCode.ERROR)
 					{
 						_FailedRequests.Clear();
@@ -1421,6 +1447,10 @@ namespace Our
 						{
 							string error = Convert.ToString((int)ErrorCode.CloudSyncGameData);
 							Dialog.ShowCloudDataError(error);
+						}
+						else
+						{
+							_ShowErrorDialog = true;
 						}
 					}
 					else
