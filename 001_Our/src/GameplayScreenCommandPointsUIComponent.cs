@@ -35,9 +35,8 @@ public class GameplayScreenCommandPointsUIComponent : MonoBehaviour {
 		Our.UI.StatusBarIntegerValueIndicatorUI statusBarComponent = GetComponentInParent<Our.UI.StatusBarIntegerValueIndicatorUI>();
 		if(statusBarComponent != null)
 		{
-			// Increments the parent status bar by one on every change, whatever the size or
-			// direction of the change.
-			statusBarComponent.Value +=1;
+			// Sets the parent status bar to the current command points.
+			statusBarComponent.Value = (int) csc.CurrentCommandPoints;
 		}
 	}
 	
