@@ -149,6 +149,22 @@ namespace Game.Tests
 			Assert.Equal(gems - 50, player.HardCurrency);
 		}
 
+		// A soldier building's skill tree unlocks as its screen shows; after a restart the other soldier buildings' trees
+		// are still locked.
+		[Fact]
+		public void SoldierSkillTree_UnlockedInOneBuilding_LeavesTheOthersLockedAfterARestart()
+		{
+			StartBase(("Rifleman/BuildingLevel", 2));
+			BuildingAction("Rifleman", "button_enter");
+			Assert.True(GameData.Get().RiflemanBuildingDataHandler.SkillTreeLockDataHandler.IsUnlocked);
+			PlayerPrefs.Save();
+
+			Engine.Reset(_SaveFolder);
+			StartBase();
+			Assert.True(GameData.Get().RiflemanBuildingDataHandler.SkillTreeLockDataHandler.IsUnlocked);
+			Assert.False(GameData.Get().MachineGunnerBuildingDataHandler.SkillTreeLockDataHandler.IsUnlocked);
+		}
+
 		[Fact]
 		public void InstantUpgrade_AsksFirst_ThenSpendsTheGems()
 		{
