@@ -83,6 +83,7 @@ namespace Our
 
 
 		[SerializeField]
+		[JsonProperty]
 		[Time(TimeAttribute.ValueType.Seconds, TimeAttribute.ValueType.Seconds, TimeAttribute.ValueType.Minutes)]
 		[Tooltip("Time in which mission must be finished for first objective (second star). [s]")]
 		private int _TimeForFirstObjective = 70;
