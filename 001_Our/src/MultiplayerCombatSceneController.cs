@@ -19,6 +19,9 @@ namespace Our
         // MP response on end game.
         private CloudMultiplayer.BattleResult _ServerResponse;
 
+        // Set when the end game request returns an error code.
+        private bool _ServerRequestFailed;
+
         /// <summary>
         /// Defaults to evaluation, so nothing is reported unless Start finds a matchmaking player.
         /// </summary>
@@ -92,6 +95,7 @@ namespace Our
 
             // Reset to null so TriggerGameEnd waits for this battle's reply, not a previous one.
             _ServerResponse = null;
+            _ServerRequestFailed = false;
 
             EndGameResult.EndGameState state = action.Result.EndState;
             bool success = state == EndGameResult.EndGameState.PlayerWon;
@@ -121,6 +125,7 @@ namespace Our
 
                         Cloud.Get().GlobalEventHandler(code, true);
                         Cloud.Get().GlobalEventHandlerEnabled = handlerEnabled;
+                        _ServerRequestFailed = true;
                     }
                 });
         }
@@ -130,9 +135,8 @@ namespace Our
             // Wait for server response
             if (!GameSaveController.Get().UseOfflineSave && !IsEvaluationOnly)
             {
-                // Waits with no timeout; on a server error the response stays null and the result
-                // screen never opens.
-                while(_ServerResponse == null)
+                // Waits with no timeout until the response or a server error arrives.
+                while(_ServerResponse == null && !_ServerRequestFailed)
                 {
                     yield return null;
                 }
