@@ -73,9 +73,9 @@ namespace Our {
             }
             else
             {
-                // Local IDs are handed out from the local minimum up to the push minimum, keeping
-                // them apart from IDs the library gives to push notifications.
-                _IDAllocator = new NotificationIDAllocator(_MinLocalNotificationID, _MinPushNotificationID);
+                // Local IDs are handed out from the local minimum up to just below the push minimum,
+                // keeping them apart from IDs the library gives to push notifications.
+                _IDAllocator = new NotificationIDAllocator(_MinLocalNotificationID, _MinPushNotificationID - 1);
                 Initialize();
             }
         }
