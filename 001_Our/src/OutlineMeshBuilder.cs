@@ -276,8 +276,9 @@ public class OutlineMeshBuilder : MonoBehaviour
             normals[ baseIndex + 3 ] = Vector3.up;
         }
 
-        // The vertices are assigned before the triangles, so that at the moment the triangles are
-        // set, every index already refers to an existing vertex.
+        // The old data is cleared first, and the vertices are assigned before the triangles, so that
+        // at the moment the triangles are set, every index already refers to an existing vertex.
+        this._RangeMesh.Clear();
         this._RangeMesh.vertices = vertices;
         this._RangeMesh.colors = vertexColors;
         this._RangeMesh.uv = uvs;
