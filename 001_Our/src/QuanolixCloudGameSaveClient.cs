@@ -364,6 +364,9 @@ namespace Our
 		/// </summary>
 		private void PrepareDataForNextSend()
 		{
+			if (_PlayerDataSent == null)
+				return;
+
 			foreach (var entrySent in _PlayerDataSent.Data)
 			{
 				if (_PlayerDataToSend.HasKey(entrySent.Key) && (entrySent.Value == _PlayerDataToSend.Data[entrySent.Key]))
