@@ -195,7 +195,7 @@ namespace Our
                 if (loadedData._ResourceReference == resourceReference) {
                     // The target component may have been destroyed while loading; Unity's null
                     // check catches that.
-                    if (loadedData._Target != null) {
+                    if (loadedData._Target != null && !(loadedData._SetEmptyIfDisabled && !loadedData._Target.gameObject.activeInHierarchy)) {
                         SetValue(loadedData._Target, resource);
                     }
 
