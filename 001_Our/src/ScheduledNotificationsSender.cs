@@ -76,8 +76,8 @@ namespace Our {
 
         private void ScheduleBuildingNotifications(BuildingDataHandlerBase building)
         {
-            // Buildings not yet built get no reminders of any kind.
-            if (!building.IsBuildingBuilt) {
+            // Buildings not yet built get no reminders unless they are under construction.
+            if (!building.IsBuildingBuilt && !building.IsUpgrading) {
                 return;
             }
 
