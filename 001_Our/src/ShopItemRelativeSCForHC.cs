@@ -106,7 +106,7 @@ namespace Our
     {
       // Hidden when nothing can be granted (stock already full). Also hidden when the flag is on
       // and the full share would not fit.
-      return ((CalcReward() == 0) ||
+      return ((CalcReward() <= 0) ||
               (_HideWhenRewardIsGreaterThanCapacity && CalcBaseReward() > GetMaxPossibleReward()));
     }
 
