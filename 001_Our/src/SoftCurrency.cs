@@ -208,8 +208,8 @@ namespace Our
         {
             return new SoftCurrencyFloat()
             {
-                _Coins = Mathf.RoundToInt( softCurrency._Coins * factor ),
-                _Resources = Mathf.RoundToInt( softCurrency._Resources * factor )
+                _Coins = softCurrency._Coins * factor,
+                _Resources = softCurrency._Resources * factor
             };
         }
 
