@@ -109,10 +109,9 @@ namespace Our {
 			if ( edgeIndex == 3 ) {
 				pos = _WorldBounds.center + new Vector3( _WorldBounds.extents.x, fixedValue, edgeValue2 );
 			}
-			// Scales the whole position, not its offset from the centre, towards the origin. This
-			// places it inside the edges only when the bounds contain the origin, so Update does
-			// not remove the bird at once.
-			return pos * 0.99f;
+			// Scales the offset from the centre towards the centre. This places it just inside
+			// the edges, so Update does not remove the bird at once.
+			return _WorldBounds.center + ( pos - _WorldBounds.center ) * 0.99f;
 		}
 
 		void OnDrawGizmosSelected() {
