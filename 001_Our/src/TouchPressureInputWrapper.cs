@@ -91,18 +91,16 @@ namespace Our
 				case TouchPhase.Ended:
 				case TouchPhase.Canceled:
 					EndTouch(input);
-				break;
+				return;
 			}
 			
-			// This runs even after an Ended or Canceled phase. An end already sent is harmless
-			// because EndTouch checks the active flag.
+			// Ended and Canceled phases return above, so only live touches reach this point.
 			bool isMinimumPressure = input.pressure >= MinimumPressure;
 			
 			if(!isMinimumPressure)
 			{
-				// The hold time is only reset when an active press ends. A press that falls below
-				// the threshold before activating keeps its accumulated time for the next firm
-				// press.
+				// The hold time is reset whenever pressure falls below the threshold, so each firm
+				// press starts its hold from zero.
 				EndTouch(input);
 			}
 			else if(isMinimumPressure && !_IsPressureTouchActive)
@@ -133,10 +131,10 @@ namespace Our
 		
 		private void EndTouch(Touch touch)
 		{
+			_PressureHoldTime = 0;
 			if(_IsPressureTouchActive)
 			{
 				_IsPressureTouchActive = false;
-				_PressureHoldTime = 0;
 				
 				if(_OnTouchEnd != null)
 				{
