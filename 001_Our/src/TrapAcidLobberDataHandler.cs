@@ -140,7 +140,7 @@ namespace Our
 
 				TrapAcidLobberProperties properties = propertiesBase as TrapAcidLobberProperties;
 
-				properties._DamageTickDuration = _DamageModifier.ModifyValue(properties._DamageTickDuration);
+				properties._DamageTickDuration = _DamagePerSecond.ModifyValue(properties._DamageTickDuration);
 				properties._Duration = _Duration.ModifyValue(properties._Duration);
 			}
 		}
