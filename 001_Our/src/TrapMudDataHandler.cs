@@ -77,10 +77,10 @@ namespace Our
 
 				var mudProperties = propertiesBase as TrapMudProperties;
 
-				// Both mud values are scaled by the damage modifier, not by the _SpeedModificator
-				// and _Duration modifiers declared here. Those are only combined.
-				mudProperties._SpeedModificator = _DamageModifier.ModifyValue(mudProperties._SpeedModificator);
-				mudProperties._Duration = _DamageModifier.ModifyValue(mudProperties._Duration);
+				// Both mud values are scaled by the _SpeedModificator and _Duration modifiers
+				// declared here.
+				mudProperties._SpeedModificator = _SpeedModificator.ModifyValue(mudProperties._SpeedModificator);
+				mudProperties._Duration = _Duration.ModifyValue(mudProperties._Duration);
 			}
 		}
 
