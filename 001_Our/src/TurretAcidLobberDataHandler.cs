@@ -61,9 +61,8 @@ namespace Our
 
 				var acidLobberProperties = propertiesBase as AcidLobberProperties;
 
-				// Travel speed is scaled by the damage modifier. The _ProjectileTravelSpeed
-				// modifier is merged in Combine but not applied here.
-				acidLobberProperties._ProjectileTravelSpeed = _DamageModifier.ModifyValue(acidLobberProperties._ProjectileTravelSpeed);
+				// Travel speed is scaled by the _ProjectileTravelSpeed modifier merged in Combine.
+				acidLobberProperties._ProjectileTravelSpeed = _ProjectileTravelSpeed.ModifyValue(acidLobberProperties._ProjectileTravelSpeed);
 			}
 		}
 		public class AcidLobberProperties : TurretProperties
