@@ -73,12 +73,11 @@ namespace Our
 
 				var mortarPropertiesBase = propertiesBase as MortarProperties;
 
-				// Both mortar values are scaled by the damage modifier, so a +10% damage upgrade
-				// also raises travel speed and splash coefficient by 10%.
-				mortarPropertiesBase._ProjectileTravelSpeed = _DamageModifier
+				// Each mortar value is scaled by its own modifier.
+				mortarPropertiesBase._ProjectileTravelSpeed = _ProjectileTravelSpeed
 					.ModifyValue(mortarPropertiesBase._ProjectileTravelSpeed);
 
-				mortarPropertiesBase._SplashDamageCoefficient = _DamageModifier
+				mortarPropertiesBase._SplashDamageCoefficient = _SplashDamageCoefficient
 					.ModifyValue(mortarPropertiesBase._SplashDamageCoefficient);
 			}
 		}
