@@ -21,9 +21,9 @@ namespace Our
             base.OnEnable();
 
             // The type of the class is assuemd to be the UI screen name prefixed by the "Our.UI." namespace
-            _UIScreenTypeName = "Our.UI." + _UIScreenTypeName;
+            string screenTypeName = "Our.UI." + _UIScreenTypeName;
             // Type.GetType with a name alone only searches the calling assembly and mscorlib.
-            Type screenType =  Type.GetType(_UIScreenTypeName);
+            Type screenType =  Type.GetType(screenTypeName);
             if (screenType == null)
             {
                 ScreenNotFoundWarning();
@@ -34,7 +34,7 @@ namespace Our
             // Prepare the new screen instance; the instance is either found in the persistent hierarchy (which makes sense for
             // things like chat screen since we might not want to initialize basically everything), or is instantiated from
             // bellow
-            ScreenId screenId = new ScreenId(_UIScreenTypeName);
+            ScreenId screenId = new ScreenId(screenTypeName);
             // Screens known to the loader are loaded asynchronously. Others are reached through a
             // public static Get method on the screen type.
             if (ScreenLoader.Get().ContainsScreen(screenId))
