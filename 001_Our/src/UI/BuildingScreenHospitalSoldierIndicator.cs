@@ -78,7 +78,7 @@ namespace Our.UI
 		private List<Image> _InjuredSoldierBigIcons = new List<Image>();
 		private Text _InjuredNotHealedSoldiersCountLabel;
 		private Text _WoundedSoldiersStatusLabel;
-		private List<Button> _SoldierButtons;
+		private List<Button> _SoldierButtons = new List<Button>();
 		private Text _HealingTimeLabel;
 		private Text _HealingCostCoinsText;
 		private Text _HealingBonusLabel;
@@ -165,8 +165,8 @@ namespace Our.UI
 			}
 			if (!_SoldierButtonComponentID.IsEmptyOrNull())
 			{
-				// Unlike the icon lists, this list has no initial value, so with an empty ID it
-				// stays null; UpdateTutorialImportantButton iterates it without a check.
+				// Like the icon lists, this list starts empty, so with an empty ID it stays
+				// empty; UpdateTutorialImportantButton iterates it without a check.
 				_SoldierButtons = NewComponentsWithID.GetRegisteredComponents<Button>(_SoldierButtonComponentID);
 			}
 			if (!_HealingTimeLabelComponentID.IsEmptyOrNull())
