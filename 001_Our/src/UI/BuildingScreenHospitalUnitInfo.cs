@@ -58,7 +58,7 @@ namespace Our.UI
 			
 			// Drops entries whose indicator objects were destroyed, so indexes match the soldier
 			// list again.
-			while (_UnitInfoIndicators.Remove(null)) { }
+			_UnitInfoIndicators.RemoveAll(indicator => indicator == null);
 		
 			List<SoldierDataHandlerBase> soldierDataHandlerList = SoldierDataHandlerHelper.CreateSoldierDataHandlerList();
 			// Ascending by unlock level: a handler needing level 3 comes before one needing 5.
