@@ -206,8 +206,11 @@ namespace Our.UI
 			base.OnScreenBecameVisible();
 
 			var indicator = GetDefaultEmplacementIndicator();
-			// Throws when no emplacements exist, since the default is null then.
-			indicator.Select();
+			// The default is null when no emplacements exist.
+			if(indicator != null)
+			{
+				indicator.Select();
+			}
 		}
 
 		void OnSelectedEmplacementChanged(ISelectableUI selectableUI)
