@@ -307,10 +307,10 @@ namespace Our.UI
         RebuildGUI
             ()
             {
-            // Throws if no handler is set. A cover that is not yet created leaves every label as
-            // it was.
+            // With no handler set, or a cover that is not yet created, every label stays as it
+            // was.
             if
-                (_CurrentCoverDataHandler.IsCoverCreated)
+                (_CurrentCoverDataHandler != null && _CurrentCoverDataHandler.IsCoverCreated)
                 {
                 var
                     skillTree
