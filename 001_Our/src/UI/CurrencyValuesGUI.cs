@@ -162,7 +162,6 @@ namespace Our.UI
 				if(_DisplayHardCurrency && _HardCurrencyIndicator==null)
 				{
 					_HardCurrencyIndicator = InstantiateIndicator(CurrencyIconsUIConfiguration.GetHardCurrencyIconPrefab());
-					_HardCurrencyIndicator.transform.SetSiblingIndex(siblingIndex++);
 					_HardCurrencyIndicator.name = "hard_currency";
 				}
 				else if(!_DisplayHardCurrency && _HardCurrencyIndicator!=null)
@@ -171,13 +170,17 @@ namespace Our.UI
 					{
 						// Destroy is deferred and only for play mode; the editor needs
 						// DestroyImmediate.
-						Destroy(_HardCurrencyIndicator);
+						Destroy(_HardCurrencyIndicator.gameObject);
 					}
 					else
 					{
-						DestroyImmediate(_HardCurrencyIndicator);
+						DestroyImmediate(_HardCurrencyIndicator.gameObject);
 					}
 					_HardCurrencyIndicator = null;
+				}
+				if(_HardCurrencyIndicator!=null)
+				{
+					_HardCurrencyIndicator.transform.SetSiblingIndex(siblingIndex++);
 				}
 
 				// Drops indicators beyond the current currency count. SetSize then pads with
@@ -188,11 +191,11 @@ namespace Our.UI
 					{
 						if(Application.isPlaying)
 						{
-							Destroy(_SoftCurrencyIndicators.Last());
+							Destroy(_SoftCurrencyIndicators.Last().gameObject);
 						}
 						else
 						{
-							DestroyImmediate(_SoftCurrencyIndicators.Last());
+							DestroyImmediate(_SoftCurrencyIndicators.Last().gameObject);
 						}
 					}
 					_SoftCurrencyIndicators.RemoveLast();
