@@ -182,6 +182,7 @@ namespace Our.UI
 				Image unitIcon = IDComponent.GetRegisteredComponent<Image>(_UnitIconID);
 				this.EnableImage(unitIcon);
 				this.EnableButton();
+				this.OnCommandPointsChanged(CombatSceneController.Get());
 			}
 		}
 
