@@ -59,7 +59,11 @@ namespace Our.UI {
             // The early return in UpdateParentScreenReference makes this a no-op for the link
             // itself when Awake already found a parent, but the current screen state is still
             // replayed here.
+            bool linkedInAwake = ParentScreen != null || ParentComponent != null;
             UpdateParentScreenReference(true);
+            if (linkedInAwake && ParentScreen != null) {
+                CallScreenEventsByCurrentScreenState();
+            }
         }
 
         /// <summary>
