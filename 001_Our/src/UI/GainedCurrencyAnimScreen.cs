@@ -167,7 +167,7 @@ namespace Our.UI
 
 				while(_Indicators.Count < _MaxIndicators)
 				{
-					GetIndicator();
+					GetIndicator().gameObject.SetActive(true);
 				}
 				while(_Indicators.Count > _MaxIndicators)
 				{
@@ -399,7 +399,7 @@ namespace Our.UI
 
 			// Icons that start flying later are drawn on top. The comparer returns only -1, 0 or
 			// 1, taken from the sign of the time difference.
-			indicators.Sort((a, b) => Mathf.RoundToInt(Mathf.Sign(a.TimeToApproachEndTarget - b.TimeToApproachEndTarget)));
+			indicators.Sort((a, b) => Math.Sign(a.TimeToApproachEndTarget - b.TimeToApproachEndTarget));
 			for(int i = 0; i < indicators.Count; ++i)
 			{
 				indicators[i].transform.SetSiblingIndex(i);
