@@ -15,7 +15,7 @@ namespace Our.UI
         void Start()
         {
             // Without the true argument, an inactive bar is not found and Start fails.
-            _CachedHealthBar = GetComponent<HUDWorldSpaceAnchor>().UIPrefabInstance.GetComponentInChildren<ProgressBarHUDComponent>();
+            _CachedHealthBar = GetComponent<HUDWorldSpaceAnchor>().UIPrefabInstance.GetComponentInChildren<ProgressBarHUDComponent>(true);
             _CachedHealthBar.SetRelativeProgress(1.0f);
         }
         void Update()
