@@ -397,7 +397,11 @@ namespace Our.UI
                 }
                 else
                 {
-                    specialAbilityVisualizer.StopGridRangeVisualization();
+                    // Only clears the shared overlay when no ability or press currently owns it.
+                    if(cameraManager.ActiveSpecialAbility == null && _IsAnyDragMoveCurrentlyActive == false)
+                    {
+                        specialAbilityVisualizer.StopGridRangeVisualization();
+                    }
                     // Hidden meshes are flagged for destruction, which is why OnButtonDown
                     // recreates a missing one.
                     _RangeVisual.DestroyMeshWhenNotVisible = true;
