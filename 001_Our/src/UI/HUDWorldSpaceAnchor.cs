@@ -321,17 +321,17 @@ namespace Our.UI
             if (_EditorEditingStarted)
             {
                 //Update only the offset
-                _PivotOffset = transform.position - pivot.position;
+                _PivotOffset = transform.position - GetPivotPosition(pivot);
             }
             else
             {
                 //Update only position
-                Vector3 offsetPosition = pivot.position + _PivotOffset;
+                Vector3 offsetPosition = GetPivotPosition(pivot) + _PivotOffset;
                 // Only writes the position when it has changed, to avoid needless transform
                 // updates.
                 if (offsetPosition != transform.position)
                 {
-                    transform.position = pivot.position + _PivotOffset;
+                    transform.position = offsetPosition;
                 }
             }
 
@@ -344,6 +344,20 @@ namespace Our.UI
 
             _CachedWorldPlanePoints[0] = transform.position - Vector3.Scale(transform.localScale, rectNormal);
             _CachedWorldPlanePoints[1] = transform.position + Vector3.Scale(transform.localScale, rectNormal);
+        }
+
+        private Vector3 GetPivotPosition(Transform pivot)
+        {
+            if (_AlternativePivot != null && _AlternativePivot.GetComponent<Renderer>() != null)
+            {
+                SkinnedMeshRenderer renderer = _AlternativePivot.GetComponent<Renderer>() as SkinnedMeshRenderer;
+                if (renderer != null)
+                {
+                    return renderer.localBounds.center + renderer.transform.position;
+                }
+                return _AlternativePivot.GetComponent<Renderer>().bounds.center;
+            }
+            return pivot.position;
         }
 
         public void GetWorldSpaceRect(out Vector3 leftBottom, out Vector3 rightTop)
