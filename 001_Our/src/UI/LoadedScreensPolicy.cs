@@ -32,8 +32,9 @@ namespace Our.UI
 
     public void OnScreenActivated(ScreenBase screen)
     {
-      // Most recently activated screen goes first, so list order is recency; reactivating adds the
-      // screen again rather than moving it.
+      // Most recently activated screen goes first, so list order is recency; reactivating moves the
+      // screen to the front.
+      _Screens.Remove(screen);
       _Screens.Insert(0, screen);
       ScheduleUpdateLoadedScreens();
     }
