@@ -167,6 +167,7 @@ using System.Linq;
 			// The level-changed event fires on any workshop level change, so the built state is
 			// checked again here.
 			if (GameData.Get ().WorkshopBuildingDataHandler.IsBuildingBuilt) {
+				GameData.Get ().WorkshopBuildingDataHandler._OnBuildingLevelChanged -= OnWorkshopBuilt;
 				EnableButton (_DefenseMapButtonID, OnDefenseMapButtonClicked);
 			}
 		}
