@@ -36,6 +36,7 @@ namespace Our.UI
 			} else {
 				PauseScreen.Get().OpenScreen ();
 			}
+			_ScreenEnabled = !_ScreenEnabled;
 		}
 		#endregion // UI Events
 	}
