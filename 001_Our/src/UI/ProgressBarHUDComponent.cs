@@ -31,12 +31,19 @@ namespace Our.UI
         private float _DesiredRelativeProgress = 1.0f;
 
         private float _MaximumScale = 1.0f;
+        private bool _MaximumScaleCached = false;
 
         private void Start()
         {
+            CacheMaximumScale();
+        }
+
+        private void CacheMaximumScale()
+        {
             // cache out the maximum scale value we can use to adjust the progress bar value
-            if( _Mode == ProgressBarMode.AnimateScale )
+            if( _Mode == ProgressBarMode.AnimateScale && !_MaximumScaleCached )
             {
+                _MaximumScaleCached = true;
                 // The authored x scale is taken as full, so the bar shrinks from its designed
                 // size.
                 _MaximumScale = _ProgressBarVisObject.transform.localScale.x;
@@ -70,6 +77,7 @@ namespace Our.UI
 
         private void UpdateProgressBar( bool forced )
         {
+            CacheMaximumScale();
             Image img = _ProgressBarVisObject.GetComponent<Image>();
 
 
