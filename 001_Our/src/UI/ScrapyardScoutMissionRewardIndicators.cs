@@ -351,14 +351,23 @@ namespace Our.UI
 					if(useSpecializedRandomIndicatorPrefab)
 					{
 						// If specialzied indicator prefab is found, consult the pool of indicators for such randoms.
-						rewardIndicator = _RandomRewardIndicators.Find(i => !i.IsEnabled);
+						var pooledRandomRewardIndicator = _RandomRewardIndicators.Find(i => !i.IsEnabled);
+
+						if(pooledRandomRewardIndicator != null)
+						{
+							// Pooled indicators may come from serialized data without the callback attached.
+							pooledRandomRewardIndicator._OnFinishedRevealing -= OnRandomRewardFinishedRevealing;
+							pooledRandomRewardIndicator._OnFinishedRevealing += OnRandomRewardFinishedRevealing;
+						}
+
+						rewardIndicator = pooledRandomRewardIndicator;
 
 						if(rewardIndicator == null)
 						{
 							var rewardIndicatorObj = OurPrefabUtils.Instatiate(_RandomRewardIndicatorPrefab.gameObject) as GameObject;
 							var newRandomRewardIndicator = rewardIndicatorObj.GetComponent<ScrapyardScoutMissionRandomRewardIndicator>();
 							
-							// Attach callback only if a new random reward indicator was instantiated.
+							// Attach callback to the newly instantiated random reward indicator.
 							newRandomRewardIndicator._OnFinishedRevealing += OnRandomRewardFinishedRevealing;
 						
 							_RandomRewardIndicators.Add(newRandomRewardIndicator);
