@@ -33,6 +33,12 @@ namespace Our.UI {
 			}
 		}
 
+		private void Update() {
+			if ( this._OpenScreenWhenReady ) {
+				this.Start();
+			}
+		}
+
 		/// <summary>
 		/// We need to call this in case current screen was immediately closed not 'CloseScreenWhenReady'.
 		/// This can happen if previous screen was closed exactly same time when we called this function.
@@ -55,16 +61,19 @@ namespace Our.UI {
 
 			var parentScreen = this.GetParentScreen();
 
-			// Alpha is saved and set to zero so the parent is active but invisible until Start
-			// reveals it.
-			this._OriginalAlphaValue = parentScreen.CanvasGroup.alpha;
-			parentScreen.CanvasGroup.alpha = 0.0f;
 			parentScreen.gameObject.SetActive( true );
 
 			// Sanity check: Do not open same screen twice
 			if ( this._Initialized ) {
 				return;
 			}
+
+			// Alpha is saved and set to zero so the parent is active but invisible until Start
+			// reveals it.
+			if ( !this._OpenScreenWhenReady ) {
+				this._OriginalAlphaValue = parentScreen.CanvasGroup.alpha;
+			}
+			parentScreen.CanvasGroup.alpha = 0.0f;
 
 			this._OpenScreenWhenReady = true;
 		}
