@@ -60,9 +60,9 @@ namespace Our.UI
 		
 		public bool Equals(ScreenReference other)
 		{
-            // Only the path is compared, never the screen id, so references built from an id
-            // (empty path) all compare equal.
-            return PathIsEmpty == other.PathIsEmpty && (PathIsEmpty || _ResourcePath.Equals(other._ResourcePath));
+            // The path is compared when set; references built from an id (empty path) compare
+            // by screen id.
+            return PathIsEmpty == other.PathIsEmpty && (PathIsEmpty ? _ScreenId == other._ScreenId : _ResourcePath.Equals(other._ResourcePath));
 		}
 		
 		public override bool Equals(object obj)
