@@ -113,13 +113,14 @@ namespace Our.UI
 
         /// <summary>
         /// Input stays disabled until OnConnectActionFinished runs. On the unavailable path nothing
-        /// re-enables it. A login handler is added on every click and is never removed.
+        /// re-enables it. The login handler is subscribed once and removed after a Facebook or Debug login.
         /// </summary>
         private void OnConnectButtonClicked()
         {
             SettingsScreen.SetInputEnabled(false);
             var socialController = SocialController.Get();
             var fb = socialController.GetFacebook();
+            socialController.OnServiceLoggedIn -= OnAccountLoggedIn;
             socialController.OnServiceLoggedIn += OnAccountLoggedIn;
 
             if (socialController.IsFacebookAvailable())
@@ -134,18 +135,22 @@ namespace Our.UI
         private void OnAccountLoggedIn(SocialServiceType service)
         {
             if (service == SocialServiceType.Facebook || service == SocialServiceType.Debug)
+            {
+                SocialController.Get().OnServiceLoggedIn -= OnAccountLoggedIn;
                 SettingsDebugAccount.Get().ConnectToFacebook(OnConnectActionFinished);
+            }
         }
 
         /// <summary>
         /// When Facebook is unavailable, no logout happens and input remains disabled. The logout
-        /// handler is added on every click and is never removed.
+        /// handler is subscribed once and removed after a Facebook or Debug logout.
         /// </summary>
         private void OnDisconnectButtonClicked()
         {
             SettingsScreen.SetInputEnabled(false);
             var socialController = SocialController.Get();
             var fb = socialController.GetFacebook();
+            socialController.OnServiceLoggedOut -= OnServiceLoggedOut;
             socialController.OnServiceLoggedOut += OnServiceLoggedOut;
 
             if (socialController.IsFacebookAvailable())
@@ -156,6 +161,9 @@ namespace Our.UI
 
         void OnServiceLoggedOut(SocialServiceType obj)
         {
+            if (obj != SocialServiceType.Facebook && obj != SocialServiceType.Debug)
+                return;
+            SocialController.Get().OnServiceLoggedOut -= OnServiceLoggedOut;
             SettingsDebugAccount.Get().DisconnectFromFacebook(OnConnectActionFinished);
         }
 
