@@ -66,12 +66,14 @@ namespace Our.UI {
 			base.RebuildGUI();
 
 			if ( ShopItemData != null ) {
-				if ( ShopItemData.ItemIcon != null ) {
+				if ( ShopItemData.ItemIcon != null && _ItemImage != null ) {
 					_ItemImage.sprite = ShopItemData.ItemIcon;
 				}
 			
 				UpdateRewardIcon();
-				_RewardValueText.text = ShopItemData.Reward.ToString();
+				if ( _RewardValueText != null ) {
+					_RewardValueText.text = ShopItemData.Reward.ToString();
+				}
 			}
 		}
 	#endregion
