@@ -38,6 +38,7 @@ namespace Our.UI
 
 		public delegate void OnSocialPlatformSelectedDelegate(SupportedSocialPlatforms platform);
 		protected OnSocialPlatformSelectedDelegate _OnSocialPlatformSelected;
+		private int _OpenCount;
 	
 		public SocialSelectorScreen() : base() { ; }
 
@@ -94,6 +95,7 @@ namespace Our.UI
 		public void OpenScreen(OnSocialPlatformSelectedDelegate callback, params SupportedSocialPlatforms[] platforms)
 		{
 			_OnSocialPlatformSelected += callback;
+			_OpenCount++;
 			
 			// Every button is hidden first, so platforms left out of the call stay hidden even if
 			// an earlier call showed them.
@@ -128,26 +130,34 @@ namespace Our.UI
 		{
 			// The callback fires before the screen closes, so it can reopen the screen or read the
 			// screen's state.
+			int openCount = _OpenCount;
 			TriggerCallback(SupportedSocialPlatforms.Google);
-			CloseScreen();
+			if(openCount == _OpenCount)
+				CloseScreen();
 		}
 		
 		private void OnGooglePlusButtonClicked()
 		{
+			int openCount = _OpenCount;
 			TriggerCallback(SupportedSocialPlatforms.GooglePlus);
-			CloseScreen();
+			if(openCount == _OpenCount)
+				CloseScreen();
 		}
 		
 		private void OnGameCenterButtonClicked()
 		{
+			int openCount = _OpenCount;
 			TriggerCallback(SupportedSocialPlatforms.GameCenter);
-			CloseScreen();
+			if(openCount == _OpenCount)
+				CloseScreen();
 		}
 		
 		private void OnFacebookButtonClicked()
 		{
+			int openCount = _OpenCount;
 			TriggerCallback(SupportedSocialPlatforms.Facebook);
-			CloseScreen();
+			if(openCount == _OpenCount)
+				CloseScreen();
 		}
 
 		private void SetButtonEnabled(string ID, bool enabled)
@@ -158,15 +168,16 @@ namespace Our.UI
 		}
 		
 		/// <summary>
-		/// Clearing after the call means a second click before closing, or a reopen inside the
-		/// callback, does not reuse the old callbacks.
+		/// Clearing before the call means a second click before closing, or a reopen inside the
+		/// callback, does not reuse the old callbacks, and a reopen keeps its new callback.
 		/// </summary>
 		private void TriggerCallback(SupportedSocialPlatforms platform)
 		{
-			if(_OnSocialPlatformSelected != null)
+			OnSocialPlatformSelectedDelegate callback = _OnSocialPlatformSelected;
+			if(callback != null)
 			{
-				_OnSocialPlatformSelected(platform);
 				_OnSocialPlatformSelected = null;
+				callback(platform);
 			}
 		}
 	}
