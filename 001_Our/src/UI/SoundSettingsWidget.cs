@@ -88,8 +88,9 @@ namespace Our.UI
     Start()
     {
       // Start runs after the first OnEnable. The flag keeps that early OnEnable from reading the
-      // sound manager before setup. The toggles are first synced on a later enable.
+      // sound manager before setup. The toggles are first synced here in Start.
       _IsPrepared = true;
+      UpdateSoundState();
     }
 
     protected void
