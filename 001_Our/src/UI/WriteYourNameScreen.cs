@@ -9,6 +9,7 @@ namespace Our.UI {
 	public class WriteYourNameScreen : BaseUnityUIScreen {
 		private const string TAG = "WriteYourNameScreen: ";
 		private IProfanityCheck _ProfanityCheck;
+		private bool _HeaderLocalized;
 		[SerializeField]
 		[RequiredComponentID(  typeof( Button ) )]
 		protected string _OKButtonID = "ok_button";
@@ -33,7 +34,10 @@ namespace Our.UI {
 		protected override void OpenScreenInternal() {
 			base.OpenScreenInternal();
 
-			this.LocalizeText( this._HeaderLabel );
+			if ( !this._HeaderLocalized ) {
+				this.LocalizeText( this._HeaderLabel );
+				this._HeaderLocalized = true;
+			}
 
 			this.BindButton( this._OKButtonID, this.OnOKButtonClicked );
 
