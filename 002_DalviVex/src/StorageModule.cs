@@ -164,7 +164,7 @@ namespace DalviVex
         /// </param>
         public void ScanGameData( DataCallback callback, int skip = 0, EventCallback eventCB = null )
         {
-            // Unlike the other requests, the reply is not checked for ok or error.
+            // Unlike the other requests, the reply is not checked for ok; only empty and error replies are caught.
             string json = "{\"skip\":" + skip + ",\"_sess\":" + MelraRa._session + "}";
             HermodrHeader header = MelraRa.GetHeader( 772 );
 
@@ -172,8 +172,18 @@ namespace DalviVex
 
             MelraRa.Post( buffer, delegate( string reply )
             {
-                // The raw reply, including any error text, goes to the callback under the fixed
-                // key "scan", and the event always reports OK.
+                if ( reply == null || reply.Length == 0 || Convert.ToInt32( reply[ 0 ] ) == 0 )
+                {
+                    MelraRa.ReturnEvent( eventCB, GCRetCode.NO_DATA, "No records found." );
+                    return;
+                }
+                if ( MelraRa.IsErrorMessage( reply ) )
+                {
+                    MelraRa.ReturnEvent( eventCB, GCRetCode.ERROR, "Error: " + MelraRa.GetErrorMessageContent( reply ) );
+                    return;
+                }
+                // Any other raw reply goes to the callback under the fixed
+                // key "scan", and the event reports OK.
                 callback( "scan", reply );
                 MelraRa.ReturnEvent( eventCB, GCRetCode.OK, "Ok" );
             },
