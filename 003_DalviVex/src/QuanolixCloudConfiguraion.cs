@@ -29,9 +29,9 @@ namespace DalviVex
 				major = version.Major;
 				minor = version.Minor;
 				// Build and Revision read as -1 when the source version has only two or three
-				// parts, and those -1 values then make CovertToSystemVersion throw.
-				build = version.Build;
-				revision = version.Revision;
+				// parts, so those values are stored as zero for CovertToSystemVersion.
+				build = Math.Max(0, version.Build);
+				revision = Math.Max(0, version.Revision);
 			}
 
 			public string ToString()
