@@ -22,7 +22,7 @@ namespace Our
         /// This key keeps the "RifflemanBuilding" prefix, so changing it would orphan skill tree
         /// lock state already saved under it.
         /// </summary>
-        private const string _SkillTreeLockSaveKey = "RifflemanBuilding/SkillTreeLock";
+        private const string _SkillTreeLockSaveKey = "EngineerBuilding/SkillTreeLock";
 
         #endregion // Constants & Statics
 

@@ -33,7 +33,7 @@ namespace Our
 		//			Save Keys
 		//***************************************
 
-		private const string _SkillTreeLockSaveKey = "RifflemanBuilding/SkillTreeLock";
+		private const string _SkillTreeLockSaveKey = "MedicBuilding/SkillTreeLock";
 
 		//***************************************
 		//			Getters / Setters
