@@ -50,11 +50,9 @@ namespace Our.UI
         UpdateIndicatorInstances
             ()
             {
-            // Remove drops one match per call and returns false when none is left, so this loop
-            // strips every null entry, such as indicators whose objects were destroyed, before
+            // Strips every entry whose indicator object was destroyed (Unity's null check), before
             // indexes are matched to covers.
-            while
-                (_UnitInfoIndicators.Remove(null));
+            _UnitInfoIndicators.RemoveAll(indicator => indicator == null);
 
             // The index into this array is also the index into _UnitInfoIndicators and the sibling
             // index, so the order of covers decides the on-screen order.

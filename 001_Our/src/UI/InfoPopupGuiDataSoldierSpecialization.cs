@@ -80,7 +80,7 @@ namespace Our.UI
         private void PreparePropertyInstances(int instancesCount)
         {
             // Drops entries whose objects were destroyed, so indices below line up with live rows.
-            while (_PropertyInstances.Remove(null)) { }
+            _PropertyInstances.RemoveAll(instance => instance == null);
 
             for (int propertyIndex = 0; propertyIndex < Mathf.Max(instancesCount, _PropertyInstances.Count); propertyIndex++)
             {

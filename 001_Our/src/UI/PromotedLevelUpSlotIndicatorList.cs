@@ -50,8 +50,8 @@ namespace Our.UI
     
         private void Configure(int currentLevel, int maxLevel, int premiumSlotsCount, GetNumberOfSlotsForLevelDelegte getNumberOfSlotsForLevel, Transform slotIndicatorParent, int firstSlotIndicatorSiblingIndex, string buildingName)
         {
-            while (_FutureSlotIndicators.Remove(null));
-            while (_PremiumSlotIndicators.Remove(null));
+            _FutureSlotIndicators.RemoveAll(o => o == null);
+            _PremiumSlotIndicators.RemoveAll(o => o == null);
             if (_PromotedLevelUpSlotIndicatorPrefab != null)
             {
                 // Level 0 or below counts as having no slots yet, so every slot of level 1 and up
