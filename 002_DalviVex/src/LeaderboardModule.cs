@@ -1,7 +1,5 @@
 using System.Collections.Generic;
 using SimpleJSON;
-using MelraRa = DalviVex.QuanolixCloud;
-using MelraRaID = DalviVex.QuanolixCloudID;
 using System;
 
 namespace DalviVex
@@ -165,7 +163,7 @@ namespace DalviVex
             HermodrHeader header = GetHeader( 1006 );
 
             // This request is sent as a bare header with a zero message length.
-            MelraRa.Post( header.GetHeader(), delegate( string reply )
+            QuanolixCloud.Post( header.GetHeader(), delegate( string reply )
             {
                 JSONNode node = JSON.Parse( reply );
 
@@ -217,7 +215,7 @@ namespace DalviVex
 
             byte[] buffer = header.AppendMessage( json );
 
-            MelraRa.Post( buffer, delegate( string reply )
+            QuanolixCloud.Post( buffer, delegate( string reply )
             {
                 JSONNode node = JSON.Parse( reply );
 
@@ -253,10 +251,10 @@ namespace DalviVex
 
             // The id is always the current user's id, not a value supplied by the caller.
             string message = "{{\"name\":\"{0}\",\"id\":{1},\"score\":{2} }}";
-            string json = string.Format( message, name, MelraRa._userID, score );
+            string json = string.Format( message, name, QuanolixCloud._userID, score );
 
             byte[] buffer = header.AppendMessage( json );
-            MelraRa.Post( buffer, delegate ( string reply )
+            QuanolixCloud.Post( buffer, delegate ( string reply )
             {
                 JSONNode node = JSON.Parse( reply );
 
@@ -287,7 +285,7 @@ namespace DalviVex
             string json = string.Format( message, name, start, num );
 
             byte[] buffer = header.AppendMessage( json );
-            MelraRa.Post( buffer, delegate ( string reply )
+            QuanolixCloud.Post( buffer, delegate ( string reply )
             {
                 JSONNode node = JSON.Parse( reply );
 
@@ -329,11 +327,11 @@ namespace DalviVex
             HermodrHeader header = GetHeader( 1003 );
 
             string message = "{{\"name\":\"{0}\",\"id\":{1}}}";
-            string json = string.Format( message, name, MelraRa._userID );
+            string json = string.Format( message, name, QuanolixCloud._userID );
 
             byte[] buffer = header.AppendMessage( json );
 
-            MelraRa.Post( buffer, delegate ( string reply )
+            QuanolixCloud.Post( buffer, delegate ( string reply )
             {
                 JSONNode node = JSON.Parse( reply );
                 
@@ -370,7 +368,7 @@ namespace DalviVex
             string json = string.Format( message, name );
 
             byte[] buffer = header.AppendMessage( json );
-            MelraRa.Post( buffer, delegate ( string reply )
+            QuanolixCloud.Post( buffer, delegate ( string reply )
             {
                 JSONNode node = JSON.Parse( reply );
 
@@ -395,7 +393,7 @@ namespace DalviVex
             string json = string.Format( message, name );
 
             byte[] buffer = header.AppendMessage( json );
-            MelraRa.Post( buffer, delegate ( string reply )
+            QuanolixCloud.Post( buffer, delegate ( string reply )
             {
                 JSONNode node = JSON.Parse( reply );
 
@@ -422,7 +420,7 @@ namespace DalviVex
             Result result = new Result();
             result.Code = code;
             result.Item = null;
-            result.Message = MelraRa.GetErrorMessageContent( reply );
+            result.Message = QuanolixCloud.GetErrorMessageContent( reply );
             result.IsOk = false;
             return result;
         }
@@ -451,7 +449,7 @@ namespace DalviVex
         {
             // Every leaderboard request uses version 0, dest 2, src 255, the app reference and the
             // current user id; msgLen stays 0 until AppendMessage sets it.
-            return new HermodrHeader( 0, 2, 255, MelraRaID.AppRef, msg, 0, MelraRa._userID );
+            return new HermodrHeader( 0, 2, 255, QuanolixCloudID.AppRef, msg, 0, QuanolixCloud._userID );
         }
     }
 }

@@ -1,7 +1,5 @@
 using System;
 using SimpleJSON;
-using MelraRa = DalviVex.QuanolixCloud;
-using MelraRaID = DalviVex.QuanolixCloudID;
 
 namespace DalviVex
 {
@@ -29,40 +27,40 @@ namespace DalviVex
         {
             // The key is concatenated without escaping, so quotes in it break the JSON.
             string json = "{ \"key\": \"" + key + "\" }";
-            HermodrHeader header = MelraRa.GetHeader( 769 );
+            HermodrHeader header = QuanolixCloud.GetHeader( 769 );
 
             byte[] buffer = header.AppendMessage( json );
 
-            MelraRa.Post( buffer, delegate( string reply )
+            QuanolixCloud.Post( buffer, delegate( string reply )
             {
                 // A null, empty or NUL-leading reply means there is no record for the key,
                 // reported as NO_DATA rather than an error.
                 if ( reply == null || reply.Length == 0 || Convert.ToInt32( reply[ 0 ] ) == 0 )
                 {
-                    MelraRa.ReturnEvent( eventCB, GCRetCode.NO_DATA, "Key not found." );
+                    QuanolixCloud.ReturnEvent( eventCB, GCRetCode.NO_DATA, "Key not found." );
                     return;
                 }
-                if ( MelraRa.IsOkMessage( reply ) )
+                if ( QuanolixCloud.IsOkMessage( reply ) )
                 {
                     // Remove the indexing array before passing data back.
-                    reply = MelraRa.RemoveIndexesFromGameRecord( reply );
+                    reply = QuanolixCloud.RemoveIndexesFromGameRecord( reply );
                     // The data callback runs before the OK event, so event handlers can assume the
                     // data has already been delivered.
-                    callback( key, MelraRa.GetOkMessageContent( reply ) );
-                    MelraRa.ReturnEvent( eventCB, GCRetCode.OK, "Ok" );
+                    callback( key, QuanolixCloud.GetOkMessageContent( reply ) );
+                    QuanolixCloud.ReturnEvent( eventCB, GCRetCode.OK, "Ok" );
                 }
-                else if ( MelraRa.IsErrorMessage( reply ) )
+                else if ( QuanolixCloud.IsErrorMessage( reply ) )
                 {
-                    MelraRa.ReturnEvent( eventCB, GCRetCode.ERROR, "Error: " + MelraRa.GetErrorMessageContent( reply ) );
+                    QuanolixCloud.ReturnEvent( eventCB, GCRetCode.ERROR, "Error: " + QuanolixCloud.GetErrorMessageContent( reply ) );
                 }
                 else
                 {
-                    MelraRa.ReturnEvent( eventCB, GCRetCode.ERROR, "Invalid response from server." );
+                    QuanolixCloud.ReturnEvent( eventCB, GCRetCode.ERROR, "Invalid response from server." );
                 }
             },
             delegate( GCRetCode code, string message )
             {
-                MelraRa.ReturnEvent( eventCB, code, message );
+                QuanolixCloud.ReturnEvent( eventCB, code, message );
             } );
         }
 
@@ -79,41 +77,41 @@ namespace DalviVex
         {
             // Index data is added before the record is escaped, so the stored value includes it;
             // GetGameData removes it again on read.
-            data = MelraRa.AddIndexesToGameRecord( data, MelraRaID.AppRef, 'd' );
+            data = QuanolixCloud.AddIndexesToGameRecord( data, QuanolixCloudID.AppRef, 'd' );
 
             // Only the value is escaped; the key is inserted as given.
             string json = "{\"key\":\"" + key
-                                  + "\",\"value\":\"" + MelraRa.EscapeForJson( data )
-                                  + "\",\"_sess\":" + MelraRa._session + "}";
-            HermodrHeader header = MelraRa.GetHeader( 801 );
+                                  + "\",\"value\":\"" + QuanolixCloud.EscapeForJson( data )
+                                  + "\",\"_sess\":" + QuanolixCloud._session + "}";
+            HermodrHeader header = QuanolixCloud.GetHeader( 801 );
 
             byte[] buffer = header.AppendMessage( json );
 
-            MelraRa.Post( buffer, delegate( string reply )
+            QuanolixCloud.Post( buffer, delegate( string reply )
             {
                 // For writes an empty or NUL-leading reply counts as an error, unlike reads, which
                 // treat it as missing data.
                 if ( reply == null || reply.Length == 0 || Convert.ToInt32( reply[ 0 ] ) == 0 )
                 {
-                    MelraRa.ReturnEvent( eventCB, GCRetCode.ERROR, "Null response from server." );
+                    QuanolixCloud.ReturnEvent( eventCB, GCRetCode.ERROR, "Null response from server." );
                     return;
                 }
-                if ( MelraRa.IsOkMessage( reply ) )
+                if ( QuanolixCloud.IsOkMessage( reply ) )
                 {
-                    MelraRa.ReturnEvent( eventCB, GCRetCode.OK, "Ok" );
+                    QuanolixCloud.ReturnEvent( eventCB, GCRetCode.OK, "Ok" );
                 }
-                else if ( MelraRa.IsErrorMessage( reply ) )
+                else if ( QuanolixCloud.IsErrorMessage( reply ) )
                 {
-                    MelraRa.ReturnEvent( eventCB, GCRetCode.ERROR, "Error: " + MelraRa.GetErrorMessageContent( reply ) );
+                    QuanolixCloud.ReturnEvent( eventCB, GCRetCode.ERROR, "Error: " + QuanolixCloud.GetErrorMessageContent( reply ) );
                 }
                 else
                 {
-                    MelraRa.ReturnEvent( eventCB, GCRetCode.ERROR, "Invalid response from server." );
+                    QuanolixCloud.ReturnEvent( eventCB, GCRetCode.ERROR, "Invalid response from server." );
                 }
             },
             delegate( GCRetCode code, string message )
             {
-                MelraRa.ReturnEvent( eventCB, code, message );
+                QuanolixCloud.ReturnEvent( eventCB, code, message );
             } );
         }
 
@@ -125,34 +123,34 @@ namespace DalviVex
         /// </param>
         public void DeleteGameData( string key, EventCallback eventCB = null )
         {
-            string json = "{ \"key\": \"" + key + "\",\"_sess\":" + MelraRa._session + "}";
-            HermodrHeader header = MelraRa.GetHeader( 802 );
+            string json = "{ \"key\": \"" + key + "\",\"_sess\":" + QuanolixCloud._session + "}";
+            HermodrHeader header = QuanolixCloud.GetHeader( 802 );
 
             byte[] buffer = header.AppendMessage( json );
 
-            MelraRa.Post( buffer, delegate( string reply )
+            QuanolixCloud.Post( buffer, delegate( string reply )
             {
                 if ( reply == null || reply.Length == 0 || Convert.ToInt32( reply[ 0 ] ) == 0 )
                 {
-                    MelraRa.ReturnEvent( eventCB, GCRetCode.ERROR, "Null response from server." );
+                    QuanolixCloud.ReturnEvent( eventCB, GCRetCode.ERROR, "Null response from server." );
                     return;
                 }
-                if ( MelraRa.IsOkMessage( reply ) )
+                if ( QuanolixCloud.IsOkMessage( reply ) )
                 {
-                    MelraRa.ReturnEvent( eventCB, GCRetCode.OK, "Ok" );
+                    QuanolixCloud.ReturnEvent( eventCB, GCRetCode.OK, "Ok" );
                 }
-                else if ( MelraRa.IsErrorMessage( reply ) )
+                else if ( QuanolixCloud.IsErrorMessage( reply ) )
                 {
-                    MelraRa.ReturnEvent( eventCB, GCRetCode.ERROR, "Error: " + MelraRa.GetErrorMessageContent( reply ) );
+                    QuanolixCloud.ReturnEvent( eventCB, GCRetCode.ERROR, "Error: " + QuanolixCloud.GetErrorMessageContent( reply ) );
                 }
                 else
                 {
-                    MelraRa.ReturnEvent( eventCB, GCRetCode.ERROR, "Invalid response from server." );
+                    QuanolixCloud.ReturnEvent( eventCB, GCRetCode.ERROR, "Invalid response from server." );
                 }
             },
             delegate( GCRetCode code, string message )
             {
-                MelraRa.ReturnEvent( eventCB, code, message );
+                QuanolixCloud.ReturnEvent( eventCB, code, message );
             } );
         }
 
@@ -165,31 +163,31 @@ namespace DalviVex
         public void ScanGameData( DataCallback callback, int skip = 0, EventCallback eventCB = null )
         {
             // Unlike the other requests, the reply is not checked for ok; only empty and error replies are caught.
-            string json = "{\"skip\":" + skip + ",\"_sess\":" + MelraRa._session + "}";
-            HermodrHeader header = MelraRa.GetHeader( 772 );
+            string json = "{\"skip\":" + skip + ",\"_sess\":" + QuanolixCloud._session + "}";
+            HermodrHeader header = QuanolixCloud.GetHeader( 772 );
 
             byte[] buffer = header.AppendMessage( json );
 
-            MelraRa.Post( buffer, delegate( string reply )
+            QuanolixCloud.Post( buffer, delegate( string reply )
             {
                 if ( reply == null || reply.Length == 0 || Convert.ToInt32( reply[ 0 ] ) == 0 )
                 {
-                    MelraRa.ReturnEvent( eventCB, GCRetCode.NO_DATA, "No records found." );
+                    QuanolixCloud.ReturnEvent( eventCB, GCRetCode.NO_DATA, "No records found." );
                     return;
                 }
-                if ( MelraRa.IsErrorMessage( reply ) )
+                if ( QuanolixCloud.IsErrorMessage( reply ) )
                 {
-                    MelraRa.ReturnEvent( eventCB, GCRetCode.ERROR, "Error: " + MelraRa.GetErrorMessageContent( reply ) );
+                    QuanolixCloud.ReturnEvent( eventCB, GCRetCode.ERROR, "Error: " + QuanolixCloud.GetErrorMessageContent( reply ) );
                     return;
                 }
                 // Any other raw reply goes to the callback under the fixed
                 // key "scan", and the event reports OK.
                 callback( "scan", reply );
-                MelraRa.ReturnEvent( eventCB, GCRetCode.OK, "Ok" );
+                QuanolixCloud.ReturnEvent( eventCB, GCRetCode.OK, "Ok" );
             },
             delegate( GCRetCode code, string message )
             {
-                MelraRa.ReturnEvent( eventCB, code, message );
+                QuanolixCloud.ReturnEvent( eventCB, code, message );
             } );
         }
 
@@ -204,46 +202,46 @@ namespace DalviVex
         /// </param>
         public void GetUserData( string key, DataCallback callback, EventCallback eventCB = null )
         {
-            string json = "{ \"key\": \"" + key + "\",\"_sess\":" + MelraRa._session + "}";
-            HermodrHeader header = MelraRa.GetHeader( 785 );
+            string json = "{ \"key\": \"" + key + "\",\"_sess\":" + QuanolixCloud._session + "}";
+            HermodrHeader header = QuanolixCloud.GetHeader( 785 );
 
             byte[] buffer = header.AppendMessage( json );
 
-            MelraRa.Post( buffer, delegate( string reply )
+            QuanolixCloud.Post( buffer, delegate( string reply )
             {
                 if ( reply == null || reply.Length == 0 || Convert.ToInt32( reply[ 0 ] ) == 0 )
                 {
-                    MelraRa.ReturnEvent( eventCB, GCRetCode.NO_DATA, "Key not found." );
+                    QuanolixCloud.ReturnEvent( eventCB, GCRetCode.NO_DATA, "Key not found." );
                     return;
                 }
-                if ( MelraRa.IsOkMessage( reply ) )
+                if ( QuanolixCloud.IsOkMessage( reply ) )
                 {
                     // Remove the indexing array before passing data back.
-                    reply = MelraRa.RemoveIndexesFromUserRecord( reply );
-                    callback( key, MelraRa.GetOkMessageContent( reply ) );
-                    MelraRa.ReturnEvent( eventCB, GCRetCode.OK, "Ok" );
+                    reply = QuanolixCloud.RemoveIndexesFromUserRecord( reply );
+                    callback( key, QuanolixCloud.GetOkMessageContent( reply ) );
+                    QuanolixCloud.ReturnEvent( eventCB, GCRetCode.OK, "Ok" );
                 }
-                else if ( MelraRa.IsErrorMessage( reply ) )
+                else if ( QuanolixCloud.IsErrorMessage( reply ) )
                 {
                     // Only this exact reply, including its trailing NUL, maps to NOT_AUTHORISED;
                     // any other error text gives a plain ERROR.
                     if ( reply == "{\"err\":\"Not signed-in.\"}\0" )
                     {
-                        MelraRa.ReturnEvent( eventCB, GCRetCode.NOT_AUTHORISED, "Sign-in required for this function." );
+                        QuanolixCloud.ReturnEvent( eventCB, GCRetCode.NOT_AUTHORISED, "Sign-in required for this function." );
                     }
                     else
                     {
-                        MelraRa.ReturnEvent( eventCB, GCRetCode.ERROR, "Error: " + MelraRa.GetErrorMessageContent( reply ) );
+                        QuanolixCloud.ReturnEvent( eventCB, GCRetCode.ERROR, "Error: " + QuanolixCloud.GetErrorMessageContent( reply ) );
                     }
                 }
                 else
                 {
-                    MelraRa.ReturnEvent( eventCB, GCRetCode.ERROR, "Invalid response from server." );
+                    QuanolixCloud.ReturnEvent( eventCB, GCRetCode.ERROR, "Invalid response from server." );
                 }
             },
             delegate( GCRetCode code, string message )
             {
-                MelraRa.ReturnEvent( eventCB, code, message );
+                QuanolixCloud.ReturnEvent( eventCB, code, message );
             } );
         }
 
@@ -260,54 +258,54 @@ namespace DalviVex
         {
             // Writes are refused locally when there is no user module or no login, so no request
             // is sent.
-            UserModule userModule = MelraRa.GetUserModule();
+            UserModule userModule = QuanolixCloud.GetUserModule();
 
             if ( userModule == null )
             {
-                MelraRa.ReturnEvent( eventCB, GCRetCode.ERROR, "User module not available." );
+                QuanolixCloud.ReturnEvent( eventCB, GCRetCode.ERROR, "User module not available." );
                 return;
             }
             else if ( !userModule.IsLoggedIn() )
             {
-                MelraRa.ReturnEvent( eventCB, GCRetCode.ERROR, "Must be logged in to save user data." );
+                QuanolixCloud.ReturnEvent( eventCB, GCRetCode.ERROR, "Must be logged in to save user data." );
                 return;
             }
 
             // The user id is added as index data, so the record is tied to the user signed in at
             // write time.
-            data = MelraRa.AddIndexesToUserRecord( data, MelraRaID.AppRef, 'g', MelraRa._userID );
+            data = QuanolixCloud.AddIndexesToUserRecord( data, QuanolixCloudID.AppRef, 'g', QuanolixCloud._userID );
 
             string json = "{\"key\":\"" + key
-                                   + "\",\"value\":\"" + MelraRa.EscapeForJson( data )
-                                   + "\",\"_sess\":" + MelraRa._session + "}";
+                                   + "\",\"value\":\"" + QuanolixCloud.EscapeForJson( data )
+                                   + "\",\"_sess\":" + QuanolixCloud._session + "}";
 
-            HermodrHeader header = MelraRa.GetHeader( 817 );
+            HermodrHeader header = QuanolixCloud.GetHeader( 817 );
 
             byte[] buffer = header.AppendMessage( json );
 
-            MelraRa.Post( buffer, delegate( string reply )
+            QuanolixCloud.Post( buffer, delegate( string reply )
             {
                 if ( reply == null || reply.Length == 0 || Convert.ToInt32( reply[ 0 ] ) == 0 )
                 {
-                    MelraRa.ReturnEvent( eventCB, GCRetCode.ERROR, "Null response from server." );
+                    QuanolixCloud.ReturnEvent( eventCB, GCRetCode.ERROR, "Null response from server." );
                     return;
                 }
-                if ( MelraRa.IsOkMessage( reply ) )
+                if ( QuanolixCloud.IsOkMessage( reply ) )
                 {
-                    MelraRa.ReturnEvent( eventCB, GCRetCode.OK, "Ok" );
+                    QuanolixCloud.ReturnEvent( eventCB, GCRetCode.OK, "Ok" );
                 }
-                else if ( MelraRa.IsErrorMessage( reply ) )
+                else if ( QuanolixCloud.IsErrorMessage( reply ) )
                 {
-                    MelraRa.ReturnEvent( eventCB, GCRetCode.ERROR, "Error: " + MelraRa.GetErrorMessageContent( reply ) );
+                    QuanolixCloud.ReturnEvent( eventCB, GCRetCode.ERROR, "Error: " + QuanolixCloud.GetErrorMessageContent( reply ) );
                 }
                 else
                 {
-                    MelraRa.ReturnEvent( eventCB, GCRetCode.ERROR, "Invalid response from server." );
+                    QuanolixCloud.ReturnEvent( eventCB, GCRetCode.ERROR, "Invalid response from server." );
                 }
             },
             delegate( GCRetCode code, string message )
             {
-                MelraRa.ReturnEvent( eventCB, code, message );
+                QuanolixCloud.ReturnEvent( eventCB, code, message );
             } );
         }
 
@@ -320,34 +318,34 @@ namespace DalviVex
         public void DeleteUserData( string key, EventCallback eventCB = null )
         {
             // Deletion sends the session value along with the key, as the other user calls do.
-            string json = "{ \"key\": \"" + key + "\",\"_sess\":" + MelraRa._session + "}";
-            HermodrHeader header = MelraRa.GetHeader( 818 );
+            string json = "{ \"key\": \"" + key + "\",\"_sess\":" + QuanolixCloud._session + "}";
+            HermodrHeader header = QuanolixCloud.GetHeader( 818 );
 
             byte[] buffer = header.AppendMessage( json );
 
-            MelraRa.Post( buffer, delegate( string reply )
+            QuanolixCloud.Post( buffer, delegate( string reply )
             {
                 if ( reply == null || reply.Length == 0 || Convert.ToInt32( reply[ 0 ] ) == 0 )
                 {
-                    MelraRa.ReturnEvent( eventCB, GCRetCode.ERROR, "Null response from server." );
+                    QuanolixCloud.ReturnEvent( eventCB, GCRetCode.ERROR, "Null response from server." );
                     return;
                 }
-                if ( MelraRa.IsOkMessage( reply ) )
+                if ( QuanolixCloud.IsOkMessage( reply ) )
                 {
-                    MelraRa.ReturnEvent( eventCB, GCRetCode.OK, "Ok" );
+                    QuanolixCloud.ReturnEvent( eventCB, GCRetCode.OK, "Ok" );
                 }
-                else if ( MelraRa.IsErrorMessage( reply ) )
+                else if ( QuanolixCloud.IsErrorMessage( reply ) )
                 {
-                    MelraRa.ReturnEvent( eventCB, GCRetCode.ERROR, "Error: " + MelraRa.GetErrorMessageContent( reply ) );
+                    QuanolixCloud.ReturnEvent( eventCB, GCRetCode.ERROR, "Error: " + QuanolixCloud.GetErrorMessageContent( reply ) );
                 }
                 else
                 {
-                    MelraRa.ReturnEvent( eventCB, GCRetCode.ERROR, "Invalid response from server." );
+                    QuanolixCloud.ReturnEvent( eventCB, GCRetCode.ERROR, "Invalid response from server." );
                 }
             },
             delegate( GCRetCode code, string message )
             {
-                MelraRa.ReturnEvent( eventCB, code, message );
+                QuanolixCloud.ReturnEvent( eventCB, code, message );
             } );
         }
     }
