@@ -23,15 +23,15 @@ namespace Our
         /// </summary>
         public static EffectOverTimeCoffeeShock Create(float duration, ISpecialAbilityTarget target, GameObject coffeeEffectParticlesPrefab)
         {
-            EffectOverTimeCoffeeShock godf = new EffectOverTimeCoffeeShock(duration, target);
+            EffectOverTimeCoffeeShock effect = new EffectOverTimeCoffeeShock(duration, target);
 
             if (coffeeEffectParticlesPrefab != null)
             {
-                godf._CoffeeParticles = EffectsManager.Get().SpawnParticleEffect<ParticleEffect>(coffeeEffectParticlesPrefab, target.transform.gameObject);
-                godf._CoffeeParticles.SetDestroyAfterTimeMode(duration);
+                effect._CoffeeParticles = EffectsManager.Get().SpawnParticleEffect<ParticleEffect>(coffeeEffectParticlesPrefab, target.transform.gameObject);
+                effect._CoffeeParticles.SetDestroyAfterTimeMode(duration);
             }
 
-            return godf;
+            return effect;
         }
 
         public override void OnReceived(ActionCentral receiver)

@@ -20,17 +20,17 @@ namespace Our
 
         public static EffectOverTimeCooldownReduced Create(float duration, Soldier target, float cooldownMultiplier, GameObject particlesPrefab)
         {
-            EffectOverTimeCooldownReduced godf = new EffectOverTimeCooldownReduced(duration, target);
-            godf._CooldownMultiplier = cooldownMultiplier;
+            EffectOverTimeCooldownReduced effect = new EffectOverTimeCooldownReduced(duration, target);
+            effect._CooldownMultiplier = cooldownMultiplier;
             
             if (particlesPrefab != null)
             {
                 // The particles are destroyed after the duration even if Finish never stops them.
-                godf._PinDownParticles = EffectsManager.Get().SpawnParticleEffect<ParticleEffect>(particlesPrefab, target.gameObject);
-                godf._PinDownParticles.SetDestroyAfterTimeMode(duration);
+                effect._PinDownParticles = EffectsManager.Get().SpawnParticleEffect<ParticleEffect>(particlesPrefab, target.gameObject);
+                effect._PinDownParticles.SetDestroyAfterTimeMode(duration);
             }
 
-            return godf;
+            return effect;
         }
 
         /// <summary>

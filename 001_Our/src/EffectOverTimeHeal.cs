@@ -16,11 +16,11 @@ namespace Our
 
         public static EffectOverTimeHeal Create(float duration, Soldier target, float healedTotal)
         {
-            EffectOverTimeHeal godf = new EffectOverTimeHeal(duration, target);
+            EffectOverTimeHeal effect = new EffectOverTimeHeal(duration, target);
             // The duration is truncated: 30 in total over 3.5 s gives 30 / 3 = 10 per tick.
-            godf._HealPerTick = healedTotal / (int)duration;
+            effect._HealPerTick = healedTotal / (int)duration;
 
-            return godf;
+            return effect;
         }
 
         public override void Update()

@@ -20,15 +20,15 @@ namespace Our
 
         public static EffectOverTimeKeepAlive Create(float duration, ISpecialAbilityTarget target, GameObject coffeeEffectParticlesPrefab)
         {
-            EffectOverTimeKeepAlive godf = new EffectOverTimeKeepAlive(duration, target);
+            EffectOverTimeKeepAlive effect = new EffectOverTimeKeepAlive(duration, target);
 
             if (coffeeEffectParticlesPrefab != null)
             {
-                godf._CoffeeParticles = EffectsManager.Get().SpawnParticleEffect<ParticleEffect>(coffeeEffectParticlesPrefab, target.transform.gameObject);  
-                godf._CoffeeParticles.SetDestroyAfterTimeMode(duration);
+                effect._CoffeeParticles = EffectsManager.Get().SpawnParticleEffect<ParticleEffect>(coffeeEffectParticlesPrefab, target.transform.gameObject);  
+                effect._CoffeeParticles.SetDestroyAfterTimeMode(duration);
             }
 
-            return godf;
+            return effect;
         }
 
         /// <summary>

@@ -20,7 +20,7 @@ namespace Our
 
         public static EffectOverTimeStaticShock Create(float duration, ISpecialAbilityTarget target, GameObject staticShockParticlesPrefab)
         {
-            EffectOverTimeStaticShock godf = new EffectOverTimeStaticShock(duration, target);
+            EffectOverTimeStaticShock effect = new EffectOverTimeStaticShock(duration, target);
 
             if (staticShockParticlesPrefab != null)
             {
@@ -39,11 +39,11 @@ namespace Our
                     obj = target.transform.gameObject;
                 }
 
-                godf._StaticShockParticles = EffectsManager.Get().SpawnParticleEffect<ParticleEffect>(staticShockParticlesPrefab, obj);
-                godf._StaticShockParticles.SetDestroyAfterTimeMode(duration);
+                effect._StaticShockParticles = EffectsManager.Get().SpawnParticleEffect<ParticleEffect>(staticShockParticlesPrefab, obj);
+                effect._StaticShockParticles.SetDestroyAfterTimeMode(duration);
             }
 
-            return godf;
+            return effect;
         }
 
         public override void OnReceived(ActionCentral receiver)

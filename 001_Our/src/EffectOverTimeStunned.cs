@@ -14,16 +14,16 @@ namespace Our
 
         public static EffectOverTimeStunned Create(float duration, Soldier target, GameObject particlesPrefab)
         {
-            EffectOverTimeStunned godf = new EffectOverTimeStunned(duration, target);
+            EffectOverTimeStunned effect = new EffectOverTimeStunned(duration, target);
 
             if (particlesPrefab != null)
             {
                 // The particles are destroyed after the duration even if Finish never stops them.
-                godf._StunnedParticles = EffectsManager.Get().SpawnParticleEffect<ParticleEffect>(particlesPrefab, target.gameObject);
-                godf._StunnedParticles.SetDestroyAfterTimeMode(duration);
+                effect._StunnedParticles = EffectsManager.Get().SpawnParticleEffect<ParticleEffect>(particlesPrefab, target.gameObject);
+                effect._StunnedParticles.SetDestroyAfterTimeMode(duration);
             }
 
-            return godf;
+            return effect;
         }
 
         /// <summary>

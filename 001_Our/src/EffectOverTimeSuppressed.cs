@@ -14,16 +14,16 @@ namespace Our
 
         public static EffectOverTimeSuppressed Create(float duration, Soldier target, GameObject particlesPrefab)
         {
-            EffectOverTimeSuppressed godf = new EffectOverTimeSuppressed(duration, target);
+            EffectOverTimeSuppressed effect = new EffectOverTimeSuppressed(duration, target);
 
             if (particlesPrefab != null)
             {
                 // The particles are destroyed after the duration even if Finish never stops them.
-                godf._SuppressedParticles = EffectsManager.Get().SpawnParticleEffect<ParticleEffect>(particlesPrefab, target.gameObject);
-                godf._SuppressedParticles.SetDestroyAfterTimeMode(duration);
+                effect._SuppressedParticles = EffectsManager.Get().SpawnParticleEffect<ParticleEffect>(particlesPrefab, target.gameObject);
+                effect._SuppressedParticles.SetDestroyAfterTimeMode(duration);
             }
 
-            return godf;
+            return effect;
         }
 
         /// <summary>

@@ -18,9 +18,9 @@ namespace Our
 
         public static EffectOverTimeTaunted Create(float duration, ISpecialAbilityTarget target, Soldier tauntedBy, GameObject particlesPrefab)
         {
-            EffectOverTimeTaunted godf = new EffectOverTimeTaunted(duration, target);
+            EffectOverTimeTaunted effect = new EffectOverTimeTaunted(duration, target);
 
-            godf._TauntedBy = tauntedBy;
+            effect._TauntedBy = tauntedBy;
 
             if (particlesPrefab != null)
             {
@@ -29,16 +29,16 @@ namespace Our
                 GridPlaceableObject gpo = target as GridPlaceableObject;
                 if (gpo != null)
                 {
-                    godf._TauntedParticles = EffectsManager.Get().SpawnParticleEffect<ParticleEffect>(particlesPrefab, gpo.VisualRoot.gameObject);
+                    effect._TauntedParticles = EffectsManager.Get().SpawnParticleEffect<ParticleEffect>(particlesPrefab, gpo.VisualRoot.gameObject);
                 }
                 else
                 {
-                    godf._TauntedParticles = EffectsManager.Get().SpawnParticleEffect<ParticleEffect>(particlesPrefab, target.transform.gameObject);
+                    effect._TauntedParticles = EffectsManager.Get().SpawnParticleEffect<ParticleEffect>(particlesPrefab, target.transform.gameObject);
                 }
-                godf._TauntedParticles.SetDestroyAfterTimeMode(duration);
+                effect._TauntedParticles.SetDestroyAfterTimeMode(duration);
             }
 
-            return godf;
+            return effect;
         }
 
         public override void OnReceived(ActionCentral receiver)
