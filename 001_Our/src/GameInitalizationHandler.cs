@@ -1005,7 +1005,7 @@ namespace Our
 			/// This stage's own success marker, because a Cloud that was already initialised has no
 			/// result code.
 			/// </summary>
-			const GCRetCode CLOUD_INITIALISED = (GCRetCode)100;
+			const GCRetCode CLOUD_INITIALISED = GCRetCode.INITIALISED;
 
 			private bool _HasFinished = false;
 			private bool _ShouldRetry = false;
