@@ -97,7 +97,7 @@ namespace Game.Tests
 
 		#endregion
 
-		// J14: the mission chosen at the headquarters is stored and its scene comes up with its grid and defenses.
+		// The mission chosen at the headquarters is stored and its scene comes up with its grid and defenses.
 		[Fact]
 		public void StartMission_LoadsItsSceneWithGridDefensesAndCommandPoints()
 		{
@@ -110,7 +110,7 @@ namespace Game.Tests
 			Assert.True(GameplayScreen.Get().IsOpenedOrOpening);
 		}
 
-		// J15: a soldier dragged onto a free cell costs its command points, walks there, then on to the finish line: won.
+		// A soldier dragged onto a free cell costs its command points, walks there, then on to the finish line: won.
 		[Fact]
 		public void DeployedSoldier_WalksAcrossTheFinishLine_AndTheMissionIsWon()
 		{
@@ -129,7 +129,7 @@ namespace Game.Tests
 			Assert.Equal(EndGameResult.EndGameState.PlayerWon, CombatSceneController.Get().CurrentEndGameResult.EndState);
 		}
 
-		// J15 from the HUD: a deployed soldier's button shows in the HUD screen; dragged onto a free cell it sends the
+		// From the HUD: a deployed soldier's button shows in the HUD screen; dragged onto a free cell it sends the
 		// soldier there, tapped it aims the soldier's special ability, which the enemy's power supply can be targeted by.
 		[Fact]
 		public void DeployedSoldiersHUDButton_DragMovesIt_TapAimsItsAbility()
@@ -149,7 +149,7 @@ namespace Game.Tests
 			Assert.True(Object.FindObjectOfType<PowerGeneratorBase>().IsTargetableByActiveAbility);
 		}
 
-		// J15 ability: the aimed rifleman throws its grenade at the turret tapped next: the turret loses the grenade's
+		// Ability: the aimed rifleman throws its grenade at the turret tapped next: the turret loses the grenade's
 		// damage of the rifleman's data, and the soldier's ability order is done.
 		[Fact]
 		public void RiflemansGrenade_ThrownAtATurret_TakesItsDamage()
@@ -190,7 +190,7 @@ namespace Game.Tests
 			Assert.Equal(riflemanHealth, rifleman.Health);
 		}
 
-		// J16: the result gives the stars for the time taken, pays the reward for new stars only and keeps the best result.
+		// The result gives the stars for the time taken, pays the reward for new stars only and keeps the best result.
 		[Fact]
 		public void ResultScreen_GivesStarsForTheTime_AndRewardsOnlyNewStars()
 		{
@@ -332,7 +332,7 @@ namespace Game.Tests
 			Assert.True(Engine.RunUntil(() => Application.loadedLevelName == "military_base", 5f));
 		}
 
-		// J16 figures: after a win the result screen shows the battle's time, the units deployed (each kind with its number),
+		// Figures: after a win the result screen shows the battle's time, the units deployed (each kind with its number),
 		// the coins and scrap won and its stars; fast-forward hides its button and shows the rest at once.
 		[Fact]
 		public void ResultScreen_AfterAWin_ShowsTheBattlesFigures()
@@ -410,7 +410,7 @@ namespace Game.Tests
 			Assert.Equal(cover, soldier.GetCurrentCover());
 		}
 
-		// J34 intro: the first mission is the intro battle, which its tutorial runs through: a new player's riflemen and
+		// Intro: the first mission is the intro battle, which its tutorial runs through: a new player's riflemen and
 		// covers fight at level 1 (the 1x2 cover without its building), every spawn button deploys with none in stock; back
 		// in the base the levels are the buildings' again.
 		[Fact]
