@@ -616,15 +616,15 @@ namespace Our
 
         public EmplacementPropertiesBase CalcPropertiesForLevel(int level)
         {
-            EmplacementPropertiesBase egsPropertiesBase = CreateEmplacementPropertiesInstance();
+            EmplacementPropertiesBase emplacementProperties = CreateEmplacementPropertiesInstance();
             // _Level keeps the requested value, even 0, while the data lookup below is clamped to
             // level 1. So an unbuilt emplacement shows level-1 stats.
-            egsPropertiesBase._Level = level;
+            emplacementProperties._Level = level;
 
             level = Mathf.Max( level, 1 );
             EmplacementLevelDataBase emplacementLevelData = GetEmplacementLevelData(level);
 
-            UpdateEmplacementProperties(emplacementLevelData, egsPropertiesBase);
+            UpdateEmplacementProperties(emplacementLevelData, emplacementProperties);
 
             //could be in another function, however we have to instance it to modify it.
             EmplacementPropertyModifiersBase emplacementPropertyModifiersBase = CreateEmplacementPropertyModifiersInstance();
@@ -632,7 +632,7 @@ namespace Our
             // Subclasses add their modifiers into this fresh instance. Its health is applied after
             // the base level values are copied in.
             CombineEmplacementPropertiesModifiers(emplacementPropertyModifiersBase);
-            emplacementPropertyModifiersBase.ModifyEmplacementProperties( egsPropertiesBase );
+            emplacementPropertyModifiersBase.ModifyEmplacementProperties( emplacementProperties );
 
 
             WorkshopBuildingDataHandler workshopBuildingDataHandler = GameData.Get().WorkshopBuildingDataHandler;
@@ -640,10 +640,10 @@ namespace Our
             {
                 // The bonus is a fraction, so a 0.25 bonus scales damage by 1.25. The bonus
                 // applies only once the workshop is built, and after the other modifiers.
-                ModifyDamageProperty(egsPropertiesBase, 1.0f + workshopBuildingDataHandler.CurrentPlayerProperties._EmplacementDamageBonus);
+                ModifyDamageProperty(emplacementProperties, 1.0f + workshopBuildingDataHandler.CurrentPlayerProperties._EmplacementDamageBonus);
             }
 
-            return egsPropertiesBase;
+            return emplacementProperties;
         }
 
         public EmplacementPropertiesBase CalcPropertiesForFirstLevel()

@@ -32,11 +32,11 @@ namespace Our
         /// </summary>
         private bool IsBehindFinishLine(GameObject o)
         {
-            var soldierTransform = o.transform.position;
-            var soldierPosition = new Vector2(soldierTransform.x, o.transform.position.z);
+            var soldierWorldPosition = o.transform.position;
+            var soldierPosition = new Vector2(soldierWorldPosition.x, o.transform.position.z);
 
-            var finishLineTransform = transform.position;
-            var finishLinePosition = new Vector2(finishLineTransform.x, transform.position.z);
+            var finishLineWorldPosition = transform.position;
+            var finishLinePosition = new Vector2(finishLineWorldPosition.x, transform.position.z);
 
             var relativePosition = soldierPosition - finishLinePosition;
             var direction = Vector3.right;

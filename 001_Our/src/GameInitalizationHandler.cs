@@ -1805,15 +1805,15 @@ namespace Our
 							{
 								if(response.dhistory != null)
 								{
-									foreach(CloudMultiplayer.BattleDefenseInfo data2 in response.dhistory)
+									foreach(CloudMultiplayer.BattleDefenseInfo defenseInfo in response.dhistory)
 									{
 										//build your soft currency
 										SoftCurrency lossValue = new SoftCurrency();
-										lossValue._Coins = data2.lostCoins;
-										lossValue._Resources = data2.lostScrap;
+										lossValue._Coins = defenseInfo.lostCoins;
+										lossValue._Resources = defenseInfo.lostScrap;
 
 										//build the war report
-										WebMessageMPResult webMessageMPResult = new WebMessageMPResult ("ID:" + data2.attacker, data2.victory, lossValue);
+										WebMessageMPResult webMessageMPResult = new WebMessageMPResult ("ID:" + defenseInfo.attacker, defenseInfo.victory, lossValue);
 										StandardWebMessagesController.Get().AddMessage ( webMessageMPResult );
 									}
 								}

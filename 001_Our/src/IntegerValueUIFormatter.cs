@@ -72,13 +72,13 @@ namespace Our
                 // as a character, so -123 has 4 chars and gives "- 123".
                 int countOfThousands = (valueString.Length - 1) / 3;
                 int startFormattingIndex = valueString.Length - countOfThousands * 3;
-                string[] digitARs = new string[countOfThousands + 1];
-                digitARs[0] = valueString.Substring(0, startFormattingIndex);
+                string[] digitGroups = new string[countOfThousands + 1];
+                digitGroups[0] = valueString.Substring(0, startFormattingIndex);
                 for (int i = 0; i < countOfThousands; i++)
                 {
-                    digitARs[i + 1] = valueString.Substring(i * 3 + startFormattingIndex, 3);
+                    digitGroups[i + 1] = valueString.Substring(i * 3 + startFormattingIndex, 3);
                 }
-                result = string.Join(_SeparatorBetweenThousands, digitARs);
+                result = string.Join(_SeparatorBetweenThousands, digitGroups);
             }
             
             return result;
