@@ -31,8 +31,7 @@ namespace Our
 
         protected void FinishEffect( TutorialUITransitionsBase transition )
         {
-            CombatSceneController CC = CombatSceneController.Get();
-            CC.IncreaseCommandPoints( _CommandPointsAmmount );
+            CombatSceneController.Get().IncreaseCommandPoints( _CommandPointsAmmount );
             Destroy( this.gameObject );
         }
     }

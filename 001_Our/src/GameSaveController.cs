@@ -102,7 +102,7 @@ namespace Our
 
 			if (_UseOfflineSave)
 			{
-				_CurrentGameSave = gameObject.AddComponent<DefaultGameSaveClient>() as DefaultGameSaveClient;
+				_CurrentGameSave = gameObject.AddComponent<DefaultGameSaveClient>();
 
 				if (_LoadSaveDump)
 				{
@@ -120,7 +120,7 @@ namespace Our
 			}
 			else
 			{
-				_CurrentGameSave = gameObject.AddComponent<QuanolixCloudGameSaveClient>() as QuanolixCloudGameSaveClient;
+				_CurrentGameSave = gameObject.AddComponent<QuanolixCloudGameSaveClient>();
 			}
 		}
 

@@ -162,13 +162,12 @@ namespace Our
 			// soldiers
 			GameData.Get().HospitalDataHandler._OnSoldierStopHealing += OnSoldierStopHealing;
 			GameData.Get().HospitalDataHandler.OnInstantHealByHC += OnInstantHealSoldier;
-			// Every soldier handler is cast to SoldierDataHandlerBase and used without a null
-			// check, so each handler GameData returns here is expected to be that type.
+			// Every soldier handler GameData returns here is used without a null check.
 			int soldierDataHandlersCount = GameData.Get().GetSoldierDataHandlersCount();
 
 			for (int iter = 0; iter < soldierDataHandlersCount; ++iter)
 			{
-				SoldierDataHandlerBase soldierDataHandler = GameData.Get().GetSoldierDataHandler(iter) as SoldierDataHandlerBase;
+				SoldierDataHandlerBase soldierDataHandler = GameData.Get().GetSoldierDataHandler(iter);
 				soldierDataHandler.SkillTree._OnSkillActivated += OnSoldierSkillActivated;
 			}
 			
@@ -182,13 +181,10 @@ namespace Our
 			AdsManager.Get().OnViewingAdFinished += SendAdvertViewed;
 
 			// Soldiers
-			int buildingsCount = GameData.Get().GetSoldierDataHandlersCount();
-
 			// This second pass over the soldier handlers only adds the elite status subscription.
-			// The bound is the soldier handler count, not a building count.
-			for (int iter = 0; iter < buildingsCount; ++iter)
+			for (int iter = 0; iter < soldierDataHandlersCount; ++iter)
 			{
-				SoldierDataHandlerBase soldierDataHandler = GameData.Get().GetSoldierDataHandler(iter) as SoldierDataHandlerBase;
+				SoldierDataHandlerBase soldierDataHandler = GameData.Get().GetSoldierDataHandler(iter);
 				soldierDataHandler.SkillTree._OnEliteStatusUnlocked += SendEliteStatusPurchased;
 			}
 
@@ -211,7 +207,7 @@ namespace Our
 			{
 				// Only building handlers that also implement ICoverBuildingDataHandler have their
 				// cover skill tree subscribed.
-				BuildingDataHandlerBase dataHandler = GameData.Get().GetBuildingDataHandler(iter) as BuildingDataHandlerBase;
+				BuildingDataHandlerBase dataHandler = GameData.Get().GetBuildingDataHandler(iter);
 				dataHandler._OnBuildingLevelChanged += (buildingName, newLevel, oldLevel) => OnBuildingLevelChanged(dataHandler, newLevel, oldLevel);
 				dataHandler._OnBuildingUpgrading += (remainingSeconds) => OnBuildingStartUpgrading(dataHandler, dataHandler.BuildingLevel + 1);
 
