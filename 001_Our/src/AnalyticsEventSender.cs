@@ -165,16 +165,15 @@ namespace Our
 				
 			foreach(GameplayScreen.SelectedUnit unit in GameplayScreen.Get().GetNamesOfUsedUnits())
 			{
-				// Unit types other than 0, 1 and 2 are ignored.
-				switch((int)unit._UnitType)
+				switch(unit._UnitType)
 				{
-					case 0:
+					case GameplayScreen.SelectedUnitType.Soldier:
 						SendSoldierSelectedForCombat(unit._UnitName);	
 					break;
-					case 1:
+					case GameplayScreen.SelectedUnitType.Cover:
 						SendCoverSelectedForCombat(unit._UnitName);
 					break;
-					case 2:
+					case GameplayScreen.SelectedUnitType.CommanderAbility:
 						SendCommanderAbilitySelectedForCombat(unit._UnitName);
 					break;
 				}

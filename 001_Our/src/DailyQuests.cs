@@ -192,7 +192,7 @@ namespace Our
 			{
 				FinishedAllQuests = true;
 				ClaimedAllQuestRewards = true;
-				_ClaimedFinalRewardsMask = 3;
+				_ClaimedFinalRewardsMask = UserDailyQuestsData._AllFinalRewardsMask;
 				DoubleFinalRewardEnabled = false;
 			}
 			else
@@ -200,8 +200,8 @@ namespace Our
 				UserDailyQuestsData dailyQuestsData = _DataHandler.DailyQuestsData;
 				FinishedAllQuests = dailyQuestsData.FinishedAllQuests();
 				ClaimedAllQuestRewards = dailyQuestsData.ClaimedAllQuestRewards();
-				// Masking with 3 drops any bits beyond the two final rewards.
-				_ClaimedFinalRewardsMask = (short)(dailyQuestsData._ClaimedFinalRewardsMask & 3);
+				// Masking with both final rewards' bits drops any bits beyond them.
+				_ClaimedFinalRewardsMask = (short)(dailyQuestsData._ClaimedFinalRewardsMask & UserDailyQuestsData._AllFinalRewardsMask);
 				DoubleFinalRewardEnabled = dailyQuestsData._IsDoubleFinalRewardEnabled;
 			}
 			

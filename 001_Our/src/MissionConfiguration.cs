@@ -132,7 +132,7 @@ namespace Our
 				res._Coins = 0;
 				res._Resources = 0;
 			}
-			else if (numStars < 3)
+			else if (numStars < _MaxStars)
 			{
 				MissionDatabaseHandler db = GameData.Get().MissionDatabaseHandler;
                 // With the default split values, one star gives 0.2 of the pool and two stars give
