@@ -35,9 +35,9 @@ namespace Our
 		/// <summary>
 		/// True only when every bit in the mask is set.
 		/// </summary>
-		public static bool HasHideFlags(this Component gameObject, HideFlags hideFlagsMask)
+		public static bool HasHideFlags(this Component component, HideFlags hideFlagsMask)
 		{
-			return gameObject != null && (gameObject.hideFlags & hideFlagsMask) == hideFlagsMask;
+			return component != null && (component.hideFlags & hideFlagsMask) == hideFlagsMask;
 		}
 	}
 }

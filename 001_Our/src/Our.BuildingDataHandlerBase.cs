@@ -155,7 +155,7 @@ namespace Our
 		// -----------
 
 		// The current building level.
-		private int _BuildingLevel = 0;
+		private int _BuildingLevel = BUILDING_NOT_BUILT_LEVEL;
 		public int BuildingLevel
 		{
 			get { return _BuildingLevel; }
@@ -230,7 +230,7 @@ namespace Our
 
 		public BuildingLevelDataBase GetBuildingFirstLevelDataBase()
 		{
-			return GetBuildingLevelDataBase( 1 );
+			return GetBuildingLevelDataBase( _MinBuildingLevel );
 		}
 
 		//

@@ -361,7 +361,7 @@ public class PlayerDataHandler : GameDataHandlerBase
                 BuildingDataHandlerBase buildingDataHandler = gameData.GetBuildingDataHandler(dataHandlerIdx);
                 // A building counts as this reward when its first level requires exactly the next
                 // unrewarded commander level. The first such handler found is returned.
-                bool isUnlockedByLevelUpReward = buildingDataHandler.GetBuildingLevelDataBase(1)._RequiredCommanderLevel == LastReceivedRewardsLevel + 1;
+                bool isUnlockedByLevelUpReward = buildingDataHandler.GetBuildingFirstLevelDataBase()._RequiredCommanderLevel == LastReceivedRewardsLevel + 1;
                 if (isUnlockedByLevelUpReward)
                 {
                     unlockedBuildingDataHandler = buildingDataHandler;
@@ -465,8 +465,7 @@ public class PlayerDataHandler : GameDataHandlerBase
 
             Experience = newExperience;
             _Level = newLevel;
-            GameSaveController sk = GameSaveController.Get();
-            sk.SetInt(_PlayerLevelSaveKey, _Level);
+            SaveData.SetInt(_PlayerLevelSaveKey, _Level);
 
             if (_OnExperienceChanged != null)
             {
@@ -501,8 +500,7 @@ public class PlayerDataHandler : GameDataHandlerBase
             // The change test also uses the unclamped sum, so a delta at a bound still saves and
             // notifies.
             VictoryPoints = Mathf.Clamp(sum, 0, 9999);
-            GameSaveController sk = GameSaveController.Get();
-            sk.SetInt(_VictoryPointsSaveKey, VictoryPoints);
+            SaveData.SetInt(_VictoryPointsSaveKey, VictoryPoints);
             if (_OnVictoryPointsChanged != null)
             {
                 _OnVictoryPointsChanged.Invoke(sum, old);
@@ -512,8 +510,7 @@ public class PlayerDataHandler : GameDataHandlerBase
 
     private void Initialize_VictoryPoints()
     {
-        GameSaveController sk = GameSaveController.Get();
-        VictoryPoints = sk.GetInt(_VictoryPointsSaveKey, 0);
+        VictoryPoints = SaveData.GetInt(_VictoryPointsSaveKey, 0);
     }
 
     #endregion Victory Points

@@ -160,8 +160,8 @@ namespace Our
 			{
 				// The cloud data is wrapped as unverified. It becomes the live data only after
 				// Deserialize resolves it.
-				JsonSaveData invalidData = new JsonSaveData(data.ToString(), JsonSaveData.Location.Cloud);
-				OnReadSaveData(DalviVex.GCRetCode.OK, invalidData);
+				JsonSaveData unverifiedData = new JsonSaveData(data.ToString(), JsonSaveData.Location.Cloud);
+				OnReadSaveData(DalviVex.GCRetCode.OK, unverifiedData);
 			}
 			else
 			{

@@ -34,10 +34,10 @@ namespace Our
 
 			// Half the size change moves the origin so the centre stays fixed; this is negative
 			// when the rect grows.
-			float currentWidth = rectToBeFixed.width - aspectWidth;
-			float currentHeight = rectToBeFixed.height - aspectHeight;
-			rectToBeFixed.x += currentWidth * 0.5f;
-			rectToBeFixed.y += currentHeight * 0.5f;
+			float widthChange = rectToBeFixed.width - aspectWidth;
+			float heightChange = rectToBeFixed.height - aspectHeight;
+			rectToBeFixed.x += widthChange * 0.5f;
+			rectToBeFixed.y += heightChange * 0.5f;
 			rectToBeFixed.width = aspectWidth;
 			rectToBeFixed.height = aspectHeight;
 
@@ -66,10 +66,10 @@ namespace Our
 				else aspectWidth = rectToBeFixed.width;
 			}
 
-			float currentWidth = rectToBeFixed.width - aspectWidth;
-			float currentHeight = rectToBeFixed.height - aspectHeight;
-			rectToBeFixed.x += currentWidth * 0.5f;
-			rectToBeFixed.y += currentHeight * 0.5f;
+			float widthChange = rectToBeFixed.width - aspectWidth;
+			float heightChange = rectToBeFixed.height - aspectHeight;
+			rectToBeFixed.x += widthChange * 0.5f;
+			rectToBeFixed.y += heightChange * 0.5f;
 			rectToBeFixed.width = aspectWidth;
 			rectToBeFixed.height = aspectHeight;
 

@@ -63,9 +63,9 @@ namespace Our {
         /// </summary>
         private void ScheduleNotifications()
         {
-            foreach (GameDataHandlerBase warehouseData in GameData.Get().AllDataHandlers.Values)
+            foreach (GameDataHandlerBase dataHandler in GameData.Get().AllDataHandlers.Values)
             {
-                BuildingDataHandlerBase building = warehouseData as BuildingDataHandlerBase;
+                BuildingDataHandlerBase building = dataHandler as BuildingDataHandlerBase;
 
                 if (building != null)
                 {

@@ -46,12 +46,11 @@ namespace Our
 		
 			//resolve social platfrom
 			SocialServiceType type;
-			// The variable is true when nothing is stored, despite its name. The callback
-			// therefore receives !cached as fromStorge.
-			bool cached = !ReadLastUsedSocialPlatformType( out type );
+			// The callback receives !nothingStored as fromStorge.
+			bool nothingStored = !ReadLastUsedSocialPlatformType( out type );
 			
 			//chose platform
-			if(cached) //not cached?
+			if(nothingStored)
 			{
 				//ask user once to chose a platfrom on android,
 				//if the selector is visible, we wait for it
@@ -71,7 +70,7 @@ namespace Our
 			}
 			
 			//finish
-			OnFinished( _SocialPlatfrom, !cached );
+			OnFinished( _SocialPlatfrom, !nothingStored );
 		}
 		
 		private void OnSocialPlatformSelected( ISocialPlatform platfrom )

@@ -90,9 +90,9 @@ namespace Our
         }
 
 
-        public static string SerializeToJSON(SocialPlayer profile)
+        public static string SerializeToJSON(SocialPlayer player)
         {
-            return JsonConvert.SerializeObject(profile);
+            return JsonConvert.SerializeObject(player);
         }
 
         public static SocialPlayer DeserializeFromJSON(string jsonText)

@@ -14,9 +14,9 @@ namespace Our
 
         public void Initialize()
         {
-            foreach (AchievementCollectionData i in Achievements.achievementsCollection)
+            foreach (AchievementCollectionData collection in Achievements.achievementsCollection)
             {
-                CollectionDic.Add(i.type, i);
+                CollectionDic.Add(collection.type, collection);
             }
         }
         public void RegisterEventHandler()
@@ -34,12 +34,12 @@ namespace Our
             AchievementData achievementData = null;
             // Stops at the first category holding this ID; an ID shared between categories rewards
             // only the first.
-            foreach (AchievementCollectionData j in Achievements.achievementsCollection)
+            foreach (AchievementCollectionData collection in Achievements.achievementsCollection)
             {
-                achievementData = System.Array.Find(j.achievements, x => x.QuanolixServerID == achievementID);
+                achievementData = System.Array.Find(collection.achievements, x => x.QuanolixServerID == achievementID);
                 if (achievementData != null)
                 {
-                    j.Reward(achievementID);
+                    collection.Reward(achievementID);
                     break;
                 }
             }
