@@ -578,7 +578,7 @@ namespace Our
                     // ResponseMessage is opt-in, so only "dailyQuests" is read from the reply. If
                     // the key is absent, _DailyQuests is left at its default and that default is
                     // still passed on below.
-                    ResponseMessage response = JObject.Parse((string)data).ToObject<ResponseMessage>();
+                    ResponseMessage response = JObject.Parse(responseMessage).ToObject<ResponseMessage>();
                     // The quest handler may not exist. In that case the daily quest data from the
                     // reply is dropped.
                     if(DailyQuestsServerDataHander.Get() != null)

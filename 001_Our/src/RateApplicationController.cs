@@ -158,7 +158,7 @@ namespace Our
                 {
                     _ShouldDisplayRateMeScreen = true;
                 }
-                else if (GetRateMeStatus() != RateStatus.NotRated && missionData.GetPlayerStarResult() >= 3)
+                else if (GetRateMeStatus() != RateStatus.NotRated && missionData.GetPlayerStarResult() >= MissionConfiguration._MaxStars)
                 {
                     _ShouldDisplayRateMeScreen = true;
                 }

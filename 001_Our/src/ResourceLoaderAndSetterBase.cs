@@ -208,7 +208,7 @@ namespace Our
 
         private int IndexOf(TargetType target)
         {
-            int index = -1;
+            int index = IntExtensions._InvalidIndex;
 
             // Stops at the first match; returns -1 when the target has no pending load.
             for (int idx = 0; !index.IsValidIndex() && idx < _LoadingResources.Count; idx++) {

@@ -151,7 +151,7 @@ namespace Our
             }
 
             // Sorted ascending by Level, so index 0 holds the lowest unlock level.
-            LevelSkillList.Sort((a, b) => (int)(a.Level - b.Level));
+            LevelSkillList.Sort((a, b) => a.Level - b.Level);
         }
 
         public LevelData FindSkillLevelDataWithSkill(SkillDataHandlerBase skillDataHandler)

@@ -374,7 +374,7 @@ namespace Our
         /// </summary>
         public SoldierLevelDataBase GetSoldierFirstLevelDataBase()
         {
-            return GetSoldierLevelDataBase( 1 );
+            return GetSoldierLevelDataBase( _MinSoldierLevel );
         }
 
         /// <summary>
@@ -810,7 +810,7 @@ namespace Our
             int previousCapacity;
             // Level 1 and below have no previous row. The comparison baseline is then a fresh
             // SoldierProperties with zero stats and capacity 0.
-            if (level > 1)
+            if (level > _MinSoldierLevel)
             {
                 previousProperties = CalculateSoldierProperties(level - 1);
                 previousCapacity = GetSoldierLevelDataBase(level - 1)._SoldierCapacity;

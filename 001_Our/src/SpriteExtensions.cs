@@ -38,7 +38,7 @@ namespace Our
 		/// </summary>
 		public static float CalcPixelsToUnits(this Sprite sprite)
 		{
-			return sprite.textureRect.width / (float) sprite.bounds.size.x;
+			return sprite.textureRect.width / sprite.bounds.size.x;
 		}
 
 

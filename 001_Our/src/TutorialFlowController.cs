@@ -37,7 +37,7 @@ namespace Our
 		/// <summary>
 		/// Index of the running step; -1 while the tutorial does not run.
 		/// </summary>
-		private int _CurrentStep = -1;
+		private int _CurrentStep = IntExtensions._InvalidIndex;
 
 		private bool _Finished;
 
@@ -160,7 +160,7 @@ namespace Our
 				_Steps[_CurrentStep].gameObject.SetActive(false);
 			}
 
-			_CurrentStep = -1;
+			_CurrentStep = IntExtensions._InvalidIndex;
 			SetRunningState(false);
 		}
 

@@ -140,9 +140,7 @@ namespace Our
 
 		public bool IsReady(string zoneTyoe)
 		{
-			bool isReady = Advertisement.IsReady(zoneTyoe);
-
-			return isReady;
+			return Advertisement.IsReady(zoneTyoe);
 		}
 	}
 }
