@@ -82,8 +82,8 @@ namespace DalviVex {
             mThreads = threads;
             mTaskQueue = new LinkedList<ThreadFunction>();
             mPool = new ThreadTask[threads];
-            for (int key = 0; key < mThreads; ++key) {
-                mPool[key] = new ThreadTask();
+            for (int t = 0; t < mThreads; ++t) {
+                mPool[t] = new ThreadTask();
             }
 
             mThreadAllocator = new System.Threading.Thread(() => {

@@ -235,15 +235,15 @@ namespace DalviVex
             if (response.IsOk)
             {
                 mLoggedIn = true;
-                JsonData userID2 = jData["uid"];
+                JsonData uid = jData["uid"];
                 JsonData session = jData["sess"];
-                if (userID2 == null || session == null)
+                if (uid == null || session == null)
                 {
                     QuanolixCloud.ReturnEvent(eventCB, GCRetCode.ERROR, "Invalid response from server.");
                     return;
                 }
 
-                QuanolixCloud._userID = (uint)userID2;
+                QuanolixCloud._userID = (uint)uid;
                 QuanolixCloud._session = (string)session;
                 QuanolixCloud._userRef = userID;
 

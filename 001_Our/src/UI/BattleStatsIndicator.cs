@@ -89,8 +89,8 @@ namespace Our.UI
                 if (index.IsValidIndex())
                 {
                     BattleStatsElementIndicatorBase indicatorPrefab = _IndicatorPrefabs[index];
-                   var tt = OurPrefabUtils.Instatiate(indicatorPrefab.gameObject) as UnityEngine.GameObject;
-                    result = tt.GetComponent<BattleStatsElementIndicatorBase>();
+                    var indicatorObject = OurPrefabUtils.Instatiate(indicatorPrefab.gameObject) as UnityEngine.GameObject;
+                    result = indicatorObject.GetComponent<BattleStatsElementIndicatorBase>();
                 }
             }
 

@@ -160,8 +160,8 @@ public class CloudBusyPopupScreen : BaseUnityUIScreen {
 	{
 		if(show)
 			OpenScreen();
-		RectTransform simpleLoadingSymbolRoot = NewRequiredComponentsWithID.GetRegisteredComponent<RectTransform>(this, _NotSingedInMessageRoot);
-		simpleLoadingSymbolRoot.gameObject.SetActive(show);
+		RectTransform notSignedInMessageRoot = NewRequiredComponentsWithID.GetRegisteredComponent<RectTransform>(this, _NotSingedInMessageRoot);
+		notSignedInMessageRoot.gameObject.SetActive(show);
 	}
 	
 	private void ShowSimpleLoadingSymbol() {
@@ -170,8 +170,8 @@ public class CloudBusyPopupScreen : BaseUnityUIScreen {
 	}
 	
 	private void ShowCloudTimeoutWarning() {
-		RectTransform simpleLoadingSymbolRoot = NewRequiredComponentsWithID.GetRegisteredComponent<RectTransform>(this, _WarningMessageRootID);
-		simpleLoadingSymbolRoot.gameObject.SetActive(true);
+		RectTransform warningMessageRoot = NewRequiredComponentsWithID.GetRegisteredComponent<RectTransform>(this, _WarningMessageRootID);
+		warningMessageRoot.gameObject.SetActive(true);
 	}
 	
 	private void HideAllScreenComponents() {

@@ -19,8 +19,8 @@ namespace Our.UI
         protected const float    _MinDragSizeSqr                       = 1.0f; 
 
         protected bool       _DrawArrow                                = false;
-        protected Vector2    _OnScreenPosStartX                        = Vector2.zero;
-        protected Vector2    _LastOnScreenPosX                         = Vector2.zero;
+        protected Vector2    _OnScreenPosStart                        = Vector2.zero;
+        protected Vector2    _LastOnScreenPos                         = Vector2.zero;
         protected Vector3    _WorldMovementVecStart                    = Vector3.zero;
         protected Vector3    _CurrentWorldMovementVecEnd               = Vector3.zero;
         protected float      _LabelAlpha                               = 0.0f;
@@ -133,7 +133,7 @@ namespace Our.UI
 
             _OnButtonDownTime = Time.timeSinceLevelLoad;
             _DrawArrow = true;
-            _OnScreenPosStartX = data.position;
+            _OnScreenPosStart = data.position;
 
             _WorldMovementVecStart          = transform.parent.position;
             _CurrentWorldMovementVecEnd     = _WorldMovementVecStart;
@@ -148,8 +148,8 @@ namespace Our.UI
             // example after being destroyed while hidden.
             if(_RangeVisual == null) 
             {
-                var raMeshObject = ((GameObject)Instantiate(_RangeVisualPrefab, _WorldMovementVecStart, Quaternion.identity));
-                _RangeVisual = raMeshObject.GetComponent<GridRangeMeshBuilder>();
+                var rangeMeshObject = ((GameObject)Instantiate(_RangeVisualPrefab, _WorldMovementVecStart, Quaternion.identity));
+                _RangeVisual = rangeMeshObject.GetComponent<GridRangeMeshBuilder>();
                 if(_RangeVisual == null)
                 {
                     Debug.LogError(TAG + "Range visualization prefab not set correctly, check HUDActor on ");
@@ -179,7 +179,7 @@ namespace Our.UI
 
             _IsAnyDragMoveCurrentlyActive = false;
             _ButtonPressed           = false;
-            _LastOnScreenPosX        = data.position;
+            _LastOnScreenPos        = data.position;
             _DrawArrow               = false;
 
             // Refreshes the end position from the release point before the tap, cancel and move
@@ -240,7 +240,7 @@ namespace Our.UI
                 return;
             }
 
-            _LastOnScreenPosX = data.position;
+            _LastOnScreenPos = data.position;
 
             UpdateDragVisuals();
             UpdateCameraMovement();
@@ -314,7 +314,7 @@ namespace Our.UI
             // Raycasts only against the ground plane layer, then flattens the hit to the unit's
             // height so the drag vector is horizontal.
             var layer = 1 << LayerMask.NameToLayer("GroundPlane");
-            RaycastUtils.TranslateCursorPositionToWorld(Camera.main, layer, _LastOnScreenPosX, out _CurrentWorldMovementVecEnd, out worldRot);
+            RaycastUtils.TranslateCursorPositionToWorld(Camera.main, layer, _LastOnScreenPos, out _CurrentWorldMovementVecEnd, out worldRot);
             _CurrentWorldMovementVecEnd.y = transform.parent.position.y;
 
             _CurrentWorldMovementVecEnd = GridUtils.ClampWorldPositionToGridBounds(_CurrentWorldMovementVecEnd);

@@ -48,8 +48,8 @@ namespace Our.UI
                 _SlowedIndicatorEnabled = false;
             }
 
-            SoldierBrain IbrainComponent = _CachedSoldier.GetComponent<SoldierBrain>();
-            if(IbrainComponent != null && IbrainComponent.IsStunned)
+            SoldierBrain brain = _CachedSoldier.GetComponent<SoldierBrain>();
+            if(brain != null && brain.IsStunned)
             {
                 if(!_InStunIndicatorEnabled)
                 {

@@ -16,18 +16,18 @@ using UnityEngine.UI;
 
         [SerializeField, RequiredComponentID(typeof(Text), true)]
         protected string _LanguageLabelComponentID = "language_label";
-        private Text _Language;
+        private Text _LanguageLabel;
 
         [SerializeField] private AnimatorConfiguration _AnimatorConfiguration = new AnimatorConfiguration();
 
-        private CustomLanguage _LanguageText;
+        private CustomLanguage _Language;
         public System.Action<SettingsScreenLanguageIndicator> OnLanguageButtonSelected;
 
         private void UpdateComponentsWithID()
         {
             _SelectLanguageButton = NewComponentsWithID.GetRegisteredComponent<Button>(_SelectLanguageButtonComponentID);
             _IndicatorAnimator = NewComponentsWithID.GetRegisteredComponent<Animator>(_IndicatorAnimatorComponentID);
-            _Language = NewComponentsWithID.GetRegisteredComponent<Text>(_LanguageLabelComponentID);
+            _LanguageLabel = NewComponentsWithID.GetRegisteredComponent<Text>(_LanguageLabelComponentID);
         }
 
         /// <summary>
@@ -37,13 +37,13 @@ using UnityEngine.UI;
 
         public void SetLanguage(CustomLanguage lang)
         {
-            _LanguageText = lang;
+            _Language = lang;
             RebuildGUI();
         }
 
         public CustomLanguage GetLanguage()
         {
-            return _LanguageText;
+            return _Language;
         }
 
         /// <summary>
@@ -83,7 +83,7 @@ using UnityEngine.UI;
         private void RebuildGUI()
         {
             // The label shows the enum name as text.
-            _Language.text = _LanguageText.ToString();
+            _LanguageLabel.text = _Language.ToString();
         }
 
         private void OnSelectLanguageButtonClicked()
