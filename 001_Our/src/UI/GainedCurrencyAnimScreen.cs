@@ -432,7 +432,7 @@ namespace Our.UI
 		private List<CurrencyBurst> InitializeSoftCurrencyBursts(SoftCurrency softCurrency, List<Transform> startPoints)
 		{
 			List<CurrencyBurst> bursts = new List<CurrencyBurst>();
-			for(int scIndex = 0; scIndex < (int)SoftCurrency.Count; ++scIndex)
+			for(int scIndex = 0; scIndex < SoftCurrency.Count; ++scIndex)
 			{
 				SoftCurrencyType scType = (SoftCurrencyType)scIndex;
 				// The start points are indexed by soft currency type, so a non-empty list needs

@@ -57,8 +57,7 @@ namespace Our.UI
         protected override int GetRemainingTimeSeconds()
         {
 			var hospitalDataHandler = GameData.Get().HospitalDataHandler;
-			int result = (int)hospitalDataHandler.GetRemainingSecondsToHeal(_BedIndex);
-			return result;
+			return (int)hospitalDataHandler.GetRemainingSecondsToHeal(_BedIndex);
         }
 
 		/// <summary>

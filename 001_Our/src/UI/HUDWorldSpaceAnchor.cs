@@ -122,8 +122,7 @@ namespace Our.UI
             // then.
             if (anchorComp != null && anchorComp._UIPrefabInstance != null)
             {
-                T retComponent = anchorComp._UIPrefabInstance.GetComponentInChildren<T>(true);
-                return retComponent;
+                return anchorComp._UIPrefabInstance.GetComponentInChildren<T>(true);
             }
             return null;
         }
@@ -139,8 +138,7 @@ namespace Our.UI
 
         public T GetHudComponent<T>() where T : MonoBehaviour
         {
-            T retComponent = _UIPrefabInstance.GetComponentInChildren<T>(true);
-            return retComponent;
+            return _UIPrefabInstance.GetComponentInChildren<T>(true);
         }
 
         //-------------------------------------------------------------------------

@@ -102,7 +102,7 @@ namespace Our.UI
         protected void Start()
         {
             // Listeners are added in Start, after Awake has filled the button list.
-            _AddHardCurrencyButtons.ForEach(b => ((UnityEngine.UI.Button)b).onClick.AddListener(OnAddHardCurrencyButtonClicked));
+            _AddHardCurrencyButtons.ForEach(b => b.onClick.AddListener(OnAddHardCurrencyButtonClicked));
             // Each time the screen opens, soft-currency counters snap to current values so no
             // stale animation plays.
             _OnScreenOpened += UpdateIndicators;
