@@ -213,30 +213,7 @@ namespace Our.UI
         {
             if (_AlternativePivot != null)
             {
-                if (_AlternativePivot.GetComponent<Renderer>() != null)
-                {
-                    SkinnedMeshRenderer renderer = _AlternativePivot.GetComponent<Renderer>() as SkinnedMeshRenderer;
-                    
-                    if (renderer != null)
-                    {
-                        // For skinned meshes, local bounds are offset by the renderer position.
-                        // Rotation and scale are not applied here.
-                        transform.position = renderer.localBounds.center + renderer.transform.position;
-
-                    }
-					else
-                    {
-                        // Non-skinned renderers use world-space bounds directly.
-                        transform.position = _AlternativePivot.GetComponent<Renderer>().bounds.center;
-                    }
-
-
-                }
-                else
-                {
-                    transform.position = _AlternativePivot.transform.position;
-                }
-
+                transform.position = GetPivotPosition(_AlternativePivot.transform);
             }
 
             UpdateWorldPlanePosition();
@@ -351,8 +328,11 @@ namespace Our.UI
                 SkinnedMeshRenderer renderer = _AlternativePivot.GetComponent<Renderer>() as SkinnedMeshRenderer;
                 if (renderer != null)
                 {
+                    // For skinned meshes, local bounds are offset by the renderer position.
+                    // Rotation and scale are not applied here.
                     return renderer.localBounds.center + renderer.transform.position;
                 }
+                // Non-skinned renderers use world-space bounds directly.
                 return _AlternativePivot.GetComponent<Renderer>().bounds.center;
             }
             return pivot.position;
