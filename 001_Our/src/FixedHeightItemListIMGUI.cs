@@ -139,10 +139,8 @@ namespace Our
 		{
 			GUILayout.EndScrollView();
 			
-			// Cleared before measuring so the pending flag from a size or style change is kept
-			// only in prevChangedSize.
-			ChangedSize = false;
-			
+			// A pending flag from a size or style change stays set until a real rect takes it
+			// into prevChangedSize.
 			Rect lastRect = GUILayoutUtility.GetLastRect();
 			// Skips Unity's placeholder rects from the layout pass, so the real size is taken only
 			// from the repaint pass.

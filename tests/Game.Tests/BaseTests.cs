@@ -124,6 +124,10 @@ namespace Game.Tests
 			Assert.True(BuildingScreenHeadquarters.Get().IsOpenedOrOpening);
 			Assert.Equal(GameData.Get().MissionDatabaseHandler._MissionSets[0]._MissionConfigurationList.Count,
 				GameObject.Find("UIRoot/BuildingScreenHeadquarters/missions_scroll").GetComponentsInChildren<BuildingScreenHeadquartersMissionIndicator>().Length);
+			// Selecting the first mission opens it, and its badge shows it opened.
+			GameObject firstMission = GameObject.Find("UIRoot/BuildingScreenHeadquarters/missions_scroll").GetComponentInChildren<BuildingScreenHeadquartersMissionIndicator>().gameObject;
+			Engine.Click(firstMission.FindGameObject("mission_select_button"));
+			Assert.True(firstMission.FindGameObject("animator").GetComponent<Animator>().GetBool("opened"));
 
 			BuildingAction("Arsenal", "button_enter");
 			Assert.True(BuildingScreenArsenal.Get().IsOpenedOrOpening);

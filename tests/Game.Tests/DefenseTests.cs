@@ -277,6 +277,8 @@ namespace Game.Tests
 
 			Assert.Equal(4, GameData.Get().PlayerDataHandler.HardCurrency);
 			Assert.True(MultiplayerCombatSceneController.Get().IsEvaluationOnly);
+			// The mission clock switches to its multiplayer layout.
+			Assert.True(UnityEngine.Object.FindObjectOfType<GameplayTimeProgressIndicator>().gameObject.FindGameObject("indicator_animator").GetComponent<Animator>().GetBool("is_multiplayer"));
 			GridCell cell = Grid.GetActiveGrid().GetClosestCell(Assert.Single(Turrets()).transform.position);
 			Assert.Equal((4, 5), (cell.CellIndexX, cell.CellIndexY));
 		}

@@ -18,10 +18,7 @@ namespace Our.UI
 		{
 			public GUIAnimatorBoolProperty	_Selected			= new GUIAnimatorBoolProperty( "selected" );
 			public GUIAnimatorBoolProperty	_Locked				= new GUIAnimatorBoolProperty( "locked" );
-			/// <summary>
-			/// This property's parameter name is an empty string.
-			/// </summary>
-			public GUIAnimatorBoolProperty	_Opened				= new GUIAnimatorBoolProperty( "" );
+			public GUIAnimatorBoolProperty	_Opened				= new GUIAnimatorBoolProperty( "opened" );
 			public GUIAnimatorIntProperty	_StarCount			= new GUIAnimatorIntProperty( "star_count" );
 
 			protected override void RegisterProperties()

@@ -45,7 +45,7 @@ namespace Our.UI
         {
             //-------------------------------------------------------------------
 
-            public GUIAnimatorBoolProperty _IsMultiplayer = new GUIAnimatorBoolProperty(string.Empty);
+            public GUIAnimatorBoolProperty _IsMultiplayer = new GUIAnimatorBoolProperty("is_multiplayer");
 
             //-------------------------------------------------------------------
 
